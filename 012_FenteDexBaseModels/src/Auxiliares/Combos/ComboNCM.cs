@@ -1,0 +1,15 @@
+using FenteDex.Library.BaseObjects;
+using FenteDex.Library.Settings;
+
+namespace FenteDex.BaseModels.Auxiliares.Combos
+{
+    /// <summary>
+    /// Selection entry for NCM codes with their chapter description.
+    /// </summary>
+    public class ComboNCM
+    {
+        public string Id { get; set; }
+        public string Descricao { get; set; }
+        public string DescricaoCapitulo { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using FenteDex.Library.BaseObjects;
+using FenteDex.Library.Settings;
+
+namespace FenteDex.BaseModels.Auxiliares.Lists
+{
+    /// <summary>
+    /// List row for CEST codes.
+    /// </summary>
+    public class CESTList : ListBase
+    {
+        public string Id { get; set; }
+        public string Descricao { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace FenteDex.BaseModels.DocumentosVendas.PosCard
+{
+    /// <summary>
+    /// Cliente is 0, so an unset value is read as a plain customer.
+    /// </summary>
+    public enum enum_TipoEntidade
+    {
+        Cliente = 00,
+        ClienteEspecial = 01,
+        ClienteRequisicao = 02,
+        ClienteNominal = 03,
+        ClienteNominalWebService = 04
+    }
+}

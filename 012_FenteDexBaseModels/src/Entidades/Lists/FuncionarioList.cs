@@ -1,0 +1,22 @@
+using FenteDex.Library.BaseObjects;
+using FenteDex.BaseModels.Permissoes;
+using FenteDex.BaseModels.Tipos;
+using FenteDex.Library;
+using FenteDex.Library.Extensions;
+using FenteDex.BaseModels.Configuracoes;
+using FenteDex.Library.Exceptions;
+
+namespace FenteDex.BaseModels.Entidades.Lists
+{
+    /// <summary>
+    /// List row for employees, flagging cashier and seller roles.
+    /// </summary>
+    public	class FuncionarioList : EntidadeListBase
+    {
+        public FuncionarioList()
+        { }
+
+        public bool OperadorCaixa { get; set; }
+        public bool Vendedor { get; set; }
+    }
+}

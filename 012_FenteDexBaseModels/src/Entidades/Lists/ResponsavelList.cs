@@ -1,0 +1,19 @@
+using FenteDex.Library.BaseObjects;
+using FenteDex.BaseModels.Permissoes;
+using FenteDex.BaseModels.Tipos;
+using FenteDex.Library;
+using FenteDex.Library.Extensions;
+using FenteDex.BaseModels.Configuracoes;
+using FenteDex.Library.Exceptions;
+
+namespace FenteDex.BaseModels.Entidades.Lists
+{
+    /// <summary>
+    /// List row for responsible parties; all columns come from EntidadeListBase.
+    /// </summary>
+    public	class ResponsavelList : EntidadeListBase
+    {
+        public ResponsavelList()
+        { }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace FenteDex.BaseModels.Leiautes.CTe
+{
+    [Serializable]
+    public class autXML
+    {
+        public string CNPJ { get; set; }
+        public string CPF { get; set; }
+    }
+}

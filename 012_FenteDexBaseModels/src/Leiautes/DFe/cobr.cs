@@ -1,0 +1,15 @@
+namespace FenteDex.BaseModels.Leiautes.DFe
+{
+    using System;
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// dup repeats with no wrapper element, one per instalment.
+    /// </summary>
+    [Serializable]
+    public class cobr
+    {
+        public fat fat { get; set; }
+        public List<dup> dup { get; set; }
+    }
+}

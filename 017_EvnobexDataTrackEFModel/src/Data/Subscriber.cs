@@ -1,0 +1,22 @@
+using FenteDex.Library.BaseObjects;
+
+namespace Evnobex.DataTrack.EFModel.Data;
+
+public class Subscriber : EntityBase
+{
+    public string Id { get; set; }
+    public string ChaveAutorizacao { get; set; }
+    public bool IsNew { get; set; }
+    public string QueryFilters { get; set; }
+    public string TenantId { get; set; }
+    public string TipoIntegracao { get; set; }
+
+    /// <summary>
+    /// Aliases match the property names so a raw query binds by name. There is no filter, so every
+    /// subscriber is returned. Callers append clauses after the trailing space.
+    /// </summary>
+    public static string GetSqlQuery()
+    {
+        return $"SELECT sa.sis03_id Id , sa.sis03_chaveautorizacao ChaveAutorizacao, sa.sis03_isnew IsNew , sa.sis03_queryfilters QueryFilters , sa.sis03_tenantid TenantId , sa.sis03_tipointegracao TipoIntegracao FROM dtk.sis03_assinantes sa ";
+    }
+}

@@ -1,0 +1,17 @@
+using FenteDex.BaseModels.Produtos.Enums.Brindes;
+using System.Data.Entity.ModelConfiguration;
+
+namespace FenteDex.EFConfiguration.Enums
+{
+    /// <summary>
+    /// Code and Name are ignored, so they never become columns of the owning table.
+    /// </summary>
+    public class TipoBonificacaoConfiguration : ComplexTypeConfiguration<TipoBonificacao>
+    {
+        public TipoBonificacaoConfiguration()
+        {
+            Ignore(x => x.Code);
+            Ignore(x => x.Name);
+        }
+    }
+}
