@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
+using System.Threading;
+using System.Threading.Tasks;
+using FenteDex.Helpers.BalancaHelper;
+using FenteDex.Helpers.BalancaHelper.Comandos;
+using Xunit;
+
+namespace FenteDex.Tests
+{
+    public class BalancaTests
+    {
+        [Fact]
+        public async Task GetPeso_LeOPesoDaBalancaToledo()
+        {
+            var porta = Path.Combine(Path.GetTempPath(), "balanca-" + Guid.NewGuid().ToString("N"));
+            var script = Path.Combine(TestPaths.Root, "stubs", "BalancaToledo", "toledo.py");
+            using (var socat = Process.Start(new ProcessStartInfo("socat",
+                $"pty,link={porta},raw,echo=0 \"EXEC:python3 {script} 01.250\"") { UseShellExecute = false }))
+            {
+                try
+                {
+                    for (int i = 0; i < 100 && !File.Exists(porta); i++) Thread.Sleep(50);
+                    using (var balanca = new ComunicacaoSerial<Toledo>(porta, 2400, Parity.None, 8, StopBits.One))
+                    {
+                        var peso = Task.Run(() => balanca.GetPeso());
+                        Assert.Same(peso, await Task.WhenAny(peso, Task.Delay(5000)));
+                        Assert.Equal("01.250", await peso);
+                    }
+                }
+                finally { socat.Kill(); }
+            }
+        }
+    }
+}
