@@ -11,7 +11,6 @@ using org.pdfclown.documents.contents.xObjects;
 using org.pdfclown.documents.interchange.metadata;
 using org.pdfclown.files;
 using org.pdfclown.objects;
-using org.pdfclown.tools;
 using Color = System.Drawing.Color;
 using Font = System.Drawing.Font;
 using FontStyle = System.Drawing.FontStyle;

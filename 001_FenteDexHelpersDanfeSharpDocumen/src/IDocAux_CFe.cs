@@ -10,7 +10,7 @@ using CFeCaR01 = FenteDex.BaseModels.Leiautes.CFe.Cancelamento;
 
 using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Blocos;
 using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Graphics;
-using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Layout.Logomarca;
+using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Elementos;
 using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Modelo;
 using org.pdfclown.documents;
 using FenteDex.Library.Extensions;
@@ -64,9 +64,9 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             {
                 return new List<BlocoBase>
                 {
-                    this.Utils.AdicionarBloco<CFe_BlocoIdentificacao>(viewModel, this.BaseDoc.EstiloPadrao),
-                    this.Utils.AdicionarBloco<CFe_BlocoCalculoImposto>(viewModel, this.BaseDoc.EstiloPadrao),
-                    this.Utils.AdicionarBloco<CFe_BlocoDadosAdicionais>(viewModel, this.BaseDoc.EstiloPadrao)
+                    Utils.AdicionarBloco<CFe_BlocoIdentificacao>(viewModel, this.BaseDoc.EstiloPadrao),
+                    Utils.AdicionarBloco<CFe_BlocoCalculoImposto>(viewModel, this.BaseDoc.EstiloPadrao),
+                    Utils.AdicionarBloco<CFe_BlocoDadosAdicionais>(viewModel, this.BaseDoc.EstiloPadrao)
                 };
             }
             else

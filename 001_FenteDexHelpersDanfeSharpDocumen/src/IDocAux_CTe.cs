@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using FenteDex.BaseModels.Leiautes.CTe;
 using FenteDex.BaseModels.Leiautes.CTe.Envios;
 using FenteDex.BaseModels.Leiautes.CTe.Retornos;
 using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Blocos;

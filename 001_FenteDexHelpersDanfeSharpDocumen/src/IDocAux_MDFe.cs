@@ -130,6 +130,11 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             return new MDFe_BlocoTabelaDocumentos(viewModel, BaseDoc.EstiloPadrao);
         }
 
+        public ElementoBase Bloco_Eventos(DanfeViewModel viewModel)
+        {
+            throw new NotSupportedException();
+        }
+
         #endregion Blocos
 
         #region Metodo ReadXML

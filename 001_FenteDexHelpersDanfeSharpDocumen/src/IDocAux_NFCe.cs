@@ -8,7 +8,7 @@ using FenteDex.BaseModels.Leiautes.DFe;
 using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Blocos;
 using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Modelo;
 using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Graphics;
-using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Cst;
+using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Elementos;
 using System;
 using System.Text;
 using FenteDex.Library.Extensions;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using FenteDex.BaseModels.Leiautes.NFSe;
-using FenteDex.Helpers.DanfeSharp.Modelo;
 using FenteDex.Helpers.DanfeSharp;
 using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Blocos;
 using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Elementos;

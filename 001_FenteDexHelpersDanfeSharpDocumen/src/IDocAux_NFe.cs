@@ -38,11 +38,11 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         /// <summary>
         /// The orientations this document accepts; Bloco_Todos throws for any other.
         /// </summary>
-        public override List<Orientacao> OrientacaosDisponiveis => new List<Orientacao> { Orientacao.Retrato, Orientacao.Paisagem, Orientacao.Continuo_80mm, Orientacao.Continuo_80mmEmA4 };
+        public List<Orientacao> OrientacaosDisponiveis => new List<Orientacao> { Orientacao.Retrato, Orientacao.Paisagem, Orientacao.Continuo_80mm, Orientacao.Continuo_80mmEmA4 };
 
-        public override List<StatusXML> XmlsDisponiveis => new List<StatusXML> { StatusXML.Autorizacao, StatusXML.Cancelamento, StatusXML.Evento };
+        public List<StatusXML> XmlsDisponiveis => new List<StatusXML> { StatusXML.Autorizacao, StatusXML.Cancelamento, StatusXML.Evento };
 
-        public override BaseDocAux BaseDoc
+        public BaseDocAux BaseDoc
         {
             get
             {
@@ -761,7 +761,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         /// <summary>
         /// Criar blocos de informações
         /// </summary>
-        public override List<BlocoBase> Bloco_Todos(DanfeViewModel viewModel)
+        public List<BlocoBase> Bloco_Todos(DanfeViewModel viewModel)
         {
             // Orientations outside OrientacaosDisponiveis go to the exception at the end.
             if (OrientacaosDisponiveis.Contains(viewModel.Orientacao))
@@ -809,16 +809,16 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             throw new InvalidOperationException("Orientação de Documento Auxiliar não existente para essa modalidade NFe!");
         }
 
-        public override BlocoBase Bloco_Canhoto(DanfeViewModel viewModel)
+        public BlocoBase Bloco_Canhoto(DanfeViewModel viewModel)
         {
             return Utils.AdicionarBloco<NFe_BlocoCanhoto>(viewModel, BaseDoc.EstiloPadrao);
         }
 
-        public override ElementoBase Bloco_Produtos(DanfeViewModel viewModel)
+        public ElementoBase Bloco_Produtos(DanfeViewModel viewModel)
         {
             return new NFe_BlocoTabelaProdutosServicos(viewModel, BaseDoc.EstiloPadrao);
         }
-        public override ElementoBase Bloco_Eventos(DanfeViewModel viewModel)
+        public ElementoBase Bloco_Eventos(DanfeViewModel viewModel)
         {
             return new NFe_BlocoTabelaEventos(viewModel, BaseDoc.EstiloPadrao);
         }
@@ -826,7 +826,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         /// <summary>
         /// Converter XML em objeto da ViewModel
         /// </summary>
-        public override DanfeViewModel ReadXml(string xml)
+        public DanfeViewModel ReadXml(string xml)
         {
             // Deserializes the nfeProc and maps it. Parse failures inside the mapping reach the
             // caller.
@@ -836,7 +836,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         /// <summary>
         /// Possue bloco de Eventos Vinculados
         /// </summary>
-        public override bool IsExist_Evento => true;
+        public bool IsExist_Evento => true;
 
         #region [CLASSES INTERNAS: PARA CRIAÇÃO DOS BLOCOS DESSE DOCUMENTO AUXILIAR]
 

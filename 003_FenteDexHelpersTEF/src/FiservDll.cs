@@ -7,6 +7,7 @@ using FenteDex.Helpers.Tef.Interfaces;
 using FenteDex.Helpers.Tef.View;
 using FenteDex.Helpers.TEF.DataObjects;
 using FenteDex.Helpers.TEF.Enums;
+using FenteDex.Library.Extensions;
 
 namespace FenteDex.Helpers.Tef
 {

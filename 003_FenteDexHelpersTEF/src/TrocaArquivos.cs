@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using NLog;
-using FenteDex.Helpers.Tef.DataObjects.FiservData;
+using static FenteDex.Helpers.Tef.DataObjects.FiservData;
 using FenteDex.Helpers.Tef.Interfaces;
 using FenteDex.Helpers.TEF.DataObjects;
 using FenteDex.Helpers.TEF.Enums;

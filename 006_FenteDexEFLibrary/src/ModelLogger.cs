@@ -1,3 +1,4 @@
+#if NETFRAMEWORK
 using NLog;
 using NLog.Targets;
 using System.Data.Entity.Migrations.Infrastructure;
@@ -30,3 +31,4 @@ namespace FenteDex.EFLibrary
         #endregion
     }
 }
+#endif

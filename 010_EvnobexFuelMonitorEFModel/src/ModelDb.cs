@@ -72,6 +72,7 @@ public class ModelDb : ModelDbBase
         modelBuilder.ApplyConfiguration(new FMR11Configuration());
 
         modelBuilder.ApplyConfiguration(new SIS00Configuration());
+        modelBuilder.ApplyConfiguration(new SIS01Configuration());
     }
 
     /// <summary>   Seeding data. </summary>

@@ -604,7 +604,7 @@ namespace FenteDex.EFModel
 
             // Args is split on commas and the piece count must equal the parameter count. For
             // example, "[null,\"42\"]" gives 2 pieces, so the method must declare 2 parameters.
-            if (data.Args.Split(",").Count() != data.InvocationData.Parameters.Count())
+            if (data.Args.Split(',').Count() != data.InvocationData.Parameters.Count())
                 throw new InvalidOperationException("Quantidade de parâmetros inválida, verifique os parâmetros do JOB!");
 
             // Hangfire supplies the PerformContext at run time. It must therefore be the first

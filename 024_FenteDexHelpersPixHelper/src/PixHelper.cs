@@ -7,7 +7,6 @@ using System.Text;
 using TecshopExtensions = FenteDex.Library.Extensions;
 using FenteDex.Library.Enumerations;
 using FenteDex.Library.Extensions;
-using FenteDex.Library.Interfaces.Commons;
 using FenteDex.Library.Pay.Commons.Extensions;
 using FenteDex.Library.Pay.Enumerators;
 using FenteDex.Library.Pay.Interfaces.Bancos;
@@ -214,7 +213,8 @@ namespace FenteDex.Helpers.PixHelper {
         public List<ProxyListItem> ListagemBancos(bool isload) {
             var ret = new List<ProxyListItem>();
 
-            foreach (BancosEnum item in Enum.GetValues(typeof(Enums.BancosEnum))) {
+            // Distinct: the enum carries several names for each bank.
+            foreach (BancosEnum item in Enum.GetValues(typeof(Enums.BancosEnum)).Cast<BancosEnum>().Distinct()) {
                 // The none value is skipped because GetBank has no bank for it.
                 if (item == BancosEnum.none) continue;
                 IBanco banco = GetBank(item);

@@ -1,5 +1,9 @@
 using System.IO;
 using System.Runtime.CompilerServices;
+using Xunit;
+
+// The tests set process-wide state (culture, certificate checks, Hangfire's filters): one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace FenteDex.Tests
 {

@@ -4,8 +4,6 @@ using System.Net;
 using System.Net.Mail;
 using FenteDex.BaseModels.Sistema.Proxy;
 using FenteDex.Library.Extensions;
-using FenteDex.Helpers.Mail.Database;
-using FenteDex.Library.ControlsNuGet;
 
 namespace FenteDex.Helpers.Mail.Helpers
 {

@@ -11,8 +11,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using FenteDex.BaseModels.CentralMensagens.Enums;
 using FenteDex.BaseModels.Sistema.Proxy;
-using FenteDex.Helpers.Mail.Database;
-using FenteDex.Library.ControlsNuGet;
 
 namespace FenteDex.Helpers.Mail.Helpers
 {

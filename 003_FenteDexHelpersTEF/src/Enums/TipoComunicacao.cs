@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using FenteDex.Helpers.Tef;
-using FenteDex.Helpers.Tef.DataObjects.FiservData;
+using static FenteDex.Helpers.Tef.DataObjects.FiservData;
 using FenteDex.Helpers.Tef.Interfaces;
 using FenteDex.Library.BaseObjects;
 

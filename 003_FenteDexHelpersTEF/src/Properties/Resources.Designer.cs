@@ -50,6 +50,16 @@ namespace FenteDex.Helpers.Tef.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap BrinoRo {
+            get {
+                object obj = ResourceManager.GetObject("BrinoRo", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap Fiserv {
             get {
                 object obj = ResourceManager.GetObject("Fiserv", resourceCulture);

@@ -5,6 +5,7 @@ using System.ComponentModel.Design;
 #pragma warning restore
 using System.Drawing;
 using System.Windows.Forms;
+using FenteDex.Library.Extensions;
 
 namespace FenteDex.Helpers.Tef.View
 {

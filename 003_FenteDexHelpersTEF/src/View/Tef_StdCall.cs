@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using FenteDex.Helpers.Tef.DataObjects.FiservData;
+using static FenteDex.Helpers.Tef.DataObjects.FiservData;
 
 namespace FenteDex.Helpers.Tef.View
 {

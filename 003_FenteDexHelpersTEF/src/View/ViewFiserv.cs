@@ -367,9 +367,10 @@ namespace FenteDex.Helpers.Tef.View
                 RefreshFormEvents();
             }
             Tef.MilisecondsMessage = 1000;
-            // A positive code (configuration error) stops the flow and is shown as a wait message.
+            // A positive code (configuration error) stops the flow and is shown until the operator
+            // presses OK; success is shown for a moment and the flow goes on.
             Tef.Interromper = Tef.RespostaCode > 0;
-            Tef.DataType = Tef.RespostaCode > 0 ? FiservData.enum_DataTypeEnum.Await : FiservData.enum_DataTypeEnum.Information;
+            Tef.DataType = Tef.RespostaCode > 0 ? FiservData.enum_DataTypeEnum.Information : FiservData.enum_DataTypeEnum.Await;
             return Tef.Inicializado;
         }
 

@@ -1,3 +1,4 @@
+#if NETFRAMEWORK
 using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration.Conventions;
 
@@ -59,3 +60,4 @@ namespace FenteDex.EFLibrary.Extensions
         }
     }
 }
+#endif

@@ -1,3 +1,4 @@
+#if NETFRAMEWORK
 using System.Data.Entity.Validation;
 using System.Linq;
 
@@ -20,3 +21,4 @@ namespace FenteDex.EFLibrary.Extensions
         }
     }
 }
+#endif

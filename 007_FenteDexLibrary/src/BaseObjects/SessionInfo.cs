@@ -1,5 +1,7 @@
 using Microsoft.AspNetCore.SignalR.Client;
+#if NETFRAMEWORK
 using System.Web;
+#endif
 using FenteDex.Library.DataObjects.Config;
 using FenteDex.Library.Interfaces;
 
@@ -65,7 +67,11 @@ namespace FenteDex.Library.BaseObjects
             get
             {
                 // Null outside a web request, or when the header is missing or blank.
+#if NETFRAMEWORK
                 var tk = HttpContext.Current?.Request.Headers["Authorization"];
+#else
+                string tk = null;
+#endif
                 if (string.IsNullOrWhiteSpace(tk))
                     return null;
 
@@ -83,8 +89,10 @@ namespace FenteDex.Library.BaseObjects
             {
                 // Read lazily from the SessionId header and cached; while it stays empty, each
                 // read tries the header again.
+#if NETFRAMEWORK
                 if (string.IsNullOrEmpty(_sessionId))
                     SetSessionId(HttpContext.Current?.Request.Headers["SessionId"]);
+#endif
                 return _sessionId;
             }
         }

@@ -28,6 +28,11 @@ namespace FenteDex.Library.Extensions
         }
 
         /// <summary>
+        /// Valor do pagamento nos eventos do DF-e, no formato dos valores do DF-e.
+        /// </summary>
+        public static string FormatValueDFePagamentoEvento(this decimal value) => value.FormatValueDFe();
+
+        /// <summary>
         /// Mascara de valores
         /// </summary>
         public static string FormatValue(this decimal value, int casasdecimais = 2)

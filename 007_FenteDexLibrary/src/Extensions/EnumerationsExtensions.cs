@@ -62,6 +62,11 @@ namespace FenteDex.Library.Extensions
         }
 
         /// <summary>
+        /// Valor em texto do Enum gravado no banco (a Description; o nome quando não há).
+        /// </summary>
+        public static string GetEnumStringValue(this Enum value) => value.GetEnumDescription();
+
+        /// <summary>
         /// Obter o static value Key do Enum
         /// </summary>        
         public static string ValueKey(this Enum value)

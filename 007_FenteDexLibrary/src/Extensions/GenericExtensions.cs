@@ -7,7 +7,7 @@ namespace FenteDex.Library.Extensions
     public static class GenericExtensions
     {
         public static string GetDescription(this object value)
-            => global::Extensions.GetCustomAttribute<DescriptionAttribute>(value.GetType().GetMember(value.ToString()).First()).Description;
+            => System.Reflection.CustomAttributeExtensions.GetCustomAttribute<DescriptionAttribute>(value.GetType().GetMember(value.ToString()).First()).Description;
 
         public static T ParseEnum<T>(this string value)
         {

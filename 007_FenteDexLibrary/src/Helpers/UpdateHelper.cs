@@ -1,5 +1,6 @@
 namespace FenteDex.Library.Helpers
 {
+    using FenteDex.BaseModels.MessageQueue.Proxys;
     using Microsoft.AspNetCore.SignalR.Client;
     using Newtonsoft.Json;
     using NLog;

@@ -684,7 +684,7 @@ namespace Evnobex.FuelMonitor.Repository
             {
                 foreach (var item in result)
                 {
-                    cartaoIdentFidRepository.VerificarCartaoDesativado(item.CartIdent, item.MonitorId);
+                    cartaoIdentFidRepository.VerificarCartaoDesativado(item.CartIdent, new[] { item });
                 }
                 return true;
             }

@@ -101,7 +101,7 @@ namespace Evnobex.FuelMonitor.Repository {
             return monitor;
         }
 
-        public void SetFlagPrecoPersonalizado(Guid monitorid, string bico, bool value, DateTime? ativacao, DateTime? timeout) {
+        public void SetFlagPrecoPersonalizado(Guid monitorid, string bico, bool value, DateTime? ativacao, DateTime? timeout = null) {
             var sql = $@"UPDATE fmr.fmr04_bicos SET " +
                 $"fmr04_ppativo = {(value ? 1 : 0)} " +
                 $", fmr04_ppativacao = {(ativacao == null ? "NULL" : $"'{ativacao:yyyy/MM/dd HH:mm:ss}'")} " +

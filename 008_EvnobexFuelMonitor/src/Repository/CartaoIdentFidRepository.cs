@@ -13,7 +13,6 @@ using FenteDex.Library.Helpers;
 using NLog;
 using Evnobex.FuelMonitor.Repository.Base;
 using Evnobex.FuelMonitor.BaseModels;
-using FenteDex.Library.DataObjects.Enums;
 
 namespace Evnobex.FuelMonitor.Repository {
     public class CartaoIdentFidRepository : RepositoryBase<CartaoIdentFid> {

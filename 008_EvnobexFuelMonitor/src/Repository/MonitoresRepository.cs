@@ -21,7 +21,6 @@ using Evnobex.FuelMonitor.Helper;
 using Evnobex.FuelMonitor.Helper.Core;
 using Evnobex.FuelMonitor.Helper.Enumeradores;
 using Evnobex.FuelMonitor.Repository.Base;
-using Evnobex.FuelMonitor.Repository.Utils;
 
 namespace Evnobex.FuelMonitor.Repository;
 
@@ -1092,7 +1091,7 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
                 {
                     medicao.TanqueId = tanque.Id;
                     tanque.Estoque = medicao.Volume;
-                    _tanquesRepos.Update(tanque);
+                    _tanquesRepos.AddOrUpdate(tanque);
                 }
 
                 retorno.AddRange(medicoes);
@@ -1132,7 +1131,7 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
             var medicoesbanco = repoMedicoes.GetMedicoes("fmr10_datasync IS NULL");
             var listaEnvio = medicoesbanco?.Select(a => new MedicaoProxy
             {
-                Id = a.Id,
+                Id = (int)a.Id,
                 StringMedicao = a.StrFull!,
                 Altura_Agua = a.AlturaAgua,
                 Altura_Produto = a.AlturaProduto,
@@ -1164,10 +1163,6 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
                 catch (Exception ex)
                 {
                     Logger.Error(ex, "Erro ao enviar descarregamentos para API");
-                }
-                finally
-                {
-                    DisconnectMQ();
                 }
             }
 

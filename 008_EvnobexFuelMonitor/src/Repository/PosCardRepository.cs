@@ -10,6 +10,7 @@ using FenteDex.Library.DataObjects.MQProxys.Monitor;
 using FenteDex.Library.DataObjects.MQProxys.poscard;
 using FenteDex.Library.DataObjects.MQProxys.poscard.Proxy;
 using FenteDex.Library.Enumerations;
+using FenteDex.Library.Enumerators;
 using FenteDex.Library.Extensions;
 
 namespace Evnobex.FuelMonitor.Repository;

@@ -232,7 +232,7 @@ namespace Evnobex.FuelMonitor.EFModel.Migrations
                 {
                     // The three price levels are separate non-nullable columns, so every nozzle
                     // row must carry all three values even when only one is used.
-                    table.PrimaryKey("PK_fmr04_bicos", x => x.fmr04id);
+                    table.PrimaryKey("PK_fmr04_bicos", x => new { x.fmr04id, x.fmr02id });
                     // Cascade here and on the dispensing records means deleting one monitor also
                     // removes all its nozzles and all its dispensing records in the same
                     // statement.

@@ -396,6 +396,36 @@ namespace Evnobex.FuelMonitor.EFModel.Migrations
                     b.ToTable("fmr07_cartoesidentfid", "fmr");
                 });
 
+            modelBuilder.Entity("Evnobex.FuelMonitor.BaseModels.ConexaoMQ", b =>
+                {
+                    b.Property<string>("Id")
+                        .HasMaxLength(40)
+                        .HasColumnType("nvarchar(40)")
+                        .HasColumnName("sis01_id");
+
+                    b.Property<string>("ClienteId")
+                        .IsRequired()
+                        .HasMaxLength(45)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(45)")
+                        .HasColumnName("sis01_clienteid");
+
+                    b.Property<string>("ClienteTipo")
+                        .IsRequired()
+                        .HasMaxLength(3)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(3)")
+                        .HasColumnName("sis01_clientetipo");
+
+                    b.Property<DateTime>("DataAdd")
+                        .HasColumnType("datetime2")
+                        .HasColumnName("sis01_dataadd");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("sis01_conexoes", "mq");
+                });
+
             modelBuilder.Entity("Evnobex.FuelMonitor.BaseModels.Descarga", b =>
                 {
                     b.Property<long>("Id")

@@ -38,7 +38,7 @@ public class ProtocoloCBC(bool leituraestendida = false, bool possuiidentfid = f
 
     public ComandoBase IdentFidFindPosition => new() { Cmd = string.Empty, Timeout = 100, Retorno = string.Empty };
 
-    public ComandoAbs IdentFidLer => new() { Cmd = "?A80", Timeout = 1000, Retorno = "(ACCCCCCCCCCCCCCCCBBDDHHMMNNRRRRSSKK)", Indice_IDIdentFID1 = "CCCCCCCCCCCCCCCC", Indice_Bico = "B" };
+    public ComandoAbs IdentFidLer => new() { Cmd = "?A80", Timeout = 1000, Retorno = "(ACCCCCCCCCCCCCCCCBBDDHHMMNNRRRRSSKK)", Indice_IDIdentFID1 = "CCCCCCCCCCCCCCCC", Indice_Bico = "BB" };
 
     public ComandoBase IdentFidLerProximo => new() { Cmd = "?I88", Timeout = 500, Retorno = "()" };
 

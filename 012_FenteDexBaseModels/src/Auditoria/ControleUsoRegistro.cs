@@ -1,7 +1,5 @@
 using System;
-using FenteDex.BaseModels.Seguranca.Validations;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.Settings;
 
 namespace FenteDex.BaseModels.Auditoria
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FenteDex.BaseModels.Relacionamentos;
-using FenteDex.BaseModels.Tipos.Validations;
 using FenteDex.Library.BaseObjects;
 
 namespace FenteDex.BaseModels.Auxiliares

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.Settings;
 
 namespace FenteDex.BaseModels.Auxiliares
 {

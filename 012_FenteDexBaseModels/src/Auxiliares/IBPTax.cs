@@ -1,6 +1,5 @@
 using System;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.Settings;
 
 namespace FenteDex.BaseModels.Auxiliares
 {

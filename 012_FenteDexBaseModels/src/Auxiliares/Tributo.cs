@@ -1,7 +1,5 @@
 using FenteDex.BaseModels.Tipos;
-using FenteDex.BaseModels.Tipos.Validations;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.Settings;
 
 namespace FenteDex.BaseModels.Auxiliares
 {

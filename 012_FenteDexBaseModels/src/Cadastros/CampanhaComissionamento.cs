@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FenteDex.Library.Extensions;
 using FenteDex.BaseModels.Entidades;
-using FenteDex.BaseModels.Permissoes;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.Library.BaseObjects;
 

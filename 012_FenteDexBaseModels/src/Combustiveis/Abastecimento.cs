@@ -5,7 +5,6 @@ using FenteDex.BaseModels.Produtos;
 using FenteDex.Library.BaseObjects;
 using FenteDex.BaseModels.Estoques;
 using FenteDex.BaseModels.Relacionamentos;
-using FenteDex.Library.APIs.Interfaces;
 
 namespace FenteDex.BaseModels.Combustiveis
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using FenteDex.BaseModels.Cadastros;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Estoques;
-using FenteDex.BaseModels.Nucleos;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.Library.BaseObjects;
 

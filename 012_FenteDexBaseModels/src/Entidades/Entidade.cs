@@ -14,7 +14,6 @@ using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.BaseModels.Seguranca;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.DataAccess;
 
 namespace FenteDex.BaseModels.Entidades
 {

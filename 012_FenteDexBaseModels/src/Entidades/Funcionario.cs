@@ -2,7 +2,6 @@ using System;
 using FenteDex.BaseModels.Cadastros;
 using FenteDex.BaseModels.Seguranca;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.Utils;
 
 namespace FenteDex.BaseModels.Entidades
 {

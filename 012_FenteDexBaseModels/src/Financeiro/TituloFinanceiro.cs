@@ -4,13 +4,11 @@ using FenteDex.BaseModels.Auxiliares;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Entidades.Proxy;
 using FenteDex.BaseModels.Financeiro.Proxy;
-using FenteDex.BaseModels.Notas;
 using FenteDex.BaseModels.Produtos;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Seguranca;
 using FenteDex.Library.BaseObjects;
-using FenteDex.BaseModels.Notas.Proxy;
 
 namespace FenteDex.BaseModels.Financeiro
 {

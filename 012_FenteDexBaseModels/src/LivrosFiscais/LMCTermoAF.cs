@@ -4,7 +4,6 @@ using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Produtos;
 using FenteDex.BaseModels.Seguranca;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.BaseObjects.Validation;
 using System;
 
 #endregion

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.BaseObjects.Validation;
 
 #endregion
 

@@ -1,7 +1,6 @@
 #region Using Directives
 
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.BaseObjects.Validation;
 
 #endregion
 

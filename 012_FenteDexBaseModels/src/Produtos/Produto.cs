@@ -7,7 +7,6 @@ using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.BaseModels.Seguranca;
 using FenteDex.BaseModels.Tipos;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.BaseObjects.Validation;
 
 #endregion
 

@@ -1,5 +1,4 @@
 using FenteDex.BaseModels.Auxiliares;
-using FenteDex.BaseModels.Consultoria;
 using FenteDex.BaseModels.Produtos;
 using FenteDex.Library.BaseObjects;
 

@@ -1,5 +1,4 @@
 using System;
-using FenteDex.BaseModels.Consultoria;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.Library.BaseObjects;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FenteDex.BaseModels.Auxiliares;
-using FenteDex.BaseModels.CTX;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.Library.BaseObjects;

@@ -193,15 +193,7 @@ namespace Evnobex.DataTrack.Repository
                     script += " " + map.ScriptWhereInitial;
 
                     //aplica os filtros registrados do map
-                    var filters = subscriber.QueryFilters.Split(";");
-                    foreach (var f in filters)
-                    {
-                        var res = f.Split(':');
-                        if (res.Length == 2)
-                        {
-                            script = script.Replace(res[0], res[1]);
-                        }
-                    }
+                    script = subscriber.AplicaQueryFilters(script);
 
                     script += " FOR JSON PATH";
 
@@ -256,6 +248,7 @@ namespace Evnobex.DataTrack.Repository
             {
                 var payload = new Payload()
                 {
+                    Action = carga.Action,
                     AssinanteId = Guid.Parse(subscriber.Id.ToUpper()),
                     DataCriacao = DateTime.Now,
                     Dados = carga.Dados,

@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.Common;
 using System.Runtime.InteropServices;
 using System.Data.SqlClient;
-using Z.BulkOperations;
 using FenteDex.Library.DataObjects.Config;
 using FenteDex.EFLibrary.Extensions;
 using Dapper;
@@ -73,7 +72,7 @@ namespace Evnobex.DataTrack.Repository
 
         public InformacaoDoSistema GetInfos()
         {
-            var sql = $"SELECT si.sis00_id Id, si.sis00_integracao Integracao, si.sis00_mqurl MQUrl, si.sis00_versaodb VersaoDb, si.sis00_versaosistema VersaoSistema FROM {ModelContext.DefaultSchema}.sis00_informacoesdosistema si";
+            var sql = $"SELECT si.sis00_id Id, si.sis00_mqurl MQUrl, si.sis00_versaodb VersaoDb, si.sis00_versaosistema VersaoSistema FROM {ModelContext.DefaultSchema}.sis00_informacoesdosistema si";
             return QueryFirstOrDefault<InformacaoDoSistema>(sql);
         }
 

@@ -12,6 +12,21 @@ public class Subscriber : EntityBase
     public string TipoIntegracao { get; set; }
 
     /// <summary>
+    /// Aplica ao script os filtros do assinante ("{placeholder}:valor;..."): cada placeholder é trocado pelo
+    /// valor; entradas que não têm esse formato (ex.: vazias) são ignoradas.
+    /// </summary>
+    public string AplicaQueryFilters(string script)
+    {
+        foreach (var filter in QueryFilters.Split(';'))
+        {
+            var valueFilter = filter.Split(':');
+            if (valueFilter.Length == 2)
+                script = script.Replace(valueFilter[0], valueFilter[1]);
+        }
+        return script;
+    }
+
+    /// <summary>
     /// Aliases match the property names so a raw query binds by name. There is no filter, so every
     /// subscriber is returned. Callers append clauses after the trailing space.
     /// </summary>

@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.Entity.Infrastructure.Annotations;
 using System.Data.Entity.ModelConfiguration;
 using FenteDex.BaseModels.Combustiveis;
-using FenteDex.EFLibrary.Indexes;
 
 namespace FenteDex.EFConfiguration.Combustiveis
 {

@@ -3,7 +3,6 @@ using System.Data.Entity.Infrastructure.Annotations;
 using System.Data.Entity.ModelConfiguration;
 using FenteDex.BaseModels.Combustiveis;
 using FenteDex.EFLibrary.Extensions;
-using FenteDex.EFLibrary.Indexes;
 
 namespace FenteDex.EFConfiguration.Combustiveis
 {

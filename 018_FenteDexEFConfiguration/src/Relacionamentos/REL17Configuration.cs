@@ -1,7 +1,5 @@
 using System.Data.Entity.ModelConfiguration;
 using FenteDex.BaseModels.Cadastros;
-using FenteDex.BaseModels.Entidades.Cadastros;
-using FenteDex.BaseModels.Entidades.DTO;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.EFLibrary.Extensions;

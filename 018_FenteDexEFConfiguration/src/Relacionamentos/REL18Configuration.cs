@@ -1,5 +1,4 @@
 using System.Data.Entity.ModelConfiguration;
-using FenteDex.BaseModels.Entidades.DTO;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Relacionamentos;
 

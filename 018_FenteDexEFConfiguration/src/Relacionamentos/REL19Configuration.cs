@@ -1,7 +1,6 @@
 using FenteDex.BaseModels.Cadastros;
 using FenteDex.BaseModels.Produtos;
 using System.Data.Entity.ModelConfiguration;
-using FenteDex.BaseModels.Entidades.DTO;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.EFLibrary.Extensions;
 

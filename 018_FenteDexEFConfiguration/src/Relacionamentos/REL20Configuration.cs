@@ -1,7 +1,5 @@
 using FenteDex.BaseModels.Cadastros;
 using System.Data.Entity.ModelConfiguration;
-using FenteDex.BaseModels.Entidades.Cadastros;
-using FenteDex.BaseModels.Entidades.DTO;
 using FenteDex.BaseModels.Relacionamentos;
 
 namespace FenteDex.EFConfiguration.Relacionamentos

@@ -1,6 +1,4 @@
 using System.Data.Entity.ModelConfiguration;
-using FenteDex.BaseModels.Entidades.Cadastros;
-using FenteDex.BaseModels.Entidades.DTO;
 using FenteDex.BaseModels.Relacionamentos;
 
 namespace FenteDex.EFConfiguration.Relacionamentos

@@ -1,4 +1,3 @@
-using FenteDex.Helpers.PixHelper.Bancos.Enviados;
 using FenteDex.Helpers.PixHelper.Bancos.ObjCommons;
 using FenteDex.Helpers.PixHelper.Bancos.Recebidos;
 using FenteDex.Helpers.PixHelper.Miscellaneous;

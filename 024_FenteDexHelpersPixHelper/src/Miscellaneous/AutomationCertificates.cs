@@ -188,12 +188,12 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
                         WriteFile(certificados, CertificateEnum.key, idBanco, out sFile, csr.ToString());
                     }
 
-                    // The request file name is relative; the existence check resolves it inside
-                    // the account folder.
+                    // The request file name is relative; both the existence check and the read
+                    // resolve it inside the account folder.
                     if (LocalFileExist(nameFileSendItau))
                     {
                         Chilkat.FileAccess flAcess = new Chilkat.FileAccess();
-                        sContent = flAcess.ReadEntireTextFile(nameFileSendItau, "utf-8");
+                        sContent = flAcess.ReadEntireTextFile(LocalFile(nameFileSendItau), "utf-8");
                     }
                     break;
 

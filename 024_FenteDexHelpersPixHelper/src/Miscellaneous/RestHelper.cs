@@ -61,14 +61,17 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
 
         /// <summary>
         /// The HTTP verb is not passed in here: it is read from an attribute on TReq through
-        /// GetAtrVerb. IsLimitedTimeOut is not read by this method.
+        /// GetAtrVerb. IsLimitedTimeOut is not read by this method. body is sent as a form; with
+        /// isIgnoreError a failed call returns default(TResp); logMode false keeps the call off
+        /// the console.
         /// </summary>
-        public TResp WsPixRequest<TResp, TReq>(HttpWebRequest request, ContentTypeWsEnum enumContentType, object value, Dictionary<string, string> headers = null, Dictionary<string, string> parameters = null, bool IsLimitedTimeOut = false)
+        public TResp WsPixRequest<TResp, TReq>(HttpWebRequest webRRQ, ContentTypeWsEnum content, object value = null, Dictionary<string, string> headers = null, Dictionary<string, string> body = null, bool IsLimitedTimeOut = false, bool isIgnoreError = false, string uri = null, bool logMode = true)
         {
+            webRRQ = webRRQ ?? WebRequest.CreateHttp(uri);
             var enumMethod = TypesExtensions.GetAtrVerb(typeof(TReq));
-            byte[] dataToSend = WsMounting<TReq>(enumMethod, enumContentType, request, headers, parameters, value);
+            byte[] dataToSend = WsMounting<TReq>(enumMethod, content, webRRQ, headers, body, value);
 
-            return WsCommunication<TResp>(enumContentType, request, dataToSend);
+            return WsCommunication<TResp>(content, webRRQ, dataToSend, isIgnoreError, logMode);
         }
 
         /// <summary>
@@ -84,20 +87,20 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
             return WsCommunication<TResp>(enumContentType, request, dataToSend);
         }
 
-        public TResp WsRequest<TResp, TReq>(HttpWebRequest request, VerbsEnum enumMethod, ContentTypeWsEnum enumContentType, object value, Dictionary<string, string> headers = null, Dictionary<string, string> parameters = null, JsonSerializerSettings settings = null)
+        public TResp WsRequest<TResp, TReq>(HttpWebRequest webRRQ, VerbsEnum verb, ContentTypeWsEnum content, object body, Dictionary<string, string> headers = null, Dictionary<string, string> parameters = null, JsonSerializerSettings settings = null)
         {
-            byte[] dataToSend = WsMounting<TReq>(enumMethod, enumContentType, request, headers, parameters, value, settings);
+            byte[] dataToSend = WsMounting<TReq>(verb, content, webRRQ, headers, parameters, body, settings);
 
-            return WsCommunication<TResp>(enumContentType, request, dataToSend);
+            return WsCommunication<TResp>(content, webRRQ, dataToSend);
         }
 
-        public TResp WsRequestObj<TResp, TReq>(VerbsEnum enumMethod, ContentTypeWsEnum enumContentType, string url, object value, Dictionary<string, string> headers = null, Dictionary<string, string> parameters = null, JsonSerializerSettings settings = null)
+        public TResp WsRequestObj<TResp, TReq>(VerbsEnum verb, ContentTypeWsEnum content, string uri, object body, Dictionary<string, string> headers = null, Dictionary<string, string> parameters = null, JsonSerializerSettings settings = null)
         {
-            var request = (HttpWebRequest)WebRequest.Create(url);
+            var request = (HttpWebRequest)WebRequest.Create(uri);
 
-            byte[] dataToSend = WsMounting<TReq>(enumMethod, enumContentType, request, headers, parameters, value, settings);
+            byte[] dataToSend = WsMounting<TReq>(verb, content, request, headers, parameters, body, settings);
 
-            return WsCommunication<TResp>(enumContentType, request, dataToSend);
+            return WsCommunication<TResp>(content, request, dataToSend);
         }
 
         #endregion publicmethod - metodos publicos
@@ -109,9 +112,10 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
         /// <summary>
         /// Throws when the response is null or default, including the empty string WsGetResponse
         /// returns on timeout, and when deserialisation yields null. Every failure is written to
-        /// the console and then rethrown unchanged.
+        /// the console (unless logMode is false) and then rethrown unchanged, or answered with
+        /// default(TResp) when isIgnoreError is set.
         /// </summary>
-        private TResp WsCommunication<TResp>(ContentTypeWsEnum enumContentType, HttpWebRequest request, byte[] dataToSend = null)
+        private TResp WsCommunication<TResp>(ContentTypeWsEnum enumContentType, HttpWebRequest request, byte[] dataToSend = null, bool isIgnoreError = false, bool logMode = true)
         {
             try
             {
@@ -134,15 +138,17 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
                 // When a response is present, the error body is read and parsed as JSON only to
                 // print it. A non-JSON body makes DeserializeObject throw here instead of the
                 // original WebException.
-                if (e.Response != null)
+                if (logMode && e.Response != null)
                     Console.Write(JsonConvert.DeserializeObject(new StreamReader(e.Response.GetResponseStream()).ReadToEnd()));
 
-                Console.Write(e);
+                if (logMode) Console.Write(e);
+                if (isIgnoreError) return default(TResp);
                 throw;
             }
             catch (Exception e)
             {
-                Console.Write(e);
+                if (logMode) Console.Write(e);
+                if (isIgnoreError) return default(TResp);
                 throw;
             }
         }

@@ -4,11 +4,17 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
+#if NETFRAMEWORK
 using System.Data.Entity;
+using System.Data.Entity.Core;
 using System.Data.Entity.Core.EntityClient;
 using System.Data.Entity.Core.Objects;
 using System.Data.Entity.Core.Objects.DataClasses;
 using System.Data.Entity.Infrastructure;
+#else
+using Microsoft.EntityFrameworkCore;
+using DbEntityEntry = Microsoft.EntityFrameworkCore.ChangeTracking.EntityEntry;
+#endif
 using System.Linq;
 using System.Reflection;
 
@@ -16,7 +22,6 @@ using NLog;
 
 using FenteDex.EFLibrary.BaseObjects;
 using FenteDex.Library;
-using FenteDex.Library.Attributes;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Interfaces;
 using FenteDex.Library.Extensions;
@@ -83,9 +88,11 @@ namespace FenteDex.EFLibrary.Helpers.Tracker
     public EntityTracker(ModelDbBase localcontext, ModelDbBase servercontext)
     {
       _serverContext = servercontext;
+#if NETFRAMEWORK
       // Entities found on the server are proxies. The server pass in UpdateEntriesTrack therefore
       // does not skip proxy types.
       _serverContext.Configuration.ProxyCreationEnabled = true;
+#endif
       _localcontext = localcontext;
     }
 
@@ -141,7 +148,18 @@ namespace FenteDex.EFLibrary.Helpers.Tracker
       return toadd;
     }
 
-    private object GetDbEntry(Type dbset, object[] keyvalues) => _serverContext.Set(dbset).Find(keyvalues);
+    private object GetDbEntry(Type dbset, object[] keyvalues)
+    {
+      var dbentry = _serverContext.Find(dbset, keyvalues);
+#if !NETFRAMEWORK
+      // EF Core has no lazy-loading proxies here, so the related entities the comparison reads are
+      // loaded now.
+      if (dbentry != null)
+        foreach (var navigation in _serverContext.Entry(dbentry).Navigations)
+          navigation.Load();
+#endif
+      return dbentry;
+    }
 
     private string[] GetEntityMembers(EntityBase entity) => _serverContext.GetEntityMembers(entity.GetType());
 
@@ -177,6 +195,7 @@ namespace FenteDex.EFLibrary.Helpers.Tracker
         else newstate = EntityState.Unchanged;
         TryChangeState(entry, newstate);
       }
+#if NETFRAMEWORK
       // ChangeTracker.Entries lists only entity entries, so relationship entries are reached
       // through the ObjectStateManager, taking only those in the Added state.
       var ctx = ((IObjectContextAdapter)context).ObjectContext;
@@ -209,6 +228,7 @@ namespace FenteDex.EFLibrary.Helpers.Tracker
         else if (e.State != EntityState.Added && e2.State != EntityState.Added)
           TryChangeState(entry, EntityState.Unchanged);
       }
+#endif
     }
 
     private void TryChangeState(DbEntityEntry entry, EntityState state)
@@ -228,6 +248,7 @@ namespace FenteDex.EFLibrary.Helpers.Tracker
       }
     }
 
+#if NETFRAMEWORK
     private void TryChangeState(ObjectStateEntry entry, EntityState state)
     {
       try
@@ -242,6 +263,7 @@ namespace FenteDex.EFLibrary.Helpers.Tracker
         Logger.Error(ex);
       }
     }
+#endif
 
     public object[] GetPKValues(EntityBase entity)
     {
@@ -387,7 +409,7 @@ namespace FenteDex.EFLibrary.Helpers.Tracker
     {
       // Adding the root to the local set marks its whole graph Added. The two passes below then
       // set each entry from the tracking lists.
-      _localcontext.Set(entity.GetType()).Add(entity);
+      _localcontext.Add(entity);
       HandleContextEntries(_localcontext);
       HandleContextEntries(_serverContext, false);
     }

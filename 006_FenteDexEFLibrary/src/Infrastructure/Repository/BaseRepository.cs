@@ -1,16 +1,19 @@
 using System;
 using System.Linq;
 using FenteDex.Library.Extensions;
-using System.Data.Entity.Validation;
 using System.Collections.Generic;
 using FenteDex.Library.Interfaces;
 using FenteDex.Library.BaseObjects;
 using FenteDex.EFLibrary.BaseObjects;
-using Z.EntityFramework.Extensions;
 using System.Linq.Expressions;
 using FenteDex.EFLibrary.Infrastructure.Interfaces;
+#if NETFRAMEWORK
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
+using System.Data.Entity.Validation;
+#else
+using Microsoft.EntityFrameworkCore;
+#endif
 using System.Reflection;
 using System.Linq.Dynamic.Core;
 using FenteDex.Library;
@@ -220,6 +223,7 @@ namespace FenteDex.EFLibrary.Infrastructure.Repository
 
                 return ModelContext.SaveChanges() > 0;
             }
+#if NETFRAMEWORK
             catch (DbEntityValidationException ex)
             {
                 // Validation errors from every entity are joined one per line into a single
@@ -228,6 +232,7 @@ namespace FenteDex.EFLibrary.Infrastructure.Repository
 
                 throw new Exception(string.Join("\n", erros));
             }
+#endif
             catch (DbUpdateException ex)
             {
                 throw new Exception(ex.FullMessageException());

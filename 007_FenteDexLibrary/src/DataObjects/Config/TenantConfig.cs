@@ -12,5 +12,6 @@ namespace FenteDex.Library.DataObjects.Config
         public string DbNameHfr { get; set; }
         public bool Homologacao { get; set; }
         public string UrlMq { get; set; }
+        public IntegracaoConfig IntegracaoConfig { get; set; }
     }
 }

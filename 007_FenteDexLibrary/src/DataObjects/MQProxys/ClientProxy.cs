@@ -10,6 +10,7 @@ namespace FenteDex.Library.DataObjects.MQProxys
         Inicio,
         Progresso,
         Finalizado,
+        Falha,
         Nenhum
     }
 

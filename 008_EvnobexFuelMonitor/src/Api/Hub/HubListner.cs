@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Converters;
+using FenteDex.Library.Extensions;
 using FenteDex.Library.DataObjects.MQProxys;
 using FenteDex.Library.DataObjects.MQProxys.Monitor;
 using FenteDex.Library.DataObjects.MQProxys.poscard;
@@ -778,8 +779,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     var result = await Task.Run(() =>
                     {
-                        // ToGuid comes from the library converters; its behaviour on a malformed
-                        // id is not shown here.
+                        // ToGuid (library extensions) gives Guid.Empty for a malformed id.
                         var listmedicoes = monitorRepos.CheckInventario(queryparams[0].MonitorId.ToGuid());
 
                         if (listmedicoes == null) { return null; }

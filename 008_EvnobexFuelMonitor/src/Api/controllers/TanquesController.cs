@@ -1,11 +1,8 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using FenteDex.EFLibrary.Infrastructure.Entities.Core;
 using FenteDex.Library.Extensions;
 using Evnobex.FuelMonitor.Api.Controllers.Base;
 using Evnobex.FuelMonitor.BaseModels;
-using Evnobex.FuelMonitor.Constants;
-using Evnobex.FuelMonitor.Helper.Models.AccessControl;
 using Evnobex.FuelMonitor.Repository;
 
 namespace Evnobex.FuelMonitor.Api.Controllers;

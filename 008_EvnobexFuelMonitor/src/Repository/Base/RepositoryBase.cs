@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using FenteDex.EFLibrary.Infrastructure.Repository;
 using FenteDex.Library;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.Core;
 using FenteDex.Library.Helpers;
 using Evnobex.FuelMonitor.BaseModels;
 using Evnobex.FuelMonitor.EFModel;

@@ -2,7 +2,6 @@ using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Collections.Generic;
 using FenteDex.EFLibrary.Infrastructure.Repository;
-using FenteDex.Library.Core;
 using FenteDex.Library.Helpers;
 using Evnobex.FuelMonitor.BaseModels;
 using Evnobex.FuelMonitor.EFModel;

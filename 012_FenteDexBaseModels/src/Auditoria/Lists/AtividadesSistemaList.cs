@@ -1,5 +1,4 @@
 using System;
-using FenteDex.BaseModels.Seguranca.Validations;
 using FenteDex.Library.BaseObjects;
 
 namespace FenteDex.BaseModels.Auditoria.Lists

@@ -1,5 +1,4 @@
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.Settings;
 
 namespace FenteDex.BaseModels.Auxiliares.Lists
 {

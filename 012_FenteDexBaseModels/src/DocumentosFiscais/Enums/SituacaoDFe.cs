@@ -26,6 +26,22 @@ namespace FenteDex.BaseModels.DocumentosFiscais.Enums
         [Description("Falha")]
         Falha = 6,
         [Description("PrazoExpirado")]
-        PrazoExpirado = 7
+        PrazoExpirado = 7,
+        [Description("Rejeitada")]
+        Rejeitada = 8,
+        [Description("Não autorizada")]
+        NaoAutorizada = 9,
+        [Description("Estornada")]
+        Estornada = 10,
+        [Description("Inválida")]
+        Invalida = 11,
+        [Description("Emitida em lote")]
+        EmitidaLote = 12,
+        [Description("Processado")]
+        Processado = 13,
+        [Description("Importado")]
+        Importado = 14,
+        [Description("Contingência DPEC aguardando")]
+        ContingenciaDPECAguardo = 15
     }
 }

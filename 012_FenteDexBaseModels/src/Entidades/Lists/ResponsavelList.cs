@@ -1,9 +1,7 @@
 using FenteDex.Library.BaseObjects;
-using FenteDex.BaseModels.Permissoes;
 using FenteDex.BaseModels.Tipos;
 using FenteDex.Library;
 using FenteDex.Library.Extensions;
-using FenteDex.BaseModels.Configuracoes;
 using FenteDex.Library.Exceptions;
 
 namespace FenteDex.BaseModels.Entidades.Lists

@@ -1,8 +1,6 @@
 using System;
 
-using FenteDex.BaseModels.Entidades.Validations;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.Settings;
 
 namespace FenteDex.BaseModels.Financeiro.Proxy
 {

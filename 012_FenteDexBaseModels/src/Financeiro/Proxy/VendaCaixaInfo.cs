@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FenteDex.BaseModels.DocumentosVendas;
-using FenteDex.BaseModels.DocumentosVendas.Validations;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.Settings;
 
 namespace FenteDex.BaseModels.Financeiro.Proxy
 {

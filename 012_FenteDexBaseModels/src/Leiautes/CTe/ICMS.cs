@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using FenteDex.Library;
-using FenteDex.Library.Enumns;
-using FenteDex.Library.FenteDex;
 
 namespace FenteDex.BaseModels.Leiautes.CTe
 {

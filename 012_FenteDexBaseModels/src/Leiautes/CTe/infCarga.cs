@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using FenteDex.Library;
-using FenteDex.Library.Enumns;
 
 namespace FenteDex.BaseModels.Leiautes.CTe
 {

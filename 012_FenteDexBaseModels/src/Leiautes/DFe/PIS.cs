@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FenteDex.Library.Campos.Dados;
 
 namespace FenteDex.BaseModels.Leiautes.DFe {
     [Serializable]

@@ -61,13 +61,7 @@ namespace Evnobex.DataTrack.Repository.Services
 
                         foreach (var subscriber in subscribers)
                         {
-                            var filteredSelectCommand = selectcommand;
-                            var filters = subscriber.QueryFilters.Split(";");
-                            foreach (var filter in filters)
-                            {
-                                var valueFilter = filter.Split(":");
-                                filteredSelectCommand = filteredSelectCommand.Replace(valueFilter[0] ?? "", valueFilter[1]);
-                            }
+                            var filteredSelectCommand = subscriber.AplicaQueryFilters(selectcommand);
                             _logger.Info($"Gerando carga para o assinante: MapId: {mapid} - RegId: {regid} - Assinante: {subscriber.Id}");
                             repoPayload.GravaPayload(mapid, map.CargaInicialOrdem, filteredSelectCommand, subscriber.Id, action);
                         }

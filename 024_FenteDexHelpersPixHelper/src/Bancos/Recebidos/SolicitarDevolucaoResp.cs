@@ -1,4 +1,3 @@
-using FenteDex.Helpers.PixHelper.Bancos.Enviados;
 using FenteDex.Helpers.PixHelper.Bancos.ObjCommons;
 using FenteDex.Library.Pay.Commons.Extensions;
 using FenteDex.Library.Pay.Enumerators;

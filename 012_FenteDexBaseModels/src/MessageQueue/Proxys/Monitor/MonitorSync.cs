@@ -1,6 +1,5 @@
 #region Using Directives
 
-using FenteDex.BaseModels.Caixa;
 
 #endregion
 

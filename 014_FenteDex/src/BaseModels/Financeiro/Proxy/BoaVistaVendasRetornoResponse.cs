@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FenteDex.Library.BaseObjects;
 using System.ComponentModel.DataAnnotations;
-using FenteDex.Library.Enumerations.IdTable;
 using System.Xml.Serialization;
 
 namespace FenteDex.BaseModels.Financeiro.Proxy

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FenteDex.BaseModels.Estatico;
 using FenteDex.BaseModels.Financeiro.Proxy;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Helpers;

@@ -7,7 +7,7 @@ using System.Text;
 using NLog;
 using Newtonsoft.Json;
 using FenteDex.ProgramaFidelidade.Proxy.Abastece99;
-using static FenteDex.BaseModels.DocumentosVendas.PosCard;
+using FenteDex.BaseModels.DocumentosVendas.PosCard;
 using FenteDex.Library.Converters;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Helpers;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using FenteDex.Library.Pay.Commons.BrCode.Validation;
+using FenteDex.Library.Pay.Commons.BrCode.Templates;
 
 namespace FenteDex.Library.Pay.Commons.BrCode.Dictionary
 {

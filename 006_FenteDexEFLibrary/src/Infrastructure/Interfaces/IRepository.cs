@@ -1,0 +1,11 @@
+using System;
+
+namespace FenteDex.EFLibrary.Infrastructure.Interfaces
+{
+    /// <summary>
+    /// Repositório usado pelos controllers (ControllerCommom).
+    /// </summary>
+    public interface IRepository : IDisposable
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace FenteDex.Library.Enumerations
+{
+    public enum TipoCodigoEntidade
+    {
+        CPF,
+        CNPJ
+    }
+}

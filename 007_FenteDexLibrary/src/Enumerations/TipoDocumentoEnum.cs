@@ -1,0 +1,10 @@
+namespace FenteDex.Library.Enumerations
+{
+    public enum TipoDocumentoEnum
+    {
+        DFe,
+        CTe,
+        CTeOs,
+        MDFe
+    }
+}

@@ -1,0 +1,7 @@
+namespace FenteDex.Library.EvolutionAPI.Enums
+{
+    public enum TiposAnexoEnum
+    {
+        Documento
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar;
+using FenteDex.Library.Extensions;
+using Xunit;
+
+namespace FenteDex.Tests
+{
+    public class DanfeTests
+    {
+        private const string Chave = "35240112345678000195550010000012341000012345";
+
+        private static string Item(int n, string codigo, string descricao, string qtd, string unit, string total) => $@"
+      <det nItem=""{n}"">
+        <prod>
+          <cProd>{codigo}</cProd><cEAN>SEM GTIN</cEAN><xProd>{descricao}</xProd><NCM>27101259</NCM><CFOP>5656</CFOP>
+          <uCom>L</uCom><qCom>{qtd}</qCom><vUnCom>{unit}</vUnCom><vProd>{total}</vProd>
+          <cEANTrib>SEM GTIN</cEANTrib><uTrib>L</uTrib><qTrib>{qtd}</qTrib><vUnTrib>{unit}</vUnTrib><indTot>1</indTot>
+        </prod>
+        <imposto>
+          <ICMS><ICMS60><orig>0</orig><CST>60</CST></ICMS60></ICMS>
+        </imposto>
+      </det>";
+
+        /// <summary>An authorized NF-e (model 55) with two fuel items, written by hand.</summary>
+        private static string XmlNFe(string mod = "55") => $@"<?xml version=""1.0"" encoding=""UTF-8""?>
+<nfeProc versao=""4.00"" xmlns=""http://www.portalfiscal.inf.br/nfe"">
+  <NFe>
+    <infNFe versao=""4.00"" Id=""NFe{Chave}"">
+      <ide>
+        <cUF>35</cUF><cNF>00001234</cNF><natOp>VENDA DE COMBUSTIVEL</natOp><mod>{mod}</mod><serie>1</serie><nNF>1234</nNF>
+        <dhEmi>2024-01-15T10:30:00-03:00</dhEmi><dhSaiEnt>2024-01-15T10:30:00-03:00</dhSaiEnt><tpNF>1</tpNF><idDest>1</idDest>
+        <cMunFG>3550308</cMunFG><tpImp>1</tpImp><tpEmis>1</tpEmis><cDV>5</cDV><tpAmb>1</tpAmb><finNFe>1</finNFe>
+        <indFinal>1</indFinal><indPres>1</indPres><procEmi>0</procEmi><verProc>FenteDex 1.0</verProc>
+      </ide>
+      <emit>
+        <CNPJ>12345678000195</CNPJ><xNome>AUTO POSTO BOA VIAGEM LTDA</xNome><xFant>POSTO BOA VIAGEM</xFant>
+        <enderEmit><xLgr>AVENIDA BRASIL</xLgr><nro>1000</nro><xBairro>CENTRO</xBairro><cMun>3550308</cMun><xMun>SAO PAULO</xMun>
+          <UF>SP</UF><CEP>01000000</CEP><cPais>1058</cPais><xPais>BRASIL</xPais><fone>1133334444</fone></enderEmit>
+        <IE>123456789110</IE><CRT>3</CRT>
+      </emit>
+      <dest>
+        <CNPJ>98765432000198</CNPJ><xNome>TRANSPORTADORA EXEMPLO SA</xNome>
+        <enderDest><xLgr>RUA DAS FLORES</xLgr><nro>50</nro><xBairro>JARDIM</xBairro><cMun>3550308</cMun><xMun>SAO PAULO</xMun>
+          <UF>SP</UF><CEP>02000000</CEP></enderDest>
+        <indIEDest>9</indIEDest>
+      </dest>{Item(1, "101", "GASOLINA COMUM", "40.0000", "5.8900", "235.60")}{Item(2, "202", "OLEO DIESEL S10", "100.0000", "6.1000", "610.00")}
+      <total>
+        <ICMSTot>
+          <vBC>0.00</vBC><vICMS>0.00</vICMS><vICMSDeson>0.00</vICMSDeson><vFCP>0.00</vFCP><vBCST>0.00</vBCST><vST>0.00</vST>
+          <vFCPST>0.00</vFCPST><vFCPSTRet>0.00</vFCPSTRet><vProd>845.60</vProd><vFrete>0.00</vFrete><vSeg>0.00</vSeg>
+          <vDesc>0.00</vDesc><vII>0.00</vII><vIPI>0.00</vIPI><vIPIDevol>0.00</vIPIDevol><vPIS>0.00</vPIS><vCOFINS>0.00</vCOFINS>
+          <vOutro>0.00</vOutro><vNF>845.60</vNF>
+        </ICMSTot>
+      </total>
+      <transp><modFrete>9</modFrete></transp>
+      <pag><detPag><tPag>01</tPag><vPag>845.60</vPag></detPag></pag>
+      <infAdic><infCpl>Pedido 777</infCpl></infAdic>
+    </infNFe>
+  </NFe>
+  <protNFe versao=""4.00"">
+    <infProt>
+      <tpAmb>1</tpAmb><verAplic>SP_NFE_PL009_V4</verAplic><chNFe>{Chave}</chNFe><dhRecbto>2024-01-15T10:31:00-03:00</dhRecbto>
+      <nProt>135240000012345</nProt><digVal>abc=</digVal><cStat>100</cStat><xMotivo>Autorizado o uso da NF-e</xMotivo>
+    </infProt>
+  </protNFe>
+</nfeProc>";
+
+        /// <summary>The text of a PDF, read back with pdftotext (Debian's poppler-utils).</summary>
+        private static string TextoDoPdf(byte[] pdf)
+        {
+            var arquivo = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+            File.WriteAllBytes(arquivo, pdf);
+            try
+            {
+                var psi = new ProcessStartInfo("pdftotext", $"-layout \"{arquivo}\" -")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    StandardOutputEncoding = Encoding.UTF8
+                };
+                using (var p = Process.Start(psi))
+                {
+                    var texto = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit();
+                    return texto;
+                }
+            }
+            finally
+            {
+                File.Delete(arquivo);
+            }
+        }
+
+        [Fact]
+        public void DanfeDaNFe_TemChaveEmitenteEItens()
+        {
+            var pdf = XmlNFe().ToPDFByteArray(Documento.NFe, Orientacao.Retrato, null, true);
+
+            var texto = TextoDoPdf(pdf);
+            Assert.Contains(Chave, texto.Replace(" ", string.Empty));
+            Assert.Contains("AUTO POSTO BOA VIAGEM LTDA", texto.ToUpper());
+            Assert.Contains("GASOLINA COMUM", texto);
+            Assert.Contains("OLEO DIESEL S10", texto);
+            Assert.Contains("845,60", texto);
+        }
+
+        [Fact]
+        public void DanfeDaNFe_ComprimidoEmBase64_IgualAoXml()
+        {
+            // The server keeps the XML compressed in base64, and the client passes it that way.
+            var base64 = XmlNFe().CompressToBase64();
+
+            var texto = TextoDoPdf(base64.ToPDFByteArray(Documento.NFe, Orientacao.Retrato, null, false));
+            Assert.Contains("OLEO DIESEL S10", texto);
+        }
+
+        [Fact]
+        public void NFCeLidaComoNFe_Recusada()
+        {
+            Assert.Throws<NotSupportedException>(() => XmlNFe("65").ToPDFByteArray(Documento.NFe, Orientacao.Retrato, null, true));
+        }
+    }
+}
