@@ -10,7 +10,6 @@ using Microsoft.Extensions.Hosting;
 
 using Evnobex.FuelMonitor.Repository;
 
-using Z.ExtensionMethods;
 
 namespace Evnobex.FuelMonitor.Api
 {

@@ -1,4 +1,4 @@
-// Stand-in for Z.EntityFramework.Extensions (EF Core), not the real thing: BulkInsert done through the
+// Stand-in for Z.EntityFramework.Extensions.EFCore, not the real thing: BulkInsert done through the
 // context, one SaveChanges for the whole list.
 using System;
 using System.Collections.Generic;
