@@ -5,11 +5,9 @@ using System.Web;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Entidades.Proxy;
 using FenteDex.BaseModels.Sistema;
-using FenteDex.EFLibrary.Infrastructure.Attributtes;
 using FenteDex.EFLibrary.Infrastructure.Repository;
 using FenteDex.EFModel;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.CRLibrary.CaixaDialogo;
 using FenteDex.Library.Extensions;
 
 namespace FenteDex.Repository

@@ -27,6 +27,13 @@ namespace FenteDex.Library.Extensions
             return value.ToString($"#,##0.{sdecimal}").Replace(".", "").Replace(",", ".");
         }
 
+        public static double ToDouble(this decimal value) => (double)value;
+
+        /// <summary>
+        /// Arredonda (por padrão para inteiro, como Math.Round).
+        /// </summary>
+        public static decimal Round(this decimal value, int casasdecimais = 0) => Math.Round(value, casasdecimais);
+
         /// <summary>
         /// Valor do pagamento nos eventos do DF-e, no formato dos valores do DF-e.
         /// </summary>

@@ -16,6 +16,16 @@ namespace FenteDex.Library.Extensions
                 action(item);
         }
 
+        /// <summary>
+        /// ForEach com a posição do item.
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> values, Action<T, int> action)
+        {
+            int i = 0;
+            foreach (var item in values)
+                action(item, i++);
+        }
+
         public static void RemoveWhere<T>(this ICollection<T> values, Func<T, bool> predicate)
         {
             foreach (var item in values.Where(predicate).ToList())

@@ -8,28 +8,19 @@ using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Enumerations;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Helpers;
-using FenteDex.Library.JsonConverter;
-using FenteDex.Library.JsonObjects;
-using FenteDex.Library.PageDataHelper;
 using FenteDex.EFLibrary.BaseObjects;
 using FenteDex.BaseModels.Auxiliares;
 using FenteDex.Repository.Sistema;
 using FenteDex.BaseModels.Cadastros;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Financeiro.Combos;
-using FenteDex.BaseModels.RelacionamentosEntidades;
-using FenteDex.Library.Helpers.GenericHelpers.Text;
 using FenteDex.Repository.Financeiro;
 using FenteDex.BaseModels.Sistema;
-using FenteDex.Library.Helpers.GenericHelpers.DateTime;
 using FenteDex.BaseModels.Auxiliares.Combos;
 using FenteDex.BaseModels.Financeiro;
 using Newtonsoft.Json;
 using System.Data.Entity;
-using FenteDex.Library.Sistema;
-using FenteDex.BaseModels.Caixa.Combos;
 using FenteDex.BaseModels.Auxiliares.Lists;
-using FenteDex.Library.Helpers.GenericHelpers;
 
 namespace FenteDex.Repository.Auxiliares
 {

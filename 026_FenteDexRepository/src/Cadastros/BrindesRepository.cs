@@ -10,7 +10,6 @@ using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.EFLibrary.Infrastructure.Repository;
 using FenteDex.EFModel;
 using FenteDex.Library.BaseObjects;
-using Z.EntityFramework.Extensions;
 
 namespace FenteDex.Repository.Cadastros
 {

@@ -7,7 +7,6 @@ using System.Data;
 
 
 using FenteDex.BaseModels.Cadastros;
-using FenteDex.BaseModels.Cadastros.Filters;
 using FenteDex.BaseModels.Cadastros.Lists;
 using FenteDex.Library.BaseObjects;
 using FenteDex.BaseModels.Cadastros.Combos;

@@ -6,7 +6,6 @@ using Dapper;
 using FenteDex.BaseModels.Combustiveis;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.DataObjects.MQProxys.Monitor;
-using FenteDex.Repository.Migrations;
 
 namespace FenteDex.Repository.Combustiveis
 {

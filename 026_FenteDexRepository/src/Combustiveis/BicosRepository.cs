@@ -11,7 +11,6 @@ namespace FenteDex.Repository.Combustiveis
     using FenteDex.BaseModels.Combustiveis;
     using FenteDex.BaseModels.Combustiveis.Combos;
     using FenteDex.BaseModels.Combustiveis.Lists;
-    using FenteDex.BaseModels.Combustiveis.Models;
     using FenteDex.BaseModels.Combustiveis.Proxy;
     using FenteDex.EFLibrary.BaseObjects;
     using FenteDex.Library.BaseObjects;

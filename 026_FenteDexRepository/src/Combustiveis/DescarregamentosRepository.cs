@@ -8,7 +8,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Linq.Dynamic;
 using FenteDex.BaseModels.Combustiveis;
-using FenteDex.BaseModels.Combustiveis.Enum;
 using FenteDex.BaseModels.Combustiveis.Lists;
 
 namespace FenteDex.Repository.Combustiveis

@@ -6,9 +6,7 @@ using System.Data.SqlClient;
 using System.Linq.Dynamic;
 using FenteDex.BaseModels.Combustiveis;
 using FenteDex.BaseModels.Combustiveis.Combos;
-using FenteDex.BaseModels.Combustiveis.Enum;
 using FenteDex.BaseModels.Combustiveis.Lists;
-using FenteDex.BaseModels.Combustiveis.Parametros;
 
 namespace FenteDex.Repository.Combustiveis
 {

@@ -7,10 +7,6 @@ using FenteDex.BaseModels.Combustiveis;
 using FenteDex.BaseModels.Combustiveis.Lists;
 using FenteDex.BaseModels.LivrosFiscais;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.DataObjects.MQProxys.WsMonitorMQProxy;
-using FenteDex.Repository.Empresas.Situacoes.Entities;
-using FenteDex.Repository.Empresas.Situacoes.Enumerators;
-using FenteDex.Repository.Migrations;
 
 namespace FenteDex.Repository.Combustiveis
 {

@@ -10,7 +10,6 @@ using FenteDex.BaseModels.Combustiveis.Lists;
 using FenteDex.BaseModels.Estoques;
 using FenteDex.Library;
 using FenteDex.Library.BaseObjects;
-using Z.EntityFramework.Extensions;
 
 namespace FenteDex.Repository.Combustiveis
 {

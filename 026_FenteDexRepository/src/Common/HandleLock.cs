@@ -9,7 +9,6 @@ using System.Net.Http;
 using System.Web;
 using FenteDex.BaseModels.Logs;
 using FenteDex.BaseModels.Sistema;
-using FenteDex.Helpers;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Hangfire;

@@ -391,7 +391,7 @@ namespace FenteDex.Repository.ConhecimentoTransporte
             if (contingencia == false)
                 cte.Situacao = SituacaoDFe.Autorizado;
             else
-                cte.Situacao = SituacaoDFe.ContingenciaDPECAguardo;
+                cte.Situacao = SituacaoDFe.Contigencia;
 
             using (var protRepo = new DFeProtocolosRepository(ModelContext))
             {

@@ -10,10 +10,8 @@ using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
-using System.Web.Http.OData.Formatter.Value;
 using System.Web.Http.OData.Query;
 using Dapper;
-using FenteDex.BaseModels.AuxiliaresComplexos;
 using FenteDex.BaseModels.Cadastros;
 using FenteDex.BaseModels.Combustiveis;
 using FenteDex.BaseModels.Combustiveis.Lists;
@@ -26,15 +24,10 @@ using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Entidades.Proxy;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Financeiro.Proxy;
-using FenteDex.BaseModels.Fiscal;
-using FenteDex.BaseModels.Gerenciais.Proxy;
-using FenteDex.BaseModels.Integracoes.Pix;
 using FenteDex.BaseModels.Produtos;
 using FenteDex.BaseModels.Produtos.Proxy;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Sistema.Proxy;
-using FenteDex.EFLibrary.Helpers.Attributes;
-using FenteDex.EFLibrary.Helpers.Proxy;
 using FenteDex.EFLibrary.Helpers.Tracker;
 using FenteDex.EFLibrary.Infrastructure.Repository;
 using FenteDex.EFModel;
@@ -48,10 +41,6 @@ using FenteDex.Repository.Sistema;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Resolvers;
-using Z.BulkOperations;
-using Z.EntityFramework.Plus;
-using Z.Dapper.Plus;
-using Z.Dapper.Plus.Extensions;
 
 namespace FenteDex.Repository.DocumentosVendas
 {

@@ -11,44 +11,29 @@ using System.Web.Http;
 using System.Web.Http.Results;
 using FenteDex.BaseModels.Auxiliares;
 using FenteDex.BaseModels.Combustiveis;
-using FenteDex.BaseModels.Cupons;
 using FenteDex.BaseModels.DocumentosFiscais;
 using FenteDex.BaseModels.DocumentosFiscais.Enums;
 using FenteDex.BaseModels.DocumentosVendas;
-using FenteDex.BaseModels.DocumentosVendas.Enums;
 using FenteDex.BaseModels.DocumentosVendas.PosCard;
 using FenteDex.BaseModels.DocumentosVendas.PosCard.Proxy;
 using FenteDex.BaseModels.DocumentosVendas.PosCardData;
-using FenteDex.BaseModels.Empresas;
 using FenteDex.BaseModels.Entidades;
-using FenteDex.BaseModels.Enums;
 using FenteDex.BaseModels.Financeiro;
-using FenteDex.BaseModels.Financeiro.Enums;
-using FenteDex.BaseModels.Pagamentos;
-using FenteDex.BaseModels.PosCards;
 using FenteDex.BaseModels.Produtos;
-using FenteDex.BaseModels.Produtos.Filtros;
 using FenteDex.BaseModels.Produtos.Lists;
 using FenteDex.BaseModels.Relacionamentos;
-using FenteDex.BaseModels.SAT;
-using FenteDex.BaseModels.Usuarios;
 using FenteDex.Library;
 using FenteDex.Library.Extensions;
 using FenteDex.Repository.Auxiliares;
 using FenteDex.Repository.Combustiveis;
 using FenteDex.Repository.DocumentosFiscais;
-using FenteDex.Repository.Empresas;
 using FenteDex.Repository.Entidades;
 using FenteDex.Repository.Financeiro;
-using FenteDex.Repository.JobsSchelude;
-using FenteDex.Repository.PosCards;
 using FenteDex.Repository.Produtos;
-using FenteDex.Repository.SAT;
-using FenteDex.Repository.Usuarios;
 
 namespace FenteDex.Repository.DocumentosVendas
 {
-	public class PosCardRepository : RepositoryCommom
+	public partial class PosCardRepository : RepositoryCommom
 	{
 		/// <summary>
 		/// A sale id only counts as valid when it belongs to the company of the given terminal.

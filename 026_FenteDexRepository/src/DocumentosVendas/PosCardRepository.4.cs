@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using FenteDex.BaseModels.Cadastros;
 using FenteDex.BaseModels.DocumentosVendas;
 using FenteDex.BaseModels.DocumentosVendas.PosCard;
-using FenteDex.BaseModels.DocumentosVendas.PosCard.Events;
 using FenteDex.BaseModels.DocumentosVendas.PosCard.Proxy;
 using FenteDex.BaseModels.DocumentosVendas.PosCardData;
 using FenteDex.BaseModels.Entidades;
@@ -17,14 +16,12 @@ using FenteDex.BaseModels.Sistema;
 using FenteDex.Library;
 using FenteDex.Library.DataObjects.MQProxys;
 using FenteDex.Library.Enumerators;
-using FenteDex.Library.EventArgs;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Helpers;
 using FenteDex.Library.Pay.Proxies;
 using FenteDex.Repository.Entidades;
 using FenteDex.Repository.Financeiro;
 using FenteDex.Repository.Produtos;
-using static FenteDex.Library.Pay.PayDTOs;
 
 namespace FenteDex.Repository.DocumentosVendas
 {

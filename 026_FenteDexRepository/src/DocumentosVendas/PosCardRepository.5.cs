@@ -3,7 +3,6 @@ using System.Text;
 using System.Linq;
 
 using FenteDex.Library.Extensions;
-using FenteDex.BaseModels.Documentos;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.DocumentosVendas;
 

@@ -10,32 +10,23 @@ using FenteDex.BaseModels.DocumentosFiscais;
 using FenteDex.BaseModels.DocumentosVendas;
 using FenteDex.BaseModels.DocumentosVendas.PosCard;
 using FenteDex.BaseModels.DocumentosVendas.PosCard.Proxy;
-using FenteDex.BaseModels.DocumentosVendas.PosCardData;
+using PosCardData = FenteDex.BaseModels.DocumentosVendas.PosCardData;
 using FenteDex.BaseModels.Entidades;
-using FenteDex.BaseModels.ExceptionHandler;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Produtos;
 using FenteDex.Library;
-using FenteDex.Library.Comandas;
 using FenteDex.Library.Extensions;
-using FenteDex.Library.LoyaltyProgram;
 using FenteDex.Library.Pay;
 using FenteDex.Library.Pay.Enumerators;
 using FenteDex.Library.Pay.Proxies;
-using FenteDex.Library.Services.Badges;
-using FenteDex.Library.Services.Notifications;
 using FenteDex.ProgramaFidelidade;
 using FenteDex.Repository.Cadastros;
 using FenteDex.Repository.Combustiveis;
 using FenteDex.Repository.DocumentosFiscais;
-using FenteDex.Repository.DocumentosVendas.PosCardFunction;
 using FenteDex.Repository.Entidades;
 using FenteDex.Repository.Financeiro;
 using FenteDex.Repository.Produtos;
 using FenteDex.Repository.Sistema;
-using FenteDex.Repository.Sistema.Logistica;
-using FenteDex.Repository.Sistema.Teknisa.Vendas;
-using FenteDex.Repository.Sistema.Teknisa.Vendas.Proxies;
 
 namespace FenteDex.Repository.DocumentosVendas
 {

@@ -5,7 +5,6 @@ using System.Web.Http;
 using System.Web.Http.OData.Query;
 
 using FenteDex.BaseModels.Cadastros;
-using FenteDex.BaseModels.Conciliadoras.Proxy;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Entidades.Lists;
 using FenteDex.BaseModels.Entidades.Proxy;
@@ -14,7 +13,6 @@ using FenteDex.BaseModels.Produtos.Proxy;
 using FenteDex.EFModel;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Converters;
-using FenteDex.Library.Extentensions;
 using FenteDex.Repository.Financeiro;
 
 namespace FenteDex.Repository.Entidades

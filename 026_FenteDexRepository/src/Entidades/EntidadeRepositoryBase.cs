@@ -14,6 +14,7 @@ using FenteDex.BaseModels.Entidades.Lists;
 using FenteDex.BaseModels.Entidades.Proxy;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Leiautes.DFe;
+using FenteDex.BaseModels.Produtos;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Tipos;
@@ -21,7 +22,6 @@ using FenteDex.EFLibrary.BaseObjects;
 using FenteDex.EFModel;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Converters;
-using FenteDex.Library.Enums;
 using FenteDex.Library.Extensions;
 using FenteDex.Repository.Sistema;
 

@@ -3,7 +3,6 @@ using System.Web.Http.OData.Query;
 
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Entidades.Lists;
-using FenteDex.BaseModels.Enums;
 using FenteDex.EFModel;
 using FenteDex.Library.BaseObjects;
 

@@ -6,7 +6,6 @@ using FenteDex.BaseModels.Entidades.Lists;
 using FenteDex.EFModel;
 using FenteDex.Library.BaseObjects;
 using Dapper;
-using static FenteDex.Repository.Helper;
 using System.Web.Http.OData.Query;
 
 namespace FenteDex.Repository.Entidades

@@ -6,7 +6,6 @@ using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Entidades.Lists;
 using FenteDex.EFLibrary.BaseObjects;
 using FenteDex.Library.BaseObjects;
-using Evnobex.EFModel.Entidades.Initializers;
 
 namespace FenteDex.Repository.Entidades;
 

@@ -1,6 +1,5 @@
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Entidades.Lists;
-using FenteDex.BaseModels.Enums;
 using FenteDex.EFLibrary.BaseObjects;
 using FenteDex.EFModel;
 

@@ -9,13 +9,12 @@ using Dapper;
 using System.Linq;
 using System.Web.Http.OData.Query;
 using FenteDex.Library.BaseObjects;
+using FenteDex.Library.Enumerations;
 using FenteDex.BaseModels.Estoques;
 using FenteDex.BaseModels.Estoques.Lists;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.BaseModels.Tipos;
-using FenteDex.Library.DataParams;
 using FenteDex.BaseModels.Produtos;
-using FenteDex.BaseModels.Empresas.Parameters;
 using FenteDex.Repository.Produtos;
 
 namespace FenteDex.Repository.Estoques
@@ -95,7 +94,7 @@ namespace FenteDex.Repository.Estoques
                     string volumeId = null;
                     // Only gas products carry a volume. The first volume found for the stock is
                     // used, and null is passed when there is none.
-                    if (produto.Grupo.TipoProdutoId == (int)TipoProdutoEnum.Gas)
+                    if (produto.Grupo.TipoProdutoId == (int)TipoProduto.Combustivel)
                     {
                         var volume = ModelContext.EstoqueVolume.FirstOrDefault(e => e.EstoqueId == estoque.EstoqueId);
                         if (volume != null)

@@ -4,7 +4,6 @@ using System.Data.Entity.Validation;
 using System.Linq;
 using System.Web.Http.OData;
 using System.Web.Http.OData.Query;
-using FenteDex.BaseModels.Cliente.List;
 using FenteDex.BaseModels.Estoques;
 using FenteDex.BaseModels.Estoques.Lists;
 using FenteDex.BaseModels.Produtos;
@@ -14,7 +13,6 @@ using FenteDex.BaseModels.Sistema;
 using FenteDex.Library;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Extensions;
-using FenteDex.Library.Logger;
 using FenteDex.Repository.Produtos;
 using FenteDex.Repository.Sistema;
 

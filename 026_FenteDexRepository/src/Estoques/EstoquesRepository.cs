@@ -11,13 +11,11 @@ using FenteDex.BaseModels.Estoques.Combos;
 using FenteDex.BaseModels.Estoques.Lists;
 using FenteDex.BaseModels.LivrosFiscais;
 using FenteDex.BaseModels.Produtos;
-using FenteDex.EFLibrary.Identity;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Converters;
 using FenteDex.Library.DataObjects.MQProxys.Monitor;
 using FenteDex.Library.Extensions;
 using FenteDex.Repository.Produtos;
-using FenteDex.Repository.SecurityControl.Users;
 
 namespace FenteDex.Repository.Estoques
 {
@@ -116,7 +114,7 @@ namespace FenteDex.Repository.Estoques
                                  y.VolumeMedido,
                                  y.QuantidadeDisponivel
                              }),
-                             SaldoTotal = x.Volumes.Sum(s => s.QuantidadeDisponivel) ?? 0
+                             SaldoTotal = x.Volumes.Sum(s => (decimal?)s.QuantidadeDisponivel) ?? 0
                          }).FirstOrDefault();
 
             return query;

@@ -8,13 +8,7 @@ using FenteDex.BaseModels.Combustiveis;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Financeiro.Lists;
 using FenteDex.BaseModels.Financeiro.Proxy;
-using FenteDex.BaseModels.Financeiro.Services;
-using FenteDex.BaseModels.Financeiro.Services.Interfaces;
-using FenteDex.BaseModels.Notificacoes.Servicos.Interfaces;
-using FenteDex.BaseModels.ProgramasFidelidade;
 using FenteDex.Library.Extensions;
-using FenteDex.Library.Parametros.Servico.Interfaces;
-using FenteDex.Library.QueryFilter;
 
 namespace FenteDex.Repository.Financeiro
 {

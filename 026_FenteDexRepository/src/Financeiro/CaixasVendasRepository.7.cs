@@ -9,12 +9,9 @@ using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Financeiro.Combos;
 using FenteDex.BaseModels.Financeiro.Proxy;
 using FenteDex.BaseModels.Financeiro.Proxy.Eventos;
-using FenteDex.BaseModels.NFe.NF00e;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Tipos;
-using FenteDex.Helpers.Dapper.Extensions;
 using FenteDex.Library.Extensions;
-using FenteDex.Library.JsonResult;
 using FenteDex.Repository.Base;
 using FenteDex.Repository.DocumentosVendas;
 using FenteDex.Repository.Sistema;
@@ -373,7 +370,7 @@ namespace FenteDex.Repository.Financeiro
             using DocumentosVendasRepository reposVenda = new();
             // Throws when the sale is missing. CaixaId.Value also throws if the sale has no
             // register.
-            var venda = reposVenda.SearchTyped(id: vendaid) ?? throw new Exception("Não foi possível encontrar a venda");
+            var venda = reposVenda.SearchTyped(null, vendaid) ?? throw new Exception("Não foi possível encontrar a venda");
 
             // Stays "SEM DF-e" when the sale has no fiscal document. It becomes null if the id
             // points to a missing row.

@@ -7,19 +7,14 @@ using System.Net;
 using System.Web.Http.OData.Query;
 using FenteDex.BaseModels.Combustiveis;
 using FenteDex.BaseModels.Financeiro;
-using FenteDex.BaseModels.Financeiro.Enums;
 using FenteDex.BaseModels.Financeiro.Lists;
 using FenteDex.BaseModels.Financeiro.Proxy;
-using FenteDex.BaseModels.Financeiro.ViewModels;
-using FenteDex.BaseModels.Harpia.Cartoes;
-using FenteDex.BaseModels.Proxy.Itau;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Sistema.Proxy;
 using FenteDex.Helpers.Mail.Helpers;
 using FenteDex.Library.Extensions;
 using FenteDex.Repository.Entidades;
 using FenteDex.Repository.Sistema;
-using FenteDex.Templates.Base;
 using FenteDex.Templates.Proxies.Fatura;
 
 

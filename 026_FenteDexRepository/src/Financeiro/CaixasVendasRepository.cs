@@ -13,7 +13,6 @@ using FenteDex.EFModel;
 using FenteDex.Library;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Extensions;
-using FenteDex.Library.Extensions.QueryExtensions;
 using FenteDex.Repository.Cadastros;
 using FenteDex.Repository.Sistema;
 using FenteDex.Templates.Proxies.Fatura;

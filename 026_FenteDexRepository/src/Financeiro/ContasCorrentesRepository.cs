@@ -8,13 +8,13 @@ using System.Web.Http.OData.Query;
 using Dapper;
 using OFXHelper;
 using OFXHelper.Core;
+using HeyRed.Mime;
 using FenteDex.BaseModels.Auxiliares;
 using FenteDex.BaseModels.Cadastros.Lists;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Financeiro.Combos;
 using FenteDex.BaseModels.Financeiro.Proxy;
-using FenteDex.BaseModels.Geral.Proxy;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Sistema.Proxy;
@@ -83,7 +83,7 @@ namespace FenteDex.Repository.Financeiro
 						entity.Parametros.CertificadoDigitalPixExtensao =
 							entity.Parametros.CertificadoDigitalPixExtensao?.Length == 4
 								? entity.Parametros.CertificadoDigitalPixExtensao
-								: MimeTypeMap.GetExtension(entity.Parametros.CertificadoDigitalPixExtensao);
+								: "." + MimeTypesMap.GetExtension(entity.Parametros.CertificadoDigitalPixExtensao);
 					}
 				}
 				catch (ArgumentNullException)
@@ -757,7 +757,7 @@ namespace FenteDex.Repository.Financeiro
 						{
 							paramCert.CertificadoDigitalPixExtensao = paramCert.CertificadoDigitalPixExtensao.Length == 4
 								? paramCert.CertificadoDigitalPixExtensao
-								: MimeTypeMap.GetExtension(paramCert.CertificadoDigitalPixExtensao);
+								: "." + MimeTypesMap.GetExtension(paramCert.CertificadoDigitalPixExtensao);
 
 							conta.CertificadoDigitalPix = paramCert.CertificadoDigitalPix;
 							conta.CertificadoDigitalPixExtensao = paramCert.CertificadoDigitalPixExtensao;

@@ -12,18 +12,12 @@ using FenteDex.BaseModels.Entidades;
 using FenteDex.Helpers.Boleto.Servicos;
 using FenteDex.BaseModels.Sistema;
 
-using Z.EntityFramework.Extensions;
 using FenteDex.BaseModels.Financeiro;
-using Z.BulkOperations;
 using System.Data.Entity.Infrastructure;
-using FenteDex.BaseModels.Contabil;
-using FenteDex.BaseModels.Util;
 using FenteDex.BaseModels.Sistema.Proxy;
-using Evnobex.ProgramaFidelidade.Models;
 using FenteDex.Repository.Auxiliares;
 using FenteDex.Repository.Sistema;
 using FenteDex.BaseModels.Relacionamentos;
-using FenteDex.BaseModels.Servicos;
 using Hangfire;
 
 namespace FenteDex.Repository.Financeiro

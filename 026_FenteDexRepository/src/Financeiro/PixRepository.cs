@@ -10,7 +10,6 @@ using FenteDex.BaseModels.CentralMensagens.Enums;
 using FenteDex.BaseModels.Cadastros;
 using FenteDex.BaseModels.DocumentosVendas;
 using FenteDex.BaseModels.Entidades.Proxy;
-using FenteDex.BaseModels.Enumerators.DocumentosVendas;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Financeiro.Combos;
 using FenteDex.BaseModels.Sistema.Proxy;
@@ -295,7 +294,7 @@ Segue dados da conta:
 				var pixpoll = GetCarteira(par);
 
 				pixpoll?.Banco?.GenerateCertificate();
-				certificados.GetKeyItau(paramcc.CertificadoDigitalPixTempBankStr, ref senhaitau);
+				certificados.GetKeyItau(paramcc.CertificadoDigitalPixTempBankStr, out senhaitau);
 				paramcc.ClientSecretPix = senhaitau;
 			}
 			_contasCCResp.AddCertificadoPix(paramcc, fileList, paramcc.ClientIdPix, senhaitau);

@@ -3,6 +3,7 @@ using FenteDex.BaseModels.LivrosFiscais;
 using System.Collections.Generic;
 using System.Linq;
 using FenteDex.Library.BaseObjects;
+using FenteDex.Library.Extensions;
 using System.Web.Http.OData.Query;
 using System.Data;
 using FenteDex.BaseModels.LivrosFiscais.Lists;

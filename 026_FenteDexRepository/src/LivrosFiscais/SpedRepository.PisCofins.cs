@@ -1,16 +1,10 @@
 using System;
 using System.Linq;
 using FenteDex.EFLibrary;
-using Evnobex.Repository;
 using Dapper;
 using System.Data.SqlClient;
-using Evnobex.EFModel;
 using FenteDex.Library;
-using FenteDex.EFLibrary.Enum;
-using Z.EntityFramework.Plus;
 using System.Data.Entity;
-using FenteDex.EFLibrary.FiscalDocuments;
-using Evnobex.Repository.FiscalDocuments;
 
 namespace FenteDex.Repository.LivrosFiscais
 {
@@ -61,7 +55,7 @@ INNER JOIN dbo.dfe03_produtos dpr ON dpr.dfe01_id = din.dfe01_id
 LEFT JOIN dbo.ent10_nominais AS en ON en.ent10_id = din.ent10_id
 LEFT JOIN dbo.ent12_nominaisenderecos ende ON en.ent10_id = ende.ent10_id
 WHERE {String.Format("(din.ent01_empresaid = '{0}') AND ", Convert.ToString(propEmpresaId)?.Replace("'", "''"))}
-(dpr.dfe03_codigocfop NOT IN ('5929', '6929')) {GetWhere_Tributacao()} {{dataDf}} {{origemDf}}
+(dpr.dfe03_codigocfop NOT IN ('5929', '6929')) {GetWhere_Tributacao(enum_Fn_IdSped.PisCofins)} {{dataDf}} {{origemDf}}
 GROUP BY din.dfe01_id,din.dfe01_modelo 
 ,{GetSituacaoDF()} 
 ,din.dfe01_serie 

@@ -365,7 +365,7 @@ namespace FenteDex.Repository.LivrosFiscais
             return $"CAST({func} AS FLOAT)";
         }
 
-        internal string GetDataDF(enum_TipoDFe eTipo, string modelos)
+        internal string GetDataDF(enum_TipoDFe eTipo, string modelos = null)
         {
             var whereAddDf = string.Empty;
             if (eTipo == enum_TipoDFe.entrada)

@@ -2,14 +2,8 @@ using System;
 using System.Data.Entity;
 using System.Linq;
 using FenteDex.EFLibrary;
-using FenteDex.EFLibrary.Models;
-using FenteDex.EFLibrary.Models.Custom;
 using FenteDex.Library;
 using FenteDex.Repository.LivrosFiscais;
-using Evnobex.EFModel;
-using Evnobex.EFModel.Models;
-using Evnobex.EFModel.Models.Custom;
-using Evnobex.EFModel.Repository;
 
 namespace FenteDex.Repository.LivrosFiscais
 {

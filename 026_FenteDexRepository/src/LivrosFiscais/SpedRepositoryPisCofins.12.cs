@@ -73,9 +73,9 @@ namespace FenteDex.Repository.LivrosFiscais
             {
                 // Key combines invoice id, tax situation and revenue nature, so each grouped row
                 // of one invoice gets a distinct key.
-                a.id = Get_Pk(this, a.fk_c500.ToString(), a.id.ToString(), a.adt_nat_rec_pis.ToString());
+                a.id = Get_Pk(a.fk_c500.ToString(), a.id.ToString(), a.adt_nat_rec_pis.ToString());
                 // Parent link points at the invoice's C500 row, built from the same invoice id.
-                a.fk_C500 = Get_Fk(this, a.fk_c500.ToString());
+                a.fk_C500 = Get_Fk(a.fk_c500.ToString());
             });
 
             return listSpedRegistroC500PIS;

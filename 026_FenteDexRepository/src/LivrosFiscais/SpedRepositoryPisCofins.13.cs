@@ -1,13 +1,6 @@
 using System.Linq;
 using System.Web;
 using FenteDex.Library;
-using Evnobex.EFModel;
-using Evnobex.EFModel.Models.NFe;
-using Evnobex.BaseModels.AjustesTelas;
-using Evnobex.BaseModels.Models.Responses;
-using Evnobex.BaseModels.Models.Views;
-using Evnobex.BaseModels.Views;
-using Evnobex.Helpers;
 using System.Net.Mail;
 using System.Data.SqlClient;
 

@@ -1,18 +1,7 @@
 using Dapper;
 using System.Linq;
-using FenteDex.Models.LivrosFiscais;
-using Evnobex.EFModel.LivrosFiscais;
-using Z.EntityFramework.Extensions;
-using static FenteDex.Models.LivrosFiscais.SpedViewModel;
-using Evnobex.EFModel;
-using FenteDex.Entity.LivrosFiscais;
-using FenteDex.EFLibrary.Entity;
-using FenteDex.Entity;
-using System.Nfe;
-using System.Dfe;
 using static FenteDex.Repository.LivrosFiscais.SpedRepositoryBase;
 using System.Dynamic;
-using FenteDex.Library.Utils;
 using System.Web.Http;
 
 namespace FenteDex.Repository.LivrosFiscais

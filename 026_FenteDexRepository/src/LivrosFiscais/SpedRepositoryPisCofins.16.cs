@@ -5,7 +5,6 @@ using FenteDex.EFLibrary;
 using FenteDex.BaseModels;
 using FenteDex.BaseModels.LivrosFiscais;
 using FenteDex.BaseModels.Entidades;
-using FenteDex.EFLibrary.GenericMethods;
 using FenteDex.Library.Helpers;
 using FenteDex.BaseModels.Produtos;
 using System.Web.Http;
@@ -46,7 +45,7 @@ namespace FenteDex.Repository.LivrosFiscais
                             $",SUM({GetFunction(enum_Fn_IdSped.PisCofins, enum_Fn_Retorno.BaseCalculo, enum_Fn_Tributo.Cofins, true)}) AS vl_bc_cofins " +
                             $",AVG({GetFunction(enum_Fn_IdSped.PisCofins, enum_Fn_Retorno.Aliquota, enum_Fn_Tributo.Cofins, true)}) AS aliq_cofins " +
                             $",SUM({GetFunction(enum_Fn_IdSped.PisCofins, enum_Fn_Retorno.Valor, enum_Fn_Tributo.Cofins, true)}) AS vl_cofins " +
-                            $",'{GetCodigoCta(sqlCodigoCta: enum_TipoContas.entrada)}' AS cod_cta " +
+                            $",'{GetCodigoCta(eTipo: enum_TipoContas.entrada)}' AS cod_cta " +
                             $",{GetFunction(enum_Fn_IdSped.PisCofins, enum_Fn_Retorno.NatRec, enum_Fn_Tributo.Cofins)} AS adt_nat_rec_cofins " +
                         "FROM dbo.dfe01_informacoes din " +
                             "INNER JOIN dbo.dfe03_produtos dpr ON dpr.dfe01_id = din.dfe01_id " +
@@ -84,7 +83,7 @@ namespace FenteDex.Repository.LivrosFiscais
             return list;
         }
 
-        private bool IsExistMovimento(string modelo)
+        private bool IsExistMovimento(string modelo = null)
         {
             // When a model is given, documents of that model are excluded, with single quotes
             // doubled so the value stays a SQL literal.

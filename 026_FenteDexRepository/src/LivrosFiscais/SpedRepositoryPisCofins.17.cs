@@ -1,14 +1,6 @@
 using Dapper;
-using FenteDex.EntityFramework.Contexts;
 using System.Data.SqlClient;
-using FenteDex.DataMigration.LibraryClient.LivrosFiscais;
-using Evnobex.DB.LibraryClient.SPComponents;
 using System.ComponentModel;
-using FenteDex.EntityModels.DTos.LivrosFiscais;
-using FenteDex.EntityModels.Models.ProdutosServicos;
-using FenteDex.EntityModels.Models.ProcessosInternos;
-using Evnobex.Logging;
-using FenteDex.EntityFramework.DB;
 
 namespace FenteDex.Repository.LivrosFiscais
 {

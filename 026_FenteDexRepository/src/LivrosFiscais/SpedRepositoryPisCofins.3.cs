@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Data;
-using Evnobex.Helpers.OFXHelper.NetBanks.Utils;
-using static FenteDex.Repository.Relatorios.RelatorioFISC035;
-using FenteDex.BaseModels.DFE;
 
 namespace FenteDex.Repository.LivrosFiscais
 {

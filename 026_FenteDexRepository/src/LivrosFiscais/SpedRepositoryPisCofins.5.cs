@@ -133,9 +133,9 @@ namespace FenteDex.Repository.LivrosFiscais
             // half gets its own account code, date filter and origin filter. Purchases accept
             // document models '01','04','55','1B', while sales leave out '1B'. UNION ALL keeps
             // rows that repeat across the two halves, so the outer query can add them up.
-            string sSql_union = $"{sSql_Base.Replace("{contaCta}", GetCodigoCta(enum_TipoContas.entrada)).Replace("{dataDf}", GetDataDF(enum_TipoDFe.entrada, "'01','04','55','1B'")).Replace("{origemDf}", GetOrigemDF(enum_TipoDFe.entrada, addWhere: true))}" +
+            string sSql_union = $"{sSql_Base.Replace("{contaCta}", GetCodigoCta(enum_TipoContas.entrada)).Replace("{dataDf}", GetDataDF(enum_TipoDFe.entrada, "'01','04','55','1B'")).Replace("{origemDf}", GetOrigemDF(enum_TipoDFe.entrada, IsConsolidado: true))}" +
                                 $"\n UNION ALL " +
-                                $"{sSql_Base.Replace("{contaCta}", GetCodigoCta(enum_TipoContas.saida)).Replace("{dataDf}", GetDataDF(enum_TipoDFe.saida, "'01','04','55'")).Replace("{origemDf}", GetOrigemDF(enum_TipoDFe.saida, addWhere: true))}";
+                                $"{sSql_Base.Replace("{contaCta}", GetCodigoCta(enum_TipoContas.saida)).Replace("{dataDf}", GetDataDF(enum_TipoDFe.saida, "'01','04','55'")).Replace("{origemDf}", GetOrigemDF(enum_TipoDFe.saida, IsConsolidado: true))}";
 
             // The outer query regroups the combined rows and sums quantities, gross values,
             // discounts, tax bases and tax amounts. CSTs, rates and CFOP stay in the grouping, so

@@ -1,8 +1,6 @@
 using System.Linq;
 using FenteDex.Library;
 using FenteDex.EFLibrary;
-using FenteDex.EFLibrary.Models;
-using static FenteDex.Library.StringFunc;
 namespace FenteDex.Repository.LivrosFiscais
 {
     /// <summary>

@@ -2,8 +2,6 @@ using Dapper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FenteDex.BaseModels.LivrosFiscais.SPED;
-using FenteDex.Library.ExceptionHandling;
 using FenteDex.BaseModels.Cadastros;
 using FenteDex.Library.Extensions;
 

@@ -6,7 +6,6 @@ using System.Web.Http.OData.Query;
 using FenteDex.BaseModels.Produtos;
 using FenteDex.BaseModels.Produtos.Combos;
 using FenteDex.BaseModels.Produtos.Lists;
-using FenteDex.BaseModels.Produtos.Querys;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.Library.BaseObjects;
 

@@ -23,7 +23,6 @@ using FenteDex.Library.Enumerations;
 using FenteDex.Library.Extensions;
 using FenteDex.ProgramaFidelidade;
 using FenteDex.Repository.Estoques;
-using FenteDex.Repository.FiscalBR.StoredProcedures;
 using FenteDex.Repository.LivroFiscal;
 
 namespace FenteDex.Repository.Produtos

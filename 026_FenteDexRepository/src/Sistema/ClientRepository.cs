@@ -6,6 +6,7 @@ using System.Linq;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Sistema.Lists;
 using FenteDex.Library.BaseObjects;
+using FenteDex.Library.Extensions;
 using System.Web.Http.OData.Query;
 
 namespace FenteDex.Repository.Sistema

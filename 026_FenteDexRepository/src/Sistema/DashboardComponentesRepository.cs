@@ -7,7 +7,7 @@ using System.Linq.Expressions;
 using System.Linq.Dynamic.Core;
 
 using FenteDex.BaseModels.Sistema;
-using FenteDex.BaseModels.Contexts;
+using FenteDex.Library.Extensions;
 using System.Data.Common;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.BaseModels.Sistema.Proxy;

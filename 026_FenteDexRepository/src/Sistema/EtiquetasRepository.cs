@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Web.Http.OData.Query;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Sistema.Combos;
-using FenteDex.BaseModels.Sistema.Filters;
 using FenteDex.BaseModels.Sistema.Lists;
 using FenteDex.Library.BaseObjects;
 

@@ -9,7 +9,6 @@ using System.Data.Entity.Migrations;
 using FenteDex.Library;
 using FenteDex.Library.Converters;
 using FenteDex.Library.Extensions;
-using FenteDex.Library.DataAccess;
 using FenteDex.Library.DataObjects.MQProxys.Monitor;
 using FenteDex.BaseModels.Sistema.Mobile;
 using FenteDex.BaseModels.Entidades.Lists;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using FenteDex.BaseModels.CentralMensagens.Enums;
 using FenteDex.BaseModels.Entidades;
-using FenteDex.BaseModels.Financeiros;
 using FenteDex.BaseModels.Relacionamentos;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Sistema.Enums;
@@ -17,7 +16,6 @@ using FenteDex.Library.BaseObjects;
 using FenteDex.Library.DataObjects.Config;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Helpers;
-using FenteDex.Repository.Extensions;
 
 namespace FenteDex.Repository.Sistema
 {

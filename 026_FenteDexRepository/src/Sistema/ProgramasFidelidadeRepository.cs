@@ -218,7 +218,7 @@ namespace FenteDex.Repository.Sistema
         /// <param name="empresaid">Identificador da empresa</param>
         /// <param name="codigovalidacao">Código de validação gerado pelo cliente</param>
         public bool SendStateByCodeValidate(Guid empresaid, string codigovalidacao) => 
-            !string.IsNullOrEmpty(codigovalidacao) && SendState(empresaid, codigovalidacao, SituacaoDFe.Cancelada);
+            !string.IsNullOrEmpty(codigovalidacao) && SendState(empresaid, codigovalidacao, SituacaoDFe.Cancelado);
 
         /// <summary>
         /// Envia o status do programa de fidelidade a partir do NFE.
@@ -327,7 +327,7 @@ namespace FenteDex.Repository.Sistema
                     }
                     // A cancellation goes through Cancela, and every other situation is reported
                     // as a sale.
-                    if (situacao == SituacaoDFe.Cancelada)
+                    if (situacao == SituacaoDFe.Cancelado)
                         programaRepo?.Cancela(program[1], qrcode);
                     else
                         programaRepo?.Venda(program[1], situacao <= 0, qrcode, pgtos);

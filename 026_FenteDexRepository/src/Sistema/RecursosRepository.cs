@@ -11,9 +11,7 @@ using FenteDex.BaseModels.Seguranca;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Sistema.Lists;
 using FenteDex.EFLibrary.BaseObjects;
-using FenteDex.EFLibrary.Utils;
 using FenteDex.Library.Extensions;
-using Z.EntityFramework.Extensions;
 
 namespace FenteDex.Repository.Sistema
 {

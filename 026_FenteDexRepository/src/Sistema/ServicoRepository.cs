@@ -1,7 +1,6 @@
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Sistema.Enums;
 using FenteDex.EFLibrary;
-using FenteDex.EFLibrary.EFHelper;
 using Dapper;
 using System;
 using System.Data.SqlClient;

@@ -2,8 +2,6 @@ using System;
 using System.Web.Http.OData.Query;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.Library.BaseObjects;
-using FenteDex.Library.Uteis;
-using Evnobex.EFModel.Sistema;
 
 namespace FenteDex.Repository.Sistema
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using FenteDex.BaseModels.Auxiliares;
 using FenteDex.BaseModels.Tipos;
 using FenteDex.Library.BaseObjects;
+using FenteDex.Library.Enumerations;
 
 namespace FenteDex.Repository.Tipos
 {
@@ -88,7 +89,7 @@ namespace FenteDex.Repository.Tipos
         {
             return exibirCombustivel
                 ? ModelContext.TiposProdutos.Select(t => new SimpleCombo<int> { Id = t.Id, Nome = t.Nome }).ToList()
-                : ModelContext.TiposProdutos.Where(t => t.Id != (int)TPProduto.enumProduto.Combustiveis).Select(t => new SimpleCombo<int> { Id = t.Id, Nome = t.Nome }).ToList();
+                : ModelContext.TiposProdutos.Where(t => t.Id != (int)TipoProduto.Combustivel).Select(t => new SimpleCombo<int> { Id = t.Id, Nome = t.Nome }).ToList();
         }
 
         public List<SimpleCombo<string>> GetTiposTelefone()

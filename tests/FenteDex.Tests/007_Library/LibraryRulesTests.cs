@@ -1,0 +1,94 @@
+using System;
+using System.Net.Http;
+using FenteDex.Library.Extensions;
+using FenteDex.Library.Helpers;
+using FenteDex.Library.Otp;
+using OtpNet;
+using Xunit;
+
+namespace FenteDex.Tests
+{
+    /// <summary>
+    /// Rules of FenteDex.Library that the server, the client and the services rest on.
+    /// </summary>
+    public class LibraryRulesTests
+    {
+        [Fact]
+        public void OtpAuth_AcceptsTheAuthenticatorCodeOfTheSetupKeyOnly()
+        {
+            var setup = OtpAuth.GenerateKeysTwoFactor("maria");
+            var code = new Totp(Base32Encoding.ToBytes(setup.SetupCode)).ComputeTotp();
+
+            Assert.True(OtpAuth.TwoFactorAuthenticate(code, "maria"));
+            Assert.Throws<Exception>(() => OtpAuth.TwoFactorAuthenticate(code, "joao"));
+        }
+
+        [Fact]
+        public void CompressToBase64_RoundTripsAndKeepsTheLengthPrefix()
+        {
+            var texto = "<NFe>ação ç ü " + new string('x', 5000) + "</NFe>";
+            var comprimido = texto.CompressToBase64();
+
+            Assert.Equal(texto, comprimido.DecompressFromBase64());
+            Assert.Equal(System.Text.Encoding.UTF8.GetByteCount(texto), BitConverter.ToInt32(Convert.FromBase64String(comprimido), 0));
+        }
+
+        [Fact]
+        public void Secrets_EncryptAndPasswordHash()
+        {
+            var cifrado = "segredo-pix".Encrypt();
+            Assert.NotEqual("segredo-pix", cifrado);
+            Assert.Equal("segredo-pix", cifrado.Decrypt());
+
+            var hash = "1234".CreatePasswordHash();
+            Assert.True("1234".VerifyPassword(hash));
+            Assert.False("4321".VerifyPassword(hash));
+            Assert.False("1234".VerifyPassword("texto qualquer"));
+        }
+
+        [Fact]
+        public void SupportPassport_IsTheOneOfTheClientsDay()
+        {
+            var senha = Security.GetSupportPassport("2026-03-10T08:00:00");
+
+            Assert.True(senha.CompareSupportPassport("2026-03-10T23:59:00"));
+            Assert.False(senha.CompareSupportPassport("2026-03-11T00:00:00"));
+            Assert.False(Security.EncoderKey("12345678000195", "NULO") == "NULO");
+        }
+
+        [Fact]
+        public void TryGetValue_ConvertsHeadersAndGivesDefaultWhenMissingOrInvalid()
+        {
+            var request = new HttpRequestMessage();
+            request.Headers.Add("EmpresaId", "3f2504e0-4f89-11d3-9a0c-0305e82c3301");
+            request.Headers.Add("DataMovimento", "2026-03-10T08:30:00");
+            request.Headers.Add("PDVId", "x");
+            request.Headers.Add("Authorization", "Bearer abc.def");
+
+            Assert.Equal(new Guid("3f2504e0-4f89-11d3-9a0c-0305e82c3301"), request.Headers.TryGetValue<Guid>("EmpresaId"));
+            Assert.Equal(new DateTime(2026, 3, 10, 8, 30, 0), request.Headers.TryGetValue<DateTime>("DataMovimento"));
+            Assert.Equal(0, request.Headers.TryGetValue<int>("PDVId"));
+            Assert.Null(request.Headers.TryGetValue<int?>("CaixaId"));
+            Assert.True(request.TryRetrieveToken(out string token));
+            Assert.Equal("abc.def", token);
+        }
+
+        [Fact]
+        public void Documentos_CheckDigitsAndMasks()
+        {
+            Assert.True("529.982.247-25".IsCpf());
+            Assert.False("529.982.247-24".IsCpf());
+            Assert.True("11.222.333/0001-81".IsCnpj());
+            Assert.False("11222333000180".IsCnpj());
+            Assert.Equal("11.222.333/0001-81", "11222333000181".ToCNPJorCPF());
+            Assert.Equal("529.982.247-25", "52998224725".ToCNPJorCPF());
+
+            var chave = "43240511222333000181650010000001231000004567".GetDataFromChaveDFe();
+            Assert.Equal("43", chave.UF);
+            Assert.Equal("11222333000181", chave.CodigoEmitente);
+            Assert.Equal("65", chave.Modelo);
+            Assert.Equal("000000123", chave.NumeroNF);
+            Assert.Equal("1", chave.TipoEmissao);
+        }
+    }
+}
