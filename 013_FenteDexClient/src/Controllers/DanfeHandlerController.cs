@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Text;
 using System.Web.Http;
 using FenteDex.BaseModels.DocumentosFiscais;
@@ -50,6 +52,27 @@ namespace FenteDex.Client.Controllers
             var apibaseurl = "/api/documentosfiscais/";
             var result = RestHelper.DoRequest<DFVendaInfo>(ClientSettings.CaminhoServidor, apibaseurl, "getdfvendainfo/", null, token, false, new KeyValuePair<string, string>("IdNFe", idnfe));
             return result;
+        }
+
+        /// <summary>
+        /// Prints the fiscal document id on the printer its model is configured for.
+        /// </summary>
+        [HttpPost]
+        public HttpResponseMessage RequestPrint(string id, string tipooperacao = null)
+        {
+            try
+            {
+                if (GetToken())
+                    HandleChaveAcesso(id, tipooperacao);
+                else
+                    throw new Exception("Não foi possível obter o token de autênticação");
+
+                return Request.CreateResponse(HttpStatusCode.OK, true);
+            }
+            catch (Exception ex)
+            {
+                return Request.CreateErrorResponse(HttpStatusCode.InternalServerError, ex.Message);
+            }
         }
 
         private void HandleChaveAcesso(string idnfe, string tipoopercao)

@@ -1,4 +1,7 @@
 using System;
+using System.Net;
+using System.Net.Http;
+using System.Text;
 using System.Web.Http;
 using FenteDex.Client.Helpers;
 using FenteDex.Helpers.EscPos.Enums;
@@ -12,13 +15,79 @@ namespace FenteDex.Client.Controllers
     public class PixPrinterController : BasePrinterController
     {
         /// <summary>
+        /// Prints the Pix QR code: the payload is the request body, EmpresaId and Valor are headers.
+        /// </summary>
+        [HttpPost]
+        public HttpResponseMessage PrintQrCode()
+        {
+            try
+            {
+                if (GetToken())
+                {
+                    var empresaId = Request.Headers.TryGetValue<Guid>("EmpresaId");
+                    var valor = Request.Headers.TryGetValue<decimal>("Valor");
+                    var texto = Request.Content.ReadAsStringAsync().Result;
+
+                    var epson = new EpsonCommands();
+                    var bytes = Encoding.ASCII.GetBytes(string.Empty);
+                    bytes = bytes.AddBytes(epson.Initialize());
+                    bytes = bytes.AddBytes(epson.CharacterCommands.PrintMode(9));
+                    ConteudoImpressaoQrCode(epson, texto, bytes, empresaId, valor);
+                }
+                else
+                    throw new Exception("Não foi possível obter o token de autênticação");
+
+                return Request.CreateResponse(HttpStatusCode.OK, true);
+            }
+            catch (Exception ex)
+            {
+                return Request.CreateErrorResponse(HttpStatusCode.InternalServerError, ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Prints the Pix receipt: the body is a form with texto and venda; Copias and Cancelamento
+        /// are headers.
+        /// </summary>
+        [HttpPost]
+        public HttpResponseMessage PrintComprovante()
+        {
+            try
+            {
+                if (GetToken())
+                {
+                    var copias = Request.Headers.TryGetValue<int?>("Copias");
+                    var isCancelamento = Request.Headers.TryGetValue<bool>("Cancelamento");
+                    var form = Request.Content.ReadAsFormDataAsync().Result;
+
+                    var epson = new EpsonCommands();
+                    var bytes = Encoding.ASCII.GetBytes(string.Empty);
+                    bytes = bytes.AddBytes(epson.Initialize());
+                    bytes = bytes.AddBytes(epson.CharacterCommands.PrintMode(9));
+                    ConteudoImpressaoComprovante(epson, form["texto"] ?? "", copias ?? 1, bytes, isCancelamento, form["venda"]);
+                }
+                else
+                    throw new Exception("Não foi possível obter o token de autênticação");
+
+                return Request.CreateResponse(HttpStatusCode.OK, true);
+            }
+            catch (Exception ex)
+            {
+                return Request.CreateErrorResponse(HttpStatusCode.InternalServerError, ex.Message);
+            }
+        }
+
+        /// <summary>
         /// Prints copias copies of a Pix receipt, and a zero or negative count prints nothing. The
         /// bytesValue argument is the prefix placed ahead of the text.
         /// </summary>
         private void ConteudoImpressaoComprovante(ICommands epson, String texto, int copias, byte[] bytesValue, bool isCancelamento = false, string vendaString = "")
         {
+            var prefixo = bytesValue;
             for (int j = 0; j < copias; j++)
             {
+                // Each copy starts again from the prefix, so no copy repeats the ones before it.
+                bytesValue = prefixo;
                 int i = 0;
                 // Empty lines are skipped and do not advance i, so the first non-empty line
                 // becomes the bold centred title under the banner.

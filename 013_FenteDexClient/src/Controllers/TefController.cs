@@ -8,15 +8,13 @@ using System.Net.Http;
 using System.Web.Http;
 using System.Collections.Generic;
 using FenteDex.BaseModels.Auxiliares;
-using FenteDex.Helpers.Caixa;
 using FenteDex.Helpers.Tef.Interfaces;
 using FenteDex.Helpers.TEF.Enums;
 using FenteDex.Helpers.TEF.DataObjects;
-using FenteDex.Helpers.Tef.DataObjects.FiservData;
+using static FenteDex.Helpers.Tef.DataObjects.FiservData;
 using FenteDex.Helpers.TEF;
 using FenteDex.BaseModels;
 using FenteDex.Library.Converters;
-using FenteDex.Helpers.TEF.DataObjects.ServiceModel;
 using FenteDex.Library;
 using FenteDex.Library.Exceptions;
 using FenteDex.Library.Extensions;
@@ -410,8 +408,8 @@ namespace FenteDex.Client.Controllers
                 };
 
                 // oRetorno is logged in full after a successful sale.
-                Logger.Info($"Objeto IntPos:\n{Json.SerializeJson(data.oRetorno, true)}");
-                Logger.Info($"Reposta TEF:\n{Json.SerializeJson(responseData, true)}");
+                Logger.Info($"Objeto IntPos:\n{data.oRetorno.SerializeJson(true)}");
+                Logger.Info($"Reposta TEF:\n{responseData.SerializeJson(true)}");
                 return Request.CreateResponse(HttpStatusCode.OK, responseData);
             }
             catch(TefRepostaException ex)

@@ -18,7 +18,6 @@ using FenteDex.Helpers.EscPos.Interfaces;
 using FenteDex.Client.Helpers;
 using FenteDex.Helpers.EscPos.Enums;
 using FenteDex.Helpers.EscPos.Epson;
-using FenteDex.Client.Forms;
 using System.Windows.Forms;
 
 namespace FenteDex.Client.Controllers

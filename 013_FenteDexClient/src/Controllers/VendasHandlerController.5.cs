@@ -6,27 +6,13 @@ using System.Text;
 using System.Web.Http;
 using System.Windows.Forms;
 using System.Xml.XPath;
-using FenteDex.BaseModels.BalancaModels;
-using FenteDex.BaseModels.BaseModels.Cad;
-using FenteDex.BaseModels.Comissoes.Proxy;
 using FenteDex.BaseModels.DocumentosVendas;
-using FenteDex.BaseModels.DocumentosVendas.Factorys;
 using FenteDex.BaseModels.DocumentosVendas.Proxy;
-using FenteDex.BaseModels.FinQuery;
-using FenteDex.BaseModels.ListaCompras.Proxy;
-using FenteDex.BaseModels.Supply.Proxy;
 using FenteDex.Client.Helpers;
-using FenteDex.Library.CaixaDigital;
-using FenteDex.Library.CaixaDigital.Proxy;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Helpers;
-using FenteDex.Libs.BaseComponents;
-using FenteDex.Library.VendaFlex;
-using FenteDex.Library.ConfigManager;
 using FenteDex.Helpers.EscPos.Enums;
 using FenteDex.Helpers.EscPos.Epson;
-using FenteDex.Library.CoreVenda;
-using static FenteDex.Libs.BaseComponents.TseComponents;
 
 namespace FenteDex.Client.Controllers
 {

@@ -4,18 +4,13 @@ using System.Net.Http;
 using System.Text;
 using System.Web.Http;
 using System.Web;
-using FenteDex.BaseModels.Documentos.Fiscal;
 using FenteDex.BaseModels.DocumentosVendas;
 using FenteDex.BaseModels.DocumentosVendas.Proxy;
 using FenteDex.BaseModels.Combustiveis;
-using FenteDex.BaseModels.Emails;
 using FenteDex.BaseModels.Entidades.Proxy;
-using FenteDex.BaseModels.Entidades.Proxy.Pessoas;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Produtos;
 using FenteDex.BaseModels.Produtos.Combos;
-using FenteDex.BaseModels.Usuarios;
-using FenteDex.BaseModels.Usuarios.Proxy;
 
 using FenteDex.Helpers.EscPos;
 using FenteDex.Helpers.EscPos.Enums;

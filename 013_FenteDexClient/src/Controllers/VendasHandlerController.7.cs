@@ -2,17 +2,8 @@ using System;
 using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Cors;
-using FenteDex.Client.Helpers.Printer;
 using FenteDex.Helpers.EscPos.Epson;
-using FenteDex.Helpers.ExternalDevices;
 using FenteDex.Library.Extensions;
-using FenteDex.Library.Models.NFCe;
-using FenteDex.Library.Parameters;
-using FenteDex.Library.Pay.Models;
-using FenteDex.Library.Pay.Notifications;
-using FenteDex.Library.Pay.TEF.ConfirmarTransacoesPayGo;
-using FenteDex.Library.Pay.Utils;
-using FenteDex.Library.Services;
 
 namespace FenteDex.Client.Controllers
 {

@@ -3,22 +3,14 @@ using System.Collections.Generic;
 using System.Text;
 using System.Web.Http;
 using FenteDex.BaseModels.Cadastros;
-using FenteDex.BaseModels.Coletas;
 using FenteDex.BaseModels.DocumentosVendas;
 using FenteDex.BaseModels.DocumentosVendas.Proxy;
-using FenteDex.BaseModels.Empresas;
 using FenteDex.BaseModels.Entidades;
-using FenteDex.BaseModels.Enums;
 using FenteDex.BaseModels.Estoques;
-using FenteDex.BaseModels.TEF;
-using FenteDex.Client.Controllers.Proxy;
-using FenteDex.Client.GUI;
 using FenteDex.Helpers.EscPos.Enums;
 using FenteDex.Helpers.EscPos.Interfaces;
 using FenteDex.Helpers.EscPos.Printers;
-using FenteDex.Helpers.EscPos.Utils;
 using FenteDex.Library.Extensions;
-using Evnobex.Helpers.DanfeSharp.Sharing;
 
 namespace FenteDex.Client.Controllers
 {
