@@ -13,7 +13,7 @@ using FenteDex.EFLibrary;
 using FenteDex.Library.Exceptions;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Helpers;
-using static FenteDex.Helpers.Enumeradores;
+using static FenteDex.Helpers.DFe.Enumeradores;
 using static FenteDex.Helpers.SefazExtensions;
 
 namespace FenteDex.Helpers.DFe

@@ -7,7 +7,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
-using FenteDex.BaseModels.Diversos.Enums;
 using FenteDex.BaseModels.Leiautes.DFe;
 using FenteDex.BaseModels.Leiautes.DFe.Retornos;
 using FenteDex.BaseModels.Sistema;

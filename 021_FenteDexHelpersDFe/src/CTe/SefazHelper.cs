@@ -12,7 +12,7 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
 
-using FenteDex.Helpers.DFe.Enumeradores;
+using static FenteDex.Helpers.DFe.Enumeradores;
 using FenteDex.BaseModels.Leiautes.CTe;
 using FenteDex.BaseModels.Leiautes.CTe.Envios;
 using FenteDex.BaseModels.Leiautes.CTe.Eventos;
@@ -277,7 +277,7 @@ namespace FenteDex.Helpers.DFe.CTe
             string xml = XmlHelper.DoSerializer(data, NamespaceXml);
 
             //Fazendo a assinatura do XML
-            xml = SignDocument(xml, "infEvento", "evento");
+            xml = SignDocument(xml, "infEvento", "eventoCTe");
 
             //validar o xml
             var xmlSchema = GetXmlSchemaSet(schemaname);

@@ -190,13 +190,13 @@ namespace FenteDex.Helpers.DFe.Servicos
                 }
 
                 // Envia o pedido de autorização
-                retAutorizacao retorno = null;
+                retEnviNFe retorno = null;
                 try
                 {
                     // The model is serialized up front so the rejection handlers below have XML to
                     // store even if Autorizacao throws before returning.
                     xmlEnviado  = XmlHelper.DoSerializer(model.NFe, SefazHelper.NamespaceXml);
-                    retorno     = SefazHelper.Autorizacao(model.NFe, serviceData, webservice64: true, qrCodeData: qrcodeData);
+                    retorno     = SefazHelper.Autorizacao(model.NFe, serviceData, syncrequest: true, qrCodeData: qrcodeData);
                     // Replaced by the XML the helper actually sent, which is the version stored on
                     // rejection.
                     xmlEnviado  = retorno.XmlEnviado;
@@ -321,7 +321,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                 // without sending a cancellation event.
                 if (dfinfo.TipoOperacao == "E" || dfinfo.Situacao == SituacaoDFe.Rejeitada || dfinfo.Situacao == SituacaoDFe.NaoAutorizada)
                     return dfRepos.Delete(dfinfo.Id.ToString());
-                else if (dfinfo.TipoOperacao != "E" && dfinfo.Situacao == SituacaoDFe.Autorizada)
+                else if (dfinfo.TipoOperacao != "E" && dfinfo.Situacao == SituacaoDFe.Autorizado)
                 {
                     if (string.IsNullOrEmpty(justificativa))
                         throw new DFeInvalidJustificationException("Justificativa informada inválida.");
@@ -376,7 +376,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                 // NaoAutorizada documents are.
                 if (dfinfo.TipoOperacao == "E" || dfinfo.Situacao == SituacaoDFe.NaoAutorizada)
                     return dfRepos.Delete(dfinfo.Id.ToString());
-                else if (dfinfo.TipoOperacao == "S" && dfinfo.Situacao == SituacaoDFe.Autorizada)
+                else if (dfinfo.TipoOperacao == "S" && dfinfo.Situacao == SituacaoDFe.Autorizado)
                 {
                     if (string.IsNullOrEmpty(correcao))
                         throw new DFeInvalidCorrecaoException("Justificativa informada inválida.");
@@ -417,7 +417,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                 // Define dados do certificado do emitente
                 SefazHelper.Certificate = (X509Certificate2)(dfinfo.EmpresaInfo.Certificado.ToX509Certificate2(dfinfo.EmpresaInfo.CertificadoSenha.Decrypt()));
 
-                return EnviaEvento(dfinfo.EmpresaInfo, dfinfo.ChaveAcesso, eventoTipo, dfinfoRef:dfinfo, idOrigem:idOrigem);
+                return EnviaEvento(dfinfo.EmpresaInfo, dfinfo.ChaveAcesso, eventoTipo, dfInf:dfinfo, idOrigemDf:idOrigem);
             }
             else
                 throw new Exception(string.Format("Documento fiscal com ID:{0} não encontrado!", id));
@@ -865,7 +865,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                         if (cartaoInfo != null)
                         {
                             dfpagamento.DocumentoFinanceiroInfo.CartaoFornecedorCodigo = cartaoInfo.FornecedorCodigo;
-                            dfpagamento.DocumentoFinanceiroInfo.CartaoBandeiraDFe = cartaoInfo.BandeiraDfe.ToInt16();
+                            dfpagamento.DocumentoFinanceiroInfo.CartaoBandeiraDFe = Convert.ToInt16(cartaoInfo.BandeiraId);
                         }
                     }
                     item.card = new card

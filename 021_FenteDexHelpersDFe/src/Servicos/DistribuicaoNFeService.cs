@@ -285,7 +285,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                                         var docemitenteid = emit.CNPJ ?? emit.CPF;
                                         foreach (var produto in informacao.Produtos)
                                         {
-                                            var corferencia = prodrepos.GetCorrespondenciaDFe(produto.CodigoGTIN, produto.XmlProdutoEANTrib, produto.XmlProdutoCodigo, docemitenteid);
+                                            dynamic corferencia = prodrepos.GetCorrespondenciaDFe(produto.CodigoGTIN, produto.XmlProdutoEANTrib, produto.XmlProdutoCodigo, docemitenteid);
                                             if (corferencia != null)
                                             {
                                                 produto.ProdutoCodigo = corferencia.Codigo.ToString();
@@ -469,7 +469,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                                 {
                                     foreach (var produto in informacao.Produtos)
                                     {
-                                        var corferencia = prodrepos.GetCorrespondenciaDFe(produto.CodigoGTIN, produto.XmlProdutoEANTrib, produto.XmlProdutoCodigo, emprcod);
+                                        dynamic corferencia = prodrepos.GetCorrespondenciaDFe(produto.CodigoGTIN, produto.XmlProdutoEANTrib, produto.XmlProdutoCodigo, emprcod);
                                         if (corferencia != null)
                                         {
                                             produto.ProdutoCodigo = corferencia.Codigo.ToString();
@@ -797,13 +797,13 @@ namespace FenteDex.Helpers.DFe.Servicos
                                 }
 
                                 break;
-                            // 596 marks a keyed document as Erro, with a default message when
+                            // 596 marks a keyed document as Falha, with a default message when
                             // xMotivo is empty.
                             case 596:
                                 if (!string.IsNullOrEmpty(request?.consChNFe?.chNFe))
                                 {
                                     var msg = string.IsNullOrEmpty(retdistdfeint.xMotivo) ? "PRAZO DE DOWNLOAD EXPIRADO" : retdistdfeint.xMotivo;
-                                    destrepos.UpdateDFeStatus(request.consChNFe.chNFe, SituacaoDFe.Erro, msg);
+                                    destrepos.UpdateDFeStatus(request.consChNFe.chNFe, SituacaoDFe.Falha, msg);
                                 }
 
                                 throw new DFeRejeicaoException(retdistdfeint.cStat, retdistdfeint.xMotivo);

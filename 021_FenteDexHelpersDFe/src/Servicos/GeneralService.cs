@@ -8,10 +8,8 @@ using FenteDex.BaseModels.DocumentosFiscais.Proxy;
 using FenteDex.BaseModels.Leiautes.DFe;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.Library.Extensions;
-using FenteDex.Library.Messages;
 using FenteDex.Repository.DocumentosFiscais;
-using static FenteDex.BaseModels.Common.Enumeradores;
-using FenteDex.Helpers.DFe.Messages;
+using static FenteDex.Helpers.DFe.Enumeradores;
 
 namespace FenteDex.Helpers.DFe.Servicos
 {

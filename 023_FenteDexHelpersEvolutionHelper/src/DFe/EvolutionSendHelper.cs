@@ -126,7 +126,7 @@ namespace FenteDex.Helpers.EvolutionHelper.DFe
         {
             switch (tipo)
             {
-                case WhatsAppEnvioContextoEnum.Caixa:
+                case WhatsAppEnvioContextoEnum.RelatorioCaixa:
                     EnviarRelatorioCaixa(contexto);
                     break;
 
@@ -204,15 +204,12 @@ namespace FenteDex.Helpers.EvolutionHelper.DFe
         }
 
         /// <summary>
-        /// Puts the Brazil country code in front of the digits, so "(11) 91234-5678" becomes
-        /// "5511912345678". A null telefone would throw here. DadosEnvio.IsValid only runs after
-        /// this formatting.
+        /// Keeps the national number only: EvolutionAPI puts the "+55" in front when it sends.
+        /// A null telefone stays null, and DadosEnvio.IsValid then skips the record.
         /// </summary>
         private string FormatarNumeroTelefone(string telefone)
         {
-            // The code writes "55" literally here; it has the same value as
-            // EvolutionSendConstants.DDI_BRASIL.
-            return "55" + telefone.RemoveSpecialChars().Trim();
+            return telefone.RemoveSpecialChars()?.Trim();
         }
 
         /// <summary>
@@ -292,7 +289,7 @@ namespace FenteDex.Helpers.EvolutionHelper.DFe
 
         /// <summary>
         /// Entry point. It returns without sending anything when the API key or URL is empty. Any
-        /// Tipo other than DFe or Caixa throws NotImplementedException, and that includes Venda.
+        /// Tipo other than DFe or RelatorioCaixa throws NotImplementedException, and that includes Venda.
         /// </summary>
         public void GerarDadosWhatsApp(WhatsAppEnvioContextoEnum tipo, string empresaId, string origemId, string apiKey, string apiUrl)
         {
@@ -317,7 +314,7 @@ namespace FenteDex.Helpers.EvolutionHelper.DFe
                     ProcessarEnvioDFe(configuracao);
                     break;
 
-                case WhatsAppEnvioContextoEnum.Caixa:
+                case WhatsAppEnvioContextoEnum.RelatorioCaixa:
                     ProcessarEnvioCaixa(configuracao, dadosEmpresa);
                     break;
 

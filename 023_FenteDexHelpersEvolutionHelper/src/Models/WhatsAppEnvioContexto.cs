@@ -3,7 +3,7 @@ using FenteDex.BaseModels.Entidades.Proxy;
 namespace FenteDex.Helpers.EvolutionHelper.Models
 {
     /// <summary>
-    /// Everything one recipient's send needs. NumeroFormatado already includes the country code.
+    /// Everything one recipient's send needs. NumeroFormatado is the national number; EvolutionAPI adds the country code.
     /// </summary>
     public class WhatsAppEnvioContexto
     {

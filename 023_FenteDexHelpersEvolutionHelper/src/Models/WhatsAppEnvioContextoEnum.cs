@@ -8,7 +8,7 @@ namespace FenteDex.Helpers.EvolutionHelper.Models
     public enum WhatsAppEnvioContextoEnum
     {
         [Description("Caixa")]
-        Caixa,
+        RelatorioCaixa,
 
         [Description("DFe")]
         DFe,

@@ -21,6 +21,22 @@ namespace FenteDex.Repository.CentralMensagens
         public CentralMensagemRepository(ModelDb modelcontext = null) : base(modelcontext) { }
 
         /// <summary>
+        /// Histórico da central: as mensagens criadas há mais dias que o configurado no sistema
+        /// (sis00_quantidadediasmensagem) saem da central (data de exclusão). Sem configuração, todas ficam.
+        /// </summary>
+        public int VerificaHistoricoMensagens()
+        {
+            var dias = SystemInfo?.QuantidadeDiasMensagem;
+            if (!dias.HasValue || dias.Value <= 0)
+                return 0;
+
+            var sql = "UPDATE sis13_centralmensagens SET sis13_datahoraexclusao = GETDATE() " +
+                      "WHERE sis13_datahoraexclusao IS NULL AND sis13_datahoracriacao < @limite";
+
+            return ExecuteSqlCommand(sql, System.Data.CommandType.Text, new { limite = DateTime.Now.Date.AddDays(-dias.Value) });
+        }
+
+        /// <summary>
         /// Envia o e-mail pela conta da empresa: o que o e-mail não traz (remetente, servidor, porta,
         /// senha, gravada cifrada, credenciais OAuth) vem dos parâmetros da empresa.
         /// </summary>

@@ -77,7 +77,7 @@ namespace FenteDex.Repository.Financeiro
                     ModelContext.SaveChanges();
 
                     //recupera os abastecimentos dos caixas envolvidos
-                    var leituras = GetValoresLeiturasCombustiveis(caixaId, traz_rasunho: true, traz_cancelado: true);
+                    var leituras = GetValoresLeiturasCombustiveis(caixaId, unificarPorBico: true);
 
                     InserirLeiturasUnificadas(leituras, novoCaixa.Id, caixaId, conn, transaction);
 
@@ -121,7 +121,7 @@ namespace FenteDex.Repository.Financeiro
                     dbContextTransaction.Commit();
 
                     //Atualiza totais de conclusão
-                    GetTotaisCaixa(novoCaixa.Id, operadorId.ToString(), fechar: true);
+                    GetTotaisCaixa(novoCaixa.Id, operadorId.ToString(), force: true);
 
                     return true;
                 }

@@ -22,7 +22,9 @@ namespace FenteDex.Repository.Seguranca
     /// </summary>
     public class SecurityRepository : RepositoryCommom
     {
-        public SecurityRepository(ModelDb modelcontext = null) : base(modelcontext) { }
+        public SecurityRepository() : base(null) { }
+
+        public SecurityRepository(ModelDb modelcontext) : base(modelcontext) { }
 
         #region [ SESSÕES ]
 

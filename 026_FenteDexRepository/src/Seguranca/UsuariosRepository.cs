@@ -18,7 +18,9 @@ namespace FenteDex.Repository.Seguranca
     /// </summary>
     public class UsuariosRepository : RepositoryBase<Usuario>
     {
-        public UsuariosRepository(ModelDb modelcontext = null) : base(modelcontext) { }
+        public UsuariosRepository() : base(null) { }
+
+        public UsuariosRepository(ModelDb modelcontext) : base(modelcontext) { }
 
         /// <summary>
         /// Usuário pelo login (sem diferenciar maiúsculas), ou null.

@@ -124,7 +124,7 @@ namespace FenteDex.Repository.Sistema
                     {
                         Parameters = parametros,
                         Method = "EventoEconf",
-                        Type = "Evnobex.Controllers.HangFireServices, " + "Evnobex.Controllers",
+                        Type = "FenteDex.Controllers.HangFireServices, " + "FenteDex.Controllers",
                     },
                     Tipo = "JOB-DFE01-ECONF",
                     Transacao = transacaoId,
@@ -454,7 +454,7 @@ namespace FenteDex.Repository.Sistema
                 {
                     Parameters = parametros,
                     Method = "ProcessamentoTransacao",
-                    Type = "Evnobex.Controllers.HangFireServices, " + "Evnobex.Controllers",
+                    Type = "FenteDex.Controllers.HangFireServices, " + "FenteDex.Controllers",
                 },
                 OrigemId = agendamento.Origemid,
                 Tipo = "JOB-TRS-PROCESSAR",
@@ -490,7 +490,7 @@ namespace FenteDex.Repository.Sistema
                 {
                     Parameters = parametros,
                     Method = "ProcessamentoTransacaoPeriodo",
-                    Type = "Evnobex.Controllers.HangFireServices, " + "Evnobex.Controllers",
+                    Type = "FenteDex.Controllers.HangFireServices, " + "FenteDex.Controllers",
                 },
                 Tipo = "JOB-TRS-PROCESSAR-PERIODO",
                 Transacao = "TRS-REP",
@@ -1027,7 +1027,7 @@ namespace FenteDex.Repository.Sistema
                 {
                     Parameters = parametros,
                     Method = "MovimentaPC",
-                    Type = "Evnobex.Controllers.HangFireServices, " + "Evnobex.Controllers",
+                    Type = "FenteDex.Controllers.HangFireServices, " + "FenteDex.Controllers",
                 },
                 OrigemId = origemid,
                 Tipo = "JOB-FIN14",

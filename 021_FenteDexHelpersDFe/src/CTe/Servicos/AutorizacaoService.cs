@@ -142,7 +142,8 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         xCaracSer = _cte.CaracteristicasServico.Left(30),
         xEmi = _cte.Funcionario?.Nome.Left(20),
         fluxo = _fluxo,
-        Entrega = CreateEntrega(_cte)
+        Entrega = CreateEntrega(_cte),
+        xObs = _cte.Observacoes?.Left(256)
       };
       return _compl;
     }
@@ -374,8 +375,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         UFFim = _cte.CidadeTermino.Estado.Sigla,
         retira = _cte.RecebedorRetira ? "0" : "1",
         xDetRetira = _cte.Detalhes.Left(160),
-        indIEToma = _cte.IndicadorTomador.ToString(),
-        xObs = _cte.Observacoes?.Left(256)
+        indIEToma = _cte.IndicadorTomador.ToString()
       };
 
       // indGlobalizado is only written when the flag is set, and is left null otherwise.
@@ -1232,7 +1232,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         var cteInfo = this.cteRepos.SearchTyped(null, id);
         if (cteInfo != null)
         {
-          if (cteInfo.Situacao == SituacaoDFe.Autorizada)
+          if (cteInfo.Situacao == SituacaoDFe.Autorizado)
           {
             // The justification must be 15 to 255 characters long. Null or empty input is rejected
             // first.
@@ -1259,7 +1259,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
             if (this.EnviaEvento(
               emitente,
               cteInfo.ChaveAcesso,
-              Enumeradores.SefazEventoEnum.cancelamento,
+              Enumeradores.SefazEventoEnum.Cancelamento,
               justificativa,
               cteInfo.Protocolos?.FirstOrDefault()?.Numero,
               null,
@@ -1270,12 +1270,12 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
             }
             return false;
           }
-          else if (cteInfo.Situacao == SituacaoDFe.AguardandoEnvio)
+          else if (cteInfo.Situacao == SituacaoDFe.Pendente)
           {
             var _delete = cteRepos.Delete(cteInfo.Id.ToString());
             return _delete;
           }
-          else if (cteInfo.Situacao == SituacaoDFe.Cancelada)
+          else if (cteInfo.Situacao == SituacaoDFe.Cancelado)
           {
             throw new DFeException("CT-e já estornado!");
           }
@@ -1335,7 +1335,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
           // Model "57" uses the synchronous reception service and any other model uses the
           // service-order one. A null result means no service is configured for that state,
           // environment and model.
-          var _servicoAutorizacao = this.SefazHelper.Utils.GetSefazService( ((cteInfo.Modelo == "57") ? Enumeradores.SefazServicesEnum.CTeRecepcaoSync :  Enumeradores.SefazServicesEnum.CTeRecepcaoOS), _estado, _ambiente, cteInfo.Modelo);
+          var _servicoAutorizacao = this.SefazHelper.Utils.GetSefazService( ((cteInfo.Modelo == "57") ? Enumeradores.SefazServicesEnum.CTeRecepcaoSincV4 :  Enumeradores.SefazServicesEnum.CTeRecepcaoOSV4), _estado, _ambiente, cteInfo.Modelo);
           if (_servicoAutorizacao == null)
           {
             throw new DFeInvalidServiceDataException("Não foi possível encontrar os dados do serviço: [CTeRecepcaoSincV4/CTeRecepcaoOSV4 - UF: " + _estado + "  - Ambiente: " + _ambiente + " - Modelo: " + cteInfo.Modelo + "]");
@@ -1343,8 +1343,8 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
 
           // This replaces the first-protocol check above. Documents awaiting submission look at
           // all their protocols, while any other state counts as contingency only when it is
-          // EmContingência.
-          if (cteInfo.Situacao == SituacaoDFe.AguardandoEnvio)
+          // Contigencia.
+          if (cteInfo.Situacao == SituacaoDFe.Pendente)
           {
             if (cteInfo.Protocolos != null && cteInfo.Protocolos.Count > 0)
             {
@@ -1353,7 +1353,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
           }
           else
           {
-            _contigencia = cteInfo.Situacao == SituacaoDFe.EmContingência;
+            _contigencia = cteInfo.Situacao == SituacaoDFe.Contigencia;
           }
           cteProc model = null;
           if(cteInfo.Modelo == "57")
@@ -1435,7 +1435,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
               _retorno != null
               ? $"{_retorno?.cStat} - {_retorno?.xMotivo}"
               : e.FullMessageException();
-            dfRepos.AtualizaSituacaoDFe(cteId, SituacaoDFe.Denegada, mensagemErro, xmlenviado);
+            dfRepos.AtualizaSituacaoDFe(cteId, SituacaoDFe.Denegado, mensagemErro, xmlenviado);
           }
           catch (DFeRejeicaoException e)
           {
