@@ -106,7 +106,7 @@ namespace FenteDex.Repository.Common
             if(!queryVal.Any())
             {
                 // Não existe, inclui com valor default
-                var query = @"INSERT INTO sis08_parametrossistema(sis08_key,sis08_value,sis08_description) VALUES (:key, :value, :descr) ";
+                var query = @"INSERT INTO sis08_parametrossistema(sis08_key,sis08_value,sis08_description) VALUES (@key, @value, @descr) ";
                 var param = new DynamicParameters();
 
                 param.Add("key", key);

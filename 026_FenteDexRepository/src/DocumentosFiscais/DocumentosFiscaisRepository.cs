@@ -25,6 +25,17 @@ namespace FenteDex.Repository.DocumentosFiscais
         public DocumentosFiscaisRepository(ModelDb modelcontext = null) : base(modelcontext) { }
 
         /// <summary>
+        /// O documento pelo id com todo o conteúdo da consulta do documento (itens, pagamentos, protocolos e
+        /// EmpresaInfo do emitente, que o mapeamento não carrega); null quando não existe.
+        /// </summary>
+        public override DFInformacao SearchTyped(Guid? empresaid, params object[] keyValues)
+        {
+            var sql = $"{DFInformacao.GetSqlQuery()} WHERE di.dfe01_id = @id FOR JSON PATH, WITHOUT_ARRAY_WRAPPER;";
+
+            return JsonQuery<DFInformacao>(sql, new { id = long.Parse(keyValues[0].ToString()) });
+        }
+
+        /// <summary>
         /// Marca o documento como autorizado, ou em contingência quando contingencia, e grava o
         /// protocolo com o XML do processo.
         /// </summary>
