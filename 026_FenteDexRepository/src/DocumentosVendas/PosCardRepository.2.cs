@@ -61,7 +61,7 @@ namespace FenteDex.Repository.DocumentosVendas
 				if (documento == null)
 					return false;
 
-				if (documento.Situacao != SituacaoDFe.Autorizada)
+				if (documento.Situacao != SituacaoDFe.Autorizado)
 					return false;
 
 				bool containsFish = documento.Protocolos?.Any() ?? false;

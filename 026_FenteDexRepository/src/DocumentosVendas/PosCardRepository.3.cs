@@ -287,7 +287,7 @@ namespace FenteDex.Repository.DocumentosVendas
                     return 1;
                 }
 
-                return docFiscal.Situacao == SituacaoDFe.Autorizada ? 2 : 1;
+                return docFiscal.Situacao == SituacaoDFe.Autorizado ? 2 : 1;
             }
         }
     }
