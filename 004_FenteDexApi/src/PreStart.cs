@@ -57,7 +57,9 @@ namespace FenteDex.Api
                     (config.ConnectionStrings.ConnectionStrings[0].Name != connectionStringObj.Name) ||
                     (config.ConnectionStrings.ConnectionStrings[0].ProviderName != connectionStringObj.ProviderName))
                 {
-                    config.ConnectionStrings.ConnectionStrings[0] = connectionStringObj;
+                    // Clear + Add em vez de [0] = ...: sob o Mono o indexador de ConnectionStringSettingsCollection falha.
+                    config.ConnectionStrings.ConnectionStrings.Clear();
+                    config.ConnectionStrings.ConnectionStrings.Add(connectionStringObj);
                     save = true;
                 }
 

@@ -30,7 +30,6 @@ using FenteDex.Library.Extensions;
 using FenteDex.Library.Hangfire;
 using FenteDex.Library.Interfaces;
 using FenteDex.Repository.Sistema;
-using Z.ExtensionMethods;
 
 namespace FenteDex.Api
 {
@@ -177,7 +176,7 @@ namespace FenteDex.Api
             _appConfig.Version = assembly.GetName().Version.ToString();
         }
 
-        private void RegisterHttpConfiguration(HttpConfiguration config)
+        internal void RegisterHttpConfiguration(HttpConfiguration config)
         {
             // Any origin, header and method is allowed for every controller.
             config.EnableCors(new EnableCorsAttribute("*", "*", "*"));

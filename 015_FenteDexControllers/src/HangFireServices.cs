@@ -381,7 +381,7 @@ namespace FenteDex.Controllers
                             {
                                 try
                                 {
-                                    sendAuth.SendEventoRequest(c, origemId, isCancelamento ? SefazEventoEnum.EventoEconf : SefazEventoEnum.EventoEconf);
+                                    sendAuth.SendEventoRequest(c, origemId, isCancelamento ? SefazEventoEnum.ConferenciaFinanceiraCancelamento : SefazEventoEnum.ConferenciaFinanceira);
                                 }
                                 catch (Exception e)
                                 {

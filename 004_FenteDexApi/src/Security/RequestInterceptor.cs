@@ -18,9 +18,10 @@ namespace FenteDex.Api.Security
     /// </summary>
     internal class RequestInterceptor : DelegatingHandler
     {
-        private const string TokenSecret = "YOUR_JWT_SIGNING_SECRET";
-        private const string TokenAudience = "api.example";
-        private const string TokenIssuer = "api.example";
+        // Os mesmos valores com que o SecurityController assina os tokens.
+        private const string TokenSecret = FenteDex.Controllers.Seguranca.SecurityController.TokenSecret;
+        private const string TokenAudience = FenteDex.Controllers.Seguranca.SecurityController.TokenAudience;
+        private const string TokenIssuer = FenteDex.Controllers.Seguranca.SecurityController.TokenIssuer;
 
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {

@@ -772,7 +772,7 @@ namespace FenteDex.Controllers.Auxiliares
             {
                 // This list is built from the TEF communication types in code, not from the
                 // repository.
-                return Request.CreateResponse(HttpStatusCode.OK, Helpers.TEF.Enums.TipoComunicacao.GetAll());
+                return Request.CreateResponse(HttpStatusCode.OK, FenteDex.Helpers.TEF.Enums.TipoComunicacao.GetAll());
             }
             catch (Exception ex)
             {

@@ -452,7 +452,7 @@ namespace FenteDex.Controllers.Financeiro
                 if (caixaId <= 0)
                     throw new Exception("Não foi possível obter o identificador do CAIXA!");
 
-                var documentosFinanceiros = this.Repository.GetDocumentosFinanceirosCaixa(caixaId, operadorId);
+                object documentosFinanceiros = this.Repository.GetDocumentosFinanceirosCaixa(caixaId, operadorId);
                 return this.Request.CreateResponse(HttpStatusCode.OK, documentosFinanceiros);
             }
             catch (Exception e)
@@ -478,7 +478,7 @@ namespace FenteDex.Controllers.Financeiro
                 if (string.IsNullOrEmpty(operadorId))
                     throw new Exception("Não foi possível obter o operador!");
 
-                var documentosFinanceiros = this.Repository.GetDocumentosFinanceirosReimpressao(empresaId, caixaId, operadorId);
+                object documentosFinanceiros = this.Repository.GetDocumentosFinanceirosReimpressao(empresaId, caixaId, operadorId);
                 return this.Request.CreateResponse(HttpStatusCode.OK, documentosFinanceiros);
             }
             catch (Exception e)
@@ -944,7 +944,7 @@ namespace FenteDex.Controllers.Financeiro
                 var caixaId = this.Request.Headers.TryGetValue<long>("CaixaId");
                 var operadorId = this.Request.Headers.TryGetValue<string>("OperadorId");
 
-                return this.Request.CreateResponse(HttpStatusCode.OK, this.Repository.GetTotaisCaixa(caixaId, operadorId));
+                return this.Request.CreateResponse(HttpStatusCode.OK, (object)this.Repository.GetTotaisCaixa(caixaId, operadorId));
             }
             catch (Exception e)
             {
@@ -991,7 +991,7 @@ namespace FenteDex.Controllers.Financeiro
             {
                 var caixaId = this.Request.Headers.TryGetValue<long>("CaixaId");
 
-                return this.Request.CreateResponse(HttpStatusCode.OK, this.Repository.GetValoresInformados(caixaId));
+                return this.Request.CreateResponse(HttpStatusCode.OK, (object)this.Repository.GetValoresInformados(caixaId));
             }
             catch (Exception e)
             {
@@ -1181,7 +1181,7 @@ namespace FenteDex.Controllers.Financeiro
                 var caixaId = this.Request.Headers.TryGetValue<long>("CaixaId");
                 var operadorId = this.Request.Headers.TryGetValue<string>("OperadorId");
 
-                return this.Request.CreateResponse(HttpStatusCode.OK, this.Repository.GetTotaisCaixa(caixaId, operadorId,true));
+                return this.Request.CreateResponse(HttpStatusCode.OK, (object)this.Repository.GetTotaisCaixa(caixaId, operadorId,true));
             }
             catch (Exception e)
             {

@@ -13,46 +13,24 @@ using System.Web.Http.Cors;
 using System.Web.Http.OData;
 using System.Web.Http.OData.Query;
 using System.Web.Routing;
-using FenteDex.BaseModels.Services;
-using FenteDex.BaseModels.Services.Proxy;
 using FenteDex.BaseModels.Sistema;
 using FenteDex.BaseModels.Sistema.Lists;
 using FenteDex.BaseModels.Sistema.Proxy;
 using FenteDex.BaseModels.Seguranca;
 using FenteDex.BaseModels.Seguranca.Proxy;
 using FenteDex.BaseModels.Seguranca.Lists;
-using FenteDex.BaseModels.Venda;
-using FenteDex.BaseModels.Venda.Lists;
-using FenteDex.BaseModels.Venda.Enums;
 using FenteDex.BaseModels.Financeiro.Lists;
 using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Financeiro.Proxy;
-using FenteDex.BaseModels.Compras;
-using FenteDex.BaseModels.Compras.Lists;
-using FenteDex.BaseModels.Compras.Proxy;
 using FenteDex.Repository;
-using FenteDex.Repository.Services;
 using FenteDex.Repository.Sistema;
 using FenteDex.Repository.Seguranca;
-using FenteDex.Repository.Compras;
 using FenteDex.Repository.Financeiro;
-using FenteDex.Repository.Servico;
-using FenteDex.Repository.Venda;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.DataObjects.Security;
-using FenteDex.Library.DataObjects.NFCe;
-using FenteDex.Library.DataObjects.NFCe.Enums;
-using FenteDex.Library.DataObjects.NFCe.Responses;
-using FenteDex.Library.DataObjects.NFCe.Requests;
-using FenteDex.Library.Database;
-using FenteDex.Library.Ext;
 using FenteDex.Library.Otp;
 using FenteDex.Library.Helpers;
-using FenteDex.Library.Commom;
-using FenteDex.Library.Commom.Proxy;
-using FenteDex.Library.Commom.Enums;
-using FenteDex.Library.Fidelidade.Responses.Video;
 using Microsoft.IdentityModel.Tokens;
 using Hangfire;
 using Hangfire.Throttling;
@@ -62,6 +40,13 @@ namespace FenteDex.Controllers.Seguranca
     [EnableCors(origins: "*", headers: "*", methods: "*")]
     public class SecurityController : CommomController<SecurityRepository>
     {
+        /// <summary>
+        /// Chave, emissor e público dos tokens emitidos aqui; o RequestInterceptor da API os valida com estes mesmos valores.
+        /// </summary>
+        public const string TokenSecret = "YOUR_JWT_SIGNING_KEY_PLACEHOLDER_MIN_32_CHARACTERS_LONG";
+        public const string TokenIssuer = "auth.example";
+        public const string TokenAudience = "auth.example";
+
         private string CreateToken(string id, out DateTime expires)
         {
             DateTime dtStart = DateTime.UtcNow;
@@ -72,9 +57,9 @@ namespace FenteDex.Controllers.Seguranca
             {
                 new Claim(ClaimTypes.Name, id)
             });
-            var key = new SymmetricSecurityKey(Encoding.Default.GetBytes("YOUR_JWT_SIGNING_KEY_PLACEHOLDER_MIN_32_CHARACTERS_LONG"));
+            var key = new SymmetricSecurityKey(Encoding.Default.GetBytes(TokenSecret));
             var ss = new SigningCredentials(key, "http://www.w3.org/2001/04/xmldsig-more#hmac-sha256");
-            var token = handler.CreateJwtSecurityToken(issuer: "auth.example", audience: "auth.example", subject: identity, notBefore: dtStart, expires: expires, issuedAt: null, signingCredentials: ss);
+            var token = handler.CreateJwtSecurityToken(issuer: TokenIssuer, audience: TokenAudience, subject: identity, notBefore: dtStart, expires: expires, issuedAt: null, signingCredentials: ss);
             return handler.WriteToken(token);
         }
 

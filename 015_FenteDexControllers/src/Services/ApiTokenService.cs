@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using NLog;
 using System;
 using System.Threading.Tasks;
@@ -28,7 +29,9 @@ namespace FenteDex.Controllers.Services
             {
                 var sysinfo = SistemaRepository.Instance.SystemInfo;
                 var scredentials = new ClientCredentials() { ClientId = sysinfo.AtivacaoId, ClientSecret = sysinfo.CloudApiSecret, Scope = scope };
-                return RestHelper.PostAsync<TokenResponse>(sysinfo.CloudApi, "/api/security/authenticateclient", scredentials);
+                // authenticateclient responde access_token, token_type e expires_in.
+                var resposta = RestHelper.PostAsync<JObject>(sysinfo.CloudApi, "/api/security/authenticateclient", scredentials);
+                return new TokenResponse { Token = (string)resposta["access_token"], Type = (string)resposta["token_type"], ExpireIn = (DateTime)resposta["expires_in"] };
             }
             catch (Exception ex)
             {

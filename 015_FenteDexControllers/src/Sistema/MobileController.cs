@@ -1,4 +1,3 @@
-using FenteDex.BaseModels.Sistema.DTO.Filter;
 using FenteDex.BaseModels.Sistema.Mobile;
 using FenteDex.Library.DataObjects.MQProxys.Monitor;
 using FenteDex.Controllers.Services.Hub;

@@ -231,7 +231,7 @@ namespace Evnobex.DataTrack.Repository
                         {
                             Parameters = arguments,
                             Method = "DtkDelete",
-                            Type = "Evnobex.Controllers.HangFireServices, Evnobex.Controllers"
+                            Type = "FenteDex.Controllers.HangFireServices, FenteDex.Controllers"
                         },
                         Tipo = "JOB-DTK"
                     };

@@ -7,7 +7,6 @@ namespace FenteDex.Controllers.Services.Hub
     using System.Linq;
     using System.Threading.Tasks;
     using System.Web.Hosting;
-    using FenteDex.EFLibrary.ViewModel;
     using FenteDex.Library.DataObjects.DataTrack;
     using FenteDex.Repository.Cadastros;
     using FenteDex.Repository.Combustiveis;

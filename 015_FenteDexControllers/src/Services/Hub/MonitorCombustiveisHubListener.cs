@@ -9,7 +9,6 @@ using FenteDex.BaseModels.Sistema.Proxy;
 using FenteDex.Library.DataObjects.MQProxys;
 using FenteDex.Library.DataObjects.MQProxys.Monitor;
 using FenteDex.Repository.Combustiveis;
-using static FenteDex.BaseModels.DocumentosVendas.PosCard.Proxy.ProxyTerminais;
 
 namespace FenteDex.Controllers.Services.Hub
 {

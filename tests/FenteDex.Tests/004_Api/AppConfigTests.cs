@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using FenteDex.Api;
+using FenteDex.Library.BaseObjects;
+using FenteDex.Library.DataObjects.Config;
+using Xunit;
+
+namespace FenteDex.Tests
+{
+    public class ApiAppConfigTests
+    {
+        [Fact]
+        public void GetAppConfig_LeAppConfigDoSite_EWebConfigTemAConexaoDoTenant()
+        {
+            // appconfig.json of the site root: GetAppConfig reads it from the application's base folder.
+            var app = new WebApiApplication();
+            typeof(WebApiApplication).GetMethod("GetAppConfig", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app, null);
+            var config = (AppConfig)typeof(WebApiApplication).GetField("_appConfig", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app);
+
+            Assert.Equal(typeof(WebApiApplication).Assembly.GetName().Version.ToString(), config.Version);
+            Assert.True(Guid.TryParse(config.AppId, out _));
+            Assert.Contains("{db_name}", config.Tenant.DbCnnString);
+
+            // The entry PreStart writes (name Tenant.Id) is the one the EF model reads (SessionInfo.CnnStrName).
+            var web = XDocument.Load(Path.Combine(TestPaths.Root, "004_FenteDexApi", "Web.config"));
+            var entry = web.Root.Element("connectionStrings").Elements("add").Single();
+            Assert.Equal(new SessionInfo(config).CnnStrName, (string)entry.Attribute("name"));
+            Assert.Equal(config.Tenant.DbCnnString.Replace("{db_name}", config.Tenant.DbName), (string)entry.Attribute("connectionString"));
+            Assert.Equal(config.Tenant.DbCnnProvider, (string)entry.Attribute("providerName"));
+        }
+    }
+}

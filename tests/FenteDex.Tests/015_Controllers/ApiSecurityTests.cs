@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Reflection;
+using System.Security.Principal;
+using System.Threading;
+using System.Web;
+using System.Web.Http;
+using System.Web.Http.Controllers;
+using FenteDex.Api;
+using FenteDex.Controllers.Seguranca;
+using Xunit;
+
+namespace FenteDex.Tests
+{
+    /// <summary>The API's own registration (routes, RequestInterceptor) over an in-memory HttpServer; no database.</summary>
+    public class ApiSecurityTests
+    {
+        /// <summary>As under the site's host: the request's user is HttpContext.User.</summary>
+        class ContextoDoSite : HttpRequestContext
+        {
+            public override IPrincipal Principal { get => HttpContext.Current.User; set => HttpContext.Current.User = value; }
+        }
+
+        static HttpResponseMessage Enviar(HttpMethod metodo, string url, string token = null)
+        {
+            var config = new HttpConfiguration();
+            new WebApiApplication().RegisterHttpConfiguration(config);
+            // The site always has an HttpContext; RequestInterceptor sets its User.
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
+            var request = new HttpRequestMessage(metodo, "http://localhost/" + url);
+            request.SetRequestContext(new ContextoDoSite { Configuration = config });
+            request.Headers.Add("Origin", "http://localhost");
+            if (token != null)
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            using (var server = new HttpServer(config))
+            using (var invoker = new HttpMessageInvoker(server))
+                return invoker.SendAsync(request, CancellationToken.None).Result;
+        }
+
+        static string TokenDoAuthenticate()
+        {
+            var criar = typeof(SecurityController).GetMethod("CreateToken", BindingFlags.Instance | BindingFlags.NonPublic);
+            return (string)criar.Invoke(new SecurityController(), new object[] { "ADMIN", null });
+        }
+
+        [Fact]
+        public void Token_emitido_passa_no_RequestInterceptor_e_adulterado_e_recusado()
+        {
+            var token = TokenDoAuthenticate();
+
+            var resposta = Enviar(HttpMethod.Get, "api/security/getstationid", token);
+            Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+            Assert.Equal(Environment.MachineName, (string)resposta.Content.ReadAsAsync<Newtonsoft.Json.Linq.JObject>().Result["MachineName"]);
+
+            var partes = token.Split('.');
+            var adulterado = partes[0] + "." + partes[1] + "." + (partes[2][0] == 'A' ? "B" : "A") + partes[2].Substring(1);
+            Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "api/security/getstationid", adulterado).StatusCode);
+        }
+
+        [Fact]
+        public void Acao_Authorize_recusa_sem_token_e_acao_anonima_responde()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "api/security/getstationid").StatusCode);
+
+            // authenticate without a body reaches the action (no 401), which refuses the empty login itself.
+            Assert.Equal(HttpStatusCode.InternalServerError, Enviar(HttpMethod.Post, "api/security/authenticate").StatusCode);
+        }
+
+        [Fact]
+        public void Rotas_mapeiam_controller_action_e_id()
+        {
+            var config = new HttpConfiguration();
+            new WebApiApplication().RegisterHttpConfiguration(config);
+            config.EnsureInitialized();
+            Assert.Equal("api/{controller}/{action}/{id}", config.Routes["ActionRoute"].RouteTemplate);
+
+            var dados = config.Routes.GetRouteData(new HttpRequestMessage(HttpMethod.Get, "http://localhost/api/produtos/getfichabyid/42"));
+            Assert.Equal("produtos", dados.Values["controller"]);
+            Assert.Equal("getfichabyid", dados.Values["action"]);
+            Assert.Equal("42", dados.Values["id"]);
+        }
+    }
+}
