@@ -64,39 +64,11 @@ namespace FenteDex.BaseModels.Leiautes.CFe.Cancelamento
         public string AssinaturaQrcode { get; set; }
     }
 
-    public class CFeCanc_C
+    /// <summary>
+    /// The issuer group (C, with enderEmit C06) is the sale coupon's.
+    /// </summary>
+    public class CFeCanc_C : Envio.CFe_C
     {
-        public string CNPJ { get; set; }
-
-        [XmlElement("xNome")]
-        public string XNome { get; set; }
-
-        [XmlElement("xFant")]
-        public string XFant { get; set; }
-
-        [XmlElement("enderEmit")]
-        public CFeCanc_C06 EnderEmit { get; set; }
-
-        public string IE { get; set; }
-
-        public string IM { get; set; }
-    }
-
-    public class CFeCanc_C06
-    {
-        [XmlElement("xLgr")]
-        public string Logradouro { get; set; }
-
-        [XmlElement("nro")]
-        public string Numero { get; set; }
-
-        [XmlElement("xBairro")]
-        public string Bairro { get; set; }
-
-        [XmlElement("xMun")]
-        public string Municipio { get; set; }
-
-        public string CEP { get; set; }
     }
 
     public class CFeCanc_E
