@@ -227,8 +227,15 @@ namespace FenteDex.Api
             Exception exception = Server.GetLastError();
         }
 
+        private static bool _started;
+
         protected void Application_Start()
         {
+            // Runs once per app domain, as under IIS, even when it threw; Mono's host calls it again on every request until it returns.
+            if (_started)
+                return;
+            _started = true;
+
             Syncfusion.Licensing.SyncfusionLicenseProvider.RegisterLicense(SyncfusionLicenseKey);
 
             // Must run first, because everything below reads _appConfig.

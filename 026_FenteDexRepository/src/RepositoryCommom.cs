@@ -1,7 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
+using System.Threading.Tasks;
 using System.Web;
+using FenteDex.BaseModels.CommomModels;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Entidades.Proxy;
 using FenteDex.BaseModels.Sistema;
@@ -51,5 +55,25 @@ namespace FenteDex.Repository
         /// settings row exists at all.
         /// </summary>
         public string TrusteeshipUrl => SystemInfo.TrusteeshipUrl ?? "https://tables.custodia.example";
+
+        #region [ MANTENEDORES ]
+
+        // Os mantenedores (Sistema.CommomController) listam, leem, gravam e excluem os registros da
+        // tabela do repositório; um RepositoryCommom não está ligado a uma tabela.
+        private NotSupportedException SemTabela() => new NotSupportedException($"O repositório {GetType().Name} não possui tabela para os mantenedores.");
+
+        public Task<List<dynamic>> GetAll(object empresaId = null, bool ignoraGrupo = false) => throw SemTabela();
+
+        public Task<PageFilter> GetAllPage(PageFilter filter) => throw SemTabela();
+
+        public Task<dynamic> Get(params object[] keys) => throw SemTabela();
+
+        public Task<List<dynamic>> GetByList(List<dynamic> keys) => throw SemTabela();
+
+        public Task Update(object entity, object user = null) => throw SemTabela();
+
+        public Task Remove(params object[] keys) => throw SemTabela();
+
+        #endregion
     }
 }

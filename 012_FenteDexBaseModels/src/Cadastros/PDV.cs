@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 using FenteDex.BaseModels.Auxiliares;
 using FenteDex.BaseModels.Estoques;
 using FenteDex.BaseModels.Relacionamentos;
@@ -49,6 +50,12 @@ namespace FenteDex.BaseModels.Cadastros
         public string TransmissaoTipo { get; set; }
         public string TipoImpressaoVendaComplementar { get; set; }
         public Boolean UtilizarTEF { get; set; }
+        /// <summary>
+        /// Terminal settings the POS reads (PosCardRepository); no column holds them.
+        /// </summary>
+        [NotMapped] public DateTime DataInclAlter { get; set; }
+        [NotMapped] public bool LiberaVendaSemPagamento { get; set; }
+        [NotMapped] public bool BloqueiaTecladoEPerifericos { get; set; }
         public virtual Client Client { get; set; }
         public virtual Entidade Empresa { get; set; }
         public virtual Estoque Estoque { get; set; }

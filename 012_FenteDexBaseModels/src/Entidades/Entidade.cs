@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using FenteDex.BaseModels.Cadastros;
 using FenteDex.BaseModels.DocumentosFiscais;
@@ -42,6 +43,16 @@ namespace FenteDex.BaseModels.Entidades
     public bool RecolheIrrf { get; set; }
     public decimal SaldoCredor { get; set; }
     public REL01_ENT01XTIP01 TipoEntidade { get; set; }
+    /// <summary>
+    /// TEF and web-service status the terminal reads (PosCardRepository); no column holds them.
+    /// </summary>
+    [NotMapped] public bool StatusCielo { get; set; }
+    [NotMapped] public bool StatusTEF_ConceitoTodos { get; set; }
+    [NotMapped] public bool StatusTEF_Pafi { get; set; }
+    [NotMapped] public bool StatusTEF_Rede { get; set; }
+    [NotMapped] public bool StatusTEF_Software { get; set; }
+    [NotMapped] public string EndWebService { get; set; }
+    [NotMapped] public bool ConsumidorFinal { get; set; }
 
     public Guid Id { get; set; }
     public string Alias { get; set; }

@@ -1,6 +1,7 @@
 #region Using Directives
 
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
 using FenteDex.BaseModels.Cadastros;
 using FenteDex.BaseModels.Entidades;
 using FenteDex.BaseModels.Relacionamentos;
@@ -75,6 +76,14 @@ namespace FenteDex.BaseModels.Produtos
         /// </summary>
         public decimal? ValorPauta { get; set; }
         public decimal? ValorPautaTaxa { get; set; }
+        /// <summary>
+        /// Product data the terminal reads (PosCardRepository.ObtemProduto); no column holds them.
+        /// </summary>
+        [NotMapped] public string Controle { get; set; }
+        [NotMapped] public int? BaseCalculo { get; set; }
+        [NotMapped] public decimal? CustoMedio { get; set; }
+        [NotMapped] public int? PosCard_IdListaPreco { get; set; }
+        [NotMapped] public string NCMReduzido { get; set; }
         public virtual ICollection<Brinde> Brindes { get; set; }
         public virtual ClassificacaoFiscal ClassificacaoFiscal { get; set; }
         public virtual ICollection<ProdutoCodigoReferencia> CodigosReferencia { get; set; }

@@ -1,6 +1,7 @@
 using FenteDex.BaseModels;
 using FenteDex.BaseModels.CommomModels;
-using FenteDex.Controllers.Filters;
+using FenteDex.EFLibrary.Infrastructure.Controller;
+using FenteDex.Repository;
 using FenteDex.Repository.Sistema;
 using NLog;
 using System;
@@ -16,11 +17,11 @@ using System.Web.Http.Results;
 namespace FenteDex.Controllers.Sistema
 {
 
-    [HorusAuthorize]
-    public abstract class CommomController<TRepository> : BaseApiController
-        where TRepository : CommomRepository
+    [Authorize]
+    public abstract class CommomController<TRepository> : ControllerCommom<TRepository>
+        where TRepository : RepositoryCommom, new()
     {
-        public override TRepository Repository
+        public new TRepository Repository
         {
             get { return (TRepository)base.Repository; }
         }

@@ -85,7 +85,7 @@ namespace FenteDex.Controllers.Sistema
         {
             try
             {
-                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesCombustivel_Aplica(updatePrice: updatePrice, clientIp: GetClientIp));
+                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesCombustivel_Aplica(updatePrice: updatePrice, ipAddress: GetClientIp));
             }
             catch (Exception ex)
             {
@@ -119,7 +119,7 @@ namespace FenteDex.Controllers.Sistema
         {
             try
             {
-                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesCombustivel_Remove(Id: id, clientIp: GetClientIp));
+                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesCombustivel_Remove(id: id, ipAddress: GetClientIp));
             }
             catch (Exception ex)
             {
@@ -153,7 +153,7 @@ namespace FenteDex.Controllers.Sistema
         {
             try
             {
-                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesProdutos_Aplica(updatePrice: updatePrice, clientIp: GetClientIp));
+                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesProdutos_Aplica(updatePrice: updatePrice, ipAddress: GetClientIp));
             }
             catch (Exception ex)
             {
@@ -213,7 +213,7 @@ namespace FenteDex.Controllers.Sistema
         {
             try
             {
-                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesClientesValoresPersonalizado_Remove(id: id, clientIp: GetClientIp));
+                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesClientesValoresPersonalizado_Remove(id: id, ipAddress: GetClientIp));
             }
             catch (Exception ex)
             {
@@ -228,7 +228,7 @@ namespace FenteDex.Controllers.Sistema
         {
             try
             {
-                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesClientesValoresPersonalizado_Aplica(clienteValorPersonalizado: clienteVP, clientIp: GetClientIp));
+                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesClientesValoresPersonalizado_Aplica(clienteVP: clienteVP, ipAddress: GetClientIp));
             }
             catch (Exception ex)
             {
@@ -243,7 +243,7 @@ namespace FenteDex.Controllers.Sistema
         {
             try
             {
-                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesClientes_Aplica(cliente: cliente, clientIp: GetClientIp));
+                return Request.CreateResponse(HttpStatusCode.OK, Repository.AjustesClientes_Aplica(cliente: cliente, ipAddress: GetClientIp));
             }
             catch (Exception ex)
             {
@@ -258,7 +258,7 @@ namespace FenteDex.Controllers.Sistema
         {
             try
             {
-                return Request.CreateResponse(HttpStatusCode.OK, Repository.FilterClientes(codigoEmpresa: codigoEmpresa, id: id));
+                return Request.CreateResponse(HttpStatusCode.OK, Repository.FilterClientes(codigoEmpresa: codigoEmpresa, idCliente: id));
             }
             catch (Exception ex)
             {
@@ -364,7 +364,7 @@ namespace FenteDex.Controllers.Sistema
             try
             {
                 var abastecimentos = GetAbastecimentosMonitor(filter.startDate.Value, filter.endDate.Value, filter.idEmpresa);
-                return Request.CreateResponse(HttpStatusCode.OK, Repository.ReportAutomacao(filter: filter, medicoes: abastecimentos));
+                return Request.CreateResponse(HttpStatusCode.OK, Repository.ReportAutomacao(filter: filter, abastecimentos: abastecimentos));
             }
             catch (Exception ex)
             {
@@ -380,7 +380,7 @@ namespace FenteDex.Controllers.Sistema
             try
             {
                 var abastecimentos = GetAbastecimentosMonitor(filter.startDate.Value, filter.endDate.Value, filter.idEmpresa);
-                return Request.CreateResponse(HttpStatusCode.OK, Repository.ReportVenda(filter: filter, medicoes: abastecimentos));
+                return Request.CreateResponse(HttpStatusCode.OK, Repository.ReportVenda(filter: filter, abastecimentos: abastecimentos));
             }
             catch (Exception ex)
             {
@@ -455,7 +455,7 @@ namespace FenteDex.Controllers.Sistema
         {
             try
             {
-                var medicoes = GetMedicoesMonitor(filter.idEmpresa);
+                var medicoes = GetMedicoesMonitor(Repository.GetEmpresaId(filter.idEmpresa));
                 return Request.CreateResponse(HttpStatusCode.OK, Repository.ReportPosicaoTanque(filter: filter, medicoes: medicoes));
             }
             catch (Exception ex)

@@ -190,7 +190,7 @@ namespace FenteDex.Repository.DocumentosVendas
 						QtdeInt = false,
 						Parcelas = 0,
 						Operacao = "GetNFCeCreditCards",
-						Others = new { a.ConciliadorId, NumRec = string.Empty }
+						Others = new { ConciliadorId = a.ConciliadoraCartaoId, NumRec = string.Empty }
 					});
 			}
 		}
@@ -219,7 +219,7 @@ namespace FenteDex.Repository.DocumentosVendas
 		public object ListaClientesRequisicao(string idterminal)
 		{
 			var condicao = "AND (e.ent01_possuilimitecredito = 1) AND c.cad02_principal = 1";
-			var clientes = Obtem_Cliente(enum_TipoEntidade.Ente, "", condicao);
+			var clientes = Obtem_Cliente(enum_TipoEntidade.ClienteRequisicao, "", condicao);
 			return clientes;
 		}
 
@@ -293,7 +293,7 @@ namespace FenteDex.Repository.DocumentosVendas
 				// then joined to groups by product type to get the icon; a type shared by several
 				// groups yields one row per group.
 				return produtoRepository
-					.Get(a => !a.Desativado && a.Consumo == 0 && a.EmpresaProduto.Any(e => e.EmpresaId == idEmpresa))
+					.Get(a => !a.Grupo.UsoConsumo && a.Empresas.Any(e => e.EmpresaId == idEmpresa && !e.Desativado))
 					.Join(listProdutos, p => p.Id, pp => pp.Id, (p, pp) => new { p, pp })
 					.Join(base.ModelContext.ProdutosGrupos, p => p.pp.TipoProdutoId, g => g.TipoProdutoId, (p, g) => new { p, g })
 					.OrderBy(o => o.p.p.Descricao)
@@ -303,13 +303,13 @@ namespace FenteDex.Repository.DocumentosVendas
 						x.p.p.Codigo,
 						x.p.p.Descricao,
 						x.p.p.UnidadeMedidaId,
-						x.p.p.PrecoVenda,
+						x.p.pp.PrecoVenda,
 						x.p.pp.Estoque_Saida,
 						x.p.pp.Estoque_Intermediario,
-						Icon = x.g.Foto,
+						Icon = x.g.Icone,
 						Desconto = x.p.p.Empresa?.PermiteDesconto ?? false,
 						//Fiscal
-						x.p.p.ProdutoFiscal.NCM,
+						NCM = x.p.p.CodigoNCM,
 						CSOSN = "102",
 						OrigemProduto = "0",
 						CFOPVendaEst = "5102",

@@ -66,7 +66,7 @@ namespace FenteDex.Repository.DocumentosVendas
                               "LEFT JOIN fin07_contascorrentes f ON r.fin07_controleid = f.fin07_id AND f.fin07_tipo = 'CLI' " +
                               "LEFT JOIN cad04_emails c4 ON e.ent01_id = c4.ent01_id AND c4.cad04_principal = 1 " +
                               "LEFT JOIN cad03_telefones c3 ON e.ent01_id = c3.ent01_id AND c3.cad03_principal = 1 " +
-                    $"WHERE (r.rel01_desativado = 0) AND (r.tip01_id IN ('{(eOrigem == BaseModels.DocumentosVendas.PosCard.enum_TipoEntidade.EntidadeNml ? "NML" : "CLI")}')) ";
+                    $"WHERE (r.rel01_desativado = 0) AND (r.tip01_id IN ('{(eOrigem == BaseModels.DocumentosVendas.PosCard.enum_TipoEntidade.ClienteNominal ? "NML" : "CLI")}')) ";
 
             object parametros = null;
 
@@ -89,12 +89,12 @@ namespace FenteDex.Repository.DocumentosVendas
             {
                 if (!string.IsNullOrEmpty(a.Codigo))
                 {
-                    a.Codigo = FormataCodigo((string)a.Codigo.ToString());
+                    a.Codigo = ((string)a.Codigo.ToString()).ToCNPJorCPF();
                 }
 
                 if (!string.IsNullOrEmpty(a.Telefone))
                 {
-                    a.Telefone = FormataTelefone((string)a.Telefone.ToString());
+                    a.Telefone = ((string)a.Telefone.ToString()).ToPhoneFormat();
                 }
             });
 
@@ -183,11 +183,11 @@ namespace FenteDex.Repository.DocumentosVendas
 
                             return emp.Get(a => a.Id == empId.Value).ToList().Select(a => new
                             {
-                                Auto_Conferencia = automacao != null && a.Id == automacao.EmpresaId ? automacao.Codigo : empId + "|" + a.RazaoSocial
+                                Auto_Conferencia = automacao != null && a.Id == automacao.EmpresaId ? automacao.Id.ToString() : empId + "|" + a.Nome
                               ,
                                 DataConfig = pdvAtual != null ? pdvAtual.DataInclAlter.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ") : string.Empty
                               ,
-                                a.Ativo
+                                Ativo = !a.Bloqueado
                               ,
                                 a.Id
                               ,
@@ -195,17 +195,17 @@ namespace FenteDex.Repository.DocumentosVendas
                               ,
                                 IdDevice = idterminal
                               ,
-                                a.Logo
+                                Logo = a.LogoEmpresa
                               ,
-                                a.RazaoSocial
+                                RazaoSocial = a.Nome
                               ,
-                                CnpjCpf = long.Parse(a.Documento.NullableToString().Trim().Replace(".", "").Replace("-", "").Replace("/", ""))
+                                CnpjCpf = long.Parse(a.Codigo.NullableToString().Trim().Replace(".", "").Replace("-", "").Replace("/", ""))
                               ,
-                                a.EMail
+                                EMail = a.Emails?.FirstOrDefault(e => e.Principal)?.Endereco
                               ,
-                                LogoName = a.Logo
+                                LogoName = a.LogoEmpresa
                               ,
-                                Site = a.Pagina
+                                Site = a.Site
                               ,
                                 a.StatusCielo
                               ,
@@ -217,9 +217,9 @@ namespace FenteDex.Repository.DocumentosVendas
                               ,
                                 a.StatusTEF_Software
                               ,
-                                UF_Destino = a.UF_Principal != null ? a.UF_Principal.Sigla : string.Empty
+                                UF_Destino = a.Endereco != null ? a.Endereco.EstadoSigla : string.Empty
                               ,
-                                a.UsaTef
+                                UsaTef = pdvAtual != null && pdvAtual.UtilizarTEF
                               ,
                                 UsaTEF_CappytaTEF = int.TryParse(idAdquirinte, out int idAd) && idAd == 5
                               ,

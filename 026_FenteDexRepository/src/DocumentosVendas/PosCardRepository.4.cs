@@ -62,7 +62,7 @@ namespace FenteDex.Repository.DocumentosVendas
 
             //Se é programa de fidelidade ai beleza
             //Senão é via cliente
-            var CadastroCliente = entradas.Armaz_Clientes.FirstOrDefault(a => a.eOrigem == enum_TipoEntidade.Nominal);
+            var CadastroCliente = entradas.Armaz_Clientes.FirstOrDefault(a => a.eOrigem == enum_TipoEntidade.ClienteNominal);
             // A nominal client takes priority over a supplier when choosing the registration code,
             // and the code is null when neither is present.
             var CadastroFornecedor = entradas.Armaz_Clientes.FirstOrDefault(a => a.eOrigem == enum_TipoEntidade.Fornecedor);
@@ -302,24 +302,24 @@ namespace FenteDex.Repository.DocumentosVendas
             using (var repo = new ProdutosRepository())
             {
                 var EmpresaId = Obtem_IdEmpresa(idterminal);
-                // If the terminal has no company, any company's product matches. Otherwise a
-                // product belongs to the company or is shared, with a Guid.Empty company. The
-                // inner join drops products that have no matching group, and such products yield
-                // null.
-                var query = (from a in repo.Get(a => a.Id == idproduto && (EmpresaId == null || (a.EmpresaId == EmpresaId || a.EmpresaId == Guid.Empty))) join b in ModelContext.ProdutosGrupos on a.GrupoId equals b.Id select new { a, b }).Select(a => new
+                // If the terminal has no company, any company's product matches. Otherwise the
+                // product needs a row for the company, which gives its price, discount permission
+                // and status. The inner join drops products that have no matching group, and such
+                // products yield null.
+                var query = (from a in repo.Get(a => a.Codigo == idproduto && (EmpresaId == null || a.Empresas.Any(e => e.EmpresaId == EmpresaId))) join b in ModelContext.ProdutosGrupos on a.GrupoId equals b.Id select new { a, b, e = a.Empresas.FirstOrDefault(e => EmpresaId == null || e.EmpresaId == EmpresaId) }).Select(a => new
                 {
                     Id = a.a.Id,
-                    Nome = a.a.Nome,
+                    Nome = a.a.Descricao,
                     Controle = a.a.Controle,
-                    AceitaNegociacao = a.a.AceitaNegociacao.HasValue ? a.a.AceitaNegociacao.Value : false,
+                    AceitaNegociacao = a.e?.PermiteDesconto ?? false,
                     BaseCalculo = a.a.BaseCalculo.HasValue ? a.a.BaseCalculo.Value : 0,
                     CustoMedio = a.a.CustoMedio.HasValue ? a.a.CustoMedio.Value : decimal.Zero,
-                    ValorVenda = a.a.ValorVenda.HasValue ? a.a.ValorVenda.Value : decimal.Zero,
+                    ValorVenda = a.e?.PrecoVenda ?? decimal.Zero,
                     PosCard_IdListaPreco = a.a.PosCard_IdListaPreco,
-                    NCMCodigo = a.a.NCMCodigo,
+                    NCMCodigo = a.a.CodigoNCM,
                     NCMReduzido = a.a.NCMReduzido,
-                    ProdutoTipo = a.a.ProdutoTipo,
-                    Ativo = !a.a.Desativado,
+                    ProdutoTipo = a.b.TipoProdutoId,
+                    Ativo = !(a.e?.Desativado ?? false),
                     GrupoId = a.b.Id
                 });
                 return query.FirstOrDefault();

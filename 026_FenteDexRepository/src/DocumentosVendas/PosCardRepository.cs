@@ -65,13 +65,13 @@ namespace FenteDex.Repository.DocumentosVendas
 			{ 2, enum_BeltaDex_FormasPgto.Dinheiro },
 			{ 1, enum_BeltaDex_FormasPgto.Cheque },
 			{ 9, enum_BeltaDex_FormasPgto.BoletoBancario },
-			{ 7, enum_BeltaDex_FormasPgto.PIX },
+			{ 7, enum_BeltaDex_FormasPgto.Pix },
 			{ 3, enum_BeltaDex_FormasPgto.Credito },
-			{ 10, enum_BeltaDex_FormasPgto.Debito },
+			{ 10, enum_BeltaDex_FormasPgto.Cartao_Debito },
 			{ 4, enum_BeltaDex_FormasPgto.CredClube },
 			{ 8, enum_BeltaDex_FormasPgto.ConvenioForeCard },
-			{ 12, enum_BeltaDex_FormasPgto.CreditoAVista },
-			{ 11, enum_BeltaDex_FormasPgto.DebitoAVista }
+			{ 12, enum_BeltaDex_FormasPgto.Cartao_Credito },
+			{ 11, enum_BeltaDex_FormasPgto.Cartao_Debito }
 		};
 
 		/// <summary>

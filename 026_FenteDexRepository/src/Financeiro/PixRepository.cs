@@ -37,6 +37,7 @@ namespace FenteDex.Repository.Financeiro
 		private readonly EmpresaRepository _empresaRepos;
 		private readonly CentralMensagemRepository _centralMsgRepos;
 		private readonly ContasCorrentesRepository _contasCCResp;
+		private const int DiasRenovacaoCertificadoPix = 30;
 
 		public PixRepository() : base()
 		{
@@ -273,6 +274,33 @@ Segue dados da conta:
 			return listitem;
 		}
 
+		/// <summary>
+		/// Itaú issues and renews its Pix certificate through its own API (BancoItau.GenerateCertificate,
+		/// then TratamentoStep3): with no certificate yet, it is asked for once the bank has sent the
+		/// client id and the temporary token; a stored one is renewed in its last
+		/// DiasRenovacaoCertificadoPix days. The other banks use the certificate the user uploads.
+		/// </summary>
+		private void TratamentoBancoPix(ref ProxyCarteira carteira)
+		{
+			if (carteira.eBanco != BancosEnum.Itau)
+			{
+				return;
+			}
+			var conta = carteira.ContaCorrente;
+			if (string.IsNullOrEmpty(conta.DigitalCertificate))
+			{
+				carteira.IsGenerateCertificate = !string.IsNullOrEmpty(conta.ClientIdPix) && !string.IsNullOrEmpty(conta.ClientApplicationPix);
+			}
+			else
+			{
+				using (var certificado = conta.DigitalCertificate.ToX509Certificate2(conta.DigitalCertificateSenha))
+				{
+					carteira.IsCertificateRenew = certificado.NotAfter <= DateTime.Now.AddDays(DiasRenovacaoCertificadoPix);
+				}
+				carteira.IsGenerateCertificate = carteira.IsCertificateRenew;
+			}
+		}
+
 		private void TratamentoStep3(ContaCorrenteParametro paramcc, BancosEnum ebanco, EntidadeSimplificada empresadados, bool isdecrypt = false, bool isrenew = false)
 		{
 			var certificados = new AutomationCertificates(empresadados.Codigo, paramcc.Id, _contasCCResp.GetCertificadosAll(paramcc), ebanco);
@@ -290,10 +318,16 @@ Segue dados da conta:
 			var senhaitau = string.Empty;
 			if (new[] { BancosEnum.Ita }.Contains(ebanco))
 			{
-				var par = GenerateParameters(empresadados.Id.ToString(), paramcc.Id);
+				var par = GenerateParameters(empresadados.Id.ToString(), paramcc.Id, istratamentcertificate: false);
 				var pixpoll = GetCarteira(par);
+				var carteira = par?.TechPay?.FirstOrDefault();
+				if (carteira is not null)
+				{
+					carteira.CertificateSignRequest = paramcc.CertificadoDigitalPixTempBankStr;
+				}
 
 				pixpoll?.Banco?.GenerateCertificate();
+				paramcc.CertificadoDigitalPixTempBankStr = carteira?.CertificateCrtReceive;
 				certificados.GetKeyItau(paramcc.CertificadoDigitalPixTempBankStr, out senhaitau);
 				paramcc.ClientSecretPix = senhaitau;
 			}

@@ -151,7 +151,7 @@ namespace FenteDex.Repository.LivrosFiscais
             return connection.Query<T>(sqlQuery, commandTimeout: TimeOutDapper * 60);
         }
 
-        private IEnumerable<T> GetDataDapper<T>(string sqlQuery, object param)
+        internal IEnumerable<T> GetDataDapper<T>(string sqlQuery, object param)
         {
             var connection = (IDbConnection)ModelContext.DbConnection;
             return connection.Query<T>(sqlQuery, param, commandTimeout: TimeOutDapper * 60);

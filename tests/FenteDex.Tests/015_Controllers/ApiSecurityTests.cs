@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -67,6 +68,22 @@ namespace FenteDex.Tests
 
             // authenticate without a body reaches the action (no 401), which refuses the empty login itself.
             Assert.Equal(HttpStatusCode.InternalServerError, Enviar(HttpMethod.Post, "api/security/authenticate").StatusCode);
+        }
+
+        [Fact]
+        public void Mobile_e_Update_chegam_aos_seus_repositorios()
+        {
+            // MobileController's actions are [Authorize]; the value types come from MobileRepository without the database.
+            const string tipos = "api/mobile/ajustesclientesvalorespersonalizadofilldropdowntipovalor";
+            Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, tipos).StatusCode);
+            var resposta = Enviar(HttpMethod.Get, tipos, TokenDoAuthenticate());
+            Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+            Assert.Equal(new[] { "1", "2", "3", "4" }, resposta.Content.ReadAsAsync<Newtonsoft.Json.Linq.JArray>().Result.Select(t => (string)t["Codigo"]));
+
+            // UpdateController's class is [Authorize]; geturlmq is [AllowAnonymous] and UrlMQ answers "" when the database can't be read.
+            resposta = Enviar(HttpMethod.Get, "api/update/geturlmq");
+            Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+            Assert.Equal("", resposta.Content.ReadAsAsync<string>().Result);
         }
 
         [Fact]

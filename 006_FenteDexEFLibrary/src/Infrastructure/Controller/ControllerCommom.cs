@@ -82,5 +82,15 @@ namespace FenteDex.EFLibrary.Infrastructure.Controller
         /// Sessão do cliente, informada no header SessionId.
         /// </summary>
         public string GetSessionId => Request.Headers.TryGetValue<string>("SessionId");
+
+        /// <summary>
+        /// Empresa da requisição, informada no header EmpresaId.
+        /// </summary>
+        public Guid GetEmpresaId => Request.Headers.TryGetValue<Guid>("EmpresaId");
+
+        /// <summary>
+        /// Usuário do token da requisição.
+        /// </summary>
+        public string GetUser => User?.Identity?.Name;
     }
 }

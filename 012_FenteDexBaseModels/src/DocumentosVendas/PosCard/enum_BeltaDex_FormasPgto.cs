@@ -43,7 +43,17 @@ namespace FenteDex.BaseModels.DocumentosVendas.PosCard
         [Display(Name = "CT")]
         Cartao_Voucher = 14,
         [Display(Name = "CT")]
-        Cartao_Credito_Parc = 15
+        Cartao_Credito_Parc = 15,
+        /// <summary>
+        /// Forms that older terminal builds send (PosCardRepository._mapOldToNew) and that have no
+        /// member above; "BB" is the boleto's financial document code.
+        /// </summary>
+        [Display(Name = "BB")]
+        BoletoBancario = 16,
+        [Display(Name = "")]
+        CredClube = 17,
+        [Display(Name = "")]
+        ConvenioForeCard = 18
     }
 
     /// <summary>

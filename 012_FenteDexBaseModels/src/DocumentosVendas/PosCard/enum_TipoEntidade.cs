@@ -9,6 +9,12 @@ namespace FenteDex.BaseModels.DocumentosVendas.PosCard
         ClienteEspecial = 01,
         ClienteRequisicao = 02,
         ClienteNominal = 03,
-        ClienteNominalWebService = 04
+        ClienteNominalWebService = 04,
+        /// <summary>
+        /// Origins the terminal's client lists (PosCardRepository) ask for besides the ones above.
+        /// </summary>
+        All = 05,
+        Colaborador = 06,
+        Fornecedor = 07
     }
 }
