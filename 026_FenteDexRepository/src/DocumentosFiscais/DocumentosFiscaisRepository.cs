@@ -256,7 +256,7 @@ namespace FenteDex.Repository.DocumentosFiscais
 
             byte[] danfe(DFExportData doc)
             {
-                var nfe = doc.ChaveAcesso.Substring(20, 2) == "55";
+                var nfe = doc.ChaveAcesso.GetDataFromChaveDFe().Modelo == "55";
                 return doc.Xml.ToPDFByteArray(nfe ? Documento.NFe : Documento.NFCe, nfe ? Orientacao.Retrato : Orientacao.Continuo_80mm, null, true);
             }
 
