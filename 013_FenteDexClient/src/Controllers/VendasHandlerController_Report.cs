@@ -22,7 +22,7 @@ namespace FenteDex.Client.Controllers
         [HttpPost]
         public bool PrintTicketFechamentoCaixa(string id, bool showtotais, string operadorid, bool fecharmovimento)
         {
-            if (this.Request.TryRetrieveToken(out var token))
+            if (this.Request.TryRetrieveToken(out token))
             {
                 var cmd = new EpsonCommands();
                 // The receipt is built in one buffer. Every AddBytes result is assigned back to

@@ -9,14 +9,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using MimeKit;
-using Org.BouncyCastle.Asn1.X509;
-using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
-using Org.BouncyCastle.Math;
-using Org.BouncyCastle.Pkcs;
-using Org.BouncyCastle.Security;
-using Org.BouncyCastle.X509;
 using FenteDex.BaseModels.CentralMensagens.Enums;
 using FenteDex.BaseModels.Sistema.Proxy;
 using FenteDex.Helpers.Mail.Helpers;
@@ -144,25 +136,7 @@ namespace FenteDex.Tests
                 return (leitor.ReadLine, escritor.WriteLine);
             }
 
-            static X509Certificate2 Certificado()
-            {
-                var chaves = new RsaKeyPairGenerator();
-                chaves.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-                var par = chaves.GenerateKeyPair();
-                var gerador = new X509V3CertificateGenerator();
-                gerador.SetSerialNumber(BigInteger.One);
-                gerador.SetIssuerDN(new X509Name("CN=localhost"));
-                gerador.SetSubjectDN(new X509Name("CN=localhost"));
-                gerador.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-                gerador.SetNotAfter(DateTime.UtcNow.AddDays(1));
-                gerador.SetPublicKey(par.Public);
-                var pfx = new Pkcs12StoreBuilder().Build();
-                pfx.SetKeyEntry("smtp", new AsymmetricKeyEntry(par.Private),
-                    new[] { new X509CertificateEntry(gerador.Generate(new Asn1SignatureFactory("SHA256WITHRSA", par.Private))) });
-                var bytes = new MemoryStream();
-                pfx.Save(bytes, "smtp".ToCharArray(), new SecureRandom());
-                return new X509Certificate2(bytes.ToArray(), "smtp");
-            }
+            static X509Certificate2 Certificado() => new X509Certificate2(Certificados.Pfx("localhost", "smtp"), "smtp");
 
             public void Dispose()
             {

@@ -12,6 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using FenteDex.Client;
 using FenteDex.Helpers.EscPos.Epson;
+using FenteDex.Helpers.TEF.Enums;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Helpers;
 using Newtonsoft.Json;
@@ -20,7 +21,7 @@ using Xunit;
 namespace FenteDex.Tests
 {
     /// <summary>
-    /// FenteDex.Client.exe running under Mono on an Xvfb display of its own (as the README's xvfb-run does), once for these tests.
+    /// FenteDex.Client.exe running under Mono in pt-BR on an Xvfb display of its own (as the README starts it), once for these tests.
     /// It reads its settings on each request, so each test rewrites them.
     /// </summary>
     public class ClienteEmExecucao : IDisposable
@@ -36,6 +37,7 @@ namespace FenteDex.Tests
             var display = xvfb.StandardOutput.ReadLine();
             var psi = new ProcessStartInfo("mono", $"\"{Path.Combine(Pasta, "FenteDex.Client.exe")}\"") { UseShellExecute = false, WorkingDirectory = Pasta };
             psi.EnvironmentVariables["DISPLAY"] = ":" + display;
+            psi.EnvironmentVariables["LANG"] = "pt_BR.UTF-8";
             cliente = Process.Start(psi);
             using (var http = new HttpClient { Timeout = TimeSpan.FromSeconds(2) })
                 for (int i = 0; i < 60; i++)
@@ -66,7 +68,7 @@ namespace FenteDex.Tests
 
     /// <summary>
     /// The client's jobs through its running self-host. The central server's answers come from a local
-    /// listener; the 80 mm printer and the scale are socat ptys.
+    /// listener, only to the PDV's token; the 80 mm printer and the scale are socat ptys.
     /// </summary>
     public class ClientTests : IClassFixture<ClienteEmExecucao>, IDisposable
     {
@@ -134,8 +136,9 @@ namespace FenteDex.Tests
                 HttpListenerContext ctx;
                 try { ctx = await listener.GetContextAsync(); } catch (Exception) { return; }
                 var rota = ctx.Request.Url.AbsolutePath.TrimEnd('/');
-                var corpo = servidor.TryGetValue(rota, out var r) ? Encoding.UTF8.GetBytes(r) : new byte[0];
-                ctx.Response.StatusCode = servidor.ContainsKey(rota) ? 200 : 404;
+                var autorizado = ctx.Request.Headers["Authorization"] == "Bearer token-do-pdv";
+                var corpo = autorizado && servidor.TryGetValue(rota, out var r) ? Encoding.UTF8.GetBytes(r) : new byte[0];
+                ctx.Response.StatusCode = !autorizado ? 401 : servidor.ContainsKey(rota) ? 200 : 404;
                 ctx.Response.ContentType = "application/json";
                 ctx.Response.OutputStream.Write(corpo, 0, corpo.Length);
                 ctx.Response.Close();
@@ -252,6 +255,7 @@ namespace FenteDex.Tests
             Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
             var impresso = Impresso();
             Assert.Contains("Posto: Auto Posto Boa Viagem", impresso);
+            Assert.Contains("Valor: R$ 12.34", impresso);
             Assert.Contains(Bytes.GetString(new EpsonCommands().QrCodeCommands.SetData(payload)), impresso);
         }
 
@@ -266,6 +270,57 @@ namespace FenteDex.Tests
             var impresso = Impresso();
             Assert.Equal(2, impresso.Split(new[] { "*** VENDA PIX ***" }, StringSplitOptions.None).Length - 1);
             Assert.Equal(2, impresso.Split(new[] { "--- DETALHES DA VENDA ---" }, StringSplitOptions.None).Length - 1);
+        }
+
+        [Fact]
+        public async Task PrintTicketFechamentoCaixa_ImprimeOsTotaisDoCaixa()
+        {
+            var operador = Guid.NewGuid();
+            servidor["/api/caixasvendas/get"] = JsonConvert.SerializeObject(new
+            {
+                Id = 31, PDVCodigo = "02", Turno = 1, EmpresaId = Guid.NewGuid(), SaldoAbertura = 100m, TotalEntradas = 1500m, TotalSaidas = 300m,
+                Totais = new[]
+                {
+                    new { Acao = "E", Descricao = "DINHEIRO", Valor = 1500m, OperadorId = operador, OperadorNome = "MARIA" },
+                    new { Acao = "S", Descricao = "SANGRIA", Valor = 300m, OperadorId = operador, OperadorNome = "MARIA" },
+                }
+            });
+            servidor["/api/empresas/getinfo"] = JsonConvert.SerializeObject(Empresa);
+
+            var resposta = await Enviar(HttpMethod.Post, "VendasHandler/PrintTicketFechamentoCaixa/cx31?showtotais=true&operadorid=&fecharmovimento=false");
+
+            Assert.Equal("true", await resposta.Content.ReadAsStringAsync());
+            var impresso = Impresso();
+            Assert.Contains("FECHAMENTO DE CAIXA", impresso);
+            Assert.Contains(" 100,00 ", impresso);
+            Assert.Contains(" 1.200,00\n", impresso);
+            Assert.Contains("MARIA", impresso);
+        }
+
+        [Fact]
+        public async Task TefRequestVenda_VendeNoGerenciadorEDevolveOValor()
+        {
+            var req = Path.Combine(pasta, "Req");
+            var resp = Path.Combine(pasta, "Resp");
+            Directory.CreateDirectory(req);
+            Directory.CreateDirectory(resp);
+            servidor["/api/auxiliares/getredetef"] = JsonConvert.SerializeObject(new
+            {
+                TipoComunicacaoTef = TipoComunicacao.TrocaArquivosDedicado.Value, Caminho_Req = req, Caminho_Resp = resp,
+                Caminho_GerenciadorPadrao = Path.Combine(pasta, "GerenciadorPadrao.exe")
+            });
+            var script = Path.Combine(TestPaths.Root, "stubs", "Tef", "gerenciador_padrao.py");
+            var gerenciador = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" \"{req}\" \"{resp}\"") { UseShellExecute = false });
+            ptys.Add(gerenciador);
+
+            var resposta = await Enviar(HttpMethod.Get, "Tef/RequestVenda", null, true,
+                ("CartaoTipo", "CDT"), ("ValorVenda", "50.00"), ("TotalVenda", "50.00"), ("TEFIdRede", "1"), ("TerminalId", "4"));
+
+            Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+            var venda = JsonConvert.DeserializeAnonymousType(await resposta.Content.ReadAsStringAsync(), new { Valor = 0.0, NomeCartao = "", Retorno = "" });
+            Assert.Equal(50.0, venda.Valor);
+            Assert.Equal("VISA", venda.NomeCartao);
+            Assert.Contains("VALOR: R$ 50,00", venda.Retorno);
         }
 
         private const string NFe = @"<?xml version=""1.0"" encoding=""UTF-8""?>

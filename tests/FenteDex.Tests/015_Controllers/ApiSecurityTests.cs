@@ -29,16 +29,24 @@ namespace FenteDex.Tests
         {
             var config = new HttpConfiguration();
             new WebApiApplication().RegisterHttpConfiguration(config);
-            // The site always has an HttpContext; RequestInterceptor sets its User.
+            // The site always has an HttpContext; RequestInterceptor sets its User. Mono's System.Web, once used,
+            // reads every configuration section as a hosted site's, which a test host is not: the process's
+            // configuration system is put back for the tests that run after these.
+            var sistema = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            var doProcesso = sistema.GetValue(null);
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
             var request = new HttpRequestMessage(metodo, "http://localhost/" + url);
             request.SetRequestContext(new ContextoDoSite { Configuration = config });
             request.Headers.Add("Origin", "http://localhost");
             if (token != null)
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            using (var server = new HttpServer(config))
-            using (var invoker = new HttpMessageInvoker(server))
-                return invoker.SendAsync(request, CancellationToken.None).Result;
+            try
+            {
+                using (var server = new HttpServer(config))
+                using (var invoker = new HttpMessageInvoker(server))
+                    return invoker.SendAsync(request, CancellationToken.None).Result;
+            }
+            finally { sistema.SetValue(null, doProcesso); }
         }
 
         static string TokenDoAuthenticate()

@@ -4,9 +4,12 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
+using System.Threading.Tasks;
+using System.Xml.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Org.BouncyCastle.Asn1.X509;
@@ -71,6 +74,63 @@ namespace FenteDex.Tests
             Assert.Equal("1234.50", (string)body["valor"]["original"]);
             Assert.Equal(3600, (int)body["calendario"]["expiracao"]);
             Assert.Equal("pix@posto.com.br", (string)body["chave"]);
+        }
+
+        [Fact]
+        public void Criar_NaCulturaDaApi_EnviaOValorAoBancoELeDeVolta()
+        {
+            // The bank: a token for the client credentials, then the charge echoed with the amount it received.
+            var porta = ClientTests.PortaLivre();
+            var banco = new HttpListener();
+            banco.Prefixes.Add($"http://localhost:{porta}/");
+            banco.Start();
+            JObject recebido = null;
+            Task.Run(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var ctx = banco.GetContext();
+                    var corpo = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                    string resposta = "{\"access_token\":\"t0k3n\",\"token_type\":\"Bearer\"}";
+                    if (ctx.Request.Url.AbsolutePath.StartsWith("/api/v2/cob/"))
+                    {
+                        recebido = JObject.Parse(corpo);
+                        resposta = new JObject { ["txid"] = ctx.Request.Url.Segments.Last(), ["location"] = $"localhost:{porta}/qr/1",
+                            ["calendario"] = new JObject { ["criacao"] = "2026-12-13T10:00:00", ["expiracao"] = 3600 }, ["valor"] = recebido["valor"] }.ToString();
+                    }
+                    var bytes = Encoding.UTF8.GetBytes(resposta);
+                    ctx.Response.ContentType = "application/json";
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+            });
+            var parametro = Parametro(BancosEnum.Sicoob);
+            parametro.Empresa.RazaoSocial = "Auto Posto Boa Viagem";
+            parametro.Empresa.Cidade = "Sao Paulo";
+            var carteira = parametro.TechPay[0];
+            carteira.Url = $"http://localhost:{porta}/api/v2";
+            carteira.UrlOAuth = $"http://localhost:{porta}/token";
+            carteira.ContaCorrente.DigitalCertificate = Convert.ToBase64String(Certificados.Pfx("Posto", "1234"));
+            carteira.ContaCorrente.DigitalCertificateSenha = "1234";
+
+            // FenteDex.Api runs in the culture its Web.config gives.
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            var web = XDocument.Load(Path.Combine(TestPaths.Root, "004_FenteDexApi", "Web.config"));
+            Thread.CurrentThread.CurrentCulture = new CultureInfo((string)web.Root.Element("system.web").Element("globalization").Attribute("culture"));
+            try
+            {
+                var cobranca = new Pix(parametro).Criar(12.34m);
+
+                Assert.Equal("12.34", (string)recebido["valor"]["original"]);
+                Assert.Equal(12.34m, cobranca.ValorBruto);
+                Assert.Equal(StatusEnum.Aguardando, cobranca.eStatus);
+                Assert.Contains($"localhost:{porta}/qr/1", cobranca.QrCode);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
+                banco.Close();
+            }
         }
 
         [Fact]
