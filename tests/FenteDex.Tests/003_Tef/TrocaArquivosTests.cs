@@ -31,10 +31,16 @@ namespace FenteDex.Tests
 
         public void Dispose() => Directory.Delete(pasta, true);
 
-        TefData Venda(string status)
+        /// <summary>The stand-in TEF manager of stubs/Tef, answering in <paramref name="resp"/> what arrives in <paramref name="req"/>.</summary>
+        internal static Process GerenciadorPadrao(string req, string resp, string status)
         {
             var script = Path.Combine(TestPaths.Root, "stubs", "Tef", "gerenciador_padrao.py");
-            using (var gp = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" \"{Req}\" \"{Resp}\" {status}") { UseShellExecute = false }))
+            return Process.Start(new ProcessStartInfo("python3", $"\"{script}\" \"{req}\" \"{resp}\" {status}") { UseShellExecute = false });
+        }
+
+        TefData Venda(string status)
+        {
+            using (var gp = GerenciadorPadrao(Req, Resp, status))
             {
                 try
                 {

@@ -309,9 +309,7 @@ namespace FenteDex.Tests
                 TipoComunicacaoTef = TipoComunicacao.TrocaArquivosDedicado.Value, Caminho_Req = req, Caminho_Resp = resp,
                 Caminho_GerenciadorPadrao = Path.Combine(pasta, "GerenciadorPadrao.exe")
             });
-            var script = Path.Combine(TestPaths.Root, "stubs", "Tef", "gerenciador_padrao.py");
-            var gerenciador = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" \"{req}\" \"{resp}\"") { UseShellExecute = false });
-            ptys.Add(gerenciador);
+            ptys.Add(TrocaArquivosTests.GerenciadorPadrao(req, resp, "0"));
 
             var resposta = await Enviar(HttpMethod.Get, "Tef/RequestVenda", null, true,
                 ("CartaoTipo", "CDT"), ("ValorVenda", "50.00"), ("TotalVenda", "50.00"), ("TEFIdRede", "1"), ("TerminalId", "4"));
