@@ -368,6 +368,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             }
             catch
             {
+                throw;
 
             }
             
