@@ -148,11 +148,11 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 // or empty, and the SAT QR signature. Example:
                 // key|20240131153045|12.50||signature. The ',' to '.' replace makes the amount
                 // independent of a pt-BR decimal comma. The amount used here is
-                // ValorTotalProdutos; the cancellation path uses ValorTotalNota.
+                // ValorTotalNota, as in the cancellation path.
                 mod.Vm_Sat.UrlConsultaQrCode = mod.Vm_Sat.ChaveAcesso + "|" +
                         String.Format("{0:yyyyMMddHHmmss}|",
                         mod.Vm_Sat.DataHoraEmissao.Value) +
-                        Formatador.FormatarCasaDecimal(mod.Vm_Sat.CalculoImposto.ValorTotalProdutos, 2).Replace(",", ".") + "|" +
+                        Formatador.FormatarCasaDecimal(mod.Vm_Sat.CalculoImposto.ValorTotalNota, 2).Replace(",", ".") + "|" +
                         (String.IsNullOrEmpty(mod.Vm_Sat.Destinatario.CnpjCpf) ? String.Empty : mod.Vm_Sat.Destinatario.CnpjCpf) + "|" +
                         proc.Identificacao.AssinaturaQrcode;
 
@@ -405,10 +405,10 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             {
                 model.NfNumero = Int32.Parse(proc.Identificacao.NumeroCFe);
                 model.NfSerie = Int32.Parse(proc.Identificacao.NumeroSerieSAT);
-                model.ChaveAcesso = proc.Id.Substring(3);
+                model.ChaveAcesso = proc.chCanc.Substring(3);
                 // chCanc holds the key of the cancelled coupon with the same three-character
                 // prefix.
-                model.ChaveAcessoCancelamento = proc.chCanc.Substring(3);
+                model.ChaveAcessoCancelamento = proc.Id.Substring(3);
             }
 
             private void Emitente_SAT_From(vm_Sat model, CFeCaR01.CFeCanc_A proc, CFeCaR01.CFeCanc_C empresa)
