@@ -3,6 +3,7 @@ using org.pdfclown.documents.contents.entities;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using FenteDex.BaseModels.Leiautes.CTe;
 using FenteDex.BaseModels.Leiautes.CTe.Envios;
@@ -35,16 +36,15 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         #region Campos
 
         /// <summary>
-        /// Static and built lazily from _BaseDoc, so every instance shares it. The constructor
-        /// clears it so a new document does not keep a style tied to an earlier PdfDocument.
+        /// Built lazily from _BaseDoc, one per instance, so it stays tied to this instance's
+        /// PdfDocument.
         /// </summary>
-        private static Estilo _EstiloModificado;
+        private Estilo _EstiloModificado;
         /// <summary>
-        /// Static and shared by all instances. The constructor resets it to null, so creating a
-        /// second IDocAux_CTe while another is still laying out makes the first one's BaseDoc
-        /// lazily point to a fresh document.
+        /// One per instance, so another IDocAux_CTe laying out at the same time has its own
+        /// document.
         /// </summary>
-        private static BaseDocAux _BaseDoc;
+        private BaseDocAux _BaseDoc;
 
         #endregion
 
@@ -64,7 +64,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
         /// <summary>
         /// Lazy accessor. The BaseDocAux is created on first use, with false passed to its
-        /// constructor, and kept until the next constructor call resets it.
+        /// constructor, and kept for this instance.
         /// </summary>
         public BaseDocAux BaseDoc
         {
@@ -82,7 +82,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         /// first, for example by Bloco_Todos building its styles, or PdfDocument is read from null.
         /// The font sizes 6 and 6 are fixed here.
         /// </summary>
-        internal static Estilo EstiloModificado
+        internal Estilo EstiloModificado
         {
             get
             {
@@ -102,8 +102,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         #region Construtores
 
         /// <summary>
-        /// Clears both static caches so this instance starts from a new BaseDocAux and style, not
-        /// from ones left by a previous instance.
+        /// Clears both caches so this instance starts from a new BaseDocAux and style.
         /// </summary>
         public IDocAux_CTe()
         {
@@ -303,12 +302,11 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 // used further down.
                 model.Vm_CTe.ProdutoPredominante = infCte.infCTeNorm.infCarga.proPred;
                 model.Vm_CTe.OutrasCaractDaCarga = infCte.infCTeNorm.infCarga.xOutCat;
-                // The decimal point from XML is swapped for a comma and then parsed with the
-                // current culture. The result is right only where comma is the decimal separator.
-                // For example, "1500.50" becomes "1500,50", which is 1500.5 under such a culture.
-                model.Vm_CTe.ValorDaCarga = Double.Parse(infCte.infCTeNorm.infCarga.vCarga.Replace(".", ","));
-                model.Vm_CTe.ValorDoServico = Double.Parse(infCte.vPrest.vTPrest.Replace(".", ","));
-                model.Vm_CTe.ValorReceber = Double.Parse(infCte.vPrest.vRec.Replace(".", ","));
+                // The XML value uses a decimal point and is parsed with the invariant culture.
+                // For example, "1500.50" is read as 1500.5 under any current culture.
+                model.Vm_CTe.ValorDaCarga = Double.Parse(infCte.infCTeNorm.infCarga.vCarga, CultureInfo.InvariantCulture);
+                model.Vm_CTe.ValorDoServico = Double.Parse(infCte.vPrest.vTPrest, CultureInfo.InvariantCulture);
+                model.Vm_CTe.ValorReceber = Double.Parse(infCte.vPrest.vRec, CultureInfo.InvariantCulture);
                 // Each component is kept in XML order. The value block shows at most the first
                 // ten.
                 foreach (Comp Comp in infCte.vPrest.Comp)
@@ -316,7 +314,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     model.Vm_CTe.ComposicaoServico.Add(new QuantidadeValorViewModel
                     {
                         Nome = Comp.xNome,
-                        Valor = Double.Parse(Comp.vComp.Replace(".", ","))
+                        Valor = Double.Parse(Comp.vComp, CultureInfo.InvariantCulture)
                     });
                 }
                 // The ?. chain can yield null, and foreach over null throws
@@ -326,7 +324,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     model.Vm_CTe.CargaQtdes.Add(new QuantidadeValorViewModel
                     {
                         CodigoDaUnidade = int.Parse(infQ.cUnid),
-                        QtdeCarga = Double.Parse(infQ.qCarga.Replace(".", ",")),
+                        QtdeCarga = Double.Parse(infQ.qCarga, CultureInfo.InvariantCulture),
                         TipoMedicao = infQ.tpMed,
                     });
                 }
@@ -457,26 +455,26 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 if (imposto.ICMS.ICMS00 != null)
                 {
                     model.SubstituicaoTributaria = imposto.ICMS.ICMS00.CST + " - " + imposto.ICMS.ICMS00.Nome;
-                    model.Valor_Icms = Double.Parse(imposto.ICMS.ICMS00.vICMS.Replace(".", ","));
-                    model.Aliq_Icms = Double.Parse(imposto.ICMS.ICMS00.pICMS.Replace(".", ","));
-                    model.BC_Icms = Double.Parse(imposto.ICMS.ICMS00.vBC.Replace(".", ","));
+                    model.Valor_Icms = Double.Parse(imposto.ICMS.ICMS00.vICMS, CultureInfo.InvariantCulture);
+                    model.Aliq_Icms = Double.Parse(imposto.ICMS.ICMS00.pICMS, CultureInfo.InvariantCulture);
+                    model.BC_Icms = Double.Parse(imposto.ICMS.ICMS00.vBC, CultureInfo.InvariantCulture);
                 }
                 else if (imposto.ICMS.ICMS20 != null)
                 {
                     model.SubstituicaoTributaria = imposto.ICMS.ICMS20.CST + " - " + imposto.ICMS.ICMS20.Nome;
-                    model.Valor_Icms = Double.Parse(imposto.ICMS.ICMS20.vICMS.Replace(".", ","));
-                    model.Aliq_Icms = Double.Parse(imposto.ICMS.ICMS20.pICMS.Replace(".", ","));
-                    model.BC_Icms = Double.Parse(imposto.ICMS.ICMS20.vBC.Replace(".", ","));
+                    model.Valor_Icms = Double.Parse(imposto.ICMS.ICMS20.vICMS, CultureInfo.InvariantCulture);
+                    model.Aliq_Icms = Double.Parse(imposto.ICMS.ICMS20.pICMS, CultureInfo.InvariantCulture);
+                    model.BC_Icms = Double.Parse(imposto.ICMS.ICMS20.vBC, CultureInfo.InvariantCulture);
                     // Reduction percentage is read only for groups 20, 90 and OutraUF. Its string
-                    // must be present, or Replace throws.
-                    model.Reducao_BC_Icms = Double.Parse(imposto.ICMS.ICMS20.pRedBC.Replace(".", ","));
+                    // must be present, or Parse throws.
+                    model.Reducao_BC_Icms = Double.Parse(imposto.ICMS.ICMS20.pRedBC, CultureInfo.InvariantCulture);
                 }
                 else if (imposto.ICMS.ICMS60 != null)
                 {
                     model.SubstituicaoTributaria = imposto.ICMS.ICMS60.CST + " - " + imposto.ICMS.ICMS60.Nome;
                     // Group 60 fills only the retained ST amount. Base, rate and value stay at
                     // their defaults.
-                    model.ST_Icms = Double.Parse(imposto.ICMS.ICMS60.vICMSSTRet.Replace(".", ","));
+                    model.ST_Icms = Double.Parse(imposto.ICMS.ICMS60.vICMSSTRet, CultureInfo.InvariantCulture);
                 }
                 else if (imposto.ICMS.ICMS45 != null)
                 {
@@ -485,18 +483,18 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 else if (imposto.ICMS.ICMS90 != null)
                 {
                     model.SubstituicaoTributaria = imposto.ICMS.ICMS90.CST + " - " + imposto.ICMS.ICMS90.Nome;
-                    model.Valor_Icms = Double.Parse(imposto.ICMS.ICMS90.vICMS.Replace(".", ","));
-                    model.Aliq_Icms = Double.Parse(imposto.ICMS.ICMS90.pICMS.Replace(".", ","));
-                    model.BC_Icms = Double.Parse(imposto.ICMS.ICMS90.vBC.Replace(".", ","));
-                    model.Reducao_BC_Icms = Double.Parse(imposto.ICMS.ICMS90.pRedBC.Replace(".", ","));
+                    model.Valor_Icms = Double.Parse(imposto.ICMS.ICMS90.vICMS, CultureInfo.InvariantCulture);
+                    model.Aliq_Icms = Double.Parse(imposto.ICMS.ICMS90.pICMS, CultureInfo.InvariantCulture);
+                    model.BC_Icms = Double.Parse(imposto.ICMS.ICMS90.vBC, CultureInfo.InvariantCulture);
+                    model.Reducao_BC_Icms = Double.Parse(imposto.ICMS.ICMS90.pRedBC, CultureInfo.InvariantCulture);
                 }
                 else if (imposto.ICMS.ICMSOutraUF != null)
                 {
                     model.SubstituicaoTributaria = imposto.ICMS.ICMSOutraUF.CST + " - " + imposto.ICMS.ICMSOutraUF.Nome;
-                    model.Valor_Icms = Double.Parse(imposto.ICMS.ICMSOutraUF.vICMSOutraUF.Replace(".", ","));
-                    model.Aliq_Icms = Double.Parse(imposto.ICMS.ICMSOutraUF.pICMSOutraUF.Replace(".", ","));
-                    model.BC_Icms = Double.Parse(imposto.ICMS.ICMSOutraUF.vBCOutraUF.Replace(".", ","));
-                    model.Reducao_BC_Icms = Double.Parse(imposto.ICMS.ICMSOutraUF.pRedBCOutraUF.Replace(".", ","));
+                    model.Valor_Icms = Double.Parse(imposto.ICMS.ICMSOutraUF.vICMSOutraUF, CultureInfo.InvariantCulture);
+                    model.Aliq_Icms = Double.Parse(imposto.ICMS.ICMSOutraUF.pICMSOutraUF, CultureInfo.InvariantCulture);
+                    model.BC_Icms = Double.Parse(imposto.ICMS.ICMSOutraUF.vBCOutraUF, CultureInfo.InvariantCulture);
+                    model.Reducao_BC_Icms = Double.Parse(imposto.ICMS.ICMSOutraUF.pRedBCOutraUF, CultureInfo.InvariantCulture);
                 }
                 else if (imposto.ICMS.ICMSSN != null)
                 {
@@ -1413,13 +1411,13 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 int EscrevendoEle = 0;
                 for (int y = 0; y < (Quant / 2); y++)
                 {
-                    // EstiloModificado reads _BaseDoc directly, which is filled by the time
-                    // Bloco_Todos builds its styles.
-                    FlexibleLine LinhaNomeEValor1 = new LinhaCampos(EstiloModificado)
+                    // EstiloModificado of this view model's IDocAux_CTe reads its _BaseDoc directly,
+                    // which is filled by the time Bloco_Todos builds its styles.
+                    FlexibleLine LinhaNomeEValor1 = new LinhaCampos(((IDocAux_CTe)ViewModel.DocAuxiliar).EstiloModificado)
                     {
                         Height = 6.75F,
                     }.ComCampo($"{EscrevendoEle + 1}. Nome => Valor", GetValueComposition(ViewModel.Vm_CTe.ComposicaoServico, EscrevendoEle), AlinhamentoHorizontal.Esquerda).ComLarguras(0);
-                    FlexibleLine LinhaNomeEValor2 = new LinhaCampos(EstiloModificado)
+                    FlexibleLine LinhaNomeEValor2 = new LinhaCampos(((IDocAux_CTe)ViewModel.DocAuxiliar).EstiloModificado)
                     {
                         Height = 6.75F,
                     }.ComCampo($"{EscrevendoEle + 2}. Nome => Valor", GetValueComposition(ViewModel.Vm_CTe.ComposicaoServico, EscrevendoEle + 1), AlinhamentoHorizontal.Esquerda).ComLarguras(0);
