@@ -209,15 +209,12 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
                 Emitente_From(viewModel.Vm_MDFe, infMdfe.Emitente);
                 ExtrairDatas_DFe_From(viewModel.Vm_MDFe, infMdfe.Identificacao);
-                // The decimal point is swapped for a comma before Double.Parse, which uses the
-                // current thread culture, so a value like "1234.56" parses as 1234.56 only where
-                // the culture uses a comma as decimal separator (such as pt-BR); under a culture
-                // with a point separator the comma is read as a group separator and the value
-                // becomes 123456.
-                viewModel.Vm_MDFe.PesoTotal = Double.Parse(infMdfe.Totalizacao.CargaTotal.Replace(".", ","));
-                // Same culture dependence as the weight above: "1500.00" becomes "1500,00" and is
-                // parsed with the current culture.
-                viewModel.Vm_MDFe.ValorTotal = Double.Parse(infMdfe.Totalizacao.ValorCarga.Replace(".", ","));
+                // The XML value uses a point as decimal separator and is parsed with the invariant
+                // culture, so a value like "1234.56" parses as 1234.56 regardless of the current
+                // thread culture.
+                viewModel.Vm_MDFe.PesoTotal = Double.Parse(infMdfe.Totalizacao.CargaTotal, System.Globalization.CultureInfo.InvariantCulture);
+                // Same parsing as the weight above: "1500.00" is read with the invariant culture.
+                viewModel.Vm_MDFe.ValorTotal = Double.Parse(infMdfe.Totalizacao.ValorCarga, System.Globalization.CultureInfo.InvariantCulture);
 
                 //
                 // Verifica se existe Url do QrCode
