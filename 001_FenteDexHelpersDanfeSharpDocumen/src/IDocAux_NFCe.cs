@@ -18,11 +18,10 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
     public class IDocAux_NFCe : IDocAux
     {
         /// <summary>
-        /// Static, so every instance shares one document base. The constructor clears it, and the
-        /// next read of BaseDoc builds a new one. EstiloModify reads this field directly, so it is
-        /// only set once BaseDoc has been read.
+        /// One document base per instance, built by the first read of BaseDoc. EstiloModify reads
+        /// it through the view model's DocAuxiliar.
         /// </summary>
-        private static BaseDocAux _BaseDoc;
+        private BaseDocAux _BaseDoc;
 
         /// <summary>
         /// Static, so a newer instance's constructor also changes the value used by product tables
@@ -54,8 +53,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         public List<StatusXML> XmlsDisponiveis => new List<StatusXML>() { StatusXML.Autorizacao, };
 
         /// <summary>
-        /// Created lazily on first read. A later constructor call resets it, and the next read
-        /// creates it again.
+        /// Created lazily on first read and kept for this instance.
         /// </summary>
         public BaseDocAux BaseDoc
         {
@@ -1267,10 +1265,9 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             public override string Cabecalho => @"Cálculo do Imposto";
 
             /// <summary>
-            /// Builds a new style on every access from the static document. _BaseDoc must already
-            /// be set through BaseDoc, or this throws.
+            /// Builds a new style on every access from the document of this view model's DocAuxiliar.
             /// </summary>
-            public Estilo EstiloModify => Utils.CriarEstiloNew(IDocAux_NFCe._BaseDoc.PdfDocument, true, 5.75f, 8);
+            public Estilo EstiloModify => Utils.CriarEstiloNew(ViewModel.DocAuxiliar.BaseDoc.PdfDocument, true, 5.75f, 8);
 
         }
 
