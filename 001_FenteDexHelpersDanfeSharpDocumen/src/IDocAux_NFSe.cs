@@ -268,12 +268,12 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 TextStack conteudoDadosEmitente = new TextStack(bbox)
                 {
                     LineHeightScale = 1,
-                }.AddLine(ViewModel.Vm_NFSe.Emitente.RazaoSocial.ToUpper() ?? "", pequenoNegrito)
-                               .AddLine(ViewModel.Vm_NFSe.Emitente.NomeFantasia.ToUpper() ?? "", pequenoNegrito)
+                }.AddLine(ViewModel.Vm_NFSe.Emitente.RazaoSocial?.ToUpper() ?? "", pequenoNegrito)
+                               .AddLine(ViewModel.Vm_NFSe.Emitente.NomeFantasia?.ToUpper() ?? "", pequenoNegrito)
                                .AddLine(ViewModel.Vm_NFSe.Emitente.CnpjCpf.ToCNPJorCPF() ?? "", pequenoNegrito)
                                .AddLine(ViewModel.Vm_NFSe.Emitente.IM ?? "", pequenoNegrito)
-                               .AddLine(ViewModel.Vm_NFSe.Emitente.EnderecoLinha4.ToUpper() ?? "", pequenoNegrito)
-                               .AddLine(ViewModel.Vm_NFSe.Emitente.Municipio.ToUpper()+"/"+ ViewModel.Vm_NFSe.Emitente.EnderecoUf.ToUpper(), pequenoNegrito)
+                               .AddLine(ViewModel.Vm_NFSe.Emitente.EnderecoLinha4?.ToUpper() ?? "", pequenoNegrito)
+                               .AddLine(ViewModel.Vm_NFSe.Emitente.Municipio?.ToUpper()+"/"+ ViewModel.Vm_NFSe.Emitente.EnderecoUf?.ToUpper(), pequenoNegrito)
                                .AddLine(ViewModel.Vm_NFSe.Emitente.Telefone ?? "", pequenoNegrito);
                 conteudoDadosEmitente.AlinhamentoHorizontal = AlinhamentoHorizontal.Esquerda;
                 conteudoDadosEmitente.AlinhamentoVertical = AlinhamentoVertical.Centro;
@@ -325,7 +325,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 
                     textoStdfCabec = Estilo.CriarFonteRegular(12f);
                     stackTextoEmitente.AddLine("ESTADO DE " + Formatador.GetNomeUF(ViewModel.Vm_NFSe.Emitente.EnderecoUf), textoStdfCabec)
-                                      .AddLine("PREFEITURA MUNICIPAL DE " + ViewModel.Vm_NFSe.Emitente.Municipio.ToUpper(), grandeNegrito)
+                                      .AddLine("PREFEITURA MUNICIPAL DE " + ViewModel.Vm_NFSe.Emitente.Municipio?.ToUpper(), grandeNegrito)
                                       .AddLine("NOTA FISCAL DE SERVIÇOS ELETRÔNICA (NFS-e)", grandeNegrito);
                     stackTextoEmitente.AlinhamentoHorizontal = AlinhamentoHorizontal.Centro;
                     stackTextoEmitente.AlinhamentoVertical = AlinhamentoVertical.Centro;
@@ -749,8 +749,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             private void Emitente_NFSe_From(vm_NFSe model, tcIdentificacaoPrestador dadosPrestador)
             {
                 // The reply-path prestador carries only identification, so the name fields and the
-                // address fields below are set to empty strings. Without them, the ToUpper calls
-                // in the identification block would throw on null.
+                // address fields below are set to empty strings.
                 model.Emitente = new EmpresaViewModel()
                 {
                     RazaoSocial = string.Empty,
@@ -770,7 +769,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             }
             private void Destinatario_NFSe_From(vm_NFSe model, tcDadosTomador destinatario)
             {
-                // Uf and CodigoMunicipio are required here. A null Endereco or Contato throws
+                // Uf and CodigoMunicipio are required here. A null Endereco throws
                 // while the model is being built.
                 Cidades cityEnd = Formatador.GetNomeMunicipio(destinatario.Endereco.Uf, destinatario.Endereco.CodigoMunicipio);
 
@@ -779,8 +778,8 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     CnpjCpf = !string.IsNullOrWhiteSpace(destinatario.IdentificacaoTomador.CpfCnpj.Cnpj) ? destinatario.IdentificacaoTomador.CpfCnpj.Cnpj : destinatario.IdentificacaoTomador.CpfCnpj.Cpf,
                     IM = string.IsNullOrEmpty(destinatario.IdentificacaoTomador.InscricaoMunicipal) ? string.Empty : destinatario.IdentificacaoTomador.InscricaoMunicipal,
                     RazaoSocial = destinatario.RazaoSocial,
-                    Email = destinatario.Contato.Email,
-                    Telefone = destinatario.Contato.Telefone,
+                    Email = destinatario.Contato?.Email,
+                    Telefone = destinatario.Contato?.Telefone,
                     EnderecoBairro = destinatario.Endereco.Bairro,
                     EnderecoLogadrouro = destinatario.Endereco.Endereco,
                     EnderecoCep = destinatario.Endereco.Cep,
@@ -844,10 +843,9 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             #region NFSE LOTE
             private void Identificacao_NFSe_Lote_From(vm_NFSe model, tcInfNfse proc)
             {
-                // In the batch path the displayed number is the RPS number taken from the
-                // declaration, not the Numero of the invoice itself, so the two reply kinds can
-                // print different numbers for the same note.
-                model.NfNumero = long.Parse(proc.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Rps.IdentificacaoRps.Numero);
+                // In the batch path the displayed number is the Numero of the invoice itself, as
+                // in the reply path.
+                model.NfNumero = long.Parse(proc.Numero);
                 model.DataHoraEmissao = DateTime.Parse(proc.DataEmissao);
                 model.NfCodigoVerificacao = proc.CodigoVerificacao;
                 model.InformacoesAdicionaisFisco = proc.OutrasInformacoes;
@@ -868,9 +866,8 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 // cityEnd is assumed non-null; a lookup that returns null would throw on UF.
                 Cidades cityEnd = end != null ? Formatador.GetNomeMunicipio(end.Uf, end.CodigoMunicipio) : null;
 
-                // Without an address, every Emitente address field stays at its default. The later
-                // ToUpper calls on Municipio and EnderecoUf need those fields to hold values,
-                // because ToUpper throws on null.
+                // Without an address, every Emitente address field stays at its default (null),
+                // which the identification block prints as empty.
                 if (end != null)
                 {
                     model.Emitente.EnderecoLogadrouro = end.Endereco;
@@ -892,8 +889,8 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     CnpjCpf = !string.IsNullOrWhiteSpace(destinatario.IdentificacaoTomador.CpfCnpj.Cnpj) ? destinatario.IdentificacaoTomador.CpfCnpj.Cnpj : destinatario.IdentificacaoTomador.CpfCnpj.Cpf,
                     IM = destinatario.IdentificacaoTomador.InscricaoMunicipal,
                     RazaoSocial = destinatario.RazaoSocial,
-                    Email = destinatario.Contato.Email,
-                    Telefone = destinatario.Contato.Telefone,
+                    Email = destinatario.Contato?.Email,
+                    Telefone = destinatario.Contato?.Telefone,
                     EnderecoBairro = destinatario.Endereco.Bairro,
                     EnderecoLogadrouro = destinatario.Endereco.Endereco,
                     EnderecoCep = destinatario.Endereco.Cep,
@@ -922,9 +919,9 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             {
                 model.CalculoIssqn.InscricaoMunicipal = model.Emitente.IM;
                 model.CalculoIssqn.BaseIssqn = total.BaseCalculo.ToDouble();
-                // In the batch path the "total services" field and the note total both show the
-                // net NFS-e value, not the gross service value used in the reply path.
-                model.CalculoIssqn.ValorTotalServicos = total.ValorLiquidoNfse.ToDouble();
+                // In the batch path the "total services" field shows the gross service value, and
+                // the note total shows the net NFS-e value.
+                model.CalculoIssqn.ValorTotalServicos = servico.Valores.ValorServicos.ToDouble();
                 model.CalculoIssqn.ValorIssqn = total.ValorIss.ToDouble();
                 model.CalculoIssqn.Aliquota = total.Aliquota.ToDouble();
                 model.CalculoIssqn.Mostrar = true;
