@@ -23,11 +23,11 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         private const string UrlSiteCTe = "www.nfe.fazenda.gov.br/portal";
 
         /// <summary>
-        /// Static, so one document base is shared by every instance and by nested block classes;
-        /// NFe_BlocoCalculoImposto reads it directly through EstiloModify. The constructor and
-        /// Bloco_Todos both clear it, so the next BaseDoc read rebuilds it for the current format.
+        /// One document base per instance; NFe_BlocoCalculoImposto reads it through the view
+        /// model's DocAuxiliar in EstiloModify. The constructor and Bloco_Todos both clear it, so
+        /// the next BaseDoc read rebuilds it for the current format.
         /// </summary>
-        private static BaseDocAux _BaseDoc = null!;
+        private BaseDocAux _BaseDoc = null!;
         private bool _Is80mm = false;
         /// <summary>
         /// Static because the nested product table reads it without an outer instance. Each new
@@ -60,7 +60,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         /// </summary>
         public IDocAux_NFe(bool IsShowEncerrante)
         {
-            // Clears the shared base so that the next BaseDoc read rebuilds it.
+            // Clears the base so that the next BaseDoc read rebuilds it.
             _BaseDoc = null!;
             this._Is80mm = false;
             _IsShowEncerrante = IsShowEncerrante;
@@ -134,11 +134,11 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
                 #region [IRRF]
 
-                if (infNfe.total.retTrib != null)
+                if (infNfe.total.retTrib != null && infNfe.total.retTrib.vBCIRRF.ToDecimal() != 0)
                 {
                     // Effective rate as a percentage of the withheld base, rounded to two places.
-                    // Example: vIRRF 15.00 over vBCIRRF 1000.00 gives 1.50. A zero base throws
-                    // DivideByZeroException, since the division is in decimal.
+                    // Example: vIRRF 15.00 over vBCIRRF 1000.00 gives 1.50. A missing or zero base
+                    // skips the IRRF text.
                     decimal aliquota = Math.Round(infNfe.total.retTrib.vIRRF.ToDecimal() * 100 / infNfe.total.retTrib.vBCIRRF.ToDecimal(), 2);
 
                     model.Vm_NFe.InformacoesIRRF = "IRRF de R$ " + infNfe.total.retTrib.vIRRF + " com aliq. total de " + aliquota.FormatValue(2) + "% conforme art. 64 da Lei 9430/1996 - NFe";
@@ -1487,10 +1487,10 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
             public override string Cabecalho => "Cálculo do Imposto";
             /// <summary>
-            /// Creates a new 80 mm style from the shared static base on every access; it is used
-            /// for the card lines.
+            /// Creates a new 80 mm style from the view model's document base on every access; it is
+            /// used for the card lines.
             /// </summary>
-            public Estilo EstiloModify => Utils.CriarEstiloNew(_BaseDoc.PdfDocument, true, 5.75f, 8f);
+            public Estilo EstiloModify => Utils.CriarEstiloNew(ViewModel.DocAuxiliar.BaseDoc.PdfDocument, true, 5.75f, 8f);
 
             public NFe_BlocoCalculoImposto(DanfeViewModel viewModel, Estilo estilo) : base(viewModel, estilo)
             {
