@@ -651,13 +651,14 @@ namespace FenteDex.Helpers.Mail.Helpers
                 // hostOverride define o servidor dos provedores OAuth2 (porta 587)
                 string targetHost = hostOverride ?? modelo.Smtp;
                 // Provider hosts always use 587 with STARTTLS; classic servers use the configured
-                // port, but still with StartTls required.
+                // port, with the TLS mode chosen automatically from that port and the server.
                 int targetPort = hostOverride != null ? 587 : modelo.SmtpPorta;
+                SecureSocketOptions socketOptions = hostOverride != null ? SecureSocketOptions.StartTls : SecureSocketOptions.Auto;
 
                 try
                 {
                     System.Diagnostics.Trace.WriteLine($"[MAILKIT] Conectando SMTP: {targetHost}:{targetPort}");
-                    client.Connect(targetHost, targetPort, SecureSocketOptions.StartTls);
+                    client.Connect(targetHost, targetPort, socketOptions);
                     System.Diagnostics.Trace.WriteLine("[MAILKIT] Conexão SMTP estabelecida com sucesso");
 
                     // A non-empty token selects XOAUTH2 with the sender address as the user;
