@@ -138,7 +138,7 @@ namespace FenteDex.Helpers.TEF.DataObjects
                 {
                     if (System.IO.File.Exists(File))
                     {
-                        oRetorno = Read(ePath, timeWait.Value);
+                        oRetorno = Read(ePath, timeWait.Value, IsSts);
                         break;
                     }
                     else
@@ -216,7 +216,7 @@ namespace FenteDex.Helpers.TEF.DataObjects
                     // loop. The Exists check repeats because the file may disappear in between.
                     if (WaitLocked(File, timeWait) && System.IO.File.Exists(File))
                     {
-                        return Read(ePath, timeWait);
+                        return Read(ePath, timeWait, IsSts);
                     }
                     else
                     {
@@ -442,17 +442,21 @@ namespace FenteDex.Helpers.TEF.DataObjects
             }
         }
         /// <summary>
-        /// Returns null when the data file is missing. Otherwise parses it line by line into a new
+        /// Returns null when the data or status file is missing. Otherwise parses it line by line into a new
         /// IntPosData, ignoring unmatched codes and read-only properties.
         /// </summary>
         private IntPosData Read(TipoPath ePath, TimeSpan timeWait)
         {
+            return Read(ePath, timeWait, false);
+        }
+        private IntPosData Read(TipoPath ePath, TimeSpan timeWait, bool IsSts)
+        {
             #region "Ler Campos"
-            string sPath = File001(ePath);
+            string sPath = IsSts ? FileSts(ePath) : File001(ePath);
             if (File.Exists(sPath))
             {
                 WaitLocked(sPath, timeWait);
-                if (isSaveLog)
+                if (isSaveLog && !IsSts)
                 {
                     // The copy is taken before parsing, so the logged file survives a parse error.
                     File.Copy(sPath, FileTmp(ePath), true);
