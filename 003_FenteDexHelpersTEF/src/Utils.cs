@@ -54,9 +54,9 @@ namespace FenteDex.Helpers.Tef
             {
                 Directory.CreateDirectory(sPath);
                 var dInfo = Directory.GetAccessControl(sPath);
-                var everyone = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+                var currentUser = WindowsIdentity.GetCurrent().User;
                 dInfo.AddAccessRule(
-                    new FileSystemAccessRule(everyone,
+                    new FileSystemAccessRule(currentUser,
                                              FileSystemRights.ReadData | FileSystemRights.WriteData | FileSystemRights.AppendData | FileSystemRights.ReadExtendedAttributes | FileSystemRights.WriteExtendedAttributes | FileSystemRights.ExecuteFile | FileSystemRights.ReadAttributes | FileSystemRights.WriteAttributes | FileSystemRights.Delete | FileSystemRights.ReadPermissions | FileSystemRights.Synchronize,
                                              InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                                              PropagationFlags.None, AccessControlType.Allow));
