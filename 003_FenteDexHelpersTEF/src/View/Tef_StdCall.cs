@@ -318,9 +318,12 @@ namespace FenteDex.Helpers.Tef.View
             interatividade.TipoCampo = TipoCampo;
             interatividade.TamanhoMinimo = TamMinimo;
             interatividade.TamanhoMaximo = TamMaximo;
-            // Decodes as UTF-8, the same way the input was read for the log. NULs and surrounding
-            // whitespace are removed, so a reply that is entirely padding gives an empty Mensagem.
-            interatividade.Mensagem = System.Text.Encoding.UTF8.GetString(interatividade.ValorBuffer).Replace("\0", "").Trim();
+            // Decodes as UTF-8, the same way the input was read for the log. Everything from the
+            // first NUL on is dropped and surrounding whitespace is removed, so a reply that is
+            // entirely padding gives an empty Mensagem.
+            int fimResposta = Array.IndexOf(interatividade.ValorBuffer, (byte)0);
+            if (fimResposta < 0) fimResposta = interatividade.ValorBuffer.Length;
+            interatividade.Mensagem = System.Text.Encoding.UTF8.GetString(interatividade.ValorBuffer, 0, fimResposta).Trim();
             // The reply text is passed as parametro, so it appears as a "Buffer" line only when it
             // is not empty.
             this.WritLog(interatividade.Mensagem, false, new { Comando, TipoCampo, TamMinimo, TamMaximo });
