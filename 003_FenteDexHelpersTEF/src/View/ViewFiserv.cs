@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.ServiceProcess;
@@ -817,9 +818,9 @@ namespace FenteDex.Helpers.Tef.View
             var dtNow = DateTime.Now;
             var sDate = dtNow.ToString("yyyyMMdd");
             var sTime = dtNow.ToString("HHmmss");
-            // "N2" uses the current culture, so 1234.5 becomes "1,234.50" or "1.234,50" depending
-            // on the machine.
-            var transacaoStr = _valor.ToString("N2");
+            // Two decimals with no group separator and a comma as the decimal mark, on any
+            // machine: 1234.5 becomes "1234,50".
+            var transacaoStr = _valor.ToString("0.00", CultureInfo.InvariantCulture).Replace(".", ",");
             return mTefLibrary.IniciaFuncaoSiTefInterativo(_funcao, transacaoStr, _documento, sDate, sTime, _operador, _parametrosAdicionais);
         }
 
@@ -1163,7 +1164,7 @@ namespace FenteDex.Helpers.Tef.View
                 {
                     controller.MachineName = Environment.MachineName;
                     controller.ServiceName = ServiceName;
-                    if (controller.Status == ServiceControllerStatus.Running)
+                    if (controller.Status != ServiceControllerStatus.Stopped && controller.Status != ServiceControllerStatus.StopPending)
                     {
                         controller.Stop();
                     }
