@@ -209,9 +209,10 @@ namespace FenteDex.Helpers.Tef.View
 
         #region Enventos
         /// <summary>
-        /// Drives the step loop. OnFormSetup calls this with Progress true and this calls
-        /// OnFormSetup again, so the loop keeps going until a step waits for the operator or the
-        /// dialog closes. Button handlers pass false to resume a step that is waiting.
+        /// Drives the step loop. OnFormSetup calls this with Progress true and this posts
+        /// OnFormSetup again (BeginInvoke), so the loop keeps going until a step waits for the
+        /// operator or the dialog closes. Button handlers pass false to resume a step that is
+        /// waiting.
         /// </summary>
         public void NextStep(bool Progress = true)
         {
@@ -228,7 +229,7 @@ namespace FenteDex.Helpers.Tef.View
             {
                 // Cancellation status and the operator text are written only if the operator text
                 // is still empty, so text set earlier is kept.
-                if (!string.IsNullOrEmpty(mView.Tef?.Mensagem) && string.IsNullOrEmpty(mView.IntPos._030_TextoOperador))
+                if (string.IsNullOrEmpty(mView.IntPos._030_TextoOperador))
                 {
                     mView.IntPos._009_StatusTransacao = "1";
                     mView.IntPos._027_Finalizacao = "0";
@@ -251,7 +252,7 @@ namespace FenteDex.Helpers.Tef.View
                 // OnFormSetup would stop again at once.
                 if (!Progress)
                     mView.Tef.StopInput = false;
-                OnFormSetup();
+                BeginInvoke((MethodInvoker)OnFormSetup);
             }
         }
         #endregion
@@ -446,7 +447,8 @@ namespace FenteDex.Helpers.Tef.View
                 var render = new GraphicsRenderer(new FixedCodeSize(300, QuietZoneModules.Zero), Brushes.Black, Brushes.White);
                 render.WriteToStream(qArt.Matrix, ImageFormat.Jpeg, stream);
                 stream.Position = 0;
-                return Image.FromStream(stream);
+                using (var image = Image.FromStream(stream))
+                    return new Bitmap(image);
             }
         }
         #endregion
