@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IdentityModel.Tokens.Jwt;
 using System.Net;
 using System.Net.Http;
@@ -59,11 +60,15 @@ namespace FenteDex.Api.Security
             }
             catch (SecurityTokenValidationException ex)
             {
-                // Validation failures give 401. The Origin is echoed back so browsers across
-                // origins can read the error.
+                // Validation failures give 401. The Origin, when sent, is echoed back so browsers
+                // across origins can read the error.
                 var response = request.CreateErrorResponse(HttpStatusCode.Unauthorized, ex);
 
-                response.Headers.Add("Access-Control-Allow-Origin", request.Headers.GetValues("Origin"));
+                IEnumerable<string> origins;
+                if (request.Headers.TryGetValues("Origin", out origins))
+                {
+                    response.Headers.Add("Access-Control-Allow-Origin", origins);
+                }
 
                 return Task<HttpResponseMessage>.Factory.StartNew(() => response);
             }
@@ -72,7 +77,11 @@ namespace FenteDex.Api.Security
                 // Any other failure, including a malformed token, gives 500.
                 var response = request.CreateErrorResponse(HttpStatusCode.InternalServerError, ex);
 
-                response.Headers.Add("Access-Control-Allow-Origin", request.Headers.GetValues("Origin"));
+                IEnumerable<string> origins;
+                if (request.Headers.TryGetValues("Origin", out origins))
+                {
+                    response.Headers.Add("Access-Control-Allow-Origin", origins);
+                }
 
                 return Task<HttpResponseMessage>.Factory.StartNew(() => response);
             }
