@@ -97,7 +97,7 @@ namespace Hangfire.Throttling
             {
                 transaction.AddToSet(
                     ThrottlingHelper.GetMutexSetKey(),
-                    String.Format(CultureInfo.InvariantCulture, mutexId + "/" + ownerId));
+                    String.Format(CultureInfo.InvariantCulture, "{0}/{1}", mutexId, ownerId));
 
                 transaction.AddToSet(ThrottlingHelper.GetMutexKey(mutexId), ownerId);
             };
@@ -109,7 +109,7 @@ namespace Hangfire.Throttling
             var ownerId = GetOwnerId(context);
 
             transaction.RemoveFromSet(ThrottlingHelper.GetMutexSetKey(),
-                String.Format(CultureInfo.InvariantCulture, mutexId + "/" + ownerId));
+                String.Format(CultureInfo.InvariantCulture, "{0}/{1}", mutexId, ownerId));
 
             transaction.RemoveFromSet(ThrottlingHelper.GetMutexKey(mutexId), ownerId);
         }
