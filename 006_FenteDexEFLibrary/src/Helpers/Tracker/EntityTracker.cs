@@ -335,10 +335,12 @@ namespace FenteDex.EFLibrary.Helpers.Tracker
     public void TrackEntry(EntityBase entity, TrackedEntity trackedEntity = null)
     {
       var changes = false;
+      if (trackedEntity == null)
+        _currentDepthLevel = 0;
       _currentDepthLevel++;
       // The counter rises on every call, even one that returns early, and each recursive caller
-      // lowers it afterwards. Only SaveChanges resets it to zero, so entities nested deeper than
-      // MaxDepthLevel calls are never classified.
+      // lowers it afterwards. SaveChanges and each call without a TrackedEntity reset it to zero,
+      // so entities nested deeper than MaxDepthLevel calls are never classified.
       if (_currentDepthLevel > MaxDepthLevel) return;
       if (trackedEntity == null)
         trackedEntity = new TrackedEntity(null);
