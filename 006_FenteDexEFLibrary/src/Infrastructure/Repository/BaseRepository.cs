@@ -51,6 +51,11 @@ namespace FenteDex.EFLibrary.Infrastructure.Repository
         protected DbSet<TEntity> DbSet => ModelContext.Set<TEntity>();
 
         /// <summary>
+        /// Pairs of objects currently being compared by IsObjectEqual further up the call chain
+        /// </summary>
+        private readonly List<KeyValuePair<object, object>> _comparing = new List<KeyValuePair<object, object>>();
+
+        /// <summary>
         /// Método responsável por comparar se uma lista e a outra são iguais
         /// </summary>
         public bool IsListEquals<T>(IEnumerable<T> firstlist, IEnumerable<T> secondlist)
@@ -117,9 +122,17 @@ namespace FenteDex.EFLibrary.Infrastructure.Repository
             if (!first.GetType().IsAssignableFrom(second.GetType()))
                 return false;
 
+            // A pair already being compared further up the call chain is assumed equal here.
+            if (_comparing.Any(p => ReferenceEquals(p.Key, first) && ReferenceEquals(p.Value, second)))
+                return true;
+
+            _comparing.Add(new KeyValuePair<object, object>(first, second));
+
             //Reflete as propriedades
             PropertyInfo[] properties = first.GetProperties();
 
+            try
+            {
             //Percorre as propriedades, verificando se o valor de cada propriedade é igual.
             foreach (PropertyInfo item in properties)
             {
@@ -169,6 +182,11 @@ namespace FenteDex.EFLibrary.Infrastructure.Repository
                     }
                 }
             }
+            }
+            finally
+            {
+                _comparing.RemoveAt(_comparing.Count - 1);
+            }
 
             return true;
         }
@@ -216,8 +234,11 @@ namespace FenteDex.EFLibrary.Infrastructure.Repository
         {
             try
             {
-                // If no record has this id, Remove receives null and throws.
+                // If no record has this id, nothing is removed and false is returned.
                 var value = Find(id);
+
+                if (value == null)
+                    return false;
 
                 DbSet.Remove(value);
 
