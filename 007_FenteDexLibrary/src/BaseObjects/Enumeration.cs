@@ -47,9 +47,10 @@ namespace FenteDex.Library.BaseObjects
             if (otherValue == null)
                 return false;
 
-            // Subclasses with the same Value are never equal; Code and Name are not compared.
+            // Subclasses with the same Value are never equal; code-only values compare Code, and Name is not compared.
             var typeMatches = GetType().Equals(obj.GetType());
-            var valueMatches = Value.Equals(otherValue.Value);
+            var valueMatches = FindByValue == otherValue.FindByValue
+                && (FindByValue ? Value.Equals(otherValue.Value) : string.Equals(Code, otherValue.Code));
 
             return typeMatches && valueMatches;
         }
@@ -75,7 +76,7 @@ namespace FenteDex.Library.BaseObjects
  
         public override int GetHashCode()
         {
-            return Value.GetHashCode();
+            return FindByValue ? Value.GetHashCode() : (Code == null ? 0 : Code.GetHashCode());
         }
         public static string ToSqlCaseWhen<T>(string field) where T : Enumeration, new()
         {
