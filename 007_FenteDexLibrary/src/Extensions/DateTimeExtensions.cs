@@ -55,7 +55,7 @@ namespace FenteDex.Library.Extensions
                         var cmonth = Convert.ToInt16(feriado.Substring(3, 2));
                         if (result.Day == cday && result.Month == cmonth)
                         {
-                            result = result.AddDays(1);
+                            return result.AddDays(1).ToNextBusinessDay(feriados);
                         }
                     }
                 }
