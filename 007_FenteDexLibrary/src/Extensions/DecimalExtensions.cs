@@ -75,8 +75,8 @@ namespace FenteDex.Library.Extensions
 
         public static int NumberDecimalPlaces(this decimal dec)
         {
-            var value = dec.ToString("#,##0.000");
-            int cnt = value.Length - (value.IndexOf(",") + 1);
+            var value = decimal.GetBits(dec)[3];
+            int cnt = (value >> 16) & 0xFF;
             return cnt;
         }
 
@@ -201,7 +201,7 @@ namespace FenteDex.Library.Extensions
         {
             if (!value.HasValue && !IsDefault)
                 return "NULL";
-            return ToSql(value.Value);
+            return ToSql(value.GetValueOrDefault());
         }
         public static string ToSql(this decimal value) => "'" + value.ToString().Replace(".", "").Replace(",", ".") + "'";
 
@@ -282,7 +282,7 @@ namespace FenteDex.Library.Extensions
         public static decimal Truncate(this decimal value, int casasDecimais)
         {
             int multiplicador = (int)Math.Pow(10, casasDecimais);
-            return (decimal)((int)(value * multiplicador)) / (decimal)multiplicador;
+            return Math.Truncate(value * multiplicador) / (decimal)multiplicador;
         }
     }
 }
