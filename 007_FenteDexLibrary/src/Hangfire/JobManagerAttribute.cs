@@ -30,7 +30,7 @@ namespace FenteDex.Library.Hangfire
             {
                 var jobData = filterContext.Connection.GetJobData(job);
                 if (jobData != null)
-                    filterContext.Canceled = jobData.State != "Failed" && jobData.State != "Succeeded";
+                    filterContext.Canceled |= jobData.State != "Failed" && jobData.State != "Succeeded";
             }
         }
 
