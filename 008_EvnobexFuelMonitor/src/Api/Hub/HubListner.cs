@@ -275,13 +275,18 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     using (MonitoresRepository _rep = new MonitoresRepository())
                     {
-                        // Monitors are stopped before the delete and restarted after it. If Delete
-                        // throws, StartMonitors is skipped and the monitors stay stopped.
+                        // Monitors are stopped before the delete and restarted after it, even if
+                        // Delete throws.
                         _rep.StopMonitors();
-
-                        var delete = _rep.Delete(clienteparams[0].IdSearch);
-                        _rep.StartMonitors(true);
-                        return delete;
+                        try
+                        {
+                            var delete = _rep.Delete(clienteparams[0].IdSearch);
+                            return delete;
+                        }
+                        finally
+                        {
+                            _rep.StartMonitors(true);
+                        }
                     }
                 });
                 return result;
@@ -544,9 +549,9 @@ namespace Evnobex.FuelMonitor.Api.Hub
             {
                 var result = await Task.Run(() =>
                 {
-                    // This repository is created without using, unlike the other handlers that use
-                    // MonitoresRepository.
-                    var _repos = new MonitoresRepository();
+                    // This repository is created with a using declaration, like the other handlers
+                    // that use MonitoresRepository.
+                    using var _repos = new MonitoresRepository();
                     var monitorId = Guid.Parse(queryparams[0].MonitorId);
                     return _repos.IdentificadorClear(monitorId);
                 });
@@ -557,7 +562,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
             {
                 var result = await Task.Run(() =>
                 {
-                    var _repos = new MonitoresRepository();
+                    using var _repos = new MonitoresRepository();
                     foreach (var item in syncdata[0].Cartoes)
                     {
                         // Each card's PosicaoMemoria is overwritten with the value returned by
@@ -599,7 +604,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     try
                     {
-                        var absRespos = new AbastecimentosRepository();
+                        using var absRespos = new AbastecimentosRepository();
                         // A positive id releases that one fueling. Zero or a negative value
                         // releases everything held by the terminal.
                         if (idsAbs > 0)
@@ -625,7 +630,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     try
                     {
-                        var PosRepos = new PosCardRepository();
+                        using var PosRepos = new PosCardRepository();
                         return PosRepos.Obtem_BufferDeMovAbastecimento(idterminal, entrada, idabastecimento);
                     }
                     catch (Exception ex)
@@ -643,7 +648,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     try
                     {
-                        var absRepos = new AbastecimentosRepository();
+                        using var absRepos = new AbastecimentosRepository();
                         var bicos = string.Empty;
                         if (bicoslist != null)
                         {
@@ -665,7 +670,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                             IsUtilizado = false,
                             Qtde = (decimal)x.Quantidade,
                             Valor = (decimal)x.ValorTotal
-                        });
+                        }).ToList();
                     }
                     catch (Exception ex)
                     {
@@ -682,7 +687,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     try
                     {
-                        var bicRepos = new BicosRepository();
+                        using var bicRepos = new BicosRepository();
                         // idmonitor is checked before GetBicos, so a bad GUID gives an
                         // ArgumentException naming the parameter.
                         if (!Guid.TryParse(idmonitor, out var monitorId))
@@ -716,7 +721,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     try
                     {
-                        var PosRepos = new PosCardRepository();
+                        using var PosRepos = new PosCardRepository();
                         return PosRepos.Relatorio_Pos_AbastecimentosEmAberto(idterminal, idfuncionario, tamanholinha);
                     }
                     catch (Exception ex)
@@ -734,7 +739,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     try
                     {
-                        var PosRepos = new PosCardRepository();
+                        using var PosRepos = new PosCardRepository();
                         return PosRepos.IsAtualizaAbastecimento(idsAbs, idVinculo);
                     }
                     catch (Exception ex)
