@@ -39,7 +39,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -63,7 +63,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -88,7 +88,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -112,7 +112,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -137,7 +137,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -160,7 +160,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -183,7 +183,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -207,7 +207,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -233,7 +233,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -258,7 +258,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -287,7 +287,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -311,7 +311,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
     /// <summary>
@@ -333,7 +333,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -355,7 +355,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -377,7 +377,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -405,7 +405,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -435,7 +435,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 
@@ -461,7 +461,7 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 }

@@ -29,7 +29,7 @@ public class BicosController(IHttpContextAccessor httpContextAccessor) : BaseCon
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 }

@@ -35,7 +35,7 @@ public class DescargasController(IHttpContextAccessor httpContextAccessor) : Bas
         catch (Exception exception)
         {
             Logger.Error(exception);
-            return StatusCode(500, exception);
+            return RespostaErro(exception);
         }
     }
 }

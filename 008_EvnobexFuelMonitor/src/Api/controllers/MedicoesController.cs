@@ -26,7 +26,7 @@ public class MedicoesController(IHttpContextAccessor httpContextAccessor) : Base
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 }

@@ -24,7 +24,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -39,7 +39,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -54,7 +54,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -69,7 +69,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -82,7 +82,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -95,7 +95,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -111,7 +111,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -124,7 +124,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -142,7 +142,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -157,7 +157,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -170,7 +170,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 
@@ -185,7 +185,7 @@ public class MonitoresController(IHttpContextAccessor httpContextAccessor) : Bas
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 

@@ -36,7 +36,7 @@ namespace Evnobex.FuelMonitor.Api.controllers
 			catch (Exception ex)
 			{
 				Logger.Error(ex);
-				return StatusCode(500, ex);
+				return RespostaErro(ex);
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace Evnobex.FuelMonitor.Api.controllers
 			catch (Exception ex)
 			{
 				Logger.Error(ex);
-				return StatusCode(500, ex);
+				return RespostaErro(ex);
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace Evnobex.FuelMonitor.Api.controllers
 			catch (Exception ex)
 			{
 				Logger.Error(ex);
-				return StatusCode(500, ex);
+				return RespostaErro(ex);
 			}
 		}
 
@@ -140,7 +140,7 @@ namespace Evnobex.FuelMonitor.Api.controllers
 			catch (Exception ex)
 			{
 				Logger.Error(ex);
-				return StatusCode(500, ex);
+				return RespostaErro(ex);
 			}
 		}
 
@@ -169,7 +169,7 @@ namespace Evnobex.FuelMonitor.Api.controllers
 			catch (Exception ex)
 			{
 				Logger.Error(ex);
-				return StatusCode(500, ex);
+				return RespostaErro(ex);
 			}
 		}
 
@@ -190,7 +190,7 @@ namespace Evnobex.FuelMonitor.Api.controllers
 			catch (Exception ex)
 			{
 				Logger.Error(ex);
-				return StatusCode(500, ex);
+				return RespostaErro(ex);
 			}
 		}
 
@@ -237,7 +237,7 @@ namespace Evnobex.FuelMonitor.Api.controllers
 			catch (Exception ex)
 			{
 				Logger.Error(ex);
-				return StatusCode(500, ex);
+				return RespostaErro(ex);
 			}
 		}
 	}

@@ -23,7 +23,7 @@ public class TanquesController(IHttpContextAccessor httpContextAccessor) : BaseC
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 }
