@@ -28,7 +28,7 @@ public class PrecosPersonalizadosController(IHttpContextAccessor httpContextAcce
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 	[AllowAnonymous]
@@ -44,7 +44,7 @@ public class PrecosPersonalizadosController(IHttpContextAccessor httpContextAcce
 		catch (Exception ex) {
 			Logger.Error(ex);
 
-			return StatusCode(500,ex);
+			return RespostaErro(ex);
 		}
 	}
 }
