@@ -85,7 +85,7 @@ namespace Evnobex.FuelMonitor.Repository
                         "fa.fmr03_vinculoinfo AS VinculoInfo " +
                         "FROM " +
                         "fmr.fmr03_abastecimentos fa WITH(NOLOCK)  " +
-                        "INNER JOIN fmr.fmr04_bicos fb WITH(NOLOCK) ON fa.fmr03_bicocodigo = fb.fmr04_codigo " +
+                        "INNER JOIN fmr.fmr04_bicos fb WITH(NOLOCK) ON fa.fmr03_bicocodigo = fb.fmr04_codigo AND fb.fmr02_id = fa.fmr02_id " +
                         "INNER JOIN fmr.fmr07_cartoesidentfid fc WITH(NOLOCK) ON fa.fmr03_identfid1 = fc.fmr07_id " +
                         "WHERE ";
             if (id.HasValue)
@@ -221,7 +221,7 @@ namespace Evnobex.FuelMonitor.Repository
 
             if (rtn.Any())
             {
-                return !rtn.Except(listRtn).Any();
+                return !listRtn.Except(rtn).Any();
             }
 
             return false;
@@ -324,7 +324,8 @@ namespace Evnobex.FuelMonitor.Repository
                         $"FROM fmr.fmr07_cartoesidentfid AS fc WITH(NOLOCK) " +
                         $"INNER JOIN fmr.fmr03_abastecimentos AS ab WITH(NOLOCK) ON ab.fmr03_identfid1 = fc.fmr07_id " +
                         $"WHERE " +
-                        $"CAST(ab.fmr03_datamovimento AS DATE) BETWEEN '{datainicial:yyyy-MM-dd}' AND '{datafinal:yyyy-MM-dd}' " +
+                        "ab.fmr02_id = @monitorId " +
+                        $"AND CAST(ab.fmr03_datamovimento AS DATE) BETWEEN '{datainicial:yyyy-MM-dd}' AND '{datafinal:yyyy-MM-dd}' " +
                         "AND CAST(ab.fmr03_datamovimento AS TIME) BETWEEN @horaInicial AND @horaFinal " +
                         ((tipo == "A") ? " AND ab.fmr03_tipouso = 'AFR' " : ((pendentes) ? " AND ab.fmr03_tipouso IS NULL " : " ")) +
                         $" GROUP BY " +
