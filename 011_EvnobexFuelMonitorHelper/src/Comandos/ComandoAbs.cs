@@ -164,7 +164,7 @@ namespace Evnobex.FuelMonitor.Helper.Comandos
             var numeroCasas = 0;
 
             //Converter para inteiro através do código vírgula para valor total
-            if (!int.TryParse(GetCodigoVirgulaTL(resposta), out numeroCasas)) numeroCasas = 2; //Default
+            if (!int.TryParse(GetCodigoVirgulaVL(resposta), out numeroCasas)) numeroCasas = 2; //Default
 
             if (decimal.TryParse(str.Insert(str.Length - numeroCasas, ","), out var resultado)) return resultado;
 
