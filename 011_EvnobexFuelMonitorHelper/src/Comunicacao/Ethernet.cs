@@ -44,8 +44,9 @@ public class Ethernet : IComunicacao
     #region IComunicacao Members
 
     /// <summary>
-    /// Waits the whole timeout and then does one read of whatever has arrived; a reply that arrives
-    /// later is lost or left for the next command. The buffer argument is not used.
+    /// Drops bytes still pending from an earlier reply, sends, waits the whole timeout and then does
+    /// one read of whatever has arrived; a reply that arrives later is lost. The buffer argument is
+    /// not used.
     /// </summary>
     public string SendCommand(string comando, int timeout, int buffer = 1024)
     {
@@ -55,6 +56,7 @@ public class Ethernet : IComunicacao
             try
             {
                 var data = Encoding.ASCII.GetBytes(comando);
+                while (_connection.Available > 0) _connection.Receive(new byte[_connection.Available]);
                 _connection.Send(data);
                 Thread.Sleep(timeout);
                 // With nothing pending, an empty string is returned rather than blocking on

@@ -25,13 +25,14 @@ public class Serial : IComunicacao
     #region IComunicacao Members
 
     /// <summary>
-    /// Clears pending output, writes, waits the full timeout, then returns whatever text is
-    /// buffered; it may hold a partial reply. The buffer argument is not used.
+    /// Clears pending input and output, writes, waits the full timeout, then returns whatever
+    /// text is buffered; it may hold a partial reply. The buffer argument is not used.
     /// </summary>
     public string SendCommand(string comando, int timeout, int buffer = 1024)
     {
         if (TryConnect())
         {
+            _serialPort.DiscardInBuffer();
             _serialPort.DiscardOutBuffer();
             _serialPort.Write(comando);
             Thread.Sleep(timeout);
