@@ -40,7 +40,7 @@ namespace FenteDex.BaseModels.ConhecimentoTransporte
         public virtual ICollection<CTeDocumentoAnteriorPapel> DocumentosAnterioresPapel { get; set; }
 
         [ForeignKeyRelation(EntityType = typeof(Entidade),
-            IsForeignKeyOwner = false)]
+            IsForeignKeyOwner = true)]
         public virtual Entidade Entidade { get; set; }
 
         [ForeignKeyRelation(EntityType = typeof(CTeInformacao))]

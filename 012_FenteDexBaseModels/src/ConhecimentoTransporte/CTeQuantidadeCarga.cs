@@ -23,7 +23,7 @@ namespace FenteDex.BaseModels.ConhecimentoTransporte
         public decimal ValorCarga { get; set; }
         #region Classes Extendidas
 
-        [ForeignKeyRelation(EntityType = typeof(CTeCarga), IsForeignKeyOwner = false)]
+        [ForeignKeyRelation(EntityType = typeof(CTeCarga), IsForeignKeyOwner = true)]
         public virtual CTeCarga Carga { get; set; }
         #endregion
     }
