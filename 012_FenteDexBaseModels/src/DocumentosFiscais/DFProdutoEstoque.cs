@@ -27,7 +27,7 @@ namespace FenteDex.BaseModels.DocumentosFiscais
         /// <summary>
         /// Base SELECT without WHERE; callers append filters. With runondtk, InformacaoId is 0. The
         /// description becomes the volume text plus the tank number when a volume exists, else the
-        /// stock name. The left join on volumes can give one row per volume of a stock.
+        /// stock name. The left join on volumes takes only the volume of the movement.
         /// </summary>
         public static string GetSqlQuery(bool runondtk)
         {
@@ -35,7 +35,7 @@ namespace FenteDex.BaseModels.DocumentosFiscais
                 $"SELECT {(!runondtk ? "dpe.dfe01_id" : "0")} InformacaoId, dpe.dfe03_id ItemId, dpe.dfe13_id Id, IIF(ev.est09_id IS NOT NULL, CONCAT (ev.est09_descricao, ' - TNQ: ', ev.est09_tanquenumero), ee.est01_descricao) Descricao, dpe.est01_id EstoqueId, ee.est01_entrada PadraoEntrada, ee.est01_saida PadraoSaida, dpe.dfe13_quantidade Quantidade, dpe.est09_id VolumeId " +
                 "FROM dfe13_produtosestoques dpe " +
                 "INNER JOIN est01_estoques ee ON ee.est01_id = dpe.est01_id " +
-                "LEFT JOIN est09_volumes ev ON ev.est01_id = ee.est01_id ";
+                "LEFT JOIN est09_volumes ev ON ev.est09_id = dpe.est09_id ";
         }
     }
 }
