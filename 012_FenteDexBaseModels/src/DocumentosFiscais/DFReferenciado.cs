@@ -25,15 +25,15 @@ namespace FenteDex.BaseModels.DocumentosFiscais
 
         /// <summary>
         /// With runondtk the local ids become 0 and InfoRefIdDtkId becomes the referenced document
-        /// id and company id joined by a colon; otherwise that column is NULL. The inner join on
-        /// dfOr drops rows whose referenced document is missing.
+        /// id and company id joined by a colon; otherwise that column is NULL. The left join on
+        /// dfOr keeps rows whose referenced document is missing.
         /// </summary>
         public static string GetSqlQuery(bool runondtk)
             => "SELECT " + (!runondtk ? "dr.dfe01_id" : "0") + " InformacaoId, " +
                "dr.dfe02_chaveacesso ChaveAcesso, " +
                "dvOr.dvs01_codigo CodigoVenda, dfOr.dfe01_datahoraemissao DataEmissao, " +
                (!runondtk ? "dr.dfe01_inforefid" : "0") + " InfoRefId, " +
-               (!runondtk ? "NULL" : "CONCAT(dfOr.dfe01_id, ':', dfOr.ent01_empresaid)") + " InfoRefIdDtkId," +
+               (!runondtk ? "NULL" : "CASE WHEN dfOr.dfe01_id IS NULL THEN NULL ELSE CONCAT(dfOr.dfe01_id, ':', dfOr.ent01_empresaid) END") + " InfoRefIdDtkId," +
                "dr.dfe02_modelo Modelo," +
                "dr.dfe02_numero Numero," +
                "dr.dfe02_serie Serie," +
@@ -41,6 +41,6 @@ namespace FenteDex.BaseModels.DocumentosFiscais
                (!runondtk ? "dvOr.dvs01_id" : "0") + 
                " VendaId  FROM dfe02_referenciados dr " +
                "LEFT JOIN dbo.dvs01_informacoes dvOr ON dvOr.dfe01_id = dr.dfe01_inforefid " +
-               "INNER JOIN dbo.dfe01_informacoes dfOr ON dfOr.dfe01_id = dr.dfe01_inforefid ";
+               "LEFT JOIN dbo.dfe01_informacoes dfOr ON dfOr.dfe01_id = dr.dfe01_inforefid ";
     }
 }
