@@ -26,8 +26,8 @@ namespace FenteDex.BaseModels.DocumentosVendas
         public static string GetSqlQuery(bool runondtk)
         {
             return "SELECT " +
-                   (!runondtk ? "dpc.dvs01_id" : "0") + " Id, " +
-                   "dpc.dvs02_id InformacaoId, " +
+                   (!runondtk ? "dpc.dvs01_id" : "0") + " InformacaoId, " +
+                   "dpc.dvs02_id Id, " +
                    "dpc.dvs07_produtoid ProdutoId, " +
                    "dpc.dvs07_operacao Operacao, " +
                    "dpc.dvs07_quantidade Quantidade, " +
