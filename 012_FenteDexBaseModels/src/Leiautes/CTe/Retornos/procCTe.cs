@@ -21,9 +21,9 @@ namespace FenteDex.BaseModels.Leiautes.CTe.Retornos
         public CTeRoot CTe { get; set; }
 
         /// <summary>
-        /// Named protCte, so the element is written as protCte, with the same casing.
+        /// Named protCte, but the element is written as protCTe, as the layout names it.
         /// </summary>
-        [System.Xml.Serialization.XmlElement]
+        [System.Xml.Serialization.XmlElement("protCTe")]
         public protCTe protCte { get; set; }
     }
 
@@ -37,7 +37,7 @@ namespace FenteDex.BaseModels.Leiautes.CTe.Retornos
         [System.Xml.Serialization.XmlElement]
         public CTeOSRoot CTe { get; set; }
 
-        [System.Xml.Serialization.XmlElement]
+        [System.Xml.Serialization.XmlElement("protCTe")]
         public protCTe protCte { get; set; }
     }
 
@@ -45,10 +45,10 @@ namespace FenteDex.BaseModels.Leiautes.CTe.Retornos
     public class procEventoCTe
     {
         /// <summary>
-        /// The attribute name comes from the property name, so it is written as "Versão", not
-        /// "versao" as in the other classes.
+        /// The attribute name is set explicitly, so it is written as "versao", as in the other
+        /// classes, not as the property name.
         /// </summary>
-        [System.Xml.Serialization.XmlAttribute]
+        [System.Xml.Serialization.XmlAttribute("versao")]
         public string Versão { get; set; }
 
         [System.Xml.Serialization.XmlAttribute]
