@@ -32,9 +32,9 @@ namespace FenteDex.BaseModels.Leiautes.CTe
     {
         public string xDime { get; set; }
         /// <summary>
-        /// Without XmlElement, the list is wrapped in a cInfManu element with one string element
-        /// per item inside it.
+        /// XmlElement writes one cInfManu element per item, with no wrapper element.
         /// </summary>
+        [System.Xml.Serialization.XmlElement]
         public List<string> cInfManu { get; set; }
     }
 
