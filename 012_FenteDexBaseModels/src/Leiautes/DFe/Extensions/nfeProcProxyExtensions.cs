@@ -261,7 +261,7 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
                 TotalBruto = value.prod.vProd.ToDecimal(),
                 TotalLiquido = value.prod.vProd.ToDecimal() + tributos.Where(a => tributosCompoeCusto.Contains(a.TributoId)).Sum(a => a.Valor) + (value.prod.vFrete.ToDecimal() + value.prod.vSeg.ToDecimal() + value.prod.vOutro.ToDecimal() - value.prod.vDesc.ToDecimal()),
                 Tributos = tributos,
-                UnidadeId = value.prod.uCom,
+                UnidadeId = unidade,
                 ValorDesconto = value.prod.vDesc.ToDecimal(),
                 ValorFrete = value.prod.vFrete.ToDecimal(),
                 ValorOutras = value.prod.vOutro.ToDecimal(),
