@@ -32,6 +32,7 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Retornos
 
         public string xMotivo { get; set; }
 
+        [System.Xml.Serialization.XmlElementAttribute("dadosCsc")]
         public List<DadosCsc> dadosCsc { get; set; }
 
         /// <summary>
