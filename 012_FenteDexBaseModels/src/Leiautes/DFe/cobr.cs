@@ -10,6 +10,7 @@ namespace FenteDex.BaseModels.Leiautes.DFe
     public class cobr
     {
         public fat fat { get; set; }
+        [System.Xml.Serialization.XmlElement("dup")]
         public List<dup> dup { get; set; }
     }
 }
