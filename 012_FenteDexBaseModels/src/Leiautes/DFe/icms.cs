@@ -181,14 +181,14 @@ namespace FenteDex.BaseModels.Leiautes.DFe
         /// </summary>
         public string GetICMSId()
         {
-            // GetICMSData is called with no null check, so an ICMS with every group null throws
-            // NullReferenceException here rather than returning a default id.
-            if (!string.IsNullOrEmpty(this.GetICMSData().CSOSN))
+            // An ICMS with every group null has no CSOSN or CST, so it falls through to the
+            // default id.
+            if (!string.IsNullOrEmpty(this.GetICMSData()?.CSOSN))
             {
                 return "SN";
             }
 
-            string cst = this.GetICMSData().CST;
+            string cst = this.GetICMSData()?.CST;
 
             // Example: a group with CSOSN empty and CST "61" yields "ICMSST"; CST "00" yields
             // "ICMS".
