@@ -6,10 +6,10 @@ namespace FenteDex.BaseModels.Leiautes.DFe {
     [Serializable]
     public class procEventoNFe {
         /// <summary>
-        /// The property name Evento sets the element name, so the element read and written is
-        /// Evento, not evento.
+        /// The element name is set explicitly, so the element read and written is
+        /// evento, not Evento.
         /// </summary>
-        [System.Xml.Serialization.XmlElementAttribute]
+        [System.Xml.Serialization.XmlElementAttribute("evento")]
         public evento Evento {
             get;
             set;
