@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Xml.Serialization;
 
 namespace FenteDex.BaseModels.Leiautes.DFe {
     [Serializable]
@@ -32,9 +33,9 @@ namespace FenteDex.BaseModels.Leiautes.DFe {
         }
 
         /// <summary>
-        /// Without XmlElement this list serializes inside a wrapping lacres element holding one
-        /// child element per seal.
+        /// XmlElement writes one lacres element per seal, with no wrapping element.
         /// </summary>
+        [XmlElement("lacres")]
         public List<lacres> lacres {
             get;set;
         }
