@@ -104,9 +104,9 @@ namespace FenteDex.BaseModels.Leiautes.MDFe
 	}
 
 	/// <summary>
-	/// Event reply; like retEnviMDFe it declares the nfe namespace at root.
+	/// Event reply; like retEnviMDFe it declares the mdfe namespace at root.
 	/// </summary>
-	[XmlRoot(ElementName = "retEventoMDFe", Namespace = "http://www.portalfiscal.inf.br/nfe")]
+	[XmlRoot(ElementName = "retEventoMDFe", Namespace = "http://www.portalfiscal.inf.br/mdfe")]
 	public class retEventoMDFe
 	{
 		/// <summary>

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 namespace FenteDex.BaseModels.Leiautes.MDFe
 {
     [Serializable()]
-	[XmlRoot("retEnviMDFe", Namespace = "http://www.portalfiscal.inf.br/nfe")]
+	[XmlRoot("retEnviMDFe", Namespace = "http://www.portalfiscal.inf.br/mdfe")]
 	public class retEnviMDFe
 	{
 		[XmlAttribute] public string versao { get; set; }
