@@ -133,7 +133,7 @@ namespace FenteDex.BaseModels.Leiautes.NFSe
     }
 
     [Serializable()]
-    [XmlRoot("NFSe_ConsultarLoteRpsResposta")]
+    [XmlRoot("ConsultarLoteRpsResposta")]
 
     public class ConsultarLoteRpsResposta
     {
