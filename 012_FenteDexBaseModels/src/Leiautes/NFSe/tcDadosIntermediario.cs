@@ -1,3 +1,5 @@
+using System.Xml.Serialization;
+
 namespace FenteDex.BaseModels.Leiautes.NFSe
 {
     public class tcDadosIntermediario
@@ -5,6 +7,7 @@ namespace FenteDex.BaseModels.Leiautes.NFSe
         public tcIdentificacaoIntermediario IdentificacaoIntermediario { get; set; }
 
         public string RazaoSocial { get; set; }
+        [XmlElement("CodigoMunicipio")]
         public string CodigoMunicpio { get; set; }
     }
 }
