@@ -51,7 +51,7 @@ namespace FenteDex.BaseModels.Produtos
                 "ad.aux10_id DocumentoFinanceiroId, ad.aux10_descricao DocumentoFinanceiroNome, pv.ent01_id EntidadeId, pp.prd01_escalavalorunitario EscalaValorUnitario, " +
                 "pv.prd03_id GrupoProdutoId, pg.prd03_descricao GrupoProdutoNome, STRING_AGG (rc.cmb03_id, ',') IdentFid, " +
                 "ISNULL (ee.ent01_clienteespecialnaousoadvenda, 0) NaoUtilizaADVenda, pp.prd01_codigo ProdutoCodigo, pv.prd01_id ProdutoId, pp.prd01_descricao ProdutoNome, " +
-                "IIF(pv.prd01_id IS NOT NULL, 'P', 'G') AS Tipo, tc.tip16_id TipoCartao, tc.tip16_nome AS TipoCartaoNome, " +
+                "IIF(pv.prd01_id IS NOT NULL, 'P', 'G') AS Tipo, tc.tip16_id CartaoTipo, tc.tip16_nome AS TipoCartaoNome, " +
                 "IIF(pv.prd01_id IS NOT NULL, 'Produto', 'Grupo') AS TipoNome, pv.prd13_tipovalor TipoValor, " +
                 "CASE WHEN pv.prd13_tipovalor = 1 THEN 'Taxa A/D' WHEN pv.prd13_tipovalor = 2 THEN 'Valor Unit.' WHEN pv.prd13_tipovalor = 3 THEN 'Valor A/D' ELSE 'Valor Cadastro' END AS TipoValorNome, " +
                 "pv.prd13_valor Valor, ISNULL(rp.rel09_precovenda, 0) ValorVenda , IIF(re.tip01_id = 'GRP', 'GRUPO', 'CLIENTE') Origem " +
@@ -59,7 +59,7 @@ namespace FenteDex.BaseModels.Produtos
                 "INNER JOIN ent01_entidades ee ON ee.ent01_id = pv.ent01_id " +
                 "INNER JOIN rel01_ent01xtip01 re ON re.ent01_id = ee.ent01_id " +
                 "LEFT JOIN prd01_produtos pp ON pp.prd01_id = pv.prd01_id " +
-                "LEFT JOIN prd03_grupos pg ON pg.prd03_id = pp.prd03_id " +
+                "LEFT JOIN prd03_grupos pg ON pg.prd03_id = ISNULL(pv.prd03_id, pp.prd03_id) " +
                 "LEFT JOIN rel09_prd01xent01 rp ON rp.prd01_id = pp.prd01_id AND rp.ent01_empresaid = '" + EscapeSqlLiteral(empresaid) + "' " +
                 "LEFT JOIN rel25_cmb03xprd13 rc ON rc.prd13_id = pv.prd13_id " +
                 "LEFT JOIN dbo.tip16_cartoes tc ON tc.tip16_id = pv.tip16_id " +
