@@ -118,8 +118,8 @@ namespace FenteDex.BaseModels.Relacionamentos
                     "rr.rel02_percentualreducaobaseST PercentualReducaoBaseST, " +
                     "rr.rel02_tipoaliquota TipoAliquota " +
                     "FROM rel02_rel39xaux01 rr " +
-                    "LEFT JOIN aux08_cst ac ON ac.aux08_id = rr.aux08_cstid " +
-                    "LEFT JOIN aux08_cst acSN ON acSN.aux08_id = rr.aux08_csosnid ";
+                    "LEFT JOIN aux08_cst ac ON ac.aux08_id = rr.aux08_cstid AND ac.aux07_id = rr.aux07_id " +
+                    "LEFT JOIN aux08_cst acSN ON acSN.aux08_id = rr.aux08_csosnid AND acSN.aux07_id = rr.aux07_id ";
         }
     }
 }
