@@ -7,7 +7,7 @@ namespace FenteDex.BaseModels.Relacionamentos
     /// Association of a gift to a typed target (Tipo plus TipoId), with an above-amount threshold,
     /// quantity type, denial flag and rate.
     /// </summary>
-    public class REL14_PRD11XAssociacoes : EntityBase
+    public partial class REL14_PRD11XAssociacoes : EntityBase
     {
         public int BrindeId { get; set; }
         public string Tipo { get; set; }
