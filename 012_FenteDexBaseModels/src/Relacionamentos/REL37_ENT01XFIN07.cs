@@ -27,18 +27,18 @@ namespace FenteDex.BaseModels.Relacionamentos
         public virtual ContaCorrente ContaCorrente { get; set; }
 
         /// <summary>
-        /// Hides the base query with new. The columns have no aliases, so they do not map to these
-        /// property names by name.
+        /// Hides the base query with new. The columns are aliased to these property names so they
+        /// map by name.
         /// </summary>
         public static new string GetSqlQuery()
         {
             return "SELECT " +
-                "re.ent01_empresaid, " +
-                "re.fin07_id, " +
-                "re.rel37_datacompartilhamento, " +
-                "re.rel37_valorlimite, " +
-                "re.rel37_tiporateio, " +
-                "re.rel37_valorsaldo " +
+                "re.ent01_empresaid AS EmpresaId, " +
+                "re.fin07_id AS ContaId, " +
+                "re.rel37_datacompartilhamento AS DataCompartilhamento, " +
+                "re.rel37_valorlimite AS Limite, " +
+                "re.rel37_tiporateio AS TipoRateio, " +
+                "re.rel37_valorsaldo AS Saldo " +
                 "FROM dbo.rel37_ent01xfin07 re ";
         }
     }
