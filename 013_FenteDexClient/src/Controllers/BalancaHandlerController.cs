@@ -112,9 +112,15 @@ namespace FenteDex.Client.Controllers
                 }
                 // The scale link is fixed at 2400 baud, 8 data bits, no parity and one stop bit.
                 this._comunicacao = new ComunicacaoSerial<Toledo>(ClientSettings.BalancaPorta, 2400, Parity.None, 8, StopBits.One);
-                var value = this._comunicacao.GetPeso();
-                this._comunicacao.Dispose();
-                return Request.CreateResponse(HttpStatusCode.OK, value);
+                try
+                {
+                    var value = this._comunicacao.GetPeso();
+                    return Request.CreateResponse(HttpStatusCode.OK, value);
+                }
+                finally
+                {
+                    this._comunicacao.Dispose();
+                }
             }
             catch (Exception ex)
             {
