@@ -193,7 +193,7 @@ namespace FenteDex.Client.Controllers
             bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Payments(epson, info));
             bytesValue = bytesValue.AddBytes(epson.CharacterCommands.SetAlignment(Alignment.Center));
             // Semicolons in the additional info become line breaks.
-            bytesValue = bytesValue.AddBytes(dets.infAdic?.infCpl.Replace(";", "\n"));
+            bytesValue = bytesValue.AddBytes(dets.infAdic?.infCpl?.Replace(";", "\n"));
             bytesValue = bytesValue.AddBytes(epson.PrintCommands.PrintFeedLines(2));
             bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Footer(epson, dets.Id, nfeProc.NFe.infNFeSupl?.qrCode, dets.ide, protnfe, dets.dest));
             bytesValue = bytesValue.AddBytes(epson.CharacterCommands.SetAlignment(Alignment.Center));
