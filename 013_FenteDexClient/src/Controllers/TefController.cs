@@ -143,7 +143,7 @@ namespace FenteDex.Client.Controllers
                             // leading parts.
                             string dllName = split[split.Count - 2] + "." + split[split.Count - 1];
 
-                            CopyResource(assembly, dllName, dllName);
+                            CopyResource(assembly, nomeDLLResource, dllName);
                         }
                         else if (nomeDLLResource.Contains(dllSearch))
                         {
@@ -153,12 +153,11 @@ namespace FenteDex.Client.Controllers
                         }
                     }
 
-                    if (!String.IsNullOrEmpty(existeDllNaRaiz))
+                    if (!String.IsNullOrEmpty(existeDllNaRaiz) && File.Exists(existeDllNaRaiz))
                     {
                         // Only outside production, and only on a fresh extraction, the file at
                         // this fixed local path replaces the TEF_DLL.dll written from resources.
-                        // If that file is absent, the exception is not caught here. It reaches the
-                        // caller's generic catch as "consulte o log".
+                        // If that file is absent, the TEF_DLL.dll written from resources is kept.
                         File.Copy(existeDllNaRaiz, pathFileDll, true);
                     }
                 }
