@@ -96,8 +96,8 @@ namespace FenteDex.Client.Controllers
         {
             byte[] res = Encoding.ASCII.GetBytes(string.Empty);
 
-            // A missing odometer reading counts as 0.
-            var dif = kmatual.GetValueOrDefault() - kmanterior.GetValueOrDefault();
+            // A missing odometer reading leaves no distance.
+            var dif = kmanterior.HasValue && kmatual.HasValue ? kmatual.Value - kmanterior.Value : 0;
             // Only products marked as fuel count toward the litres. Other items in the sale are
             // ignored.
             var qtd = produtos.Where(x => x.Combustivel).Sum(x => x.Quantidade);
