@@ -144,8 +144,8 @@ namespace FenteDex.Client.Controllers
             {
                 // These sums are taken only when the sale has a payment list, so the surcharge and
                 // discount lines never appear on a receipt without payments.
-                acres = vendinfo.Produtos.SelectMany(x => x.NegociacoesAD.Where(y => y.TipoId == "A" && !y.Implicito)).Sum(x => x.Valor);
-                desc = vendinfo.Produtos.SelectMany(x => x.NegociacoesAD.Where(y => y.TipoId == "D" && !y.Implicito)).Sum(x => x.Valor);
+                acres = vendinfo.Produtos.Where(x => x.NegociacoesAD != null).SelectMany(x => x.NegociacoesAD.Where(y => y.Operacao == "A" && !y.Implicito)).Sum(x => x.Valor);
+                desc = vendinfo.Produtos.Where(x => x.NegociacoesAD != null).SelectMany(x => x.NegociacoesAD.Where(y => y.Operacao == "D" && !y.Implicito)).Sum(x => x.Valor);
             }
 
             if (acres > 0)
