@@ -304,7 +304,7 @@ namespace FenteDex.Client.Controllers
                     // and is followed by a LineFeed command.
                     bytes = bytes.AddBytes("Data/Hora.........:");
                     bytes = bytes.AddBytes(epsoncomands.CharacterCommands.BoldOff());
-                    bytes = bytes.AddBytes(String.Format(" {0:dd/MM/yyyy hh:mm}\n", value.DataHoraMovimento));
+                    bytes = bytes.AddBytes(String.Format(" {0:dd/MM/yyyy HH:mm}\n", value.DataHoraMovimento));
                     bytes = bytes.AddBytes(epsoncomands.PrintCommands.LineFeed());
                     bytes = bytes.AddBytes(epsoncomands.CharacterCommands.BoldOn());
                     bytes = bytes.AddBytes("BICO.........:");
@@ -406,7 +406,7 @@ namespace FenteDex.Client.Controllers
                             printer80mm.Write(bytes);
                         }
                         else
-                            bytes = GetDepositReceipt(epsoncomands, lancamentoInfo.Id.ToString(), false);
+                            bytes = GetDepositReceipt(epsoncomands, lancamentoInfo.Id.ToString(), sistemaOffline);
 
                         break;
                     case "VCL":
@@ -418,9 +418,9 @@ namespace FenteDex.Client.Controllers
                 }
 
 
-                // PRE entries were already written above. For the rest, the same bytes are written
+                // REC entries on a PRE account were already written above. For the rest, the same bytes are written
                 // ViasImpressao times, e.g. 2 gives two identical consecutive tickets.
-                if (lancamentoInfo.TipoContaId != "PRE")
+                if (!(lancamentoInfo.TipoId == "REC" && lancamentoInfo.TipoContaId == "PRE"))
                 {
                     //Impressão do recibo de caixa
                     for (int i = 1; i <= viasImp; i++)
