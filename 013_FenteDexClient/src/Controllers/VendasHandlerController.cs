@@ -64,8 +64,8 @@ namespace FenteDex.Client.Controllers
                 headerReceipt = headerReceipt.AddBytes("Lote " + endereco.Lote + "\n");
             }
 
-            headerReceipt = headerReceipt.AddBytes(endereco.Bairro.ToUpper() + "\n");
-            headerReceipt = headerReceipt.AddBytes(endereco.Complemento.ToUpper() + "\n");
+            headerReceipt = headerReceipt.AddBytes(endereco.Bairro?.ToUpper() + "\n");
+            headerReceipt = headerReceipt.AddBytes(endereco.Complemento?.ToUpper() + "\n");
 
             // This resets the enlarged print modes set above, so the 64-character rule and
             // everything after it print in the normal mode 9.
