@@ -401,7 +401,7 @@ namespace FenteDex.Client.Controllers
                             // Zero-priced rows still add to Qtde but not to the average. For
                             // prices 5,00, 6,00 and 0,00 with quantity 1 each: 11,00 / 2 = 5,50,
                             // Qtde 3, Valor 16,50.
-                            var combustiveis = totais.ProdutosData.Where(a => a.Combustivel).OrderBy(a => a.Descricao).GroupBy(a => a.Descricao).Select(a => new { Descricao = a.Key, Qtde = a.Sum(b => b.QuantidadeVenda), ValorUnit = a.Sum(b => b.PrecoVenda) / a.Count(b => b.PrecoVenda > 0) });
+                            var combustiveis = totais.ProdutosData.Where(a => a.Combustivel).OrderBy(a => a.Descricao).GroupBy(a => a.Descricao).Select(a => new { Descricao = a.Key, Qtde = a.Sum(b => b.QuantidadeVenda), ValorUnit = a.Sum(b => b.PrecoVenda) / Math.Max(1, a.Count(b => b.PrecoVenda > 0)) });
 
                             foreach (var combustivel in combustiveis)
                             {
@@ -425,7 +425,7 @@ namespace FenteDex.Client.Controllers
                             bytes = bytes.AddBytes(new string('-', 64));
                             bytes = bytes.AddBytes(cmd.PrintCommands.LineFeed());
 
-                            var combustiveis = totais.ProdutosData.Where(a => !a.Combustivel).OrderBy(a => a.Descricao).GroupBy(a => a.Descricao).Select(a => new { Descricao = a.Key, Qtde = a.Sum(b => b.QuantidadeVenda), ValorUnit = a.Sum(b => b.PrecoVenda) / a.Count(b => b.PrecoVenda > 0) });
+                            var combustiveis = totais.ProdutosData.Where(a => !a.Combustivel).OrderBy(a => a.Descricao).GroupBy(a => a.Descricao).Select(a => new { Descricao = a.Key, Qtde = a.Sum(b => b.QuantidadeVenda), ValorUnit = a.Sum(b => b.PrecoVenda) / Math.Max(1, a.Count(b => b.PrecoVenda > 0)) });
 
                             foreach (var combustivel in combustiveis)
                             {
