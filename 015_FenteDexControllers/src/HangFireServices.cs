@@ -496,6 +496,10 @@ namespace FenteDex.Controllers
                     // The wait is the gap between the target time and now, measured when this line
                     // runs.
                     var s = next.Value - DateTime.Now;
+                    if (s < TimeSpan.Zero)
+                    {
+                        s = TimeSpan.Zero;
+                    }
                     System.Threading.Thread.Sleep(s);
                 }
                 else
