@@ -231,8 +231,8 @@ namespace FenteDex.Controllers.Seguranca
                             TrusteeshipUrl = Repository.SystemInfo.TrusteeshipUrl,
                             Token = sessaoUser.Token,
                             UserId = sessaoUser.Usuario.Id,
-                            UserPwd = sessaoUser.Usuario.Senha,
-                            UserPwdHash = sessaoUser.Usuario.SenhaHash,
+                            UserPwd = null,
+                            UserPwdHash = null,
                             UserName = sessaoUser.Usuario.Login
                         };
 
