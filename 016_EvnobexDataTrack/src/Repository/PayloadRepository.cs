@@ -30,7 +30,7 @@ namespace Evnobex.DataTrack.Repository
 
         private string BuildWhereIn(string field, System.Collections.Generic.IEnumerable<string> values)
         {
-            var inClause = string.Join(",", values.Select(v => v));
+            var inClause = string.Join(",", values.Select(v => $"'{v.Replace("'", "''")}'"));
             return $"{field} IN ({inClause})";
         }
 
