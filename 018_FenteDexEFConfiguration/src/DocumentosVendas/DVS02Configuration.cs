@@ -59,9 +59,9 @@ namespace FenteDex.EFConfiguration.DocumentosVendas
             this.HasMany(x => x.NegociacoesAD).WithRequired().HasForeignKey(a => new { a.InformacaoId, a.ItemId }).WillCascadeOnDelete(true);
             this.HasRequired(x => x.Produto).WithMany().HasForeignKey(x => x.ProdutoId).WillCascadeOnDelete(false);
             this.HasRequired(x => x.UnidadeMedida).WithMany().HasForeignKey(x => x.UnidadeId).WillCascadeOnDelete(false);
-            // This is the only user relationship that cascades, so deleting the checking user also
-            // deletes the items that user checked.
-            this.HasOptional(x => x.UsuarioConferencia).WithMany().HasForeignKey(x => x.CheckUsuario).WillCascadeOnDelete(true);
+            // The checking user relationship does not cascade, so deleting a user leaves the items
+            // that user checked in place.
+            this.HasOptional(x => x.UsuarioConferencia).WithMany().HasForeignKey(x => x.CheckUsuario).WillCascadeOnDelete(false);
         }
     }
 

@@ -37,10 +37,10 @@ namespace FenteDex.EFConfiguration.Financeiro
             // Cascade is off here, so deleting the referenced document does not remove
             // negotiations.
             HasRequired(x => x.DocumentoFinanceiro).WithMany().HasForeignKey(x => x.DocumentoFinanceiroId).WillCascadeOnDelete(false);
-            // Cascade is on: deleting the linked fin10 row or the checking user deletes the
-            // negotiation.
+            // Deleting the linked fin10 row deletes the negotiation; deleting the checking user
+            // does not.
             HasOptional(x => x.DocumentoFinanceiroInfo).WithMany().HasForeignKey(x => x.DocumentoFinanceiroInfoId).WillCascadeOnDelete(true);
-            HasOptional(x => x.UsuarioConferencia).WithMany().HasForeignKey(x => x.CheckUsuario).WillCascadeOnDelete(true);
+            HasOptional(x => x.UsuarioConferencia).WithMany().HasForeignKey(x => x.CheckUsuario).WillCascadeOnDelete(false);
         }
     }
 }
