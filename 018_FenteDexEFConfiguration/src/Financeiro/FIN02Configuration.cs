@@ -16,7 +16,7 @@ namespace FenteDex.EFConfiguration.Financeiro
             Property(x => x.Id).HasColumnName("fin02_id").HasMaxLength(10).IsRequired();
 
             // A null ContaId marks a top-level cost center.
-            Property(x => x.ContaId).HasColumnName("fin02_contaid").IsOptional();
+            Property(x => x.ContaId).HasColumnName("fin02_contaid").HasMaxLength(10).IsOptional();
 
             Property(x => x.Desativado).HasColumnName("fin02_desativado").IsRequired();
 
