@@ -40,7 +40,7 @@ namespace FenteDex.EFConfiguration.Financeiro
             HasRequired(x => x.Usuario)
                 .WithMany()
                 .HasForeignKey(x => x.UsuarioId)
-                .WillCascadeOnDelete(true);
+                .WillCascadeOnDelete(false);
         }
     }
 }
