@@ -106,11 +106,11 @@ namespace FenteDex.EFConfiguration.Seguranca
                 .IsOptional()
             ;
 
-            // Stored in column seg02_id, the users table's key name. Marked optional, yet it is
+            // Stored in column seg02_id, the users table's key name. Marked required, as it is
             // part of the primary key and of a required link, which both demand a value.
             this.Property(x => x.UsuarioId)
                 .HasColumnName("seg02_id")
-                .IsOptional()
+                .IsRequired()
             ;
 
             //---------------------------------------------------------------
