@@ -35,12 +35,12 @@ namespace FenteDex.EFConfiguration.Sistema
             // The transfer account column is fin07_id, the foreign key of the optional current
             // account link.
             Property(x => x.ContaTransferenciaId).HasColumnName("fin07_id").IsOptional();
-            // Deleting the referenced current account also deletes this company's parameter row
-            // through the cascade.
+            // Deleting the referenced current account does not cascade to this company's
+            // parameter row.
             HasOptional(x => x.ContaCorrente)
                 .WithMany()
                 .HasForeignKey(x => x.ContaTransferenciaId)
-                .WillCascadeOnDelete(true);
+                .WillCascadeOnDelete(false);
             Property(x => x.EmailClientId).HasColumnName("sis08_emailclientid").HasColumnType("varchar(max)").IsOptional();
             Property(x => x.EmailClientSecret).HasColumnName("sis08_emailclientsecret").HasColumnType("varchar(max)").IsOptional();
             Property(x => x.EmailEndereco).HasColumnName("sis08_emailendereco").HasMaxLength(200).IsOptional();
