@@ -49,11 +49,10 @@ namespace FenteDex.Helpers.BalancaHelper
             byte[] commandBytes = { _comandos.CapturaPeso };
             _serialPort.Write(commandBytes, 0, commandBytes.Length);
 
-            // *** aguarda até que algum byte de resposta chegue ***
-            while (_serialPort.BytesToRead <= 0) { }
+            // *** aguarda, sem ocupar a CPU, até que o quadro de resposta chegue ***
 
-            // Lê todos os bytes que estão disponíveis no buffer
-            string response = _serialPort.ReadExisting();
+            // Lê os bytes do buffer até o fim do quadro (ETX)
+            string response = _serialPort.ReadTo("\u0003");
             if (!string.IsNullOrEmpty(response))
             {
                 var dadosDaBalanca = response.Split(new[] { '\u0002', '\u0003' }, StringSplitOptions.RemoveEmptyEntries);
