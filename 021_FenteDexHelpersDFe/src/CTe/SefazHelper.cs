@@ -56,7 +56,6 @@ namespace FenteDex.Helpers.DFe.CTe
             doc.Elements().ElementAt(1).Add(new XElement(XmlHelper.GetXName("qrCodCTe", NamespaceXml), new XCData(uri_qrcode)));
 
             doc.Descendants(XmlHelper.GetXName("qrCode", NamespaceXml)).Attributes("xmlns").Remove();
-            doc.Elements().ElementAt(1).Add(new XElement(XmlHelper.GetXName("qrCodCTe", NamespaceXml), qrCodeData.Url));
 
             XmlDocument xmldoc = new XmlDocument() { PreserveWhitespace = false };
             xmldoc.LoadXml(doc.ToString());
