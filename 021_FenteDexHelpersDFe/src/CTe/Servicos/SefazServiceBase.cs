@@ -55,10 +55,10 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         {
             var eventoCodigo = ((int)tipoevento).ToString();
             var eventoCUF = empresa.Endereco.Cidade.EstadoId.ToString();
-            // The offset is fixed at -03:00 whatever the server's time zone is. The same string is
-            // later parsed back with DateTime.Parse to fill Data, and for delivery proofs it is
-            // also sent as dhEntrega.
-            var eventoData = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "-03:00";
+            // The offset is fixed at -03:00 and the time is derived from UTC shifted by that offset,
+            // whatever the server's time zone is. The same string is later parsed back with
+            // DateTime.Parse to fill Data, and for delivery proofs it is also sent as dhEntrega.
+            var eventoData = DateTime.UtcNow.AddHours(-3).ToString("yyyy-MM-ddTHH:mm:ss") + "-03:00";
 
             var eventoRepository = new EventosDFeRepository();
             // The sequence comes from the events already stored for this company, key and event
@@ -81,6 +81,10 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
             {
                 case Enumeradores.SefazEventoEnum.Correcao:
                 case Enumeradores.SefazEventoEnum.Cancelamento:
+                case Enumeradores.SefazEventoEnum.InformacoesGTV:
+                case Enumeradores.SefazEventoEnum.ComprovanteEntrega:
+                case Enumeradores.SefazEventoEnum.CancelamentoComprovante:
+                case Enumeradores.SefazEventoEnum.ServicoEmDesacordo:
                     serviceSefaz = this.SefazHelper.Utils.GetSefazService(Enumeradores.SefazServicesEnum.CteRecepcaoEventoV4, eventoCUF, tpAmb, uf);
                     break;
                 case Enumeradores.SefazEventoEnum.Confirmacao:
@@ -146,7 +150,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
                 case Enumeradores.SefazEventoEnum.ComprovanteEntrega:
                     eventoCTe.detEvento.evCECTe = new evCECTe()
                     {
-                        descEvento = "Comprovante de Entregado CT-e",
+                        descEvento = "Comprovante de Entrega do CT-e",
                         nProt = protocolo,
                         dhEntrega = eventoData
                     };
