@@ -1799,11 +1799,11 @@ namespace FenteDex.Helpers.DFe
 
             /// <summary>
             /// The value is what a cast or comparison uses, not the number written in the member
-            /// name. The name reads 869, but the assigned value is 896, so only a response code of
-            /// 896 maps to this member.
+            /// name. The name reads 869 and the assigned value is 869, so a response code of
+            /// 869 maps to this member.
             /// </summary>
             [Description("Valor do Troco incorreto")]
-            _869_ValorTrocoIncorreto = 896,
+            _869_ValorTrocoIncorreto = 869,
 
             /// <summary>
             /// 999 is the highest value and the catch-all code described as uncatalogued. Any code
