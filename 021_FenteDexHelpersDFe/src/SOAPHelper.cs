@@ -208,6 +208,8 @@ namespace FenteDex.Helpers.DFe
             // than an exception.
             if (!asyncresult.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(timeOut)))
             {
+                soapRequest.Abort();
+                try { soapRequest.EndGetResponse(asyncresult)?.Close(); } catch (WebException) { }
                 return string.Empty;
             }
 
