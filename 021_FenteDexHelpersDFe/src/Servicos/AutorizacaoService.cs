@@ -1284,7 +1284,7 @@ namespace FenteDex.Helpers.DFe.Servicos
             // Alterar model para "RejeiçãoOFF-LINE" (Envio fiscal em contigência OFF-LINE)
             var nfeproc = XmlHelper.UnSerializer<nfeProc>(SefazHelper.CriaProcesso(xmlenviado, null, versao));
             nfeproc.NFe.infNFe.ide.xJust = "Indisponibilidade de conexao com o servico na SEFAZ de origem.";
-            nfeproc.NFe.infNFe.ide.dhCont = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
+            nfeproc.NFe.infNFe.ide.dhCont = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + _dfInfo.TimeZoneSefaz;
             nfeproc.NFe.infNFe.ide.tpEmis = nfeproc.NFe.infNFe.ide.mod == "55" ? "7" : "9";
 
             xmlenviado = XmlHelper.DoSerializer(nfeproc, SefazHelper.NamespaceXml);
