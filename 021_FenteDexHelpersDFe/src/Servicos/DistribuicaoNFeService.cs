@@ -187,10 +187,9 @@ namespace FenteDex.Helpers.DFe.Servicos
             {
                 if (!string.IsNullOrEmpty(xmldocument))
                 {
-                    // Every '&' becomes 'e' before deserialisation. Parsed values therefore differ
-                    // from the source text wherever an ampersand appeared. This XML text is also
-                    // what gets compressed into the protocol below.
-                    var xdoc = xmldocument.Replace('&', 'e');
+                    // The XML is deserialised as given. This XML text is also what gets
+                    // compressed into the protocol below.
+                    var xdoc = xmldocument;
                     var nfeproc = XmlHelper.UnSerializer<nfeProc>(xdoc);
 
                     if (nfeproc == null)
@@ -613,6 +612,7 @@ namespace FenteDex.Helpers.DFe.Servicos
             var repeat = true;
             var newdocs = 0;
             var ntent = 0;
+            var consultaIniciada = false;
             string retorno;
 
             using (var emprepos = new EmpresaRepository())
@@ -668,8 +668,9 @@ namespace FenteDex.Helpers.DFe.Servicos
                     if (string.IsNullOrEmpty(chnfe))
                     {
                         // The flag is set only for sweeps and after every validation. The finally
-                        // block clears it for every sweep call.
+                        // block clears it for the sweep call that set it.
                         destrepos.SetConsultaEmAndamento(empresaid);
+                        consultaIniciada = true;
                     }
 
                     do
@@ -749,7 +750,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                             case 138:
                                 foreach (var doczip in retdistdfeint.loteDistDFeInt.docZip)
                                 {
-                                    var xml = doczip.Value.DecompressFromBase64().Replace('&', 'e');
+                                    var xml = doczip.Value.DecompressFromBase64();
                                     string docid;
                                     switch (doczip.schema)
                                     {
@@ -852,7 +853,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                 }
                 finally
                 {
-                    if (string.IsNullOrEmpty(chnfe))
+                    if (string.IsNullOrEmpty(chnfe) && consultaIniciada)
                     {
                         destrepos.SetConsultaEmAndamento(empresaid, false);
                     }
