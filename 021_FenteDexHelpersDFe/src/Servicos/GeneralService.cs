@@ -55,7 +55,7 @@ namespace FenteDex.Helpers.DFe.Servicos
             // batch may belong to different companies.
             SefazHelper.Certificate = item.EmpresaInfo.Certificado.ToX509Certificate2(item.EmpresaInfo.CertificadoSenha.Decrypt());
             var stateCode = item.EmpresaInfo.Endereco.EstadoId.ToString();
-            var sefaz = SefazHelper.Utils.GetSefazService(SefazServicesEnum.NfeInutilizacao, stateCode, item.EmpresaInfo.AmbienteSefaz, "55");
+            var sefaz = SefazHelper.Utils.GetSefazService(SefazServicesEnum.NfeInutilizacao, stateCode, item.EmpresaInfo.AmbienteSefaz, item.Modelo.ToString());
 
             var inutilizacao = new inutNFe
             {
