@@ -112,7 +112,7 @@ namespace FenteDex.Helpers.DFe.Servicos
             {
               var pagEvento = new detPagEvento
               {
-                dPag = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"),
+                dPag = DateTime.Now.ToString("yyyy-MM-dd"),
                 CNPJPag = dfInf?.EntidadeDF?.Codigo?.RemoveSpecialChars() ?? empresa.Codigo.RemoveSpecialChars(),
                 UFPag = (dfInf?.EntidadeDF?.Endereco?.EstadoSigla) ?? (empresa.Endereco.EstadoSigla),
                 CNPJReceb = empresa.Codigo.RemoveSpecialChars(),
@@ -130,13 +130,13 @@ namespace FenteDex.Helpers.DFe.Servicos
                 case "04":
                 case "13":
                 case "18":
-                  // For card types DocumentoFinanceiroInfo is dereferenced without a null check,
-                  // although tPag itself falls back to DocumentoFinanceiro when the info is null.
-                  pagEvento.tBand = pagamento.DocumentoFinanceiroInfo.CartaoBandeiraDFe.ToString("00");
-                  pagEvento.cAut = pagamento.DocumentoFinanceiroInfo.Autorizacao.Sanitize();
+                  // For card types a null DocumentoFinanceiroInfo leaves tBand and cAut null; tPag
+                  // itself falls back to DocumentoFinanceiro when the info is null.
+                  pagEvento.tBand = pagamento.DocumentoFinanceiroInfo?.CartaoBandeiraDFe.ToString("00");
+                  pagEvento.cAut = pagamento.DocumentoFinanceiroInfo?.Autorizacao.Sanitize();
                   if (string.IsNullOrEmpty(pagEvento.cAut))
                   {
-                    pagEvento.cAut = pagamento.DocumentoFinanceiroInfo.NSU.Sanitize();
+                    pagEvento.cAut = pagamento.DocumentoFinanceiroInfo?.NSU.Sanitize();
                   }
                   break;
                 // outros -> descrição do cartão
@@ -162,9 +162,9 @@ namespace FenteDex.Helpers.DFe.Servicos
       int iCodEvento = (int)tipoevento;
       codEvento = iCodEvento.ToString();
       estadoemp = empresa.Endereco.EstadoId.ToString();
-      // The offset is fixed at -03:00 and appended to local server time, so dhEvento is correct
-      // only if the server clock runs at that offset. Example: 2024-05-10T14:30:00-03:00.
-      var dhEvento = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "-03:00";
+      // The offset is fixed at -03:00 and the time is derived from UTC shifted by that offset,
+      // independent of the server's zone. Example: 2024-05-10T14:30:00-03:00.
+      var dhEvento = DateTime.UtcNow.AddHours(-3).ToString("yyyy-MM-ddTHH:mm:ss") + "-03:00";
 
       using (var auxiliaresRepo = new AuxiliaresRepository())
       {
@@ -322,7 +322,8 @@ namespace FenteDex.Helpers.DFe.Servicos
                     ProtocoloCancelamentoExt = protocoloExt,
                     // Se tive protocolo é porque foi sucesso a operação
                     RetornoData = DateTime.Parse(retornoevt.retEvento.infEvento.dhRegEvento),
-                    RetornoProtocolo = retornoevt.retEvento.infEvento.nProt
+                    RetornoProtocolo = retornoevt.retEvento.infEvento.nProt,
+                    UsuarioCancelamentoId = tipoevento == Enumeradores.SefazEventoEnum.Cancelamento ? usuarioCancId : (Guid?)null
                   });
 
                   // Grava protocolo
