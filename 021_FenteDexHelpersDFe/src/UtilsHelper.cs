@@ -127,7 +127,7 @@ namespace FenteDex.Helpers.DFe
                 return default(T);
             }
             
-            List<int> statusRetornoUsoDenegado = new List<int>() { 302, 303 };
+            List<int> statusRetornoUsoDenegado = new List<int>() { 205, 301, 302, 303 };
             if (statusRetornoUsoDenegado.Contains(cStat))
             {
                 throw new UsoDenegadoException(cStat, xMotivo, xmlRetorno);
