@@ -22,9 +22,9 @@ namespace FenteDex.Helpers.EscPos.Epson
 
         public byte[] PartialCutAfterFeed(int n)
         {
-            // GS V 0x41 n feeds to the cutting position plus n motion units, then makes a partial
+            // GS V 0x42 n feeds to the cutting position plus n motion units, then makes a partial
             // cut.
-            return new[] { GS, (byte)0x56, (byte)0x41, (byte)n };
+            return new[] { GS, (byte)0x56, (byte)0x42, (byte)n };
         }
 
         public byte[] PrintDataPM()
