@@ -32,7 +32,7 @@ namespace FenteDex.Helpers.EscPos.Utilities
 
         public byte[] GetBytesFromBitmap2(Bitmap image)
         {
-            byte[] array = new byte[((image.Width + 7) & ~7) / 8 * image.Height];
+            byte[] array = new byte[(image.Height + 23) / 24 * image.Width * 3];
 
             for (int j = 0; j < image.Height / 24 + 1; j++)
             {
@@ -46,7 +46,7 @@ namespace FenteDex.Helpers.EscPos.Utilities
                             Color pixel = image.GetPixel(i, j * 24 + k);
                             if (pixel.R <= 160 || pixel.G <= 160 || pixel.B <= 160)
                             {   // Dark color, consider it black
-                                array[k / 8] += (byte)(128 >> (k % 8));
+                                array[(j * image.Width + i) * 3 + k / 8] |= (byte)(128 >> (k % 8));
                             }
                         }
                     }
