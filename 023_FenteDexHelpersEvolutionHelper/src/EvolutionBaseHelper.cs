@@ -127,10 +127,11 @@ namespace FenteDex.Helpers.EvolutionHelper
             // Se for informado, verifica se é um numero valido.
             if (!string.IsNullOrEmpty(createInstance.Telefone))
             {
-                // The number must come without the country code, because "55" is always prepended.
-                // The normalized value is written back into the request. For example, "(11)
-                // 98765-4321" should become "5511987654321".
-                createInstance.Telefone = "55" + createInstance.Telefone.RemoveSpecialChars().Replace(" ", string.Empty);
+                // The number may come with or without the country code; "55" is prepended only when
+                // it is missing. The normalized value is written back into the request. For example,
+                // "(11) 98765-4321" should become "5511987654321".
+                var telefone = createInstance.Telefone.RemoveSpecialChars().Replace(" ", string.Empty);
+                createInstance.Telefone = Regex.IsMatch(telefone, @"^55\d{2}9\d{8}$") ? telefone : "55" + telefone;
 
                 // Verificando se o number está de acordo com o formato xxxxxxxxxx
                 if (!Regex.IsMatch(createInstance.Telefone, @"^55\d{2}9\d{8}$"))
