@@ -55,11 +55,10 @@ namespace FenteDex.Helpers.PixHelper.Bancos
         private string url { get => !_bank.IsHomologacao ? _carteira.Url : "https://qrpix-h.bradesco.com.br/v2"; }
 
         /// <summary>
-        /// The certificate is taken from the first TechPay entry for this bank, whatever its
-        /// operator, which may differ from _carteira. A new X509Certificate2 is built on every
-        /// read.
+        /// The certificate is taken from the Pix wallet _carteira. A new X509Certificate2 is built
+        /// on every read.
         /// </summary>
-        private X509Certificate2 certificado { get => _bank.TechPay.FirstOrDefault(a => a.eBanco == id)?.ContaCorrente?.DigitalCertificate.ToX509Certificate2(_bank.TechPay.FirstOrDefault(a => a.eBanco == id).ContaCorrente.DigitalCertificateSenha); }
+        private X509Certificate2 certificado { get => _carteira?.ContaCorrente?.DigitalCertificate.ToX509Certificate2(_carteira.ContaCorrente.DigitalCertificateSenha); }
 
         #endregion private - privados 
         public BancoBradesco(ProxyParametro objParams)
@@ -111,6 +110,10 @@ namespace FenteDex.Helpers.PixHelper.Bancos
 
                 return request;
             }
+            catch (PayException)
+            {
+                throw;
+            }
             catch (WebException e)
             {
                 throw new PayException(e, "Erro ao criar solicitação!", e.FullMessageException(), StatusEnum.Falha);
@@ -153,6 +156,10 @@ namespace FenteDex.Helpers.PixHelper.Bancos
                 {
                     { "Authorization","Bearer " + response.access_token }
                 };
+            }
+            catch (PayException)
+            {
+                throw;
             }
             catch (WebException e)
             {
