@@ -49,8 +49,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
         private string url { get => _bank.IsHomologacao ? "https://api.hm.bb.com.br/pix/v1" : _carteira.Url; }
 
         /// <summary>
-        /// Looks up any wallet for this bank, not only the Pix one, so a certificate can be found
-        /// even when _carteira is null.
+        /// Looks up the Pix wallet for this bank.
         /// </summary>
         private X509Certificate2 certificado
         {
@@ -58,7 +57,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
             {
                 // Builds a new certificate object on every read, so each access parses the stored
                 // bytes and password again.
-                var carteira = _bank.TechPay?.FirstOrDefault(a => a.eBanco == id);
+                var carteira = _bank.TechPay?.FirstOrDefault(a => a.eOperadora == OperadorasEnum.Pix && a.eBanco == id);
                 if (carteira?.ContaCorrente is not null)
                     return new X509Certificate2(
                         carteira.ContaCorrente.DigitalCertificate,
@@ -191,7 +190,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
             var urlServico = (url.FormatParameters<T>(value, headers) ?? string.Empty).Replace("paginacao.", string.Empty);
             // The app key always goes on the query string: "&" when a query already exists,
             // otherwise "?" starts one.
-            return urlServico + (urlServico.Contains("&") ? "&" : "?") + $"gw-dev-app-key={developer_application_key}";
+            return urlServico + (urlServico.Contains("?") ? "&" : "?") + $"gw-dev-app-key={developer_application_key}";
         }
         #endregion
 
