@@ -80,7 +80,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
             chave_dict_homolog;
         private string chave_dict_homolog => "teste-api-pix@sicoob.com.br";
         //Caminho e Senha do certificado
-        private X509Certificate2 certificado => _bank.TechPay.FirstOrDefault(a => a.eBanco == this.id)?.ContaCorrente?.DigitalCertificate.ToX509Certificate2(_bank.TechPay.FirstOrDefault(a => a.eBanco == this.id).ContaCorrente.DigitalCertificateSenha);
+        private X509Certificate2 certificado => _carteira?.ContaCorrente?.DigitalCertificate.ToX509Certificate2(_carteira.ContaCorrente.DigitalCertificateSenha);
         /// <summary>
         /// Left empty. The certificate is built on demand by the certificado property.
         /// </summary>

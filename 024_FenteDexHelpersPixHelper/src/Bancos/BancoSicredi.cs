@@ -65,7 +65,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
         //Chave da recebedora
         private string chave_dict_homolog => "12345678000195";
         //Caminho e Senha do certificado
-        private X509Certificate2 certificado => _bank.TechPay.FirstOrDefault(a => a.eBanco == this.id)?.ContaCorrente?.DigitalCertificate.ToX509Certificate2(_bank.TechPay.FirstOrDefault(a => a.eBanco == this.id).ContaCorrente.DigitalCertificateSenha);
+        private X509Certificate2 certificado => _carteira?.ContaCorrente?.DigitalCertificate.ToX509Certificate2(_carteira.ContaCorrente.DigitalCertificateSenha);
 
         /// <summary>
         /// The wallet is null when no instant-payment wallet for Sicredi is configured. Live-mode
