@@ -16,14 +16,14 @@ namespace FenteDex.Helpers.PixHelper.Bancos.ObjCommons
         public string scope { get; set; }
         public string active { get; set; }
 
-        private DateTime? _data_token;
+        private DateTime? _data_token = DateTime.Now;
 
         public DateTime data_token
         {
             get
             {
-                // Stamped in local time on first read, not on deserialization, so Expiration
-                // counts from that moment.
+                // Stamped in local time when the object is created (on deserialization), so
+                // Expiration counts from that moment.
                 if (_data_token == null)
                     _data_token = DateTime.Now;
 
@@ -39,8 +39,8 @@ namespace FenteDex.Helpers.PixHelper.Bancos.ObjCommons
 
         public DateTime Expiration()
         {
-            // Missing or empty expires_in counts as zero, so expiry equals the first read. A
-            // non-numeric value throws. For "3600", expiry is the first read plus one hour.
+            // Missing or empty expires_in counts as zero, so expiry equals the creation time. A
+            // non-numeric value throws. For "3600", expiry is the creation time plus one hour.
             return data_token.AddSeconds(int.Parse(string.IsNullOrEmpty(this.expires_in) ? "0" : this.expires_in));
         }
 
