@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using FenteDex.Library.Pay.Attributes;
@@ -107,11 +108,11 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
                         }
                         else if (prop.PropertyType == typeof(decimal) || prop.PropertyType == typeof(decimal?))
                         {
-                            prm.Value = valueObj.ToString();
+                            prm.Value = Convert.ToString(valueObj, CultureInfo.InvariantCulture);
                         }
                         else if (prop.PropertyType == typeof(double) || prop.PropertyType == typeof(double?))
                         {
-                            prm.Value = valueObj.ToString();
+                            prm.Value = Convert.ToString(valueObj, CultureInfo.InvariantCulture);
                         }
                         else if (prop.PropertyType == typeof(bool) || prop.PropertyType == typeof(bool?))
                         {
