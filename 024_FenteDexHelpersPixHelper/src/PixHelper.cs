@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using NLog;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using TecshopExtensions = FenteDex.Library.Extensions;
@@ -200,8 +201,8 @@ namespace FenteDex.Helpers.PixHelper {
                 Pagador = returnBank.devedor?.nome?.ToUpper(),
                 QrCode = GetQrCode(returnBank.location),
                 ValorAdm = 0,
-                ValorBruto = decimal.Parse(returnBank.valor.original.Replace(".", ",")),
-                ValorLiquido = decimal.Parse(returnBank.valor.original.Replace(".", ",")),
+                ValorBruto = decimal.Parse(returnBank.valor.original, CultureInfo.InvariantCulture),
+                ValorLiquido = decimal.Parse(returnBank.valor.original, CultureInfo.InvariantCulture),
             };
             return proxyReturn;
         }
@@ -302,15 +303,15 @@ namespace FenteDex.Helpers.PixHelper {
             };
             Bank.Recebidos.SolicitarDevolucaoResp ret = _endpoint.WsPixRequest<Bank.Recebidos.SolicitarDevolucaoResp, Bank.Recebidos.SolicitarDevolucaoReq>(Banco.WsRequest<Bank.Recebidos.SolicitarDevolucaoResp, Bank.Recebidos.SolicitarDevolucaoReq>(req), ContentTypeWsEnum.JSON, req);
 
-            // Em_Processamento marks the transaction cancelled and records the refund id.
-            // Devolvido leaves it Pendente. Nao_Realizado throws. Any other status leaves the
+            // Devolvido marks the transaction cancelled and records the refund id.
+            // Em_Processamento leaves it Pendente. Nao_Realizado throws. Any other status leaves the
             // transaction unchanged.
             if (ret.status == Enums.StatusDevolucaoEnum.Em_Processamento) {
+                transacao.eStatus = StatusEnum.Pendente;
+            } else if (ret.status == Enums.StatusDevolucaoEnum.Devolvido) {
                 transacao.eStatus = StatusEnum.Cancelado;
                 transacao.NSUCancelamento = ret.rtrId;
                 transacao.DataHoraCancelamento = GetDateTimeExtract(ret.horario?.liquidacao.DateTime);
-            } else if (ret.status == Enums.StatusDevolucaoEnum.Devolvido) {
-                transacao.eStatus = StatusEnum.Pendente;
             } else if (ret.status == Enums.StatusDevolucaoEnum.Nao_Realizado) {
                 throw new InvalidOperationException("Não foi possivel realizar a devolução do PIX!");
             }
@@ -332,11 +333,11 @@ namespace FenteDex.Helpers.PixHelper {
             Bank.Recebidos.ConsultarDevolucaoResp ret = _endpoint.WsPixRequest<Bank.Recebidos.ConsultarDevolucaoResp, Bank.Recebidos.ConsultarDevolucaoReq>(Banco.WsRequest<Bank.Recebidos.ConsultarDevolucaoResp, Bank.Recebidos.ConsultarDevolucaoReq>(req), ContentTypeWsEnum.JSON, req);
 
             if (ret.status == Enums.StatusDevolucaoEnum.Em_Processamento) {
+                transacao.eStatus = StatusEnum.Pendente;
+            } else if (ret.status == Enums.StatusDevolucaoEnum.Devolvido) {
                 transacao.DataHoraCancelamento = GetDateTimeExtract(ret.horario?.liquidacao.DateTime);
                 transacao.eStatus = StatusEnum.Cancelado;
                 transacao.NSUCancelamento = ret.rtrId;
-            } else if (ret.status == Enums.StatusDevolucaoEnum.Devolvido) {
-                transacao.eStatus = StatusEnum.Pendente;
             } else if (isvalid && ret.status == Enums.StatusDevolucaoEnum.Nao_Realizado) {
                 throw new InvalidOperationException("Não foi possivel realizar a devolução do PIX!");
             }
