@@ -194,8 +194,8 @@ namespace FenteDex.ProgramaFidelidadeHelpers.PostoAki.Consultas
 						// stored negated, e.g. 0.15 becomes -0.15, because a negative ValorAD
 						// means discount.
 						produto.ValorAD = (float)validacao.valorPorUnidadeDesconto.Value * -1f;
-						produto.DocumentoFinanceiroNome = FormaPgtoApi(string.Empty);
-						produto.DocumentoFinanceiroId = FormaPgto(string.Empty);
+						produto.DocumentoFinanceiroNome = FormaPgtoApi(itemFp);
+						produto.DocumentoFinanceiroId = FormaPgto(itemFp);
 						resultado.Add(produto);
 					}
 				}
