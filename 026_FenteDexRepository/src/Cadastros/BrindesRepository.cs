@@ -252,7 +252,7 @@ namespace FenteDex.Repository.Cadastros
         /// </summary>
         public ODataSource<BrindeList> ODataList(string empresaid, ODataQueryOptions<BrindeList> options)
         {
-            string sqlEmpresa = $"SELECT  COUNT (*)  FROM  rel13_prd11xent01 rp " +
+            string sqlEmpresa = $"SELECT  rp.prd11_brindeid  FROM  rel13_prd11xent01 rp " +
                             $" WHERE  rp.ent01_empresaid = @empresaid";
 
             List<dynamic> lista = this.Query(sqlEmpresa, new { empresaid }).ToList();
