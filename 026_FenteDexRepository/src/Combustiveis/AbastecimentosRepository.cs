@@ -248,7 +248,7 @@ namespace FenteDex.Repository.Combustiveis
                 ", pr.prd01_id AS ProdutoId" +
                 ", CONCAT(pr.prd01_codigo, ' - ', UPPER(pr.prd01_descricao)) AS ProdutoDescricao" +
                 ", FORMAT(ab.cmb06_datahoramovimento, 'dd/MM/yyyy') AS Data" +
-                ", FORMAT(ab.cmb06_datahoramovimento, 'hh:mm') AS Hora " +
+                ", FORMAT(ab.cmb06_datahoramovimento, 'HH:mm') AS Hora " +
                 "FROM" +
                 "         dbo.cmb06_abastecimentos ab " +
                 "INNER JOIN dbo.prd01_produtos pr ON pr.prd01_id = ab.prd01_id" +
