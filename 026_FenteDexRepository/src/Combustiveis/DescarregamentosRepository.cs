@@ -33,7 +33,7 @@ namespace FenteDex.Repository.Combustiveis
             {
                 //Verify if the Descarregamento register already exists
                 string sql_validation = "SELECT cd.cmb08_id FROM dbo.cmb08_descarregamentos cd WHERE "
-                                         + "cd.cmb08_stringdescarga = @StringDescarga "
+                                         + "ISNULL(cd.cmb08_stringdescarga, '') = @StringDescarga "
                                          + "AND cd.est09_id = @VolumeId";
 
                 // A match is any row with the same StringDescarga and VolumeId; a null string is
