@@ -87,7 +87,7 @@ namespace FenteDex.Repository.DocumentosFiscais
         {
             // Pending rows have no protocol and no conflict message. FinalizarFaixaOriginalComErro
             // sets both, which takes the row out of this list.
-            var query = $@"{DFInutilizacaoDeNumero.GetSqlQuery()} WHERE di.dfe11_protocolo IS NULL AND di.dfe11_mensagemretorno NOT LIKE '%CONFLITO%' FOR JSON PATH;";
+            var query = $@"{DFInutilizacaoDeNumero.GetSqlQuery()} WHERE di.dfe11_protocolo IS NULL AND ISNULL(di.dfe11_mensagemretorno, '') NOT LIKE '%CONFLITO%' FOR JSON PATH;";
             // The query ends in FOR JSON PATH, so the rows come back as one JSON text that is
             // deserialized into the list.
             return JsonQuery<List<DFInutilizacaoDeNumero>>(query);
