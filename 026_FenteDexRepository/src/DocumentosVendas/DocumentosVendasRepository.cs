@@ -704,19 +704,19 @@ namespace FenteDex.Repository.DocumentosVendas
                         item.ValorAcrescimo = negociacoess.Where(x => !x.OcultoDFe && x.Operacao == "A" && !x.Implicito).Sum(x => x.Valor);
                         item.ValorDesconto = negociacoess.Where(x => !x.OcultoDFe && x.Operacao == "D" && !x.Implicito).Sum(x => x.Valor);
 
-                        var implicitAd = negociacoess.Where(x => x.OcultoDFe && !x.Implicito).ToList();
+                        var implicitAd = negociacoess.Where(x => x.OcultoDFe).ToList();
                         var acrescimo = negociacoess.Where(x => !x.OcultoDFe && x.Implicito).ToList();
 
                         if (implicitAd.Any() || acrescimo.Any())
                         {
                             foreach (var negociacaoImplicita in implicitAd)
                             {
-                                item.TotalBruto += negociacaoImplicita.Valor;
+                                item.TotalBruto += negociacaoImplicita.Valor * (negociacaoImplicita.Operacao == "A" ? 1 : -1);
                             }
 
                             foreach (var adc in acrescimo)
                             {
-                                item.TotalBruto += adc.Valor;
+                                item.TotalBruto += adc.Valor * (adc.Operacao == "A" ? 1 : -1);
                             }
 
                             if (implicitAd.Any() || acrescimo.Any())
@@ -772,6 +772,7 @@ namespace FenteDex.Repository.DocumentosVendas
                         Id = index + 1,
                         DocumentoFinanceiroId = x.DocumentoFinanceiroId,
                         DocumentoFinanceiroInfoId = x.DocumentoFinanceiroInfoId,
+                        Tipo = x.Tipo,
                         Valor = x.Valor
                     }).ToList();
 
@@ -1190,13 +1191,13 @@ namespace FenteDex.Repository.DocumentosVendas
                 switch (filtro.ProdutoFiltro)
                 {
                     case "1":
-                        sql += " AND dp.dvs02_produtodescricao LIKE '" + SqlLiteral(filtro.ProdutoNome) + "%' ";
+                        sql += " AND EXISTS (SELECT 1 FROM dbo.dvs02_produtos dp WHERE dp.dvs01_id = Id AND dp.dvs02_produtodescricao LIKE '" + SqlLiteral(filtro.ProdutoNome) + "%') ";
                         break;
                     case "2":
-                        sql += " AND dp.dvs02_produtodescricao LIKE '%" + SqlLiteral(filtro.ProdutoNome) + "%' ";
+                        sql += " AND EXISTS (SELECT 1 FROM dbo.dvs02_produtos dp WHERE dp.dvs01_id = Id AND dp.dvs02_produtodescricao LIKE '%" + SqlLiteral(filtro.ProdutoNome) + "%') ";
                         break;
                     case "3":
-                        sql += " AND dp.dvs02_produtodescricao LIKE '%" + SqlLiteral(filtro.ProdutoNome) + "' ";
+                        sql += " AND EXISTS (SELECT 1 FROM dbo.dvs02_produtos dp WHERE dp.dvs01_id = Id AND dp.dvs02_produtodescricao LIKE '%" + SqlLiteral(filtro.ProdutoNome) + "') ";
                         break;
                     default:
                         break;
@@ -1210,7 +1211,7 @@ namespace FenteDex.Repository.DocumentosVendas
             
             if (filtro.SelecaoProduto.Equals("2") || filtro.SelecaoProduto.Equals("3"))
             {
-                sql += "HAVING COUNT(dp.dvs02_id) " + (filtro.SelecaoProduto.Equals("3") ? "=" : ">") + " 1 ";
+                sql += " AND (SELECT COUNT(dp.dvs02_id) FROM dbo.dvs02_produtos dp WHERE dp.dvs01_id = Id) " + (filtro.SelecaoProduto.Equals("3") ? "=" : ">") + " 1 ";
             }
 
             return ToODataSource<DocumentoVendaList>(sql, options);
