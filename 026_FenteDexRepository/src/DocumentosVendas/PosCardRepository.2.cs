@@ -101,10 +101,10 @@ namespace FenteDex.Repository.DocumentosVendas
 					if (!caixa_abs.Any())
 					{
 						// When no dispensing matched by id, the check falls back to matching the
-						// full dispensing string, and this lookup has no TipoUso filter, so any
-						// match is reported as already used.
+						// full dispensing string, again counting only dispensings marked with
+						// TipoUso "VND" as already used.
 						var IdsStrs = vendas.Where(a => !string.IsNullOrEmpty(a.strAbastecimento)).Select(a => a.strAbastecimento).ToList();
-						caixa_abs = base.ModelContext.Abastecimentos.Where(a => IdsStrs.Contains(a.StrFull)).ToList();
+						caixa_abs = base.ModelContext.Abastecimentos.Where(a => IdsStrs.Contains(a.StrFull) && a.TipoUso == "VND").ToList();
 					}
 
 					if (caixa_abs != null && caixa_abs.Any())
@@ -278,7 +278,7 @@ namespace FenteDex.Repository.DocumentosVendas
 
 				// Only active products of type 2 with a positive price, that are neither inputs
 				// nor for internal use, are listed for the terminal's company.
-				var sql = "SELECT Id, Codigo, Descricao, UnidadeMedidaId, PrecoVenda, Estoque_Saida, Estoque_Intermediario " +
+				var sql = "SELECT Id, Codigo, Descricao, UnidadeMedidaId, PrecoVenda, Estoque_Saida, Estoque_Intermediario, TipoProdutoId " +
 							"FROM View_Search_Produtos " +
 							"WHERE (EmpresaId = @EmpresaId) " +
 							$"AND (TipoProdutoId = 2) " +
