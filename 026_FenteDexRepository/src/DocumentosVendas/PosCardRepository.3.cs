@@ -166,7 +166,7 @@ namespace FenteDex.Repository.DocumentosVendas
                                 {
                                     ProxySetting proxySetting = jsonEquip.Deserializejson<ProxySetting>();
 
-                                    var update = this.ModelContext.PontosDeVenda.FirstOrDefault(a => a.Id == pdvAtual.Id);
+                                    var update = pdvAtual is null ? null : this.ModelContext.PontosDeVenda.FirstOrDefault(a => a.Id == pdvAtual.Id);
 
                                     if (update is not null)
                                     {
