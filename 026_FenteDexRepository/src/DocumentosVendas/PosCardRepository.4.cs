@@ -89,10 +89,10 @@ namespace FenteDex.Repository.DocumentosVendas
                     a.Valor_AD = 0;   //Zera AD
                 });
 
-                // This is the last entry of the whole list, whatever its authorized or cancelled
-                // status. Example: pending ADs of 1.50 and 2.00 become 0 and 0, and the last entry
+                // This is the last pending entry of the list, neither authorized nor cancelled.
+                // Example: pending ADs of 1.50 and 2.00 become 0 and 0, and the last entry
                 // gets 3.50.
-                var ultimopagamento_adicionarAD = entradas.Armaz_Pagamentos.LastOrDefault();
+                var ultimopagamento_adicionarAD = entradas.Armaz_Pagamentos.LastOrDefault(a => a.IsAutorizado == false && a.IsCancelado == false);
                 if (ultimopagamento_adicionarAD != null) ultimopagamento_adicionarAD.Valor_AD = Valor_AD;
             }
 
