@@ -164,6 +164,9 @@ namespace FenteDex.Repository.DocumentosVendas
                 }
             }
 
+            if (objtransacao == null)
+                return texto.ToString();
+
             return
                 this.Relatorio_Pos_Cabecalho(idterminal, objtransacao.TamanhoLinha) +
                 string.Format("{0}", texto) +
