@@ -54,13 +54,13 @@ namespace FenteDex.Repository.DocumentosVendas
                     // take from it. Each one is totalled across every item, so the sums are never
                     // negative unless a single value is negative, and the line is skipped when the
                     // total is zero.
-                    var acrescimo = docVnd.Produtos.SelectMany(x => x.NegociacoesAD.Where(y => y.Operacao == "A")).Sum(a => a.Valor);
+                    var acrescimo = docVnd.Produtos.Where(x => x.NegociacoesAD != null).SelectMany(x => x.NegociacoesAD.Where(y => y.Operacao == "A")).Sum(a => a.Valor);
                     if (acrescimo > 0)
                     {
                         result.AppendLine($"HOUVE ACRESCIMO DE : {acrescimo.FormatValueMoney()}".FormatFix(tamanholinha));
                     }
 
-                    var desconto = docVnd.Produtos.SelectMany(x => x.NegociacoesAD.Where(y => y.Operacao == "D")).Sum(a => a.Valor);
+                    var desconto = docVnd.Produtos.Where(x => x.NegociacoesAD != null).SelectMany(x => x.NegociacoesAD.Where(y => y.Operacao == "D")).Sum(a => a.Valor);
                     if (desconto > 0)
                     {
                         result.AppendLine($"HOUVE DESCONTO DE : {desconto.FormatValueMoney()}".FormatFix(tamanholinha));
@@ -147,12 +147,13 @@ namespace FenteDex.Repository.DocumentosVendas
                 result.AppendLine($"CLIENTE...: {docVnd.Destinatario.Nome}".FormatFix(tamanholinha));
                 result.AppendLine($"CPF/CNPJ..: {(docVnd.Destinatario.Codigo.IsCpf() ? docVnd.Destinatario.Codigo.ToCPF() : docVnd.Destinatario.Codigo.ToCNPJ())}".FormatFix(tamanholinha));
                 result.AppendLine($"IE........: {docVnd.Destinatario.Endereco?.InscricaoEstadual}".FormatFix(tamanholinha));
-                for (int i = 0; i < enderecoUnico.Length; i = i + tamanholinha)
+                string enderecoLinha = "ENDEREÇO..: " + enderecoUnico;
+                for (int i = 0; i < enderecoLinha.Length; i = i + tamanholinha)
                 {
-                    // Only the first chunk carries the "ENDEREÇO..: " label, and that label takes
-                    // room from the same line, so FormatFix cuts off that many characters of the
-                    // first chunk's text.
-                    result.AppendLine(string.Format(i == 0 ? "ENDEREÇO..: {0}" : "{0}", enderecoUnico.Substring(i, enderecoUnico.Length - i)).FormatFix(tamanholinha));
+                    // Only the first chunk carries the "ENDEREÇO..: " label, which is part of the
+                    // text being split, so each line holds tamanholinha characters and the next
+                    // chunk starts right where FormatFix cut the previous one.
+                    result.AppendLine(enderecoLinha.Substring(i, enderecoLinha.Length - i).FormatFix(tamanholinha));
                 }
                 result.AppendLine($"CIDADE/UF.: {(docVnd.Destinatario?.Endereco?.Cidade.Nome + "/" + docVnd.Destinatario?.Endereco?.EstadoSigla)}".FormatFix(tamanholinha));
                 result.AppendLine($"CEP.......: {docVnd.Destinatario?.Endereco?.Cep}".FormatFix(tamanholinha));
