@@ -345,7 +345,7 @@ namespace FenteDex.Repository.DocumentosVendas
 		{
 			// Returns null rather than an empty list when the sale has no fuellings.
 			IEnumerable<Abastecimento> AbsIds = entity.Produtos?.SelectMany((DVProduto x) => x.Abastecimentos ?? Enumerable.Empty<Abastecimento>());
-			if (!AbsIds.Any())
+			if (AbsIds == null || !AbsIds.Any())
 			{
 				return null;
 			}
