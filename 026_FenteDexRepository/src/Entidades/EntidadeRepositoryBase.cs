@@ -164,12 +164,13 @@ namespace FenteDex.Repository.Entidades
 
                     // Retirar os adicionados anteriormente e que por ventura o usuario tenha removido
                     ExecuteSqlCommand("UPDATE ent01_entidades SET ent01_grupoid =  NULL,ent01_clienteespecial = 0 WHERE " + $"ent01_grupoid = '{entity.Id}' " + $"AND ent01_id NOT IN (" + string.Join(",", entity.ClientesVinculados.Select(x => $"'{x.Id}'")) + ")");
-                    ExecuteSqlCommand("UPDATE fin07_contascorrentes SET fin07_grupoid =  NULL WHERE " + $"fin07_id = '{entity.TipoEntidade.ContaCorrenteId}' " + $"AND ent01_id NOT IN (" + string.Join(",", entity.ClientesVinculados.Select(x => $"'{x.Id}'")) + ") " + "AND fin07_tipo = 'CLI'");
+                    ExecuteSqlCommand("UPDATE fin07_contascorrentes SET fin07_grupoid =  NULL WHERE " + "fin07_grupoid = (SELECT re.fin07_controleid FROM rel01_ent01xtip01 re WHERE re.ent01_id = @Id AND re.tip01_id = 'GRP') " + $"AND ent01_id NOT IN (" + string.Join(",", entity.ClientesVinculados.Select(x => $"'{x.Id}'")) + ") " + "AND fin07_tipo = 'CLI'", CommandType.Text, new { entity.Id });
                 }
                 else
                 {
                     ExecuteSqlCommand("UPDATE ent01_entidades SET ent01_grupoid =  NULL,ent01_clienteespecial = 0 WHERE " +
                                       $"ent01_grupoid = '{entity.Id}'");
+                    ExecuteSqlCommand("UPDATE fin07_contascorrentes SET fin07_grupoid =  NULL WHERE " + "fin07_grupoid = (SELECT re.fin07_controleid FROM rel01_ent01xtip01 re WHERE re.ent01_id = @Id AND re.tip01_id = 'GRP') " + "AND fin07_tipo = 'CLI'", CommandType.Text, new { entity.Id });
                 }
             }
 
@@ -1213,7 +1214,7 @@ namespace FenteDex.Repository.Entidades
                 if (entidade.Telefones == null)
                     entidade.Telefones = new List<Telefone>();
 
-                if (!entidade.Telefones.Any(x => x.Numero != emitnf.enderEmit.fone))
+                if (!entidade.Telefones.Any(x => x.Numero == emitnf.enderEmit.fone))
                     entidade.Telefones.Add(new Telefone
                     {
                         Numero = emitnf.enderEmit.fone,
