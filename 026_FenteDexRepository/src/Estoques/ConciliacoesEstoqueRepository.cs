@@ -41,10 +41,12 @@ namespace FenteDex.Repository.Estoques
 
             }
 
-            // The opening time and user are overwritten on every save, including saves of an
-            // existing count.
-            entity.DataHoraAbertura = DateTime.Now;
-            entity.UsuarioAberturaId = UserId.Value;
+            // The opening time and user are set on the first save and kept from the stored count
+            // on later saves.
+            var aberturaExistente = ModelContext.ConciliacoesEstoque.Where(x => x.Id == entity.Id)
+                .Select(x => new { x.DataHoraAbertura, x.UsuarioAberturaId }).FirstOrDefault();
+            entity.DataHoraAbertura = aberturaExistente != null ? aberturaExistente.DataHoraAbertura : DateTime.Now;
+            entity.UsuarioAberturaId = aberturaExistente != null ? aberturaExistente.UsuarioAberturaId : UserId.Value;
 
             if (string.IsNullOrEmpty(entity.TransacaoId))
             {
@@ -96,7 +98,7 @@ namespace FenteDex.Repository.Estoques
                     // used, and null is passed when there is none.
                     if (produto.Grupo.TipoProdutoId == (int)TipoProduto.Combustivel)
                     {
-                        var volume = ModelContext.EstoqueVolume.FirstOrDefault(e => e.EstoqueId == estoque.EstoqueId);
+                        var volume = ModelContext.EstoqueVolume.FirstOrDefault(e => e.EstoqueId == entity.EstoqueId);
                         if (volume != null)
                         {
                             volumeId = volume.Id.ToString();
@@ -110,7 +112,7 @@ namespace FenteDex.Repository.Estoques
                     {
                         movEstoque.MovimentaEstoque(entity.TransacaoId, tipo, entity.Id.ToString(),
                             entity.DataHoraFechamento.Value, entity.Observacao, item.ProdutoId,
-                            Math.Abs(item.QuantidadeDiferenca), false, estoque.EstoqueId.ToString(), volumeId, true, false);
+                            Math.Abs(item.QuantidadeDiferenca), false, entity.EstoqueId.ToString(), volumeId, true, false);
                     }
                 }
 
