@@ -146,7 +146,7 @@ namespace FenteDex.Repository.Estoques
 
                                         EmpresaId = entity.EmpresaId,
 
-                                        Historico = entity.Inventario ? historico : string.Format(historico, "CUSTO"),
+                                        Historico = entity.Inventario ? historico : historico.Replace("{0}", "CUSTO"),
 
                                         Origem = transacao.Id,
 
@@ -290,7 +290,7 @@ namespace FenteDex.Repository.Estoques
 
                                     var volume = item.VolumeId?.ToString();
 
-                                    var observacao = entity.Inventario ? historico : string.Format(historico, "ESTOQUE");
+                                    var observacao = entity.Inventario ? historico : historico.Replace("{0}", "ESTOQUE");
 
                                     // The direction comes from comparing the new quantity with the
                                     // previous one. For example, 8 → 10 is an entry ("E") and 10 →
@@ -396,13 +396,13 @@ namespace FenteDex.Repository.Estoques
 
                                     //Marca para sincronizar programas de fidelidade
 
-                                    if (item.Produto?.Grupo?.TipoProduto?.TipoLancamentoCaixa == "CMB")
+                                    if (produto.Grupo?.TipoProduto?.TipoLancamentoCaixa == "CMB")
 
-                                        produtosSincronizaVarejo.Add(item.Produto.Codigo);
+                                        produtosSincronizaVarejo.Add(produto.Codigo);
 
                                     else
 
-                                        produtosSincronizaAtacado.Add(item.Produto.Codigo);
+                                        produtosSincronizaAtacado.Add(produto.Codigo);
 
                                 }
 
