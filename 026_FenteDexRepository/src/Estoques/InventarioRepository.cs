@@ -36,7 +36,7 @@ namespace FenteDex.Repository.Estoques
             try
             {
                 // Busca o saldo do produto no período
-                string querySaldo = string.Format("SELECT dbo.FN_SaldoEstoqueIndividual('{0}', '{1}', {2},'{3:yyyy-MM-dd}', {4}) ", empresaId, estoqueid, produtoid, data, volumeid.HasValue ? 1 : 0);
+                string querySaldo = string.Format("SELECT dbo.FN_SaldoEstoqueIndividual('{0}', '{1}', {2},'{3:yyyy-MM-dd}', {4}) ", empresaId, volumeid ?? estoqueid, produtoid, data, volumeid.HasValue ? 1 : 0);
                 decimal saldo = QueryFirstOrDefault<decimal?>(querySaldo) ?? 0;
 
                 // Busca o custo do produto no período
@@ -80,7 +80,7 @@ namespace FenteDex.Repository.Estoques
             }
             catch (Exception)
             {
-                return false;
+                throw;
             }
         }
         private bool AtualizaValoresInventarioPartida(
@@ -157,7 +157,7 @@ namespace FenteDex.Repository.Estoques
                 catch (Exception)
                 {
                     transaction.Rollback();
-                    return false;
+                    throw;
                 }
             }
         }
@@ -185,7 +185,7 @@ namespace FenteDex.Repository.Estoques
                 catch (Exception)
                 {
                     transaction.Rollback();
-                    return false;
+                    throw;
                 }
             }
         }
@@ -617,10 +617,10 @@ namespace FenteDex.Repository.Estoques
             query += "ELSE (SELECT TOP (1)            dbo.FN_CustoAtualProduto(@EmpresaId, @ProdutoId, sq2.est10_data) ";
             query += "FROM dbo.est10_saldosvolumes sq2 ";
             query += "INNER JOIN dbo.est09_volumes vl ON vl.est09_id = sq2.est09_id ";
-            query += "INNER JOIN dbo.est01_estoques es ON es.est01_id = vl.est01_id ";
+            query += "INNER JOIN dbo.est01_estoques ee ON ee.est01_id = vl.est01_id ";
             query += "WHERE ";
             query += $"CAST(sq2.est10_data AS DATE) <= '{dataMovimentacaoFormatada:yyyy-MM-dd}' ";
-            query += "AND es.prd01_id = pr.prd01_id ";
+            query += "AND ee.prd01_id = pr.prd01_id ";
             query += "AND vl.est01_id = es.est01_id ";
             query += "GROUP BY  sq2.est10_data,  sq2.est09_id ";
             query += "ORDER BY  sq2.est10_data DESC) END), 0) AS CustoMedio ";
@@ -630,11 +630,11 @@ namespace FenteDex.Repository.Estoques
             query += "AND sq1.est01_id = es.est01_id  GROUP BY  sq1.est03_data,  sq1.prd01_id ORDER BY  sq1.est03_data DESC) ";
             query += "ELSE (SELECT TOP (1) SUM (sq2.est10_saldofinal) FROM dbo.est10_saldosvolumes sq2 ";
             query += "INNER JOIN dbo.est09_volumes vl ON vl.est09_id = sq2.est09_id  ";
-            query += "INNER JOIN dbo.est01_estoques es ON es.est01_id = vl.est01_id WHERE ";
+            query += "INNER JOIN dbo.est01_estoques ee ON ee.est01_id = vl.est01_id WHERE ";
             query += $"CAST(sq2.est10_data AS DATE) <= '{dataMovimentacaoFormatada:yyyy-MM-dd}' ";
-            query += "AND es.prd01_id = pr.prd01_id ";
+            query += "AND ee.prd01_id = pr.prd01_id ";
             query += "AND vl.est01_id = es.est01_id ";
-            query += "AND es.est01_saida = 1 GROUP BY  sq2.est10_data,  sq2.est09_id ORDER BY  sq2.est10_data DESC) END), 0) AS Quantidade ";
+            query += "AND ee.est01_saida = 1 GROUP BY  sq2.est10_data,  sq2.est09_id ORDER BY  sq2.est10_data DESC) END), 0) AS Quantidade ";
             query += ",ISNULL( (CASE WHEN es.est01_combustivel = 0 THEN (SELECT TOP (1)  (dbo.FN_CustoAtualProduto(@EmpresaId, @ProdutoId, sq1.est03_data) * (sq1.est03_saldofinal))  ";
             query += "    FROM dbo.est03_saldos sq1  WHERE ";
             query += $"      CAST(sq1.est03_data AS DATE) <= '{dataMovimentacaoFormatada:yyyy-MM-dd}' ";
@@ -643,10 +643,10 @@ namespace FenteDex.Repository.Estoques
             query += "ELSE (SELECT TOP (1) (dbo.FN_CustoAtualProduto(@EmpresaId, @ProdutoId, sq2.est10_data) * (sq2.est10_saldofinal))  ";
             query += "FROM dbo.est10_saldosvolumes sq2 ";
             query += "INNER JOIN dbo.est09_volumes vl ON vl.est09_id = sq2.est09_id  ";
-            query += "INNER JOIN dbo.est01_estoques es ON es.est01_id = vl.est01_id ";
+            query += "INNER JOIN dbo.est01_estoques ee ON ee.est01_id = vl.est01_id ";
             query += "  WHERE ";
             query += $"  CAST(sq2.est10_data AS DATE) <= '{dataMovimentacaoFormatada:yyyy-MM-dd}' ";
-            query += "  AND es.prd01_id = pr.prd01_id ";
+            query += "  AND ee.prd01_id = pr.prd01_id ";
             query += "  AND vl.est01_id = es.est01_id ";
             query += "  GROUP BY  sq2.est10_data,  sq2.est09_id, sq2.est10_saldofinal ORDER BY  sq2.est10_data DESC) END), 0) AS ValorEstoque ";
             query += ",re.rel09_precovenda AS ValorVenda ";
@@ -660,6 +660,7 @@ namespace FenteDex.Repository.Estoques
             query += "WHERE ";
             query += $"CAST(se.est03_data AS DATE) <= '{dataMovimentacaoFormatada:yyyy-MM-dd}' ";
             query += $"  AND es.est01_combustivel = {(tipoProdutoId != 2 ? 1 : 0)} ";
+            query += "  AND es.ent01_empresaid = @EmpresaId ";
             query += "  AND pr.prd01_id = @ProdutoId ";
             query += "GROUP BY es.est01_id ";
             query += ",  es.est01_combustivel ";
@@ -929,6 +930,8 @@ namespace FenteDex.Repository.Estoques
         private string QueryInventario(string empresaId, string data, string estoqueId, int tipoProdutoId)
         {
             var dataFixed = DateTime.Parse(data);
+            string filtroSaldo = "AND es1.est01_id IN (SELECT e1.est01_id FROM dbo.est01_estoques e1 WHERE e1.ent01_empresaid = @EmpresaId) " +
+                (estoqueId == "%" ? "" : string.IsNullOrEmpty(estoqueId) ? "AND es1.est01_id = ev.est01_id " : "AND es1.est01_id = @EstoqueId ");
             string query = "SELECT " +
                             string.Format("'{0:dd/MM/yyyy}' AS Data", dataFixed) +
                             string.Format(",{0} AS Combustivel", tipoProdutoId == 1 ? 1 : 0) +
@@ -941,19 +944,19 @@ namespace FenteDex.Repository.Estoques
                             ",(SELECT 1" +
                             " FROM dbo.est03_saldos es1 INNER JOIN dbo.prd01_produtos pp ON pp.prd01_id = es1.prd01_id WHERE " +
                             string.Format("CAST(es1.est03_data AS DATE) = '{0:yyyy-MM-dd}' ", dataFixed) +
-                            "AND pp.prd01_id = pr.prd01_id GROUP BY es1.est03_data) AS Movimentado " +
+                            "AND pp.prd01_id = pr.prd01_id " + filtroSaldo + "GROUP BY es1.est03_data) AS Movimentado " +
                             string.Format(",dbo.FN_SaldoEstoque(@EmpresaId, pr.prd01_id, CONVERT(DATETIME, '{0:yyyy-MM-dd}', 102), {1}) AS Quantidade", dataFixed, tipoProdutoId == 1 ? 1 : 0) +
                             ",ISNULL(SUM(r05.rel05_quantidademaxima), 0) AS QuantidadeMaxima" +
                             ",ISNULL(SUM(r05.rel05_quantidademinima), 0) AS QuantidadeMinima" +
                             ",(SELECT SUM(es1.est03_totalentradas) FROM dbo.est03_saldos es1 INNER JOIN dbo.prd01_produtos pp ON pp.prd01_id = es1.prd01_id WHERE " +
                             string.Format("CAST(es1.est03_data AS DATE) = '{0:yyyy-MM-dd}' ", dataFixed) +
-                            "AND pp.prd01_id = pr.prd01_id GROUP BY es1.est03_data) AS QuantidadeEntrada " +
+                            "AND pp.prd01_id = pr.prd01_id " + filtroSaldo + "GROUP BY es1.est03_data) AS QuantidadeEntrada " +
                             ",(SELECT SUM(es1.est03_totalsaidas) FROM dbo.est03_saldos es1 INNER JOIN dbo.prd01_produtos pp ON pp.prd01_id = es1.prd01_id WHERE " +
                             string.Format("CAST(es1.est03_data AS DATE) = '{0:yyyy-MM-dd}' ", dataFixed) +
-                            "AND pp.prd01_id = pr.prd01_id GROUP BY es1.est03_data) AS QuantidadeSaida " +
-                            ",(SELECT es1.est03_partida FROM dbo.est03_saldos es1 INNER JOIN dbo.prd01_produtos pp ON pp.prd01_id = es1.prd01_id WHERE " +
+                            "AND pp.prd01_id = pr.prd01_id " + filtroSaldo + "GROUP BY es1.est03_data) AS QuantidadeSaida " +
+                            ",(SELECT TOP (1) es1.est03_partida FROM dbo.est03_saldos es1 INNER JOIN dbo.prd01_produtos pp ON pp.prd01_id = es1.prd01_id WHERE " +
                             string.Format("CAST(es1.est03_data AS DATE) = '{0:yyyy-MM-dd}' ", dataFixed) +
-                            "AND pp.prd01_id = pr.prd01_id GROUP BY es1.est03_partida) AS SomentePartida " +
+                            "AND pp.prd01_id = pr.prd01_id " + filtroSaldo + "GROUP BY es1.est03_partida ORDER BY es1.est03_partida DESC) AS SomentePartida " +
                             ",pr.cad01_id AS Unidade" +
                             string.Format(",dbo.FN_CustoAtualProduto(@EmpresaId, pr.prd01_id, CONVERT(DATETIME, '{0:yyyy-MM-dd}', 102)) AS CustoMedio", dataFixed) +
                             ",r09.rel09_precovenda AS ValorVenda,gr.tip04_id AS TipoProdutoId " +
