@@ -281,6 +281,7 @@ namespace FenteDex.Repository.Financeiro
                                 fcl.fin05_id = {caixaid}
                                 AND fcl.sis06_id = 'CXA-REC'
                                 AND fcl.tip10_id = 'REC'
+                                AND fm.aux10_id = 'CHQ'
                                 AND fcl.ent01_operadorid LIKE @operadorid
                                 AND fm.fin09_removidocaixa = {(showdeleted ? "1" : "0")} ";
 
