@@ -255,7 +255,7 @@ namespace FenteDex.Repository.Financeiro
                             , FORMAT(di.dvs01_datahoramovimento, 'HH:mm')                             Hora
                             , SUM(ROUND(dp.dvs02_quantidade, 2))                                      Quantidade
                             , (SUM(ROUND(dp.dvs02_valorunitario, 2)) / COUNT(di.dvs01_id))            ValorUnitario
-                            , ROUND (SUM(dp.dvs02_valorfrete) + ISNULL (SUM (dn.dvs09_valor * IIF(dn.dvs09_operacao = 'D', 1, -1)), 0), 2)            ValorAD
+                            , ROUND (SUM(dp.dvs02_valorfrete) + ISNULL (SUM (dn.dvs09_valor), 0), 2)            ValorAD
                             , SUM(dp.dvs02_totalliquido)                                              ValorTotal
                             , ee.ent01_nome                                                           Funcionario
                             , di.sis06_id                                                             TransacaoId
@@ -264,7 +264,9 @@ namespace FenteDex.Repository.Financeiro
                             ON ee.ent01_id = di.ent01_operadorid
                     INNER JOIN dvs02_produtos dp 
                             ON dp.dvs01_id = di.dvs01_id
-                       LEFT JOIN dbo.dvs09_negociacoesad AS dn 
+                       LEFT JOIN (SELECT n.dvs01_id, n.dvs02_id, SUM(n.dvs09_valor * IIF(n.dvs09_operacao = 'D', 1, -1)) dvs09_valor
+                                    FROM dbo.dvs09_negociacoesad AS n
+                                    GROUP BY n.dvs01_id, n.dvs02_id) AS dn 
                             ON dn.dvs01_id = dp.dvs01_id AND dn.dvs02_id = dp.dvs02_id
                     INNER JOIN prd01_produtos pp 
                             ON pp.prd01_id = dp.prd01_id
