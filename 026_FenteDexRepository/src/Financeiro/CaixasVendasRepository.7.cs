@@ -89,7 +89,7 @@ namespace FenteDex.Repository.Financeiro
             string querOrigem =
                 "SELECT " +
                     "fc.fin05_id CaixaOrigemId, " +
-                    "CONCAT ('CAIXA: ', FORMAT (fc.fin05_datahoraabertura, 'dd/MM/yyyy'), ' - TURNO: ', RIGHT('00' + CAST(fc.fin05_turno AS VARCHAR(2)), 2)) CaixaOrigemInfo, " +
+                    "CONCAT ('CAIXA: ', FORMAT (fc.fin05_datahoraabertura, 'dd/MM/yyyy'), ' - TURNO: ', RIGHT('00' + CAST(fc.fin05_turno AS VARCHAR(2)), 2)) CaixaInfo, " +
                     "fcP.fin05_id CaixaPagtoId, " +
                     "IIF(fcP.fin05_id IS NOT NULL, CONCAT ('CAIXA: ', FORMAT (fcP.fin05_datahoraabertura, 'dd/MM/yyyy'), ' - TURNO: ', RIGHT('00' + CAST(fcP.fin05_turno AS VARCHAR(2)), 2)), '') CaixaPagtoInfo, " +
                     "di.dvs01_datahoramovimento DataMovimento, " +
