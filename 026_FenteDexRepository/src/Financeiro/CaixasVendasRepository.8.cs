@@ -323,7 +323,7 @@ namespace FenteDex.Repository.Financeiro
                 {
                     try
                     {
-                        if (lancamento.TipoId == "REC")
+                        if (lancamento.TipoId == "REC" && lancamento.MovimentacoesCCs != null)
                         {
                             var movccContas = lancamento.MovimentacoesCCs.Where(x => x.ContaCorrenteId == 0);
                             if (movccContas.Any())
@@ -339,7 +339,7 @@ namespace FenteDex.Repository.Financeiro
                                             Tipo = movcc.ContaTipoId
                                         };
 
-                                        var contaCredito = crep.AddContaPrePago(cc);
+                                        var contaCredito = rep.AddContaPrePago(cc);
 
                                         movcc.ContaCorrenteId = contaCredito.Id;
                                     }
