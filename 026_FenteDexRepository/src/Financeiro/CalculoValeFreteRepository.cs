@@ -82,8 +82,8 @@ namespace FenteDex.Repository.Financeiro
             var query =
                 "SELECT " +
                     "cvf.fin13_id AS Id," +
-                    "FORMAT (cvf.FIN13_DataHoraOperacao, 'dd/MM/yyyy, hh:mm ') AS DataHoraOperacao ," +
-                    "FORMAT (cvf.FIN13_DataHoraValidacao, 'dd/MM/yyyy, hh:mm ') AS DataHoraValidacao ," +
+                    "FORMAT (cvf.FIN13_DataHoraOperacao, 'dd/MM/yyyy, HH:mm ') AS DataHoraOperacao ," +
+                    "FORMAT (cvf.FIN13_DataHoraValidacao, 'dd/MM/yyyy, HH:mm ') AS DataHoraValidacao ," +
                     "cvf.FIN13_MensagemParaOperador AS Identificacao ," +
                     "cvf.ent01_empresaid AS EmpresaId ," +
                     "sg.seg02_login AS Usuario ," +
