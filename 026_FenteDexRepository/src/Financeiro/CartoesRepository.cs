@@ -302,7 +302,7 @@ namespace FenteDex.Repository.Financeiro
             }
             //Valida se já tem algum finaceiro em aberto ou lançado, caso tenha é apenas um retorno de conferência
             MovimentacaoCartaoConciliacao pagamento = LocalizarMovimentacaoCartaoSistema(empresaId,
-                                                                                         dados[parametros.ColunaNumeroAutorizacao - 1].TrimStart('0'),
+                                                                                         parametros.ColunaNumeroAutorizacao != 0 ? dados[parametros.ColunaNumeroAutorizacao - 1].TrimStart('0') : string.Empty,
                                                                                          dados[parametros.ColunaNsu - 1].TrimStart('0'),
                                                                                          nroParcela,
                                                                                          vlBruto,
@@ -571,14 +571,14 @@ namespace FenteDex.Repository.Financeiro
         }
 
         /// <summary>
-        /// Returns the first matching entry value for the card and entry type, or 0 when the id is
-        /// 0 or nothing matches.
+        /// Returns the sum of matching entry values for the card and entry type, or 0 when the id
+        /// is 0 or nothing matches.
         /// </summary>
         private decimal GetValorTotalLancamentosCartao(long id, string tipo, string dataInicial = "", string dataFinal = "", int? ano = null, int? mes = null)
         {
             if (id == 0) return decimal.Zero;
             string query = "SELECT " +
-               "lac.fin04_valor AS Valor " +
+               "ISNULL(SUM(lac.fin04_valor), 0) AS Valor " +
                "FROM dbo.fin03_titulos tit " +
                "INNER JOIN dbo.rel17_fin03xfin04 rel17 ON rel17.fin03_id = tit.fin03_id " +
                "INNER JOIN dbo.fin04_tituloslancamentos lac ON lac.fin04_id = rel17.fin04_id " +
@@ -720,7 +720,8 @@ namespace FenteDex.Repository.Financeiro
 
             try
             {
-                if (parametros.ColunaTaxaEfetiva != 0) Convert.ToDecimal(dados[parametros.ColunaTaxaEfetiva - 1]);
+                if (parametros.ColunaTaxaEfetiva != 0 && !string.IsNullOrEmpty(dados[parametros.ColunaTaxaEfetiva - 1]))
+                    Convert.ToDecimal(dados[parametros.ColunaTaxaEfetiva - 1].Replace("%", string.Empty));
             }
             catch
             {
@@ -1083,11 +1084,10 @@ namespace FenteDex.Repository.Financeiro
                             }).ToList();
                             foreach (TituloFinanceiroLancamento item in lancs)
                             {
-                                // Relinks each entry to every document with that payment date.
-                                // This includes lines with Id 0, and it assumes every line has
-                                // DataPagamento set.
+                                // Relinks each entry to every saved document with that payment
+                                // date.
                                 item.Titulos = documentos
-                                    .Where(a => a.DataPagamento.Value.Date == item.DataPagamento.Value.Date)
+                                    .Where(a => a.Id != 0 && a.DataPagamento.HasValue && a.DataPagamento.Value.Date == item.DataPagamento.Value.Date)
                                     .Select(s => new REL17_FIN03XFIN04
                                     {
                                         Autorizacao = s.Autorizacao,
