@@ -207,7 +207,9 @@ namespace FenteDex.Repository.Financeiro
 				{
 					TipoId = "REC",
 					MovimentacoesCCs = new List<MovimentacaoCC> { new MovimentacaoCC {
+						Id = movimento.Id,
 						ContaCorrenteId = movimento.ContaCorrenteId,
+						Valor = movimento.Valor,
 						Data = movimento.Data,
 						DocumentoFinanceiroId = "PRE",
 						EmpresaId = movimento.EmpresaId,
@@ -281,6 +283,8 @@ namespace FenteDex.Repository.Financeiro
 
 			movimentoExistente.CaixaId = novoMovimento.CaixaId;
 			movimentoExistente.ContaCorrenteId = novoMovimento.ContaCorrenteId;
+			movimentoExistente.ContaDestinoId = novoMovimento.ContaDestinoId;
+			movimentoExistente.EmpresaDestinoId = novoMovimento.EmpresaDestinoId;
 			movimentoExistente.Data = novoMovimento.Data;
 			movimentoExistente.DataCompensacao = default;
 			movimentoExistente.DataConciliacao = default;
@@ -688,7 +692,7 @@ namespace FenteDex.Repository.Financeiro
 
 			var contaAdicionada = QueryFirstOrDefault<(int? Id, decimal? SaldoAtual)>(query, new
 			{
-				Codigo = conta.Codigo ?? string.Empty,
+				Codigo = conta.Codigo?.PadLeft(5, '0') ?? string.Empty,
 				Tipo = conta.Tipo ?? string.Empty
 			});
 
@@ -1193,8 +1197,7 @@ namespace FenteDex.Repository.Financeiro
 						-- PREENCHE O CURSOR
 						FETCH NEXT
 						FROM csr_mov
-						INTO @CCId
-							,@EmpresaId;
+						INTO @CCId;
 
 						-- PERCORRE OS REGISTROS ENCONTRADOS
 						WHILE @@FETCH_STATUS = 0
@@ -1223,8 +1226,7 @@ namespace FenteDex.Repository.Financeiro
 							-- PREENCHE O CURSOR
 							FETCH NEXT
 							FROM csr_mov
-							INTO @CCId
-								,@EmpresaId;
+							INTO @CCId;
 						END;
 
 						CLOSE csr_mov;
@@ -1330,8 +1332,8 @@ namespace FenteDex.Repository.Financeiro
 
 						case "FUN":
 							sql +=
-								$"AND cc.ent01_id = '{empresaid}' " +
-							    $"OR (re.ent01_parentid = '{empresaid}' AND re.tip01_id = 'FUN') ";
+								$"AND (cc.ent01_id = '{empresaid}' " +
+							    $"OR (re.ent01_parentid = '{empresaid}' AND re.tip01_id = 'FUN')) ";
 							break;
 					}
 
@@ -1389,8 +1391,8 @@ namespace FenteDex.Repository.Financeiro
 				}
 				else if (tipocc == "CTL")
 				{
-					sql += $"AND cc.ent01_id = '{empresaid}' " +
-						   $"OR (re.ent01_parentid = '{empresaid}' AND re.tip01_id = 'FUN') ";
+					sql += $"AND (cc.ent01_id = '{empresaid}' " +
+						   $"OR (re.ent01_parentid = '{empresaid}' AND re.tip01_id = 'FUN')) ";
 				}
 
 				if (isPix)
@@ -1438,7 +1440,9 @@ namespace FenteDex.Repository.Financeiro
 			codigo = codigo.RemoveDiacritics().PadLeft(tipo == "BCO" ? 3 : 5, '0');
 
 			var sqlConta =
-				"SELECT fc.fin07_id FROM dbo.fin07_contascorrentes fc WHERE dbo.FN_OnlyNumbers(fc.fin07_codigo) = @Codigo ";
+				"SELECT fc.fin07_id FROM dbo.fin07_contascorrentes fc " +
+				"LEFT JOIN dbo.rel01_ent01xtip01 re ON re.fin07_controleid = fc.fin07_id AND re.ent01_id = fc.ent01_id " +
+				"WHERE dbo.FN_OnlyNumbers(fc.fin07_codigo) = @Codigo ";
 
 			if (tipo == "PRE")
 			{
@@ -2268,8 +2272,8 @@ namespace FenteDex.Repository.Financeiro
 					sql += $"AND vlcc.EntidadeId = '{empresaid}' ";
 					break;
 				case "CTL":
-					sql += $"AND (vlcc.TipoEntidadeId = 'EMP' AND vlcc.EntidadeId = '{empresaid}') " +
-						  $"{(!somenteCtlEmpresa ? $" OR (vlcc.TipoEntidadeId = 'FUN' AND vlcc.ParentId = '{empresaid}')" : "")} ";
+					sql += $"AND ((vlcc.TipoEntidadeId = 'EMP' AND vlcc.EntidadeId = '{empresaid}') " +
+						  $"{(!somenteCtlEmpresa ? $" OR (vlcc.TipoEntidadeId = 'FUN' AND vlcc.ParentId = '{empresaid}')" : "")}) ";
 					break;
 				case "FUN":
 					sql += $"AND vlcc.ParentId = '{empresaid}' ";
