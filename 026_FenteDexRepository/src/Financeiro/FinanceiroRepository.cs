@@ -167,9 +167,9 @@ namespace FenteDex.Repository.Financeiro
                 if (p.DocumentoFinanceiroInfoId != 0)
                 {
                     // Rewrites the document account so it matches the movement account: the entry
-                    // account when it is non-zero, otherwise the account already on the document.
+                    // account for a cheque when it is non-zero, otherwise the account already on the document.
                     ExecuteSqlCommand(
-                        "UPDATE fin10_documentofinanceiroinfo SET " + $"fin07_id = {(lancamento.ContaId != 0 ? lancamento.ContaId : p.ContaCorrenteId)} " +
+                        "UPDATE fin10_documentofinanceiroinfo SET " + $"fin07_id = {(p.DocumentoFinanceiroId == "CHQ" && lancamento.ContaId != 0 ? lancamento.ContaId : p.ContaCorrenteId)} " +
                         "WHERE " + $"fin10_id = {p.DocumentoFinanceiroInfoId}"
                         );
                 }
@@ -337,7 +337,7 @@ namespace FenteDex.Repository.Financeiro
             if (origemid.All(char.IsDigit))
             {
                 var sqlMovimentacao = MovimentacaoCC.GetSqlQuery(false);
-                sqlMovimentacao += "WHERE fm.sis06_id = @transacaoid AND fm.fin09_origemid LIKE @origemid + '%' AND fm.fin09_situacao <> 'ETO' AND fm.fin09_removidocaixa = 0 ";
+                sqlMovimentacao += "WHERE fm.sis06_id = @transacaoid AND (fm.fin09_origemid = @origemid OR fm.fin09_origemid LIKE @origemid + '-%' OR fm.fin09_origemid LIKE @origemid + '/%') AND fm.fin09_situacao <> 'ETO' AND fm.fin09_removidocaixa = 0 ";
                 movimentos = Query<MovimentacaoCC>(sqlMovimentacao, new { transacaoid, origemid }).ToList();
             }
             else
@@ -643,7 +643,7 @@ namespace FenteDex.Repository.Financeiro
                             var valorliquido = pagamento.Valor;
                             if (pagamento.DocumentoFinanceiroId == "CT")
                             {
-                                int? cartaoId = pagamento.DocumentoFinanceiroInfo.CartaoId;
+                                int? cartaoId = pagamento.DocumentoFinanceiroInfo?.CartaoId;
         
                                 // Verifica se o cartão existe e qual a taxa administrativa configurada
                                 if (cartaoId != null)
@@ -676,11 +676,11 @@ namespace FenteDex.Repository.Financeiro
                             var titulo = new TituloFinanceiro
                             {
                                 DataLancamento = financeiroinfo.DataHoraMovimento,
-                                DataVencimento = (pagamento.DocumentoFinanceiroInfo.DataVencimento ?? financeiroinfo.DataHoraMovimento),
+                                DataVencimento = (pagamento.DocumentoFinanceiroInfo?.DataVencimento ?? financeiroinfo.DataHoraMovimento),
                                 DocumentoFinanceiroId = pagamento.DocumentoFinanceiroId,
                                 EmpresaId = financeiroinfo.EmpresaId,
-                                EntidadeId = pagamento.DocumentoFinanceiroInfo.EntidadeId,
-                                EntidadeNominalId = pagamento.DocumentoFinanceiroInfo.EntidadeNominalId,
+                                EntidadeId = pagamento.DocumentoFinanceiroInfo?.EntidadeId,
+                                EntidadeNominalId = pagamento.DocumentoFinanceiroInfo?.EntidadeNominalId,
                                 Historico = financeiroinfo.Historico,
                                 Numero = pagamento.Numero,
                                 Origem = financeiroinfo.TransacaoId,
@@ -837,7 +837,7 @@ namespace FenteDex.Repository.Financeiro
                                         EmpresaId = financeiroinfo.EmpresaId,
                                         Historico = financeiroinfo.Historico,
                                         Origem = financeiroinfo.TransacaoId,
-                                        OrigemId = pagamento.OrigemId,
+                                        OrigemId = origemid,
                                         Situacao = situacao,
                                         Tipo = paramTransacao.AcaoContaCorrente,
                                         Valor = Math.Abs(pagamento.Valor)
