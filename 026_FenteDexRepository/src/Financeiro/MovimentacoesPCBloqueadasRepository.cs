@@ -7,7 +7,7 @@ namespace FenteDex.Repository.Financeiro
 {
     public class MovimentacoesPCBloqueadasRepository : RepositoryCommom
     {
-        public MovimentacoesPCBloqueadasRepository(ModelDb modelcontext = null) : base(null) { }
+        public MovimentacoesPCBloqueadasRepository(ModelDb modelcontext = null) : base(modelcontext) { }
 
         public bool IsDataBloqueada(Guid empresaid, DateTime data)
         {
