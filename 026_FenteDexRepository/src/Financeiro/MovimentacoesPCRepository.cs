@@ -139,7 +139,7 @@ namespace FenteDex.Repository.Financeiro
                                   "             ELSE 0 " +
                                   "             END VALOR " +
                                   "       FROM dbo.fin14_movimentacoespc mov1 " +
-                                  "        WHERE (mov1.fin01_planodecontasid LIKE '400%' OR " +
+                                  "        WHERE mov1.ent01_empresaid = @empresaId AND (mov1.fin01_planodecontasid LIKE '400%' OR " +
                                   "              mov1.fin01_planodecontasid LIKE '401%' OR " +
                                   "              mov1.fin01_planodecontasid LIKE '402%') AND " +
                                   "              FORMAT(mov1.fin14_datahoramovimento, @formatMonthYear) = FORMAT(mov.fin14_datahoramovimento, @formatMonthYear)) - " +
@@ -149,7 +149,7 @@ namespace FenteDex.Repository.Financeiro
                                   "             ELSE 0 " +
                                   "             END VALOR " +
                                   "       FROM dbo.fin14_movimentacoespc mov2" +
-                                  "       WHERE (mov2.fin01_planodecontasid LIKE '300%' OR " +
+                                  "       WHERE mov2.ent01_empresaid = @empresaId AND (mov2.fin01_planodecontasid LIKE '300%' OR " +
                                   "              mov2.fin01_planodecontasid LIKE '301%' OR " +
                                   "              mov2.fin01_planodecontasid LIKE '310%') AND " +
                                   "              FORMAT(mov2.fin14_datahoramovimento, @formatMonthYear) = FORMAT(mov.fin14_datahoramovimento, @formatMonthYear))) " +
@@ -159,7 +159,7 @@ namespace FenteDex.Repository.Financeiro
                                   "FORMAT(mov.fin14_datahoramovimento, @formatMonthYear) = FORMAT(CONVERT(DATE, DATEADD(m, -1, GETDATE())), @formatMonthYear) " +
                                   "GROUP BY FORMAT(mov.fin14_datahoramovimento, @formatMonthYear) ";
 
-            return Query<MovimentacoesPCList>(sqlStatement).FirstOrDefault();
+            return Query<MovimentacoesPCList>(sqlStatement, new { empresaId }).FirstOrDefault();
         }
 
         private BalanceteGerencial ObtemBalanceteGerencial(Guid empresaId, DateTime dataMovimento)
@@ -173,14 +173,14 @@ namespace FenteDex.Repository.Financeiro
                               "         ELSE NULL " +
                               "         END AS DATAHORAMOVIMENTO " +
                               "   FROM dbo.[fin15_movimentacoespc-bloqueadas] AS bloq " +
-                              "   WHERE FORMAT(bloq.fin15_datamovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate)) AS DataHoraConciliacao " +
+                              "   WHERE bloq.ent01_empresaid = @empresaId AND FORMAT(bloq.fin15_datamovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate)) AS DataHoraConciliacao " +
                               ",FORMAT(((SELECT " +
                               "              CASE WHEN SUM(mov1.fin14_valor) IS NOT NULL " +
                               "              THEN SUM(mov1.fin14_valor) " +
                               "              ELSE 0 " +
                               "              END AS VALOR " +
                               "        FROM dbo.fin14_movimentacoespc AS mov1 " +
-                              "         WHERE (mov1.fin01_planodecontasid LIKE '400%' OR " +
+                              "         WHERE mov1.ent01_empresaid = @empresaId AND (mov1.fin01_planodecontasid LIKE '400%' OR " +
                               "               mov1.fin01_planodecontasid LIKE '401%' OR " +
                               "               mov1.fin01_planodecontasid LIKE '402%') AND " +
                               "               FORMAT(mov1.fin14_datahoramovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate)) - " +
@@ -190,7 +190,7 @@ namespace FenteDex.Repository.Financeiro
                               "              ELSE 0 " +
                               "              END AS VALOR " +
                               "        FROM dbo.fin14_movimentacoespc AS mov2 " +
-                              "        WHERE (mov2.fin01_planodecontasid LIKE '300%' OR " +
+                              "        WHERE mov2.ent01_empresaid = @empresaId AND (mov2.fin01_planodecontasid LIKE '300%' OR " +
                               "               mov2.fin01_planodecontasid LIKE '301%' OR " +
                               "               mov2.fin01_planodecontasid LIKE '310%') AND " +
                               "               FORMAT(mov2.fin14_datahoramovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate))) " +
@@ -201,7 +201,7 @@ namespace FenteDex.Repository.Financeiro
                               "              ELSE 0 " +
                               "              END AS VALOR " +
                               "        FROM dbo.fin14_movimentacoespc AS mov1 " +
-                              "         WHERE (mov1.fin01_planodecontasid LIKE '400%' OR " +
+                              "         WHERE mov1.ent01_empresaid = @empresaId AND (mov1.fin01_planodecontasid LIKE '400%' OR " +
                               "               mov1.fin01_planodecontasid LIKE '401%' OR " +
                               "               mov1.fin01_planodecontasid LIKE '402%') AND " +
                               "               FORMAT(mov1.fin14_datahoramovimento, @formatMonthYear) = FORMAT(mov.fin14_datahoramovimento, @formatMonthYear) AND " +
@@ -214,7 +214,7 @@ namespace FenteDex.Repository.Financeiro
                               "              ELSE 0 " +
                               "              END AS VALOR " +
                               "        FROM dbo.fin14_movimentacoespc AS mov2 " +
-                              "        WHERE (mov2.fin01_planodecontasid LIKE '300%' OR " +
+                              "        WHERE mov2.ent01_empresaid = @empresaId AND (mov2.fin01_planodecontasid LIKE '300%' OR " +
                               "               mov2.fin01_planodecontasid LIKE '301%' OR " +
                               "               mov2.fin01_planodecontasid LIKE '310%') AND " +
                               "               FORMAT(mov2.fin14_datahoramovimento, @formatMonthYear) = FORMAT(mov.fin14_datahoramovimento, @formatMonthYear) AND " +
@@ -225,14 +225,14 @@ namespace FenteDex.Repository.Financeiro
                               ",mov.fin14_anterior AS Partida " +
                               ",us.seg02_login AS Usuario FROM dbo.fin14_movimentacoespc AS mov " +
                               "LEFT JOIN dbo.[fin15_movimentacoespc-bloqueadas] AS bloq " +
-                              "ON FORMAT(bloq.fin15_datamovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate) " +
+                              "ON bloq.ent01_empresaid = @empresaId AND FORMAT(bloq.fin15_datamovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate) " +
                               "LEFT JOIN dbo.seg02_usuarios AS us ON us.seg02_id = bloq.seg02_usuarioid " +
                               $"WHERE mov.ent01_empresaid = '{empresaId}' AND " +
-                              $"FORMAT(mov.fin14_datahoramovimento, @formatDate) = '{dataMovimento}' " +
+                              $"FORMAT(mov.fin14_datahoramovimento, @formatDate) = '{dataMovimento:dd'/'MM'/'yyyy}' " +
                               "GROUP BY FORMAT(mov.fin14_datahoramovimento, @formatDate), FORMAT(mov.fin14_datahoramovimento, @formatMonthYear), " +
                               "mov.fin14_anterior, us.seg02_login ";
 
-            return Query<BalanceteGerencial>(sqlStatement).FirstOrDefault();
+            return Query<BalanceteGerencial>(sqlStatement, new { empresaId }).FirstOrDefault();
         }
 
         private List<MovimentacaoPcDetalhada> ObtemMovimentacoesPcDetalhada(Guid empresaId, DateTime dataMovimento)
@@ -247,7 +247,7 @@ namespace FenteDex.Repository.Financeiro
                               "             ELSE 0 " +
                               "             END AS VALOR " +
                               "         FROM dbo.fin14_movimentacoespc mov1 " +
-                              "         WHERE mov1.fin01_planodecontasid = mov.fin01_planodecontasid AND " +
+                              "         WHERE mov1.ent01_empresaid = @empresaId AND mov1.fin01_planodecontasid = mov.fin01_planodecontasid AND " +
                               "               mov1.fin14_tipo = 'D' AND " +
                               "               mov1.fin14_anterior = 1 AND " +
                               "               FORMAT(mov1.fin14_datahoramovimento, @formatData) = FORMAT(mov.fin14_datahoramovimento, @formatData))) " +
@@ -258,7 +258,7 @@ namespace FenteDex.Repository.Financeiro
                               "             ELSE 0 " +
                               "             END AS VALOR " +
                               "         FROM dbo.fin14_movimentacoespc mov1 " +
-                              "         WHERE mov1.fin01_planodecontasid = mov.fin01_planodecontasid AND " +
+                              "         WHERE mov1.ent01_empresaid = @empresaId AND mov1.fin01_planodecontasid = mov.fin01_planodecontasid AND " +
                               "               mov1.fin14_tipo = 'C' AND " +
                               "               mov1.fin14_anterior = 1 AND " +
                               "               FORMAT(mov1.fin14_datahoramovimento, @formatData) = FORMAT(mov.fin14_datahoramovimento, @formatData))) " +
@@ -269,7 +269,7 @@ namespace FenteDex.Repository.Financeiro
                               "             ELSE 0 " +
                               "             END AS VALOR " +
                               "         FROM dbo.fin14_movimentacoespc mov1 " +
-                              "         WHERE mov1.fin01_planodecontasid = mov.fin01_planodecontasid AND " +
+                              "         WHERE mov1.ent01_empresaid = @empresaId AND mov1.fin01_planodecontasid = mov.fin01_planodecontasid AND " +
                               "               mov1.fin14_tipo = 'D' AND " +
                               "               mov1.fin14_anterior = 0 AND " +
                               "               FORMAT(mov1.fin14_datahoramovimento, @formatData) = FORMAT(mov.fin14_datahoramovimento, @formatData))) " +
@@ -280,17 +280,17 @@ namespace FenteDex.Repository.Financeiro
                               "             ELSE 0 " +
                               "             END AS VALOR " +
                               "         FROM dbo.fin14_movimentacoespc mov1 " +
-                              "         WHERE mov1.fin01_planodecontasid = mov.fin01_planodecontasid AND " +
+                              "         WHERE mov1.ent01_empresaid = @empresaId AND mov1.fin01_planodecontasid = mov.fin01_planodecontasid AND " +
                               "               mov1.fin14_tipo = 'C' AND " +
                               "               mov1.fin14_anterior = 0 AND " +
                               "               FORMAT(mov1.fin14_datahoramovimento, @formatData) = FORMAT(mov.fin14_datahoramovimento, @formatData))) " +
                               "       , 'N2', 'pt-br') AS ValorCredito " +
                               "FROM dbo.fin14_movimentacoespc AS mov " +
                               "JOIN dbo.fin01_planodecontas AS pc ON mov.fin01_planodecontasid = pc.fin01_id " +
-                              $"WHERE mov.ent01_empresaid = '{empresaId}' AND FORMAT(mov.fin14_datahoramovimento, @formatData) = '{dataMovimento}' " +
+                              $"WHERE mov.ent01_empresaid = '{empresaId}' AND FORMAT(mov.fin14_datahoramovimento, @formatData) = '{dataMovimento:dd'/'MM'/'yyyy}' " +
                               "GROUP BY FORMAT(mov.fin14_datahoramovimento, @formatData), mov.fin01_planodecontasid, pc.fin01_descricao ";
 
-            return Query<MovimentacaoPcDetalhada>(sqlStatement).ToList();
+            return Query<MovimentacaoPcDetalhada>(sqlStatement, new { empresaId }).ToList();
         }
 
         public BalanceteGerencial MontagemBalanceteGerencial(Guid empresaId, DateTime dataMovimento, bool somenteComMovimentacao = false)
@@ -395,7 +395,7 @@ namespace FenteDex.Repository.Financeiro
             sqlStatement += "FROM dbo.fin14_movimentacoespc AS mov " +
                             "JOIN dbo.sis06_transacoes AS tra ON tra.sis06_id = mov.sis06_id " +
                             $"WHERE mov.ent01_empresaid = '{empresaId}' " +
-                            $"AND FORMAT(mov.fin14_datahoramovimento, @format) = '{dataMovimento}' " +
+                            $"AND FORMAT(mov.fin14_datahoramovimento, @format) = '{dataMovimento:dd'/'MM'/'yyyy}' " +
                             "AND mov.fin01_planodecontasid = @planoContasId ";
 
             if (agrupar)
@@ -438,14 +438,14 @@ namespace FenteDex.Repository.Financeiro
                               "         ELSE NULL " +
                               "         END AS DATAHORAMOVIMENTO " +
                               "   FROM dbo.[fin15_movimentacoespc-bloqueadas] AS bloq " +
-                              "   WHERE FORMAT(bloq.fin15_datamovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate)) AS DataHoraConciliacao " +
+                              "   WHERE bloq.ent01_empresaid = @empresaId AND FORMAT(bloq.fin15_datamovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate)) AS DataHoraConciliacao " +
                               ",FORMAT(((SELECT " +
                               "              CASE WHEN SUM(mov1.fin14_valor) IS NOT NULL " +
                               "              THEN SUM(mov1.fin14_valor) " +
                               "              ELSE 0 " +
                               "              END AS VALOR " +
                               "        FROM dbo.fin14_movimentacoespc AS mov1 " +
-                              "         WHERE (mov1.fin01_planodecontasid LIKE '400%' OR " +
+                              "         WHERE mov1.ent01_empresaid = @empresaId AND (mov1.fin01_planodecontasid LIKE '400%' OR " +
                               "               mov1.fin01_planodecontasid LIKE '401%' OR " +
                               "               mov1.fin01_planodecontasid LIKE '402%') AND " +
                               "               FORMAT(mov1.fin14_datahoramovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate)) - " +
@@ -455,7 +455,7 @@ namespace FenteDex.Repository.Financeiro
                               "              ELSE 0 " +
                               "              END AS VALOR " +
                               "        FROM dbo.fin14_movimentacoespc AS mov2 " +
-                              "        WHERE (mov2.fin01_planodecontasid LIKE '300%' OR " +
+                              "        WHERE mov2.ent01_empresaid = @empresaId AND (mov2.fin01_planodecontasid LIKE '300%' OR " +
                               "               mov2.fin01_planodecontasid LIKE '301%' OR " +
                               "               mov2.fin01_planodecontasid LIKE '310%') AND " +
                               "               FORMAT(mov2.fin14_datahoramovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate))) " +
@@ -466,7 +466,7 @@ namespace FenteDex.Repository.Financeiro
                               "              ELSE 0 " +
                               "              END AS VALOR " +
                               "        FROM dbo.fin14_movimentacoespc AS mov1 " +
-                              "         WHERE (mov1.fin01_planodecontasid LIKE '400%' OR " +
+                              "         WHERE mov1.ent01_empresaid = @empresaId AND (mov1.fin01_planodecontasid LIKE '400%' OR " +
                               "               mov1.fin01_planodecontasid LIKE '401%' OR " +
                               "               mov1.fin01_planodecontasid LIKE '402%') AND " +
                               "               FORMAT(mov1.fin14_datahoramovimento, @formatMonthYear) = FORMAT(mov.fin14_datahoramovimento, @formatMonthYear) AND " +
@@ -479,7 +479,7 @@ namespace FenteDex.Repository.Financeiro
                               "              ELSE 0 " +
                               "              END AS VALOR " +
                               "        FROM dbo.fin14_movimentacoespc mov2" +
-                              "        WHERE (mov2.fin01_planodecontasid LIKE '300%' OR " +
+                              "        WHERE mov2.ent01_empresaid = @empresaId AND (mov2.fin01_planodecontasid LIKE '300%' OR " +
                               "               mov2.fin01_planodecontasid LIKE '301%' OR " +
                               "               mov2.fin01_planodecontasid LIKE '310%') AND " +
                               "               FORMAT(mov2.fin14_datahoramovimento, @formatMonthYear) = FORMAT(mov.fin14_datahoramovimento, @formatMonthYear) AND " +
@@ -493,16 +493,16 @@ namespace FenteDex.Repository.Financeiro
                               "         ELSE 0 " +
                               "         END AS PARTIDA " +
                               "   FROM dbo.fin14_movimentacoespc AS mov3 " +
-                              "   WHERE FORMAT(mov3.fin14_datahoramovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate) " +
+                              "   WHERE mov3.ent01_empresaid = @empresaId AND FORMAT(mov3.fin14_datahoramovimento, @formatDate) = FORMAT(mov.fin14_datahoramovimento, @formatDate) " +
                               "   ORDER BY mov3.fin14_id) AS Partida "+
                               "FROM dbo.fin14_movimentacoespc AS mov " +
                               $"WHERE mov.ent01_empresaid = '{empresaId}' " +
-                              $"AND FORMAT(mov.fin14_datahoramovimento, @formatDate) >= CONVERT(VARCHAR,'{dataInicial}',103) " +
-                              $"AND FORMAT(mov.fin14_datahoramovimento, @formatDate) <= CONVERT(VARCHAR,'{dataFinal}',103) " +
+                              "AND CONVERT(DATE, mov.fin14_datahoramovimento) >= CONVERT(DATE, @dataInicial) " +
+                              "AND CONVERT(DATE, mov.fin14_datahoramovimento) <= CONVERT(DATE, @dataFinal) " +
                               "GROUP BY FORMAT(mov.fin14_datahoramovimento, @formatDate), FORMAT(mov.fin14_datahoramovimento, @formatMonthYear) " +
                               "ORDER BY DataHoraConciliacao, DataHoraMovimento ");
 
-            return ToODataSource<MovimentacoesPCList>(sqlStatement, options);
+            return ToODataSource<MovimentacoesPCList>(sqlStatement, options, new { empresaId, dataInicial, dataFinal });
         }
        
         public void GerarAcumuladoMesAnterior(Guid empresaId)
@@ -600,7 +600,7 @@ namespace FenteDex.Repository.Financeiro
                         return;
                     }
 
-                    var qryUltimoCaixa = ModelContext.MovimentacoesPCs.OrderByDescending(c => c.DataHoraMovimento).FirstOrDefault();
+                    var qryUltimoCaixa = ModelContext.MovimentacoesPCs.Where(c => c.EmpresaId == empresaId).OrderByDescending(c => c.DataHoraMovimento).FirstOrDefault();
                         
                     if (qryUltimoCaixa != null)
                     {
