@@ -66,6 +66,10 @@ namespace FenteDex.Repository.Financeiro
 					{
 						throw new Exception("Conta não localizada!");
 					}
+					if (!hascc && (parametrocc is null || string.IsNullOrEmpty(parametrocc.ChavePix) || parametrocc.TipoChavePix == 0))
+					{
+						continue;
+					}
 					if ((hascc && string.IsNullOrEmpty(parametrocc.ChavePix)) || parametrocc.TipoChavePix == 0)
 					{
 						throw new Exception("Parâmetros da conta não localizado!");
@@ -163,7 +167,7 @@ Por gentileza, considere as informações abaixo ao encaminhar essa demanda para
   <b>CNPJ</b>: {empresadados.Codigo.ToCNPJ()};
   <b>E-mail</b>: {empresadados.Email};
   <b>Numero Telefone</b>: {empresadados.Telefone};
-  <b>Chave Pix</b>: {paramcc.ChavePix};
+  <b>Chave Pix</b>: {(string.IsNullOrEmpty(paramcc.ChavePix) ? string.Empty : paramcc.ChavePix.Decrypt())};
   <b>Cidade</b>: {empresadados.Cidade};
   <b>Estado</b>: {empresadados.UF};
   <b>Certificado Publico</b>: EM ANEXO.
@@ -182,7 +186,7 @@ Segue dados da conta:
   <b>CNPJ</b>: {empresadados.Codigo.ToCNPJ()};
   <b>E-mail</b>: {empresadados.Email};
   <b>Numero Telefone</b>: {empresadados.Telefone};
-  <b>Chave Pix</b>: {paramcc.ChavePix};
+  <b>Chave Pix</b>: {(string.IsNullOrEmpty(paramcc.ChavePix) ? string.Empty : paramcc.ChavePix.Decrypt())};
   <b>Cidade</b>: {empresadados.Cidade};
   <b>Estado</b>: {empresadados.UF};
   <b>Certificado Publico</b>: EM ANEXO.";
@@ -196,7 +200,7 @@ Segue dados da conta:
   <b>CNPJ</b>: {empresadados.Codigo.ToCNPJ()};
   <b>E-mail</b>: {empresadados.Email};
   <b>Numero Telefone</b>: {empresadados.Telefone};
-  <b>Chave Pix</b>: {paramcc.ChavePix};
+  <b>Chave Pix</b>: {(string.IsNullOrEmpty(paramcc.ChavePix) ? string.Empty : paramcc.ChavePix.Decrypt())};
   <b>Cidade</b>: {empresadados.Cidade};
   <b>Estado</b>: {empresadados.UF};
   <b>Certificado Publico</b>: EM ANEXO.
@@ -219,7 +223,7 @@ Segue dados da conta:
   <b>CNPJ</b>: {empresadados.Codigo.ToCNPJ()};
   <b>E-mail</b>: {empresadados.Email};
   <b>Numero Telefone</b>: {empresadados.Telefone};
-  <b>Chave Pix</b>: {paramcc.ChavePix};
+  <b>Chave Pix</b>: {(string.IsNullOrEmpty(paramcc.ChavePix) ? string.Empty : paramcc.ChavePix.Decrypt())};
   <b>Cidade</b>: {empresadados.Cidade};
   <b>Estado</b>: {empresadados.UF};
   <b>Certificado Publico</b>: EM ANEXO.";
