@@ -107,8 +107,8 @@ namespace FenteDex.Repository.Financeiro
                      " WHERE pc.fin01_id LIKE @prefixo " +
                      " AND pc.fin01_descricao = @descricao";
 
-            // Pads both parts to three digits: "34.23" becomes the pattern "034.023.%".
-            var prefixo = parte1[0].PadLeft(3, '0') + "." + parte1[1].PadLeft(3, '0') + ".%";
+            // Pads the middle part to three digits: "34.23" becomes the pattern "34.023.%".
+            var prefixo = parte1[0] + "." + parte1[1].PadLeft(3, '0') + ".%";
             // True means some account under that prefix already has exactly this description.
             return Query(sql, new { prefixo, descricao }).FirstOrDefault() != null;
         }
