@@ -593,13 +593,13 @@ namespace FenteDex.Repository.Financeiro
 
                             if (transferencia)
                             {
-                                lancamento.Observacao = $"TAXA CALCULADA AUTOMATICAMENTE NA CONCILIAÇÃO DE CARTÃO";
+                                debitoLancamento.Observacao = $"TAXA CALCULADA AUTOMATICAMENTE NA CONCILIAÇÃO DE CARTÃO";
                                 debitoLancamento.TipoLancamentoFinanceiroId = "TXE";
 
                             }
                             else
                             {
-                                lancamento.Observacao = $"TAXA CALCULADA AUTOMATICAMENTE";
+                                debitoLancamento.Observacao = $"TAXA CALCULADA AUTOMATICAMENTE";
                                 debitoLancamento.TipoLancamentoFinanceiroId = "TXC";
                             }
 
@@ -753,7 +753,7 @@ namespace FenteDex.Repository.Financeiro
                 {
                     foreach (var item in titulos)
                     {
-                        ExecuteSqlCommand($@"UPDATE fin03_titulos SET fin03_datapagamento = '{item.DataMovimento.ToSqlDateString()}' WHERE fin03_id = {item.Id} ");
+                        ExecuteSqlCommand($@"UPDATE fin03_titulos SET fin03_datapagamento = '{item.DataMovimento.ToSqlDateString()}' WHERE fin03_id = (SELECT dbo.FN_GetOrigemPart(fm.fin09_origemid, 2) FROM fin09_movimentacoescc fm WHERE fm.fin09_id = {item.Id}) ");
 
                         ExecuteSqlCommand($@"UPDATE fin09_movimentacoescc SET fin09_data = '{item.DataMovimento.ToSqlDateString()}' ,fin09_dataCompensacao = '{item.DataMovimento.ToSqlDateString()}' ,fin09_situacao = 'CMP' 
                                             WHERE fin09_id = {item.Id} ");
@@ -967,7 +967,6 @@ namespace FenteDex.Repository.Financeiro
                     }
 
                     ModelContext.SaveChanges();
-                    transaction.Commit();
 
                     // ATUALIZAR INFORMAÇÕES DOS TITULOS
                     var lancamentosId = string.Join(",", lancamentos.Select(l => l.Id));
@@ -1013,6 +1012,8 @@ namespace FenteDex.Repository.Financeiro
                             ExecuteSqlCommand("sp_caixatesouraria_geralancamentos", CommandType.StoredProcedure, paramCx);
                         }
                     }
+
+                    transaction.Commit();
 
                     return true;
                 }
