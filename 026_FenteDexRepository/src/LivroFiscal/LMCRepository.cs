@@ -55,7 +55,7 @@ namespace FenteDex.Repository.LivroFiscal
         }
 
         /// <summary>
-        /// First the stock movements created by this sheet are reversed. Then this sheet and every
+        /// First the stock movements created by the sheets to be deleted are reversed. Then this sheet and every
         /// later sheet of the same company and product are deleted, which keeps the date sequence
         /// without gaps.
         /// </summary>
@@ -64,8 +64,20 @@ namespace FenteDex.Repository.LivroFiscal
             var parameters = new DynamicParameters();
             parameters.Add("@Id", id);
 
-            // Only movements whose origin is this sheet id are removed.
-            var queryStr = "DELETE FROM est02_movimentacoes WHERE sis06_id = 'LMC-PES' AND est02_origemid = @Id";
+            // Only movements whose origin is this sheet or a later sheet of the same company and product are removed.
+            var queryStr = @"DELETE FROM est02_movimentacoes WHERE sis06_id = 'LMC-PES' AND est02_origemid IN
+                            (SELECT
+                            CAST(a.lfs01_id AS VARCHAR(20))
+                            FROM [lfs01_lmc] a,
+                            (SELECT
+                            a.lfs01_data Data,
+                            a.ent01_id EmpresaId,
+                            a.prd01_id ProdutoId
+                            FROM [lfs01_lmc] a
+                            WHERE (a.lfs01_id = @Id)) b
+                            WHERE (a.ent01_id = b.EmpresaId)
+                            AND (a.prd01_id = b.ProdutoId)
+                            AND (a.lfs01_data >= b.Data))";
 
             //#2022-10-06 Estorna a movimentação
             ExecuteSqlCommand(queryStr, CommandType.Text, parameters);
