@@ -71,9 +71,9 @@ namespace FenteDex.Repository.LivroFiscal
             string sql = $"SELECT COUNT(*) AS Qtde FROM [lfs06_lmctermoaf] a WHERE " +
                 $"(a.prd01_id = {produtoID}) AND " +
                 $"(a.ent01_id = @EmpresaID) AND " +
-                $"('{DataInicial.ToString("yyyy/MM/dd")}' <= a.lfs06_dataultimolancamento)" + (termoID == 0 ? string.Empty : $" AND (a.LFS06_ID <> {termoID})");
+                $"(@DataInicial <= a.lfs06_dataultimolancamento)" + (termoID == 0 ? string.Empty : $" AND (a.LFS06_ID <> {termoID})");
 
-            return QueryFirstOrDefault<int>(sql, new { EmpresaID = empresaID ?? string.Empty }) > 0;
+            return QueryFirstOrDefault<int>(sql, new { EmpresaID = empresaID ?? string.Empty, DataInicial = DataInicial.Date }) > 0;
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace FenteDex.Repository.LivroFiscal
                 "b.prd01_id AS ProdutoId," +
                 "b.prd01_codigo AS ProdutoCodigo," +
                 "b.prd01_descricao AS ProdutoNome," +
-                "(CAST(a.lfs06_numeroordem AS VARCHAR) + CASE WHEN ISNULL(a.lfs06_numeroordemComplemento, '') = '' THEN '' ELSE ' - ' END + a.lfs06_numeroordemComplemento) AS NumeroOrdem," +
+                "(CAST(a.lfs06_numeroordem AS VARCHAR) + CASE WHEN ISNULL(a.lfs06_numeroordemComplemento, '') = '' THEN '' ELSE ' - ' END + ISNULL(a.lfs06_numeroordemComplemento, '')) AS NumeroOrdem," +
                 "a.lfs06_numerofolhainicial AS NumeroFolhaInicial," +
                 "a.lfs06_numerofolhafinal AS NumeroFolhaFinal," +
                 "FORMAT(a.lfs06_dataprimeirolancamento, 'dd/MM/yyyy HH:mm') AS DataPrimeiroLancamento," +
