@@ -53,7 +53,7 @@ $@"SELECT din.dfe01_id AS id
 FROM dbo.dfe01_informacoes din
 INNER JOIN dbo.dfe03_produtos dpr ON dpr.dfe01_id = din.dfe01_id 
 LEFT JOIN dbo.ent10_nominais AS en ON en.ent10_id = din.ent10_id
-LEFT JOIN dbo.ent12_nominaisenderecos ende ON en.ent10_id = ende.ent10_id
+OUTER APPLY (SELECT TOP 1 e12.* FROM dbo.ent12_nominaisenderecos e12 WHERE e12.ent10_id = en.ent10_id) AS ende
 WHERE {String.Format("(din.ent01_empresaid = '{0}') AND ", Convert.ToString(propEmpresaId)?.Replace("'", "''"))}
 (dpr.dfe03_codigocfop NOT IN ('5929', '6929')) {GetWhere_Tributacao(enum_Fn_IdSped.PisCofins)} {{dataDf}} {{origemDf}}
 GROUP BY din.dfe01_id,din.dfe01_modelo 

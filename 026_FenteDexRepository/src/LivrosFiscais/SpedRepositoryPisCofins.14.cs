@@ -39,7 +39,7 @@ namespace FenteDex.Repository.LivrosFiscais
                                 + "FROM dbo.dfe01_informacoes din "
                                 + "INNER JOIN dbo.dfe03_produtos dpr ON dpr.dfe01_id = din.dfe01_id "
                                 + "LEFT JOIN dbo.ent10_nominais AS en ON en.ent10_id = din.ent10_id "
-                                + "LEFT JOIN dbo.ent12_nominaisenderecos ende ON en.ent10_id = ende.ent10_id "
+                                + "OUTER APPLY (SELECT TOP 1 e12.* FROM dbo.ent12_nominaisenderecos e12 WHERE e12.ent10_id = en.ent10_id) AS ende "
                                 + "WHERE "
                                 + $"(din.ent01_empresaid = '{propEmpresaId}') "
                                 + $"{GetWhere_Tributacao(enum_Fn_IdSped.PisCofins, enum_Fn_Tributo.Nenhum)} "
