@@ -120,10 +120,17 @@ namespace FenteDex.Repository.LivrosFiscais
 
             #region contador holding vinculado na empresa
 
-            // GetHoldingByEmpresaId casts to Guid, so it throws here if the company has no EMP row
-            // or that row has no parent. That happens before the Guid.Empty fallback is tried.
-            var idHolding = GetHoldingByEmpresaId();
-            contadorDb = ModelContext.Entidades.FirstOrDefault(a => a.TiposEntidade.FirstOrDefault(b => (b.TipoId == "CTD") && (b.EntidadeParentId == idHolding)) != null)?.Id;
+            // GetHoldingByEmpresaId casts to Guid, so it throws if the company has no EMP row
+            // or that row has no parent. The holding step is then skipped and the Guid.Empty fallback is tried.
+            Guid? idHolding = null;
+            try
+            {
+                idHolding = GetHoldingByEmpresaId();
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            contadorDb = idHolding == null ? null : ModelContext.Entidades.FirstOrDefault(a => a.TiposEntidade.FirstOrDefault(b => (b.TipoId == "CTD") && (b.EntidadeParentId == idHolding)) != null)?.Id;
             if (contadorDb != null)
             {
                 return contadorDb;
@@ -335,9 +342,8 @@ namespace FenteDex.Repository.LivrosFiscais
             #region adquire id holding
 
             var pNumeDocument = ModelContext.Entidades.FirstOrDefault(a => a.TiposEntidade.FirstOrDefault(b => (b.TipoId == "EMP") && (b.EntidadeId == propEmpresaId)) != null);
-            // This takes the first TiposEntidade row of the entity, not necessarily the EMP row
-            // matched above.
-            var holdingId = pNumeDocument?.TiposEntidade?.FirstOrDefault().EntidadeParentId;
+            // This takes the parent of the EMP row matched above.
+            var holdingId = pNumeDocument?.TiposEntidade?.FirstOrDefault(b => (b.TipoId == "EMP") && (b.EntidadeId == propEmpresaId))?.EntidadeParentId;
 
             #endregion adquire id holding
 
