@@ -21,7 +21,7 @@ namespace FenteDex.Repository.LivrosFiscais
             // made in both places.
             string query =
                 "SELECT din.dfe01_id AS id " +
-                ",0 AS fk_c010" +
+                ",0 AS fk_C010" +
                 ",'" + Convert.ToString(this.propRegistro).Replace("'", "''") + "' AS reg " +
                 "," + this.GetCodPart("din", "en", "ende", "") + " AS cod_part" +
                 ",din.dfe01_modelo AS cod_mod " +
@@ -40,7 +40,7 @@ namespace FenteDex.Repository.LivrosFiscais
                 "FROM dbo.dfe01_informacoes din " +
                 "INNER JOIN dbo.dfe03_produtos dpr ON dpr.dfe01_id = din.dfe01_id " +
                 "LEFT JOIN dbo.ent10_nominais AS en ON en.ent10_id = din.ent10_id " +
-                "LEFT JOIN dbo.ent12_nominaisenderecos ende ON en.ent10_id = ende.ent10_id " +
+                "OUTER APPLY (SELECT TOP 1 * FROM dbo.ent12_nominaisenderecos e12 WHERE e12.ent10_id = en.ent10_id) ende " +
                 "WHERE " + string.Format("(din.ent01_empresaid = '{0}') ", Convert.ToString(this.propEmpresaId).Replace("'", "''")) +
                     this.GetWhere_Tributacao(enum_Fn_IdSped.PisCofins, enum_Fn_Tributo.Nenhum) +
                     " " + this.GetDataDF(enum_TipoDFe.entrada, "'06','28','29'") +
