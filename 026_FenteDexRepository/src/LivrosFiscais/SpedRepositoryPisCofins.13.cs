@@ -65,9 +65,9 @@ namespace FenteDex.Repository.LivrosFiscais
             // A null result skips the key step and is returned as null.
             resultado?.ToList().ForEach(list =>
             {
-                // The key combines the invoice id with the CST held in id. The same CST under
-                // another invoice gets a different key.
-                list.id = Get_Pk(list.fk_c500.ToString(), list.id.ToString());
+                // The key combines the invoice id with the CST held in id and the revenue nature.
+                // The same CST under another invoice gets a different key.
+                list.id = Get_Pk(list.fk_c500.ToString(), list.id.ToString() + list.adt_nat_rec_cofins);
                 // Links the row to its parent invoice record. It writes fk_C500 and leaves the raw
                 // fk_c500 read above unchanged.
                 list.fk_C500 = Get_Fk(list.fk_c500.ToString());
