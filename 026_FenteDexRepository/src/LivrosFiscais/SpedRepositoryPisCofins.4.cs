@@ -43,8 +43,8 @@ namespace FenteDex.Repository.LivrosFiscais {
 				"FROM " + TSQLSaida + "AND (di.dfe01_modelo = '99') GROUP BY di.dfe01_id,di.dfe01_modelo";
 
 
-			var list = GetDataDapper<dynamic>(TSQLSaida).Select(s => new cp<object, object, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, bool, string, string>(Get_Pk(s.id.ToString(), s.Id.ToString()),
-				Get_Fk(s.Informacao.Id.ToString()),
+			var list = GetDataDapper<dynamic>(TSQLSaida).Select(s => new cp<object, object, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, bool, string, string>(Get_Pk(s.id.ToString(), s.id.ToString()),
+				Get_Fk(s.id.ToString()),
 				propRegistro,
 				string.Empty,
 				string.Empty,
