@@ -96,9 +96,9 @@ namespace FenteDex.Repository.LivrosFiscais
             // hands back those same objects.
             result?.ToList().ForEach(x =>
             {
-                // Key parts follow the outer grouping (invoice, CFOP, CST and credit code per
-                // tax), so rows that differ only by rate or account pass the same values here.
-                x.id = this.Get_Pk(x.fk_C100.ToString(), x.id.ToString(), x.cfop.ToString(), x.cst_pis.ToString(), x.adt_nat_rec_pis.ToString(), x.cst_cofins.ToString(), x.adt_nat_rec_cofins.ToString());
+                // Key parts follow the outer grouping (invoice, CFOP, CST, rate and credit code per
+                // tax), so rows that differ only by account pass the same values here.
+                x.id = this.Get_Pk(x.fk_C100.ToString(), x.id.ToString(), x.cfop.ToString(), x.cst_pis.ToString(), x.aliq_pis.ToString(), x.adt_nat_rec_pis.ToString(), x.cst_cofins.ToString(), x.aliq_cofins.ToString(), x.adt_nat_rec_cofins.ToString());
                 // Runs after Get_Pk, which still needs the raw invoice id that this line replaces.
                 x.fk_C100 = this.Get_Fk(x.fk_C100.ToString());
                 // Only vl_opr is rounded here, for example 12.345 becomes 12.34 under banker's
