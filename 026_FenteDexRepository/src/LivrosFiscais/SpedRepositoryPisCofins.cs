@@ -555,7 +555,7 @@ namespace FenteDex.Repository.LivrosFiscais
                 $",'{SqlLiteral(Get_Fk())}' AS fk_0110 " +
                 $",'{SqlLiteral(propRegistro)}' AS reg " +
                 $",ISNULL(SUM (CASE WHEN (lst1.dfe04_valor > 0) THEN lst1.Total ELSE 0 END),0) AS rec_bru_ncum_trib_mi " +
-                $",ISNULL(SUM (CASE WHEN (lst1.dfe04_valor <= 0) THEN lst1.Total ELSE 0 END),0) AS rec_bru_ncum_nt_mi " +
+                $",ISNULL(SUM (CASE WHEN (ISNULL(lst1.dfe04_valor,0) <= 0) THEN lst1.Total ELSE 0 END),0) AS rec_bru_ncum_nt_mi " +
                 $",0 AS rec_bru_ncum_exp " +
                 $",0 AS rec_bru_cum " +
                 $",ISNULL(SUM (lst1.Total),0) AS rec_bru_total " +
