@@ -136,7 +136,10 @@ namespace FenteDex.Repository.Produtos
 
                     // If no balance row is found, the balance is taken as 0, so the movement
                     // quantity equals the counted amount.
-                    quantidade = Math.Abs(QueryFirstOrDefault<decimal>(sql, new { estoqueid, volumeid }) - quantidade);
+                    // A reversal restores the quantity stored on the movement being reversed.
+                    quantidade = estorno
+                        ? QueryFirstOrDefault<decimal>("SELECT em.est02_quantidade FROM est02_movimentacoes em WHERE em.est02_id = @movid", new { movid = verificacao.Item1 })
+                        : Math.Abs(QueryFirstOrDefault<decimal>(sql, new { estoqueid, volumeid }) - quantidade);
                 }
             }
 
