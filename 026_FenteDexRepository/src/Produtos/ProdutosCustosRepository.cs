@@ -196,12 +196,18 @@ namespace FenteDex.Repository.Produtos
             //Recuperamos o lançamento de custo posterior ao movimento de estoque
             ProdutoCusto custoPosterior = QueryFirstOrDefault<ProdutoCusto>(string.Format(sqlCustoAnterior, ">"), parametrosCusto);
 
-            // The later entry is rebuilt through the same method, so its same-day delete replaces
-            // it. Its movement quantity is recovered as final minus initial quantity. The
-            // inventario flag is passed on unchanged. The chain stops when no entry exists after
-            // the date.
+            // The later entry is deleted and then rebuilt through the same method, so it builds on
+            // the entry just written. Its movement quantity is recovered as final minus initial
+            // quantity. It is rebuilt as a regular movement. The chain stops when no entry exists
+            // after the date.
             if (custoPosterior != null)
             {
+                var sqlExclusaoPosterior = "DELETE FROM prd05_custos WHERE " +
+                        "ent01_empresaid = @EmpresaId " +
+                        "AND prd01_id = @ProdutoId " +
+                        "AND prd05_datamovimento = @DataMovimento";
+                ExecuteSqlCommand(sqlExclusaoPosterior, CommandType.Text, new DynamicParameters(new { custoPosterior.EmpresaId, custoPosterior.ProdutoId, DataMovimento = custoPosterior.DataMovimento.Date }));
+
                 //Recalculamos o custo do movimento posterior
                 MovimentaCusto(new ProdutoCusto
                 {
@@ -213,7 +219,7 @@ namespace FenteDex.Repository.Produtos
                     OrigemId = custoPosterior.OrigemId,
                     ProdutoId = custoPosterior.ProdutoId,
                     Quantidade = custoPosterior.QuantidadeFinal - custoPosterior.QuantidadeInicial
-                },inventario);
+                },false);
             }
         }
     }
