@@ -50,12 +50,12 @@ namespace FenteDex.Repository.Produtos
             int grupoId = Convert.ToInt32(id);
 
             // Both checks throw the same message. They stop the delete while any product still
-            // points at this group, whether by key or through the navigation property. On a
+            // points at this group or at one of its subgroups. On a
             // non-numeric id, Convert.ToInt32 throws before either check runs.
             if (ModelContext.Produtos.Any(x => x.GrupoId == grupoId))
                 throw new Exception("Não é possível excluir, existem produtos associados a este grupo!");
 
-            if (ModelContext.Produtos.Any(x => x.Grupo.Id == grupoId))
+            if (ModelContext.Produtos.Any(x => x.Grupo.GrupoId == grupoId))
                 throw new Exception("Não é possível excluir, existem produtos associados a este grupo!");
 
             // Link rows for this group are removed first, then any subgroups, then the group
@@ -87,10 +87,11 @@ namespace FenteDex.Repository.Produtos
             if (parentId != null)
                 grupoId = parentId.Value;
 
-            // The description match is kept here as well, so a search by description still returns
-            // the group with that name even after grupoId changed to the parent.
+            // The description match is kept here as well, so a search by a top-level group's
+            // description still returns it. The row matching grupoId is taken first.
             return ModelContext.ProdutosGrupos
                 .Where(x => x.Id == grupoId || x.Descricao == descricao)
+                .OrderBy(x => x.Id == grupoId ? 0 : 1)
                 .Select(x => new
                 {
                     x.Id,
@@ -237,8 +238,8 @@ namespace FenteDex.Repository.Produtos
             // Only an explicit false hides type 1. With null or true, every root group is listed.
             if (exibirCombustivel.HasValue && !exibirCombustivel.Value)
             {
-                // .Value throws when a root group has no TipoProdutoId.
-                grupos = grupos.Where(g => g.TipoProdutoId.Value != 1).ToList();
+                // A root group with no TipoProdutoId is kept.
+                grupos = grupos.Where(g => g.TipoProdutoId != 1).ToList();
             }
 
             List<ComboProdutoGrupo> gruposCombo = new List<ComboProdutoGrupo>();
