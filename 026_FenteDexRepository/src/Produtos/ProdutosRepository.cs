@@ -1193,7 +1193,7 @@ namespace FenteDex.Repository.Produtos
                 }
                 var codigoPesquisa = args.ProdutoCodigo.PadLeft(14, '0');
 
-                while (contador < 1)
+                while (contador < 2)
                 {
                     sSql = "SELECT " +
                                 $"pp.prd01_id " +
@@ -1208,8 +1208,8 @@ namespace FenteDex.Repository.Produtos
                         sSql += $"AND pg.tip04_id = {args.TipoId}";
                     }
 
-                    args.ProdutoId = QueryFirstOrDefault<int>(sSql, new { Codigo = codigoPesquisa, args.ProdutoCodigo });
-                    if (args.ProdutoId == null)
+                    args.ProdutoId = QueryFirstOrDefault<int?>(sSql, new { Codigo = codigoPesquisa, args.ProdutoCodigo });
+                    if (args.ProdutoId != null)
                     {
                         if (contador != 1)
                         {
@@ -1282,9 +1282,10 @@ namespace FenteDex.Repository.Produtos
                     sSql = "SELECT pf.prd09_valorunitario FROM prd09_faixadeprecos pf " +
                     $"WHERE pf.prd01_id = {produtoData.Id} " +
                     "AND pf.ent01_empresaid = @EmpresaId " +
-                    $"AND pf.prd09_quantidade <= {args.Quantidade};";
+                    "AND pf.prd09_quantidade <= @Quantidade " +
+                    "ORDER BY pf.prd09_quantidade DESC;";
 
-                    var _faixav = QueryFirstOrDefault<decimal>(sSql, new { produtoData.EmpresaId });
+                    var _faixav = QueryFirstOrDefault<decimal>(sSql, new { produtoData.EmpresaId, args.Quantidade });
                     if (_faixav > decimal.Zero)
                     {
                         produtoData.PrecoVenda = _faixav;
