@@ -84,7 +84,7 @@ namespace FenteDex.Repository.Seguranca
             using (var dbTrans = ModelContext.Database.BeginTransaction())
             {
                 // This fixed id is the administrator profile and can never be deleted.
-                if ("A73F37DF-A0A2-4507-BC20-A326A99F0281" == id)
+                if (string.Equals("A73F37DF-A0A2-4507-BC20-A326A99F0281", id, StringComparison.OrdinalIgnoreCase))
                     throw new InvalidOperationException("Não é possível excluir o perfil ADMINISTRATOR!");
 
                 var perfil = Find(id);
