@@ -23,7 +23,7 @@ namespace FenteDex.Repository.Sistema
         /// </summary>
         public Anexo GetDadosAnexo(string id)
         {
-            var query = @"SELECT ax.sis20_id Id , ax.sis20_conteudo ConteudoBytes , ax.sis20_datahora DataHora , ax.sis20_nome Nome , ax.sis20_origem Origem , ax.sis20_origemid OrigemId , ax.sis20_tipo  FROM dbo.sis20_anexos ax WHERE ax.sis20_origemid = @id";
+            var query = @"SELECT ax.sis20_id Id , ax.sis20_conteudo ConteudoBytes , ax.sis20_datahora DataHora , ax.sis20_nome Nome , ax.sis20_origem Origem , ax.sis20_origemid OrigemId , ax.sis20_tipo Tipo FROM dbo.sis20_anexos ax WHERE ax.sis20_origemid = @id";
             return QueryFirstOrDefault<Anexo>(query, new { id });
         }
 
