@@ -64,7 +64,7 @@ namespace FenteDex.Repository.Sistema
                 inquerySelect = exceptIds.Split(',').ToList();
                 // Dapper expands a list parameter used with IN into one parameter per item, so the
                 // split ids are never concatenated into the SQL.
-                sql += "WHERE dc.sis12_id NOT IN @inquerySelect";
+                sql += "WHERE dc.sis12_id NOT IN @inquerySelect ";
             }
             if (!string.IsNullOrEmpty(searchvalue) & !searchValueOnlyIds)
             {
