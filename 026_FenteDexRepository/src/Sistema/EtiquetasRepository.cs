@@ -73,11 +73,11 @@ namespace FenteDex.Repository.Sistema
             {
                 var listNames = ((IDictionary<String, Object>)produto).Keys.ToList();
                 // A placeholder with no matching column turns into a null key and throws. A column
-                // whose value is NULL throws on ToString.
+                // whose value is NULL is printed as empty text.
                 var value = ((IDictionary<String, Object>)produto)[listNames.FirstOrDefault(x => x == field)];
                 // Every occurrence of the placeholder is replaced at once, so repeated names are
                 // simply processed again with no further effect.
-                retorno = retorno.Replace($"{{{field}}}", value.ToString());
+                retorno = retorno.Replace($"{{{field}}}", value?.ToString() ?? string.Empty);
             }
             return Encoding.UTF8.GetBytes(retorno);
         }
