@@ -631,10 +631,10 @@ namespace FenteDex.Repository.Sistema
                         QtdeTotal_Litros = Math.Round(s.Sum(c => (float)c.Quantidade), 3),
                         QtdeTotal_Taxa = Math.Round(((s.Sum(c => (float)c.Quantidade) * 100) / abastecimentos.Sum(a => (float)a.Quantidade)), 3),
                         TotalVendas_Moeda = Math.Round(s.Sum(c => (float)c.ValorTotal), 2),
-                        Abastecimentos_Qtde = 0m,
-                        Abastecimentos_Taxa = (decimal)s.Count(),
-                        TicketMedio_Litros = 0m,
-                        TicketMedio_Valor = Math.Round(s.Sum(c => c.Quantidade) / s.Count(), 3),
+                        Abastecimentos_Qtde = (decimal)s.Count(),
+                        Abastecimentos_Taxa = 0m,
+                        TicketMedio_Litros = Math.Round(s.Sum(c => c.Quantidade) / s.Count(), 3),
+                        TicketMedio_Valor = Math.Round(s.Sum(c => (float)c.ValorTotal) / s.Count(), 2),
                         TicketMedio_Valor2 = Math.Round(s.Sum(c => (float)c.ValorTotal) / s.Count(), 2),
                     }).ToList();
             }
@@ -836,7 +836,7 @@ namespace FenteDex.Repository.Sistema
                 "SUM(IIF(f.dvs09_operacao = 'A', ISNULL(f.dvs09_valor, 0), 0)) AS valorAcrescimo," +
                 "SUM(IIF(f.dvs09_operacao = 'D', ISNULL(f.dvs09_valor, 0), 0)) AS valorDesconto," +
                 "SUM(IIF(f.dvs09_operacao = 'D' AND f.tip15_id = 'CMP', " +
-                $"{(filter.ignoraDescontos.Value ? "0" : "ISNULL(f.dvs09_valor, 0)")}, 0)) AS valorDescontoComplementar," +
+                $"{(filter.ignoraDescontos.GetValueOrDefault() ? "0" : "ISNULL(f.dvs09_valor, 0)")}, 0)) AS valorDescontoComplementar," +
                 "SUM(b.dvs02_valortotal) AS valorVenda " +
                 "FROM dvs01_informacoes a" +
                 " INNER JOIN dvs02_produtos b ON a.dvs01_id = b.dvs01_id" +
@@ -935,11 +935,11 @@ namespace FenteDex.Repository.Sistema
                 "Media AS (SELECT AVG(VlLucroDia) AS Media FROM Consulta WHERE (DataMov < CAST(GETDATE() AS DATE)) AND (VlLucroDia > 0)) " +
                 Environment.NewLine +
                 "SELECT lst.DataMovimento, " +
-                "ROUND(((lst.VlLucroMes / lst.VlDespesa) * 100),3) AS TxDespesa, " +
+                "ROUND(((lst.VlLucroMes / NULLIF(lst.VlDespesa, 0)) * 100),3) AS TxDespesa, " +
                 "lst.VlLucroDia, " +
                 "lst.VlLucroMes, " +
                 "lst.VlDespesa," +
-                "CAST(IIF(ROUND(((lst.VlLucroMes / lst.VlDespesa) * 100),3) >= 100, 1 , 0) AS BIT) AS IsPE," +
+                "CAST(IIF(ROUND(((lst.VlLucroMes / NULLIF(lst.VlDespesa, 0)) * 100),3) >= 100, 1 , 0) AS BIT) AS IsPE," +
                 "CAST(lst.IsPrevisao AS BIT) AS IsPrevisao " +
                 "FROM (" +
                 "SELECT " +
@@ -978,14 +978,18 @@ namespace FenteDex.Repository.Sistema
             var estoqueLst = Query(queryText);
 
             // When readings are supplied, physical stock becomes the sum of the readings for each
-            // volume, replacing the query value even for tanks without a monitor.
+            // volume that has readings; other volumes keep the query value.
             if (medicoes != null && medicoes.Any())
             {
                 foreach (var item in estoqueLst)
                 {
-                    item.QuantityFisico = medicoes
+                    var leituras = medicoes
                         .Where(a => a.VolumeId == item.Id)
-                        .Sum(a => (float)a.Volume_Atual);
+                        .ToList();
+                    if (leituras.Any())
+                    {
+                        item.QuantityFisico = leituras.Sum(a => (float)a.Volume_Atual);
+                    }
                 }
             }
 
@@ -1032,7 +1036,7 @@ namespace FenteDex.Repository.Sistema
                 "SUM(IIF(b.fin06_id IN ('PRE'), b.fin06_valor, 0)) AS PagamentoComCreditos," +
                 "SUM(IIF(b.fin06_id IN ('DEP'), b.fin06_valor, 0)) AS PagamentoComDepositos," +
                 "SUM(IIF(b.fin06_id IN ('CC'), b.fin06_valor, 0)) AS Requisicoes," +
-                "SUM(a.fin05_saldocaixa) AS SaldoParaOProximoCaixa," +
+                "SUM(IIF(b.rn = 1, a.fin05_saldocaixa, 0)) AS SaldoParaOProximoCaixa," +
                 "SUM(IIF(b.tip10_id IN ('SGC'), b.fin06_valor, 0)) AS SangriaCheque," +
                 "SUM(IIF(b.tip10_id IN ('SGD'), b.fin06_valor, 0)) AS SangriaDinheiro," +
                 "CAST(0 AS FLOAT) AS SangriaCofre," +
@@ -1043,7 +1047,7 @@ namespace FenteDex.Repository.Sistema
                 "CAST(0 AS FLOAT) AS VendasComCreditos," +
                 "SUM(IIF(b.tip10_id IN ('VCL'), b.fin06_valor, 0)) AS ValesCliente," +
                 "CAST(0 AS FLOAT) AS ValesFretes," +
-                "SUM(a.fin05_totalentradas) AS TotalDeEntradas," +
+                "SUM(IIF(b.rn = 1, a.fin05_totalentradas, 0)) AS TotalDeEntradas," +
                 "SUM(IIF(b.tip10_id IN ('ASC'), b.fin06_valor, 0)) AS Acrescimos," +
                 "SUM(IIF(b.tip10_id IN ('ASCR'), b.fin06_valor, 0)) AS AcrescimosNosRecebimentos," +
                 "SUM(IIF(b.tip10_id IN ('ASCV'), b.fin06_valor, 0)) AS AcrescimosNasVendas," +
@@ -1054,11 +1058,11 @@ namespace FenteDex.Repository.Sistema
                 "SUM(IIF(b.tip10_id IN ('PRD'), b.fin06_valor, 0)) AS Produtos," +
                 "SUM(IIF(b.tip10_id IN ('REC'), b.fin06_valor, 0)) AS Recebimentos," +
                 "CAST(0 AS FLOAT) AS ReforcoDeCaixa," +
-                "SUM(a.fin05_saldoabertura) AS SaldoDeCaixaAnterior," +
-                "SUM(a.fin05_saldocaixa) AS SaldoDeCaixaSeguinte," +
-                "SUM(a.fin05_totalsaidas) AS TotalDeSaidas " +
+                "SUM(IIF(b.rn = 1, a.fin05_saldoabertura, 0)) AS SaldoDeCaixaAnterior," +
+                "SUM(IIF(b.rn = 1, a.fin05_saldocaixa, 0)) AS SaldoDeCaixaSeguinte," +
+                "SUM(IIF(b.rn = 1, a.fin05_totalsaidas, 0)) AS TotalDeSaidas " +
                 "FROM fin05_caixas a " +
-                "INNER JOIN [fin06_caixas-totais] b ON a.fin05_id = b.fin05_id " +
+                "INNER JOIN (SELECT t.*, ROW_NUMBER() OVER (PARTITION BY t.fin05_id ORDER BY (SELECT NULL)) AS rn FROM [fin06_caixas-totais] t) b ON a.fin05_id = b.fin05_id " +
                 "INNER JOIN tip10_lancamentoscaixa c ON b.tip10_id = c.tip10_id " +
                 "WHERE " +
                 $"{whereTurno}" +
@@ -1147,8 +1151,7 @@ namespace FenteDex.Repository.Sistema
             filter.startDate = filter.selDate.Value.Date;
             filter.endDate = filter.selDate.Value.Date.AddMonths(1).AddDays(-1);
 
-            // Only the hour and per-day groupings drop AFR uses; the weekday grouping below reads
-            // the unfiltered list.
+            // The weekday, hour and per-day groupings below all drop AFR uses.
             var tmpAbast = abastecimentos != null ? abastecimentos.Where(a => a.TipoUso != "AFR") : null;
 
             // A non-null list is required here even though the line above allows null; any
@@ -1157,7 +1160,7 @@ namespace FenteDex.Repository.Sistema
             {
                 if (filter.tipo == 1)
                 {
-                    return abastecimentos
+                    return tmpAbast
                         .GroupBy(g => new { diaDaSemana = g.DataMovimento.DayOfWeek })
                         .OrderBy(a => a.Key.diaDaSemana)
                         .Select(s => new
