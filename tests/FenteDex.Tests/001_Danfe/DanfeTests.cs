@@ -25,7 +25,7 @@ namespace FenteDex.Tests
       </det>";
 
         /// <summary>An authorized NF-e (model 55) with two fuel items, written by hand.</summary>
-        private static string XmlNFe(string mod = "55") => $@"<?xml version=""1.0"" encoding=""UTF-8""?>
+        private static string XmlNFe(string mod = "55", string retTrib = "") => $@"<?xml version=""1.0"" encoding=""UTF-8""?>
 <nfeProc versao=""4.00"" xmlns=""http://www.portalfiscal.inf.br/nfe"">
   <NFe>
     <infNFe versao=""4.00"" Id=""NFe{Chave}"">
@@ -53,7 +53,7 @@ namespace FenteDex.Tests
           <vFCPST>0.00</vFCPST><vFCPSTRet>0.00</vFCPSTRet><vProd>845.60</vProd><vFrete>0.00</vFrete><vSeg>0.00</vSeg>
           <vDesc>0.00</vDesc><vII>0.00</vII><vIPI>0.00</vIPI><vIPIDevol>0.00</vIPIDevol><vPIS>0.00</vPIS><vCOFINS>0.00</vCOFINS>
           <vOutro>0.00</vOutro><vNF>845.60</vNF>
-        </ICMSTot>
+        </ICMSTot>{retTrib}
       </total>
       <transp><modFrete>9</modFrete></transp>
       <pag><detPag><tPag>01</tPag><vPag>845.60</vPag></detPag></pag>
@@ -67,6 +67,23 @@ namespace FenteDex.Tests
     </infProt>
   </protNFe>
 </nfeProc>";
+
+        private const string ChaveCFe = "35240112345678000195590001234560001234567890";
+        private const string ChaveCFeCanc = "35240112345678000195590001234560001239876543";
+
+        private static string Ide(string dEmi, string hEmi) => $@"<ide><cUF>35</cUF><mod>59</mod><nserieSAT>123456</nserieSAT><nCFe>000123</nCFe>
+        <dEmi>{dEmi}</dEmi><hEmi>{hEmi}</hEmi><tpAmb>1</tpAmb><assinaturaQRCODE>QRSIG</assinaturaQRCODE></ide>
+      <emit><CNPJ>12345678000195</CNPJ><xNome>AUTO POSTO BOA VIAGEM LTDA</xNome><IE>123456789110</IE></emit>";
+
+        /// <summary>A CF-e SAT (model 59) with one item of 100.00 and a 10.00 discount: coupon total 90.00.</summary>
+        private static string InfCFe() => $@"<infCFe Id=""CFe{ChaveCFe}"">
+      {Ide("20240131", "153045")}
+      <dest/>
+      <det nItem=""1""><prod><cProd>101</cProd><xProd>GASOLINA COMUM</xProd><CFOP>5656</CFOP><uCom>L</uCom>
+        <qCom>17.0000</qCom><vUnCom>5.882</vUnCom><vProd>100.00</vProd><vDesc>10.00</vDesc></prod><imposto><vItem12741>1.00</vItem12741></imposto></det>
+      <total><ICMSTot><vICMS>0.00</vICMS><vProd>100.00</vProd><vDesc>10.00</vDesc><vPIS>0.00</vPIS><vCOFINS>0.00</vCOFINS><vOutro>0.00</vOutro></ICMSTot>
+        <vCFe>90.00</vCFe></total>
+    </infCFe>";
 
         /// <summary>The text of a PDF, read back with pdftotext (Debian's poppler-utils).</summary>
         private static string TextoDoPdf(byte[] pdf)
@@ -121,6 +138,77 @@ namespace FenteDex.Tests
         public void NFCeLidaComoNFe_Recusada()
         {
             Assert.Throws<NotSupportedException>(() => XmlNFe("65").ToPDFByteArray(Documento.NFe, Orientacao.Retrato, null, true));
+        }
+
+        [Fact]
+        public void DanfeDaNFe_RetencaoSemBaseIrrf_Gerada()
+        {
+            // Only PIS/COFINS/CSLL are withheld, so the IRRF base is zero.
+            var xml = XmlNFe(retTrib: "<retTrib><vRetPIS>6.50</vRetPIS><vBCIRRF>0.00</vBCIRRF><vIRRF>0.00</vIRRF></retTrib>");
+
+            var texto = TextoDoPdf(xml.ToPDFByteArray(Documento.NFe, Orientacao.Retrato, null, true));
+            Assert.Contains("OLEO DIESEL S10", texto);
+        }
+
+        [Fact]
+        public void CupomSat_QrCodeLevaTotalDoCupom()
+        {
+            var sat = new IDocAux_CFe().ReadXml("<CFe>" + InfCFe() + "</CFe>").Vm_Sat;
+
+            Assert.Equal(ChaveCFe + "|20240131153045|90.00||QRSIG", sat.UrlConsultaQrCode);
+        }
+
+        [Fact]
+        public void CupomSatCancelado_ChavesDoCupomEDoCancelamento()
+        {
+            var xml = $@"<cfeRoot><CFe>{InfCFe()}</CFe>
+  <CFeCanc><infCFe Id=""CFe{ChaveCFeCanc}"" chCanc=""CFe{ChaveCFe}"">
+      {Ide("20240131", "160000")}
+      <dest/><total><vCFe>90.00</vCFe></total>
+  </infCFe></CFeCanc></cfeRoot>";
+
+            var sat = new IDocAux_CFe().ReadXml(xml).Vm_Sat;
+
+            Assert.Equal(ChaveCFe, sat.ChaveAcesso);
+            Assert.Equal(ChaveCFeCanc, sat.ChaveAcessoCancelamento);
+            Assert.StartsWith(ChaveCFeCanc + "|20240131160000|", sat.UrlConsultaQrCodeCancelado);
+        }
+
+        [Fact]
+        public void DuasNFCeIntercaladas_CadaUmaComSeusItens()
+        {
+            // Two receipts paid by card, both laid out before either is generated, as two requests
+            // at once on the server.
+            Danfe Criar(string xml)
+            {
+                var docAux = new IDocAux_NFCe(true);
+                var viewModel = docAux.ReadXml(xml.Replace("<detPag><tPag>01</tPag><vPag>845.60</vPag></detPag>",
+                    "<detPag><tPag>03</tPag><vPag>845.60</vPag><card><tpIntegra>2</tpIntegra><CNPJ>11222333000181</CNPJ><tBand>01</tBand><cAut>ABC123</cAut></card></detPag>"));
+                viewModel.DocAuxiliar = docAux;
+                viewModel.Documento = Documento.NFCe;
+                viewModel.Orientacao = Orientacao.Continuo_80mm;
+                return new Danfe(viewModel);
+            }
+            string Texto(Danfe danfe)
+            {
+                danfe.Gerar();
+                using (var pdf = new MemoryStream())
+                {
+                    danfe.Salvar(pdf);
+                    return TextoDoPdf(pdf.ToArray());
+                }
+            }
+
+            using (var a = Criar(XmlNFe("65")))
+            using (var b = Criar(XmlNFe("65").Replace("GASOLINA COMUM", "ETANOL HIDRATADO")))
+            {
+                var textoA = Texto(a);
+                var textoB = Texto(b);
+                Assert.Contains("GASOLINA COMUM", textoA);
+                Assert.DoesNotContain("ETANOL", textoA);
+                Assert.Contains("ETANOL HIDRATADO", textoB);
+                Assert.Contains("AUT:ABC123", textoB);
+            }
         }
     }
 }

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using FenteDex.Helpers.Tef.DataObjects;
+using FenteDex.Helpers.Tef.View;
 using FenteDex.Helpers.TEF.DataObjects;
 using FenteDex.Helpers.TEF.Enums;
 using Xunit;
@@ -123,6 +125,33 @@ namespace FenteDex.Tests
             Assert.Equal(3, resposta._018_QuantidadeParcelas);
             // Receipt lines keep the space after '=' and lose the quotes.
             Assert.Equal(new[] { " LINHA 1", " LINHA 2" }, resposta._029_ComprovanteCompleto);
+        }
+
+        [Fact]
+        public void Fiserv_VendaDeMilReais_EnviaOValorSemSeparadorDeMilhar()
+        {
+            // The stand-in SiTef library of stubs/Tef, built beside the test's files.
+            var dll = Path.Combine(pasta, "TEF_DLL.dll");
+            var fonte = Path.Combine(TestPaths.Root, "stubs", "Tef", "clisitef.c");
+            using (var gcc = Process.Start(new ProcessStartInfo("gcc", $"-shared -fPIC -o \"{dll}\" \"{fonte}\"") { UseShellExecute = false }))
+                gcc.WaitForExit();
+            using (var view = new ViewFiserv(new FiservData.Proxy_Setting(), TipoOperacao.Transacao.Data))
+            {
+                var tef = Activator.CreateInstance(typeof(ViewFiserv).Assembly.GetType("FenteDex.Helpers.Tef.View.Tef_StdCall"), dll, false);
+                typeof(ViewFiserv).GetField("mTefLibrary", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, tef);
+                typeof(ViewFiserv).GetMethod("FazerRequisicao", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(view, new object[] { 0, TipoOperacao.Transacao, 1234.5, "1", "", "" });
+
+                // The stand-in prints the amount it was given on the receipt (field 121), its sixth step.
+                var passo = new FiservData.Proxy_Tef();
+                for (var i = 0; i < 6; i++)
+                {
+                    passo.ValorBuffer = new byte[20000];
+                    tef.GetType().GetMethod("ContinuaFuncaoSiTefInterativo").Invoke(tef, new object[] { passo });
+                }
+                Assert.Equal(121, passo.TipoCampo);
+                Assert.Contains("VALOR: R$ 1234,50", passo.Mensagem);
+            }
         }
     }
 }

@@ -1,9 +1,16 @@
 using System;
+using System.IdentityModel.Tokens.Jwt;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using System.Xml.Linq;
 using FenteDex.Api;
+using FenteDex.Api.Security;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.DataObjects.Config;
 using Xunit;
@@ -30,6 +37,20 @@ namespace FenteDex.Tests
             Assert.Equal(new SessionInfo(config).CnnStrName, (string)entry.Attribute("name"));
             Assert.Equal(config.Tenant.DbCnnString.Replace("{db_name}", config.Tenant.DbName), (string)entry.Attribute("connectionString"));
             Assert.Equal(config.Tenant.DbCnnProvider, (string)entry.Attribute("providerName"));
+        }
+
+        [Fact]
+        public void RequestInterceptor_TokenRecusadoSemOrigin_Responde401()
+        {
+            // A token signed with another key, sent as a program (not a browser) sends it: with no Origin header.
+            var chave = new Microsoft.IdentityModel.Tokens.SymmetricSecurityKey(Encoding.UTF8.GetBytes("outra chave, de outro emissor, 32+"));
+            var token = new JwtSecurityTokenHandler().WriteToken(new JwtSecurityToken(expires: DateTime.UtcNow.AddHours(1),
+                signingCredentials: new Microsoft.IdentityModel.Tokens.SigningCredentials(chave, Microsoft.IdentityModel.Tokens.SecurityAlgorithms.HmacSha256)));
+            var request = new HttpRequestMessage(HttpMethod.Get, "http://localhost/api/security/getstationid");
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+
+            using (var invoker = new HttpMessageInvoker(new RequestInterceptor { InnerHandler = new HttpClientHandler() }))
+                Assert.Equal(HttpStatusCode.Unauthorized, invoker.SendAsync(request, CancellationToken.None).Result.StatusCode);
         }
     }
 }

@@ -31,6 +31,9 @@ namespace FenteDex.Tests
         [Mutex("t005-painel-mutex", "Mutex do painel")]
         public static void ComSemaforoEMutex(string portao) => Aguardar(portao);
 
+        [Mutex("t005-pedido:{0}")]
+        public static void ComMutexPorPedido(string pedido) { }
+
         public static ManualResetEventSlim Portao(string nome) => Portoes.GetOrAdd(nome, _ => new ManualResetEventSlim());
 
         static void Aguardar(string portao) => Portao(portao).Wait(TimeSpan.FromSeconds(60));
@@ -146,6 +149,14 @@ namespace FenteDex.Tests
 
             _hangfire.Esperar(job, SucceededState.StateName);
             Assert.Contains("No mutexes are held.", await Renderizar("/throttling/mutexes"));
+        }
+
+        [Fact]
+        public void Mutex_ComChaveNoArgumento_ExecutaOJob()
+        {
+            // The argument fills the mutex id; a brace in it is text, not a placeholder.
+            var job = _hangfire.Client.Enqueue(() => ThrottlingJobs.ComMutexPorPedido("{\"id\":42}"));
+            _hangfire.Esperar(job, SucceededState.StateName);
         }
 
         static DateTime AgendadoPara(StateData estado) =>

@@ -90,5 +90,18 @@ namespace FenteDex.Tests
             Assert.Equal("000000123", chave.NumeroNF);
             Assert.Equal("1", chave.TipoEmissao);
         }
+
+        [Fact]
+        public void Truncate_CutsTheDecimalsOfValuesInTheMillions()
+        {
+            Assert.Equal(5000000.123m, 5000000.1239m.Truncate(3));
+            Assert.Equal(25000000.99m, 25000000.999m.Truncate(2));
+        }
+
+        [Fact]
+        public void ToNextBusinessDay_FridayHolidayMovesToMonday()
+        {
+            Assert.Equal(new DateTime(2024, 11, 18), new DateTime(2024, 11, 15).ToNextBusinessDay(new[] { "15/11" }));
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Threading;
@@ -5,6 +6,7 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using FenteDex.BaseModels.Leiautes.CTe.Eventos;
 using FenteDex.BaseModels.Leiautes.DFe;
+using FenteDex.BaseModels.Leiautes.DFe.Extensions;
 using Xunit;
 
 namespace FenteDex.Tests
@@ -51,6 +53,47 @@ namespace FenteDex.Tests
 
             Assert.Null(raiz.Element(cte + "detEvento"));
             Assert.Equal("135240000000001", (string)raiz.Element(cte + "infEvento").Element(cte + "detEvento").Element(cte + "evCancCTe").Element(cte + "nProt"));
+        }
+
+        [Fact]
+        public void Cobr_ReadsEveryInstalmentOfTheInvoice()
+        {
+            var xml = "<cobr><fat /><dup><nDup>001</nDup><dVenc>2024-02-01</dVenc><vDup>50.00</vDup></dup>" +
+                      "<dup><nDup>002</nDup><dVenc>2024-03-01</dVenc><vDup>70.00</vDup></dup></cobr>";
+
+            var cobranca = (cobr)new XmlSerializer(typeof(cobr)).Deserialize(new StringReader(xml));
+
+            Assert.Equal(2, cobranca.dup.Count);
+            Assert.Equal("70.00", cobranca.dup[1].vDup);
+        }
+
+        [Fact]
+        public void ProcEventoNFe_ReadsTheEvent()
+        {
+            var xml = "<procEventoNFe versao=\"1.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><evento versao=\"1.00\">" +
+                      "<infEvento Id=\"ID1101103524011234567800019555001000000001100000001901\"><tpEvento>110110</tpEvento><nSeqEvento>1</nSeqEvento></infEvento>" +
+                      "</evento></procEventoNFe>";
+
+            var proc = (procEventoNFe)new XmlSerializer(typeof(procEventoNFe)).Deserialize(new StringReader(xml));
+
+            Assert.NotNull(proc.Evento);
+            Assert.Equal("110110", proc.Evento.infEvento.tpEvento);
+        }
+
+        [Fact]
+        public void FromNFeProc_KeepsTheTaxableUnitWithTheTaxableQuantity()
+        {
+            var item = new det
+            {
+                nItem = "1",
+                prod = new prod { cProd = "10", xProd = "AGUA", uCom = "CX", qCom = "2.0000", vUnCom = "6.00", uTrib = "UN", qTrib = "24.0000", vUnTrib = "0.50", vProd = "12.00" },
+                imposto = new imposto { ICMS = new ICMS(), PIS = new PIS(), COFINS = new COFINS() }
+            };
+
+            var produto = item.FromNFeProc(new List<string>());
+
+            Assert.Equal(24M, produto.Quantidade);
+            Assert.Equal("UN", produto.UnidadeId);
         }
     }
 }

@@ -273,6 +273,46 @@ namespace FenteDex.Tests
         }
 
         [Fact]
+        public async Task PrintCheckReceipt_ComPagamento_ImprimeODescontoDoItem()
+        {
+            servidor["/api/documentosvendas/getvendainfo/43"] = JsonConvert.SerializeObject(new
+            {
+                Codigo = "V43", TransacaoId = "SAI-VND", VendedorNome = "Maria", DataHoraMovimento = DateTime.Now, EmpresaInfo = Empresa,
+                Produtos = new object[]
+                {
+                    new { ProdutoCodigo = "101", ProdutoDescricao = "Gasolina Comum", Quantidade = 10m, UnidadeId = "L", ValorUnitario = 5m, TotalBruto = 50m, TotalLiquido = 45m,
+                          NegociacoesAD = new[] { new { Operacao = "D", TipoId = "DSC", Valor = 5m, Implicito = false } } },
+                    new { ProdutoCodigo = "202", ProdutoDescricao = "Agua Mineral", Quantidade = 1m, UnidadeId = "UN", ValorUnitario = 3m, TotalBruto = 3m, TotalLiquido = 3m, NegociacoesAD = (object)null }
+                },
+                Total = new { TotalProdutos = 48m }, Pagamentos = new[] { new { DocumentoFinanceiroNome = "DINHEIRO", Valor = 48m } }
+            });
+            servidor["/api/documentosvendas/getpagamentosinfo"] = "[]";
+
+            var resposta = await Enviar(HttpMethod.Post, "VendasHandler/PrintCheckReceipt/43");
+
+            Assert.Equal(HttpStatusCode.OK, resposta.StatusCode);
+            Assert.Contains($"{"Desconto R$",25}{"5,00",10}\n", Impresso());
+        }
+
+        [Fact]
+        public async Task PrintTicketFechamentoCaixa_ProdutoSoComPrecoZero_ImprimeODetalhamento()
+        {
+            var operador = Guid.NewGuid();
+            servidor["/api/caixasvendas/get"] = JsonConvert.SerializeObject(new
+            {
+                Id = 32, PDVCodigo = "02", Turno = 1, EmpresaId = Guid.NewGuid(), SaldoAbertura = 100m, TotalEntradas = 0m, TotalSaidas = 0m,
+                Totais = new[] { new { Acao = "E", Descricao = "DINHEIRO", Valor = 0m, OperadorId = operador, OperadorNome = "MARIA" } },
+                ProdutosData = new[] { new { Descricao = "BRINDE CHAVEIRO", Combustivel = false, QuantidadeVenda = 2m, PrecoVenda = 0m } }
+            });
+            servidor["/api/empresas/getinfo"] = JsonConvert.SerializeObject(Empresa);
+
+            var resposta = await Enviar(HttpMethod.Post, "VendasHandler/PrintTicketFechamentoCaixa/cx32?showtotais=true&operadorid=&fecharmovimento=false");
+
+            Assert.Equal("true", await resposta.Content.ReadAsStringAsync());
+            Assert.Contains("BRINDE CHAVEIRO", Impresso());
+        }
+
+        [Fact]
         public async Task PrintTicketFechamentoCaixa_ImprimeOsTotaisDoCaixa()
         {
             var operador = Guid.NewGuid();

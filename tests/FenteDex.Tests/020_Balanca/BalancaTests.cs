@@ -33,5 +33,30 @@ namespace FenteDex.Tests
                 finally { socat.Kill(); }
             }
         }
+
+        [Fact]
+        public async Task GetPeso_QuadroQueChegaEmDuasPartes_LeOPesoInteiro()
+        {
+            var porta = Path.Combine(Path.GetTempPath(), "balanca-" + Guid.NewGuid().ToString("N"));
+            // A balança manda o STX e parte do peso, e o resto do quadro um pouco depois.
+            var script = porta + ".py";
+            File.WriteAllText(script, "import os, time\nwhile os.read(0, 1) != b'\\x05': pass\n" +
+                "os.write(1, b'\\x0201.'); time.sleep(0.3); os.write(1, b'250\\x03')\ntime.sleep(2)\n");
+            using (var socat = Process.Start(new ProcessStartInfo("socat",
+                $"pty,link={porta},raw,echo=0 \"EXEC:python3 {script}\"") { UseShellExecute = false }))
+            {
+                try
+                {
+                    for (int i = 0; i < 100 && !File.Exists(porta); i++) Thread.Sleep(50);
+                    using (var balanca = new ComunicacaoSerial<Toledo>(porta, 2400, Parity.None, 8, StopBits.One))
+                    {
+                        var peso = Task.Run(() => balanca.GetPeso());
+                        Assert.Same(peso, await Task.WhenAny(peso, Task.Delay(5000)));
+                        Assert.Equal("01.250", await peso);
+                    }
+                }
+                finally { if (!socat.HasExited) socat.Kill(); File.Delete(script); }
+            }
+        }
     }
 }

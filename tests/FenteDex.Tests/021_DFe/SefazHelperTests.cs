@@ -164,5 +164,13 @@ namespace FenteDex.Tests
             else
                 Assert.IsType(erro, Record.Exception(valida));
         }
+
+        /// <summary>Na consulta do recibo, 301 é uso denegado como na autorização, não uma rejeição comum.</summary>
+        [Fact]
+        public void RetornoDaConsultaDoReciboComUsoDenegado()
+        {
+            var erro = Record.Exception(() => new UtilsHelper().ValidateXml_RetornoAutorizacao(new object(), 301, "Uso Denegado", "<ret/>"));
+            Assert.IsType<UsoDenegadoException>(erro);
+        }
     }
 }

@@ -134,6 +134,57 @@ namespace FenteDex.Tests
         }
 
         [Fact]
+        public void Cancelar_DevolucaoDevolvida_MarcaCanceladoComORtrId()
+        {
+            // The bank: a token, then the refund answered as already done (DEVOLVIDO).
+            var porta = ClientTests.PortaLivre();
+            var banco = new HttpListener();
+            banco.Prefixes.Add($"http://localhost:{porta}/");
+            banco.Start();
+            Task.Run(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var ctx = banco.GetContext();
+                    new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                    string resposta = "{\"access_token\":\"t0k3n\",\"token_type\":\"Bearer\"}";
+                    if (ctx.Request.Url.AbsolutePath.Contains("/devolucao/"))
+                        resposta = "{\"id\":\"D1\",\"rtrId\":\"D12345678202612131000abcdefghijk\",\"valor\":\"10.50\",\"status\":\"DEVOLVIDO\","
+                            + "\"horario\":{\"solicitacao\":\"2026-12-13T10:00:00Z\",\"liquidacao\":\"2026-12-13T10:00:01Z\"}}";
+                    var bytes = Encoding.UTF8.GetBytes(resposta);
+                    ctx.Response.ContentType = "application/json";
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+            });
+            var parametro = Parametro(BancosEnum.Sicoob);
+            parametro.TechPay[0].Url = $"http://localhost:{porta}/api/v2";
+            parametro.TechPay[0].UrlOAuth = $"http://localhost:{porta}/token";
+            parametro.TechPay[0].ContaCorrente.DigitalCertificate = Convert.ToBase64String(Certificados.Pfx("Posto", "1234"));
+            parametro.TechPay[0].ContaCorrente.DigitalCertificateSenha = "1234";
+            var transacao = new ProxyTransacoes
+            {
+                IDTransacao = "T0051234567800019000130624101530123", TransacaoId = "T0051234567800019000130624101530123",
+                NSU = "E0000000020240613", eStatus = StatusEnum.Confirmado, ValorBruto = 10.5m,
+            };
+
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+            try
+            {
+                var ret = new Pix(parametro).Cancelar(transacao);
+
+                Assert.Equal(StatusEnum.Cancelado, ret.eStatus);
+                Assert.Equal("D12345678202612131000abcdefghijk", ret.NSUCancelamento);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
+                banco.Close();
+            }
+        }
+
+        [Fact]
         public void Consulta_SemRespostaDoBanco_TentaOsDoisTxidsEImprimeOComprovante()
         {
             // Caixa has no Pix address yet: its requests fail before any call, like a bank that is down.

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using FenteDex.ProgramaFidelidade;
 using FenteDex.ProgramaFidelidadeHelpers.Abastece99.Consultas;
+using FenteDex.ProgramaFidelidadeHelpers.PostoAki.Consultas;
 using Xunit;
 
 namespace FenteDex.Tests
@@ -68,6 +69,35 @@ namespace FenteDex.Tests
                 Assert.Equal("Abastece99;NOVO", desconto.AuthId);
                 Assert.Equal("GASOLINA COMUM", desconto.ProdutoNome);
                 Assert.Equal(-0.5f, desconto.ValorAD);
+            }
+        }
+
+        [Fact]
+        public void PostoAki_ValidaCodigo_UmDescontoPorFormaDePagamentoComOSeuDocumento()
+        {
+            var escuta = new TcpListener(IPAddress.Loopback, 0);
+            escuta.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint)escuta.LocalEndpoint).Port}";
+            escuta.Stop();
+            using (var http = new HttpListener())
+            {
+                http.Prefixes.Add(url + "/");
+                http.Start();
+                Task.Run(() =>
+                {
+                    var ctx = http.GetContext();
+                    new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                    var resposta = Encoding.UTF8.GetBytes("[{\"identificadorExternoProduto\":\"GC\",\"valorPorUnidadeDesconto\":0.15,\"chaveAutenticacao\":\"ABC123\",\"formaPagamento\":\"DEBITO;DINHEIRO\"}]");
+                    ctx.Response.OutputStream.Write(resposta, 0, resposta.Length);
+                    ctx.Response.Close();
+                });
+
+                var produtos = new List<ProdutosAD> { new ProdutosAD { ProdutoCodigo = "GC", ProdutoNome = "GASOLINA COMUM", Qtde = 10, ValorUnitario = 6, ValorTotal = 60 } };
+                var descontos = new FidelidadePostoAki("token", url, "12.345.678/0001-90").ValidaCodigo("cupom10", produtos);
+
+                Assert.Equal(new[] { "TEF", "DH" }, descontos.Select(d => d.DocumentoFinanceiroId));
+                Assert.Equal(new[] { "Cartão de débito", "Dinheiro" }, descontos.Select(d => d.DocumentoFinanceiroNome));
+                Assert.All(descontos, d => Assert.Equal("PostoAki;ABC123", d.AuthId));
             }
         }
     }
