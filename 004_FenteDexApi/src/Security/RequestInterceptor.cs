@@ -60,31 +60,31 @@ namespace FenteDex.Api.Security
             }
             catch (SecurityTokenValidationException ex)
             {
-                // Validation failures give 401. The Origin, when sent, is echoed back so browsers
-                // across origins can read the error.
-                var response = request.CreateErrorResponse(HttpStatusCode.Unauthorized, ex);
-
-                IEnumerable<string> origins;
-                if (request.Headers.TryGetValues("Origin", out origins))
-                {
-                    response.Headers.Add("Access-Control-Allow-Origin", origins);
-                }
-
-                return Task<HttpResponseMessage>.Factory.StartNew(() => response);
+                // Validation failures give 401.
+                return ErrorResponse(request, HttpStatusCode.Unauthorized, ex);
             }
             catch (Exception ex)
             {
                 // Any other failure, including a malformed token, gives 500.
-                var response = request.CreateErrorResponse(HttpStatusCode.InternalServerError, ex);
-
-                IEnumerable<string> origins;
-                if (request.Headers.TryGetValues("Origin", out origins))
-                {
-                    response.Headers.Add("Access-Control-Allow-Origin", origins);
-                }
-
-                return Task<HttpResponseMessage>.Factory.StartNew(() => response);
+                return ErrorResponse(request, HttpStatusCode.InternalServerError, ex);
             }
+        }
+
+        /// <summary>
+        /// The error response for a refused request. The Origin, when sent, is echoed back so
+        /// browsers across origins can read the error.
+        /// </summary>
+        private static Task<HttpResponseMessage> ErrorResponse(HttpRequestMessage request, HttpStatusCode status, Exception ex)
+        {
+            var response = request.CreateErrorResponse(status, ex);
+
+            IEnumerable<string> origins;
+            if (request.Headers.TryGetValues("Origin", out origins))
+            {
+                response.Headers.Add("Access-Control-Allow-Origin", origins);
+            }
+
+            return Task<HttpResponseMessage>.Factory.StartNew(() => response);
         }
 
         /// <summary>
