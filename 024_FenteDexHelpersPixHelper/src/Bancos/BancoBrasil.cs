@@ -49,7 +49,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
         private string url { get => _bank.IsHomologacao ? "https://api.hm.bb.com.br/pix/v1" : _carteira.Url; }
 
         /// <summary>
-        /// Looks up the Pix wallet for this bank.
+        /// Taken from the Pix wallet _carteira.
         /// </summary>
         private X509Certificate2 certificado
         {
@@ -57,7 +57,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
             {
                 // Builds a new certificate object on every read, so each access parses the stored
                 // bytes and password again.
-                var carteira = _bank.TechPay?.FirstOrDefault(a => a.eOperadora == OperadorasEnum.Pix && a.eBanco == id);
+                var carteira = _carteira;
                 if (carteira?.ContaCorrente is not null)
                     return new X509Certificate2(
                         carteira.ContaCorrente.DigitalCertificate,

@@ -41,7 +41,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
         {
             get
             {
-                var carteira = _bank.TechPay?.FirstOrDefault(a => a.eOperadora == OperadorasEnum.Pix && a.eBanco == id);
+                var carteira = _carteira;
                 if(carteira?.ContaCorrente is not null)
                     return carteira.ContaCorrente.DigitalCertificate.ToX509Certificate2(carteira.ContaCorrente.DigitalCertificateSenha);
 

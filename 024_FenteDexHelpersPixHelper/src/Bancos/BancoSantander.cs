@@ -31,13 +31,13 @@ namespace FenteDex.Helpers.PixHelper.Bancos
         private string url { get => _bank.IsHomologacao ? "https://trust-pix-h.santander.com.br/api/v1" : _carteira.Url; }
 
         /// <summary>
-        /// Matches the Pix wallet for this bank and is created again on every read.
+        /// Taken from the Pix wallet _carteira and created again on every read.
         /// </summary>
         private X509Certificate2 certificado
         {
             get
             {
-                var carteira = _bank.TechPay?.FirstOrDefault(a => a.eOperadora == OperadorasEnum.Pix && a.eBanco == id);
+                var carteira = _carteira;
                 if (carteira?.ContaCorrente is not null)
                     return new X509Certificate2(
                         carteira.ContaCorrente.DigitalCertificate,
