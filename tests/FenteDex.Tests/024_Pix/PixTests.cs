@@ -46,6 +46,35 @@ namespace FenteDex.Tests
             },
         };
 
+        /// <summary>
+        /// A bank on a free local port for the wallet, which is pointed at it with a certificate. It answers two
+        /// requests: the token, and the one for which responder (request, body) gives a body.
+        /// </summary>
+        static HttpListener BancoLocal(ProxyCarteira carteira, Func<HttpListenerRequest, string, string> responder)
+        {
+            var porta = ClientTests.PortaLivre();
+            var banco = new HttpListener();
+            banco.Prefixes.Add($"http://localhost:{porta}/");
+            banco.Start();
+            Task.Run(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    var ctx = banco.GetContext();
+                    var corpo = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                    var bytes = Encoding.UTF8.GetBytes(responder(ctx.Request, corpo) ?? "{\"access_token\":\"t0k3n\",\"token_type\":\"Bearer\"}");
+                    ctx.Response.ContentType = "application/json";
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+            });
+            carteira.Url = $"http://localhost:{porta}/api/v2";
+            carteira.UrlOAuth = $"http://localhost:{porta}/token";
+            carteira.ContaCorrente.DigitalCertificate = Convert.ToBase64String(Certificados.Pfx("Posto", "1234"));
+            carteira.ContaCorrente.DigitalCertificateSenha = "1234";
+            return banco;
+        }
+
         [Fact]
         public void CobrancaSicoob_VaiParaCobTxidComCorpoSoDeCampos()
         {
@@ -80,38 +109,18 @@ namespace FenteDex.Tests
         public void Criar_NaCulturaDaApi_EnviaOValorAoBancoELeDeVolta()
         {
             // The bank: a token for the client credentials, then the charge echoed with the amount it received.
-            var porta = ClientTests.PortaLivre();
-            var banco = new HttpListener();
-            banco.Prefixes.Add($"http://localhost:{porta}/");
-            banco.Start();
-            JObject recebido = null;
-            Task.Run(() =>
-            {
-                for (int i = 0; i < 2; i++)
-                {
-                    var ctx = banco.GetContext();
-                    var corpo = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                    string resposta = "{\"access_token\":\"t0k3n\",\"token_type\":\"Bearer\"}";
-                    if (ctx.Request.Url.AbsolutePath.StartsWith("/api/v2/cob/"))
-                    {
-                        recebido = JObject.Parse(corpo);
-                        resposta = new JObject { ["txid"] = ctx.Request.Url.Segments.Last(), ["location"] = $"localhost:{porta}/qr/1",
-                            ["calendario"] = new JObject { ["criacao"] = "2026-12-13T10:00:00", ["expiracao"] = 3600 }, ["valor"] = recebido["valor"] }.ToString();
-                    }
-                    var bytes = Encoding.UTF8.GetBytes(resposta);
-                    ctx.Response.ContentType = "application/json";
-                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    ctx.Response.Close();
-                }
-            });
             var parametro = Parametro(BancosEnum.Sicoob);
             parametro.Empresa.RazaoSocial = "Auto Posto Boa Viagem";
             parametro.Empresa.Cidade = "Sao Paulo";
-            var carteira = parametro.TechPay[0];
-            carteira.Url = $"http://localhost:{porta}/api/v2";
-            carteira.UrlOAuth = $"http://localhost:{porta}/token";
-            carteira.ContaCorrente.DigitalCertificate = Convert.ToBase64String(Certificados.Pfx("Posto", "1234"));
-            carteira.ContaCorrente.DigitalCertificateSenha = "1234";
+            JObject recebido = null;
+            var banco = BancoLocal(parametro.TechPay[0], (pedido, corpo) =>
+            {
+                if (!pedido.Url.AbsolutePath.StartsWith("/api/v2/cob/")) return null;
+                recebido = JObject.Parse(corpo);
+                return new JObject { ["txid"] = pedido.Url.Segments.Last(), ["location"] = $"localhost:{pedido.Url.Port}/qr/1",
+                    ["calendario"] = new JObject { ["criacao"] = "2026-12-13T10:00:00", ["expiracao"] = 3600 }, ["valor"] = recebido["valor"] }.ToString();
+            });
+            var porta = new Uri(parametro.TechPay[0].Url).Port;
 
             // FenteDex.Api runs in the culture its Web.config gives.
             var cultura = Thread.CurrentThread.CurrentCulture;
@@ -137,31 +146,10 @@ namespace FenteDex.Tests
         public void Cancelar_DevolucaoDevolvida_MarcaCanceladoComORtrId()
         {
             // The bank: a token, then the refund answered as already done (DEVOLVIDO).
-            var porta = ClientTests.PortaLivre();
-            var banco = new HttpListener();
-            banco.Prefixes.Add($"http://localhost:{porta}/");
-            banco.Start();
-            Task.Run(() =>
-            {
-                for (int i = 0; i < 2; i++)
-                {
-                    var ctx = banco.GetContext();
-                    new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                    string resposta = "{\"access_token\":\"t0k3n\",\"token_type\":\"Bearer\"}";
-                    if (ctx.Request.Url.AbsolutePath.Contains("/devolucao/"))
-                        resposta = "{\"id\":\"D1\",\"rtrId\":\"D12345678202612131000abcdefghijk\",\"valor\":\"10.50\",\"status\":\"DEVOLVIDO\","
-                            + "\"horario\":{\"solicitacao\":\"2026-12-13T10:00:00Z\",\"liquidacao\":\"2026-12-13T10:00:01Z\"}}";
-                    var bytes = Encoding.UTF8.GetBytes(resposta);
-                    ctx.Response.ContentType = "application/json";
-                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    ctx.Response.Close();
-                }
-            });
             var parametro = Parametro(BancosEnum.Sicoob);
-            parametro.TechPay[0].Url = $"http://localhost:{porta}/api/v2";
-            parametro.TechPay[0].UrlOAuth = $"http://localhost:{porta}/token";
-            parametro.TechPay[0].ContaCorrente.DigitalCertificate = Convert.ToBase64String(Certificados.Pfx("Posto", "1234"));
-            parametro.TechPay[0].ContaCorrente.DigitalCertificateSenha = "1234";
+            var banco = BancoLocal(parametro.TechPay[0], (pedido, corpo) => !pedido.Url.AbsolutePath.Contains("/devolucao/") ? null
+                : "{\"id\":\"D1\",\"rtrId\":\"D12345678202612131000abcdefghijk\",\"valor\":\"10.50\",\"status\":\"DEVOLVIDO\","
+                    + "\"horario\":{\"solicitacao\":\"2026-12-13T10:00:00Z\",\"liquidacao\":\"2026-12-13T10:00:01Z\"}}");
             var transacao = new ProxyTransacoes
             {
                 IDTransacao = "T0051234567800019000130624101530123", TransacaoId = "T0051234567800019000130624101530123",

@@ -75,10 +75,7 @@ namespace FenteDex.Tests
         [Fact]
         public void PostoAki_ValidaCodigo_UmDescontoPorFormaDePagamentoComOSeuDocumento()
         {
-            var escuta = new TcpListener(IPAddress.Loopback, 0);
-            escuta.Start();
-            var url = $"http://127.0.0.1:{((IPEndPoint)escuta.LocalEndpoint).Port}";
-            escuta.Stop();
+            var url = $"http://127.0.0.1:{ClientTests.PortaLivre()}";
             using (var http = new HttpListener())
             {
                 http.Prefixes.Add(url + "/");
