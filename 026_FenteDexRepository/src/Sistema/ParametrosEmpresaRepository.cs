@@ -32,21 +32,15 @@ namespace FenteDex.Repository.Sistema
         /// </summary>
         public override object AddOrUpdate(ParametroEmpresa entity)
         {
-            // Encryption happens in place on the caller's object, so after the call the entity
-            // holds the ciphertext. If the same instance is saved twice, the value is encrypted
-            // twice.
-            if (!string.IsNullOrEmpty(entity.EmailSenha)) entity.EmailSenha = entity.EmailSenha.Encrypt();
-
             if (!entity.IsHolding)
             {
                 // Financeiro is dereferenced without a null check, so a non-holding entity must
                 // arrive with Financeiro set.
                 if (entity.Financeiro.ContaCorrenteId != null)
                 {
-                    // This lookup is keyed only by company, but the UPDATE below also filters on
-                    // tip01_id = 'EMP'. If only a non-EMP row exists, the UPDATE touches nothing
-                    // and no EMP row is inserted.
-                    string sql = "SELECT * FROM rel01_ent01xtip01 re01 WHERE ent01_id = @EmpresaId ";
+                    // This lookup is keyed by company and tip01_id = 'EMP', the same filter as the
+                    // UPDATE below.
+                    string sql = "SELECT * FROM rel01_ent01xtip01 re01 WHERE ent01_id = @EmpresaId AND tip01_id = 'EMP' ";
 
                     var rander = QueryFirstOrDefault<REL01_ENT01XTIP01>(sql, new { EmpresaId = entity.EmpresaId });
 
@@ -105,7 +99,21 @@ namespace FenteDex.Repository.Sistema
                 }
             }
 
-            return base.AddOrUpdate(entity);
+            // Encryption happens in place on the caller's object, so after a successful call the
+            // entity holds the ciphertext and saving it again encrypts it twice. A failed save
+            // puts the plain value back.
+            var emailSenha = entity.EmailSenha;
+            if (!string.IsNullOrEmpty(entity.EmailSenha)) entity.EmailSenha = entity.EmailSenha.Encrypt();
+
+            try
+            {
+                return base.AddOrUpdate(entity);
+            }
+            catch
+            {
+                entity.EmailSenha = emailSenha;
+                throw;
+            }
         }
 
         /// <summary>
@@ -289,13 +297,18 @@ namespace FenteDex.Repository.Sistema
 
                         if (parametroEmpresa == null)
                         {
-                            // The same parameter instance is reused as the new row. If more than
-                            // one company lacks a row, it is re-keyed and re-added on each pass,
-                            // so it ends up attached only once, to the last such company.
-                            parametro.EmpresaId = emp.Id;
-                            parametro.QuantidadeVendasExibidasPdv = 20;
-                            parametro.TipoServidorEmail = (int)TipoServidorEmail.Classico;
-                            ModelContext.Entry(parametro).State = System.Data.Entity.EntityState.Added;
+                            // Each company that lacks a row gets its own new row built from the
+                            // template's fields.
+                            var novoParametro = new ParametroEmpresa()
+                            {
+                                EmpresaId = emp.Id,
+                                ForcaEmissaoDFe = parametro.ForcaEmissaoDFe,
+                                NaoValidarCPFCNPJ = parametro.NaoValidarCPFCNPJ,
+                                ParametroDfeDevolucaoQuantidade = parametro.ParametroDfeDevolucaoQuantidade,
+                                QuantidadeVendasExibidasPdv = 20,
+                                TipoServidorEmail = (int)TipoServidorEmail.Classico
+                            };
+                            ModelContext.Entry(novoParametro).State = System.Data.Entity.EntityState.Added;
                         }
                         else
                         {
