@@ -237,7 +237,7 @@ namespace FenteDex.Repository.Sistema
             // Busca empresa, programa, situação das NFe e o XML quando for Cupom.
             var query = "SELECT di.ent01_empresaid EmpresaId, di.dvs01_programafidelidade ProgramaFidelidade, " +
                 "dif.dfe01_situacao Situacao, " +
-                "(SELECT dp.aux10_id tipo, dp.dvs03_valor FROM dbo.dvs03_pagamentos dp WHERE dp.dvs01_id = di.dvs01_id FOR JSON PATH) Pagamentos, " +
+                "(SELECT dp.aux10_id tipo, dp.dvs03_valor valor FROM dbo.dvs03_pagamentos dp WHERE dp.dvs01_id = di.dvs01_id FOR JSON PATH) Pagamentos, " +
                 "dpt.dfe10_xml Xml " +
                 "FROM dbo.dvs01_informacoes di " +
                 "INNER JOIN dbo.dfe01_informacoes dif ON dif.dfe01_id = di.dfe01_id " +
@@ -252,10 +252,10 @@ namespace FenteDex.Repository.Sistema
             if (jsonResult != null)
             {
                 // The parts of the JSON result are joined first, because the FOR JSON output can
-                // come back as several rows. The result is read into a tuple in the order of the
-                // SELECT columns.
-                var data = Json.Deserializejson<(Guid empresaId, string programa, SituacaoDFe situacao, List<Pagamentos> pgtos, string xmlcompressed)>(string.Join("", jsonResult));
-                return SendState(data.empresaId, data.programa, data.situacao, data.pgtos, data.xmlcompressed.DecompressFromBase64());
+                // come back as several rows. The result is read into a class whose properties match the
+                // SELECT column aliases.
+                var data = Json.Deserializejson<DadosEstado>(string.Join("", jsonResult));
+                return data == null || SendState(data.EmpresaId, data.ProgramaFidelidade, data.Situacao, data.Pagamentos, data.Xml.DecompressFromBase64());
             }
             return false;
         }
@@ -282,6 +282,15 @@ namespace FenteDex.Repository.Sistema
                     new SimpleCombo<int>{ Id = (int)clubPetro.Id, Descricao = clubPetro.Nome },
                 };
             }
+        }
+
+        private class DadosEstado
+        {
+            public Guid EmpresaId { get; set; }
+            public string ProgramaFidelidade { get; set; }
+            public SituacaoDFe Situacao { get; set; }
+            public List<Pagamentos> Pagamentos { get; set; }
+            public string Xml { get; set; }
         }
 
         private bool SendState(
