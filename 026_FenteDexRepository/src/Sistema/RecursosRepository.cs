@@ -42,7 +42,7 @@ namespace FenteDex.Repository.Sistema
             // loaded yet. The recursion stops once every RecursoId resolves inside the list, or
             // once a missing parent is not in the table either.
             parentIds = recursos.Where(x => x.RecursoId.HasValue && !recursos.Any(y => y.Id == x.RecursoId)).Select(x => x.RecursoId).ToList();
-            if (parentIds.Any())
+            if (parentIds.Any() && missedParentResource.Any())
                 recursos = GetMissedResources(recursos, localeid);
 
             return recursos;
@@ -163,6 +163,7 @@ namespace FenteDex.Repository.Sistema
                     foreach (var recurso in recursos)
                         ModelContext.Recursos.Add(recurso);
 
+                    ModelContext.SaveChanges();
                     dbMastertransaction.Commit();
                     return true;
                 }
@@ -299,7 +300,7 @@ namespace FenteDex.Repository.Sistema
 
             if (!isRoot && LimitarAosRecursosAtivos(empresaId, usuarioId, out var isAdmin, out var allowSecondaryLogin))
             {
-                sql += !sql.Contains("WHERE") ? " WHERE " : " AND sr.sis01_id IN (" + string.Join(",", temporaryMasterDbResources.Select(x => string.Format("'{0}'", x))) + ") " +
+                sql += !sql.Contains("WHERE") ? " WHERE " : " AND sr.sis01_id IN (" + (temporaryMasterDbResources.Any() ? string.Join(",", temporaryMasterDbResources.Select(x => string.Format("'{0}'", x))) : "NULL") + ") " +
                  (recursosNegados.Any() ? "AND sr.sis01_id NOT IN (" + string.Join(",", recursosNegados.Select(x => string.Format("'{0}'", x))) + ")" : "") +
                       "  ";
             }
