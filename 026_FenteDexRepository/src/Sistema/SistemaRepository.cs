@@ -388,10 +388,10 @@ sis00_evolutionapiurl = @EvolutionApiUrl ";
 				@",sis00_telefonewhatsapp = @TelefoneWhatsapp ";
 
 			var parametros = new DynamicParameters();
-			parametros.Add("InstanceHash", string.IsNullOrEmpty(data.InstanceHash) ? "NULL" : data.InstanceHash);
-			parametros.Add("InstanceId", string.IsNullOrEmpty(data.InstanceId) ? "NULL" : data.InstanceId);
-			parametros.Add("InstanceName", string.IsNullOrEmpty(data.InstanceName) ? "NULL" : data.InstanceName);
-			parametros.Add("TelefoneWhatsapp", string.IsNullOrEmpty(data.TelefoneWhatsapp) ? "NULL" : data.TelefoneWhatsapp.RemoveSpecialChars().Replace(" ", string.Empty));
+			parametros.Add("InstanceHash", string.IsNullOrEmpty(data.InstanceHash) ? null : data.InstanceHash, DbType.String);
+			parametros.Add("InstanceId", string.IsNullOrEmpty(data.InstanceId) ? null : data.InstanceId, DbType.String);
+			parametros.Add("InstanceName", string.IsNullOrEmpty(data.InstanceName) ? null : data.InstanceName, DbType.String);
+			parametros.Add("TelefoneWhatsapp", string.IsNullOrEmpty(data.TelefoneWhatsapp) ? null : data.TelefoneWhatsapp.RemoveSpecialChars().Replace(" ", string.Empty), DbType.String);
 
 			ExecuteSqlCommand(sql, CommandType.Text, parametros);
 			return true;
