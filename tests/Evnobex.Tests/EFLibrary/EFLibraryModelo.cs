@@ -11,7 +11,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Evnobex.Tests
 {
     /// <summary>
-    /// Modelo pequeno para as regras do 006: pedido com chave composta, cliente (referência) e itens (coleção).
+    /// Modelo pequeno para as regras do FenteDex.EFLibrary: pedido com chave composta, cliente (referência) e itens (coleção).
     /// Os contextos usam o provider em memória do EF Core: nenhum servidor de banco é acessado.
     /// </summary>
     public class EFLibCliente : EntityBase
