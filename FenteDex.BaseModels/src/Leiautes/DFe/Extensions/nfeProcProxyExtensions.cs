@@ -232,7 +232,7 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
 
             // Example TotalLiquido: vProd 100, cost taxes ICMSST 5 and IPI 10, vFrete 2, vSeg 0,
             // vOutro 1, vDesc 3 gives 100 + 15 + (2 + 0 + 1 - 3) = 115.
-            var response = new DFProduto()
+            return new DFProduto()
             {
                 XmlDescricaoItem = $"{value.prod.cProd}" + " - " + $"{value.prod.xProd}" + " [" + $"{quantidade.TrailingZeros()}" + " " + $"{unidade}" + "]",
                 XmlProdutoCodigo = value.prod.cProd,
@@ -268,8 +268,6 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
                 ValorSeguro = value.prod.vSeg.ToDecimal(),
                 ValorUnitario = valor.ToDecimal(),
             };
-
-            return response;
         }
 
         /// <summary>
@@ -531,7 +529,7 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
         {
             if (value is null) return new DFTotal();
 
-            var response = new DFTotal()
+            return new DFTotal()
             {
                 TotalDesconto = value.ICMSTot.vDesc.ToDecimal(),
                 TotalDocumento = value.ICMSTot.vNF.ToDecimal(),
@@ -540,8 +538,6 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
                 TotalProdutos = value.ICMSTot.vProd.ToDecimal(),
                 TotalSeguro = value.ICMSTot.vSeg.ToDecimal()
             };
-
-            return response;
         }
 
         /// <summary>
@@ -552,7 +548,7 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
         {
             if (value is null) return new DFProtocolo();
 
-            var response = new DFProtocolo()
+            return new DFProtocolo()
             {
                 ContingenciaOffLine = (value.chNFe.GetDataFromChaveDFe().TipoEmissao != "1"),
                 ChaveAcesso = value.chNFe,
@@ -560,8 +556,6 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
                 Numero = value.nProt,
                 Origem = "DFe",
             };
-
-            return response;
         }
 
         /// <summary>
@@ -570,7 +564,7 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
         /// </summary>
         public static nfeProc ToNFeProc(this DFInformacao value)
         {
-            var response = new nfeProc()
+            return new nfeProc()
             {
                 NFe = new NFe()
                 {
@@ -581,8 +575,6 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
                     }
                 }
             };
-
-            return response;
         }
 
         /// <summary>
@@ -591,7 +583,7 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
         /// </summary>
         public static dest ToNFeProc(this Nominal value)
         {
-            var response = new dest()
+            return new dest()
             {
                 CNPJ = value.Codigo.ToCNPJ(),
                 CPF = value.Codigo.ToCPF(),
@@ -615,8 +607,6 @@ namespace FenteDex.BaseModels.Leiautes.DFe.Extensions
                 indIEDest = (string.IsNullOrEmpty(value.Endereco.InscricaoEstadual) ? "9" : "1"),
                 xNome = value.Nome
             };
-
-            return response;
         }
 
         /// <summary>
