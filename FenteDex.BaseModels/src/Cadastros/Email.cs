@@ -31,14 +31,12 @@ namespace FenteDex.BaseModels.Cadastros
         /// </summary>
         public static string GetSqlQuery()
         {
-            string sql = "SELECT " +
+            return "SELECT " +
                            "ce.cad04_id" +
                            ", ce.cad04_endereco" +
                            ", ce.ent01_id" +
                            ", ce.cad04_principal " +
                            "FROM cad04_emails ce ";
-
-            return sql;
         }
         #endregion
     }

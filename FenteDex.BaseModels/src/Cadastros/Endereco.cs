@@ -161,7 +161,7 @@ namespace FenteDex.BaseModels.Cadastros
         /// </summary>
         public static String GetSqlQueryToEnderecoNominal()
         {
-            string sql = "SELECT " +
+            return "SELECT " +
                "ce.cad02_bairro Bairro" +
                ", ce.cad02_cep Cep" +
                ", ce.aux02_id CidadeId" +
@@ -173,8 +173,6 @@ namespace FenteDex.BaseModels.Cadastros
                ", ce.cad02_numero Numero" +
                ", ce.cad02_quadra Quadra " +
                "FROM cad02_enderecos ce ";
-
-            return sql;
         }
         #endregion
     }

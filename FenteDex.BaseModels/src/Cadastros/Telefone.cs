@@ -32,7 +32,7 @@ namespace FenteDex.BaseModels.Cadastros
         /// </summary>
         public static string GetSqlQuery()
         {
-            string sql = "SELECT " +
+            return "SELECT " +
                            "ct.cad03_id Id" +
                            ", ct.cad03_contato Contato " +
                            ", ct.ent01_id EntidadeId " +
@@ -43,8 +43,6 @@ namespace FenteDex.BaseModels.Cadastros
                            ", ct.cad03_whatsapp Whatsapp " +
                            "FROM cad03_telefones ct " +
                            "INNER JOIN tip03_telefones tt ON tt.tip03_id = ct.tip03_id ";
-
-            return sql;
         }
         #endregion
     }

@@ -60,7 +60,7 @@ namespace FenteDex.BaseModels.DocumentosVendas
         public static string GetSqlQuery(bool runondtk)
         {
             // The INNER JOIN drops rows whose tip15_id has no type row.
-            string sql = "SELECT " +
+            return "SELECT " +
                 "" + (!runondtk ? "dn.dvs01_id" : "0") + " AS InformacaoId " +
                 ", dn.dvs02_id AS ItemId" +
                 ", dn.dvs09_conferenciadata CheckData" +
@@ -77,8 +77,6 @@ namespace FenteDex.BaseModels.DocumentosVendas
                 ", dn.dvs09_valorunitario ValorUnitario " +
                 "FROM dvs09_negociacoesad dn " +
                 "INNER JOIN tip15_negociacaoad tp ON dn.tip15_id = tp.tip15_id ";
-
-            return sql;
         }
 
         /// <summary>
@@ -94,7 +92,7 @@ namespace FenteDex.BaseModels.DocumentosVendas
                 .Where(id => long.TryParse(id, out _)));
 
             // Valor is summed and ValorUnitario averaged over the rows in each group.
-            string sql = "SELECT " +
+            return "SELECT " +
                 "dn.dvs01_id InformacaoId " +
                 ", dp.prd01_id ProdutoId" +
                 ", dn.dvs09_implicito Implicito" +
@@ -111,8 +109,6 @@ namespace FenteDex.BaseModels.DocumentosVendas
                 $"WHERE dn.dvs01_id IN({idsValidos}) " +
                 $"AND dp.prd01_id = {produtoid} " +
                 $"GROUP BY dn.dvs01_id, dp.prd01_id, dn.dvs09_implicito, dn.dvs09_operacao, dn.dvs09_ocultodfe, dn.tip15_id, tp.tip15_descricao";
-
-            return sql;
         }
         #endregion
     }

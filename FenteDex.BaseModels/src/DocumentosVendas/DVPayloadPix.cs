@@ -30,7 +30,7 @@ namespace FenteDex.BaseModels.DocumentosVendas
         public static string GetSqlQuery(bool tojson = false)
         {
             // PDVId has no column here, so it stays null when loaded through this query.
-            string sql = "SELECT " +
+            return "SELECT " +
               "dt.dvs10_id Id" +
                ", dt.dvs10_chave Chave" +
                ", dt.dvs10_datahora DataHora" +
@@ -40,8 +40,6 @@ namespace FenteDex.BaseModels.DocumentosVendas
                ", dt.dvs10_payload Payload" +
                ", dt.dvs10_valor Valor " +
                "FROM dbo.dvs10_payload dt ";
-
-            return sql;
         }
     }
 }

@@ -30,13 +30,11 @@ namespace FenteDex.BaseModels.Financeiro
         public static string GetSqlQuery(bool runondtk)
         {
             // Column aliases must match the property names, since rows are mapped by name.
-            var query = $"SELECT {(!runondtk ? "cxo.fin05_id" : "0")} CaixaId, " +
+            return $"SELECT {(!runondtk ? "cxo.fin05_id" : "0")} CaixaId, " +
                 $"cxo.fin28_id Id, cxo.fin28_datahora DataHora, cxo.fin28_observacao Observacao, " + 
                 $"cxo.seg02_id UsuarioId , UPPER(us.seg02_login) UsuarioNome " +
                 $"FROM dbo.[fin28_caixas-observacoes] cxo " +
                 $"INNER JOIN dbo.seg02_usuarios us ON us.seg02_id = cxo.seg02_id ";
-
-            return query;
         }
     }
 

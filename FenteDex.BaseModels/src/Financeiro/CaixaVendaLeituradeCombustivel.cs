@@ -89,15 +89,13 @@ namespace FenteDex.BaseModels.Financeiro
         /// </summary>
         public static String GetSqlQuery(Boolean runondtk)
         {
-            var query = $"SELECT vlclc.Abertura, vlclc.Alias, vlclc.Afericao, vlclc.Ajuste, vlclc.BicoId, " +
+            return $"SELECT vlclc.Abertura, vlclc.Alias, vlclc.Afericao, vlclc.Ajuste, vlclc.BicoId, " +
                 $"vlclc.BicoNumero, vlclc.Bomba, {(!runondtk ? "vlclc.CaixaId" : "0")} CaixaId, vlclc.CodigoMonitor, " +
                 $"vlclc.Combustivel, vlclc.CustoMedio, vlclc.DestinoRegistro, vlclc.EscalaQuantidade, " +
                 $"vlclc.EscalaValorUnitario, vlclc.Fechamento, vlclc.InsercaoAbastecimento, vlclc.MonitorEndereco, " +
                 $"vlclc.MonitorId, vlclc.OrigemRegistro, vlclc.ProdutoCodigo, vlclc.ProdutoDescricao, vlclc.ProdutoId, " +
                 $"vlclc.ProdutoUnidadeId, vlclc.Tanque, vlclc.VolumeId, vlclc.VolumeVendido, vlclc.VPL, " +
                 $"vlclc.ValorTotal FROM dbo.View_List_CaixaLeiturasCmb vlclc "; 
-
-            return query;
         }
 
     }

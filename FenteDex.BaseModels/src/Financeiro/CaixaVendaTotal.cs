@@ -71,7 +71,7 @@ namespace FenteDex.BaseModels.Financeiro
         /// </summary>
         public static string GetSqlQuery(bool runondtk)
         {
-            var query = $"SELECT {(!runondtk ? "fct.fin05_id" : "0")} CaixaId, fct.fin06_id Id, " +
+            return $"SELECT {(!runondtk ? "fct.fin05_id" : "0")} CaixaId, fct.fin06_id Id, " +
                 $"fct.ent01_operadorid OperadorId, fct.tip10_id TipoId, " +
                 $"IIF(fc.fin05_tipocaixa = 'V', tl.tip10_acao, tl.tip10_acaotesouraria) Acao, " +
                 $"tl.tip10_acaoctx AcaoCTX, " +
@@ -90,8 +90,6 @@ namespace FenteDex.BaseModels.Financeiro
                 $"FROM dbo.[fin06_caixas-totais] fct  " +
                 $"INNER JOIN tip10_lancamentoscaixa tl ON tl.tip10_id = fct.tip10_id " +
                 $"INNER JOIN ent01_entidades ee ON ee.ent01_id = fct.ent01_operadorid ";
-
-            return query;
         }
     }
 }

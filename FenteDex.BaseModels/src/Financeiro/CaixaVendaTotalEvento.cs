@@ -38,14 +38,12 @@ namespace FenteDex.BaseModels.Financeiro
         /// </summary>
         public static String GetSqlQuery(Boolean runondtk)
         {
-            var query = $"SELECT {(!runondtk ? "fcte.fin05_id" : "0")} CaixaId, fcte.fin13_id Id, fcte.fin06_id TotalId, " +
+            return $"SELECT {(!runondtk ? "fcte.fin05_id" : "0")} CaixaId, fcte.fin13_id Id, fcte.fin06_id TotalId, " +
                 $"fcte.ent01_operadorid OperadorId, fcte.tip10_id TipoId, fcte.fin13_datahora DataHora, " +
                 $"fcte.fin13_historico Historico, " +
                 $"fcte.seg02_id UsuarioId , UPPER(us.seg02_login) UsuarioNome " + 
                 $"FROM dbo.[fin13_caixas-totais-eventos] fcte " +
                 $"INNER JOIN dbo.seg02_usuarios us ON us.seg02_id = fcte.seg02_id ";
-
-            return query;
         }
     }
 }

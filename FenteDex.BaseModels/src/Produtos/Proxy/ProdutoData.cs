@@ -55,19 +55,18 @@ namespace FenteDex.BaseModels.Produtos.Proxy
 
         public static string GetSqlQuery(string empresaid, string gtin)
         {
-            var query = $"SELECT pp.prd01_id Id, ISNULL(pgtin.prd02_id, pp.prd01_codigo) Codigo, pp.prd01_codigoANP CodigoANP, pp.aux05_id CodigoCEST, pgtin.prd02_id CodigoGTIN, pp.aux04_id CodigoNCM, " +
+            return $"SELECT pp.prd01_id Id, ISNULL(pgtin.prd02_id, pp.prd01_codigo) Codigo, pp.prd01_codigoANP CodigoANP, pp.aux05_id CodigoCEST, pgtin.prd02_id CodigoGTIN, pp.aux04_id CodigoNCM, " +
                 $"IIF(pg.tip04_id = 1, 1,0) Combustivel, IIF(LEN(pp.prd01_descricao) > 60, pp.prd01_descricaoReduzida, pp.prd01_descricao) Descricao, rp.rel09_desativado Desativado, pp.prd01_escalaquantidade EscalaQuantidade, pp.prd01_escalavalorunitario EscalaValorUnitario, rp.ent01_empresaid EmpresaId, " +
                 $"IIF(rp.rel09_dataexclusao IS NULL, 0, 1) Excluido, pp.prd01_forcarvendacodigobarras ForcarVendaCodigoBarras , pg.prd03_descricao GrupoDescricao, pg.prd03_insumo Insumo, rp.rel09_limitecomissao LimiteComissao, rp.rel09_limitedesconto LimiteDesconto, rp.rel09_margemlucro MargemLucro, pp.prd01_obterpesobalanca ObterPesoBalanca, " +
                 $"rp.rel09_permitecomissao PermiteComissao, rp.rel09_permitedesconto PermiteDesconto, pp.prd01_permiteinformartotalnavenda PermiteInformarTotalNaVenda, pp.prd01_permitesemcusto PermiteVendaSemCusto, pp.prd01_possuifichatecnica PossuiFichaTecnica, rp.rel09_precovenda PrecoVenda, rp.rel09_valorvendacomplementar PrecoVendaComplementar, " +
                 $"ISNULL(pgtin.prd02_quantidadeembalagem, 1) QuantidadeEmbalagem, pg.prd03_sistema Sistema, pg.tip04_id TipoProdutoId, pp.cad01_id UnidadeMedidaId, pg.prd03_usoconsumo UsoConsumo FROM prd01_produtos pp INNER JOIN prd03_grupos pg ON pg.prd03_id = pp.prd03_id " +
                 $"LEFT JOIN rel09_prd01xent01 rp ON rp.prd01_id = pp.prd01_id AND rp.ent01_empresaid = '{empresaid?.Replace("'", "''")}' " +
                 $"LEFT JOIN prd02_gtin pgtin ON pgtin.prd01_id = pp.prd01_id AND pgtin.prd02_id = '{gtin?.Replace("'", "''")}' ";
-            return query;
         }
 
         public static string GetSqlQueryCaixa(long caixaid, string operadorid)
         {
-           var query = $"SELECT b.dvs02_produtocodigo AS Codigo,b.dvs02_produtodescricao AS Descricao,SUM(b.dvs02_quantidade) AS QuantidadeVenda," +
+           return $"SELECT b.dvs02_produtocodigo AS Codigo,b.dvs02_produtodescricao AS Descricao,SUM(b.dvs02_quantidade) AS QuantidadeVenda," +
                 $"(CASE WHEN (f.tip10_id = 'CMB') THEN 1 ELSE 0 END) AS Combustivel,b.dvs02_valorunitario AS PrecoVenda " +
                 $"FROM [dvs01_informacoes] a " +
                 $"INNER JOIN [dvs02_produtos] b ON b.dvs01_id = a.dvs01_id " +
@@ -80,7 +79,6 @@ namespace FenteDex.BaseModels.Produtos.Proxy
                 $"AND a.dvs01_situacao = -1 " +
                 $"{(operadorid != "%" ? " AND (a.ent01_operadorid = '" + operadorid?.Replace("'", "''") + "')" : string.Empty)}" +
                 $"GROUP BY b.dvs02_produtocodigo,b.dvs02_produtodescricao,(CASE WHEN (f.tip10_id = 'CMB') THEN 1 ELSE 0 END),b.dvs02_valorunitario";
-            return query;
         }
     }
 }

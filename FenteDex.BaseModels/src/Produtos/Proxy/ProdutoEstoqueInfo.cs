@@ -25,7 +25,7 @@ namespace FenteDex.BaseModels.Produtos.Proxy
             estoqueid = estoqueid?.Replace("'", "''");
 
             var tipoMov = tipo == "S" ? "ee.est01_saida = 1" : "ee.est01_entrada = 1";
-            var query = "SELECT TOP (1) " +
+            return "SELECT TOP (1) " +
                          $"GETDATE() Data, " +
                          $"SUM(rp.rel05_quantidadedisponivel) Quantidade, " +
                          $"0 PrecoVendaMedio " +
@@ -34,7 +34,6 @@ namespace FenteDex.BaseModels.Produtos.Proxy
                          $"WHERE " +
                          $"rp.prd01_id = {id} " +
                         $"{(string.IsNullOrEmpty(estoqueid) ? $"AND ee.ent01_empresaid = '{empresaid}' AND {tipoMov} " : $"AND ee.est01_id = '{estoqueid}'")}";
-            return query;
         }
     }
 }
