@@ -51,7 +51,6 @@ namespace FenteDex.EFModel
     using FenteDex.EFConfiguration.Tipos;
     using FenteDex.EFConfiguration.DocumentosFiscais;
     using FenteDex.Library.DataObjects.Config;
-    using Aux11 = BaseModels.Auxiliares.RamoAtividade;
     using FenteDex.BaseModels.CentralMensagens.Enums;
     using FenteDex.EFLibrary.BaseObjects;
     using FenteDex.EFLibrary.Extensions;
@@ -523,7 +522,7 @@ namespace FenteDex.EFModel
                 SeedData<Banco>("Evnobex.BaseModels.InitialData.aux09bancos.json");
                 SeedData<EFDPISCOFINS>("Evnobex.BaseModels.InitialData.aux17efdpiscofins.json");
                 SeedData<AlineaDevolucaoCheques>("Evnobex.BaseModels.InitialData.aux18alineadevolucaocheques.json");
-                SeedData<Aux11>("Evnobex.BaseModels.InitialData.aux11ramosdeatividade.json");
+                SeedData<RamoAtividade>("Evnobex.BaseModels.InitialData.aux11ramosdeatividade.json");
                 SeedData<RedeTEF>("Evnobex.BaseModels.InitialData.aux13redestef.json");
                 SeedData<UnidadeDeMedida>("Evnobex.BaseModels.InitialData.cad01unidadesdemedida.json");
                 SeedData<Cargo>("Evnobex.BaseModels.InitialData.cad07cargos.json");
@@ -619,13 +618,13 @@ namespace FenteDex.EFModel
 
             #endregion
 
-            var invketionData = Json.SerializeJson(data.InvocationData, true);
+            var invocationData = Json.SerializeJson(data.InvocationData, true);
             var args = data.Args;
 
             // The same invocation with the same arguments that has not run yet (sis18_dataexecucao
             // IS NULL) counts as a duplicate and is not queued again. Once it has executed, an
             // identical job can be queued again.
-            var count = QueryFirstOrDefault<int>("SELECT COUNT(*) FROM sis18_hangfirejobs WHERE sis18_invocationdata = @invocationData AND sis18_arguments = @args AND sis18_dataexecucao IS NULL", new DynamicParameters(new { invocationData = invketionData, args }));
+            var count = QueryFirstOrDefault<int>("SELECT COUNT(*) FROM sis18_hangfirejobs WHERE sis18_invocationdata = @invocationData AND sis18_arguments = @args AND sis18_dataexecucao IS NULL", new DynamicParameters(new { invocationData, args }));
 
             if (count == 0)
             {
@@ -633,7 +632,7 @@ namespace FenteDex.EFModel
                 var parameters = new DynamicParameters(new
                 {
                     args,
-                    invocationData = invketionData,
+                    invocationData,
                     empresaId = string.IsNullOrEmpty(data.EmpresaId) ? null : data.EmpresaId,
                     transacao = string.IsNullOrEmpty(data.Transacao) ? null : data.Transacao,
                     origemId = string.IsNullOrEmpty(data.OrigemId) ? null : data.OrigemId,
