@@ -664,7 +664,7 @@ namespace FenteDex.EFModel
         {
             var objectcontext = ((IObjectContextAdapter)this).ObjectContext;
             var entityContainer = objectcontext.MetadataWorkspace.GetEntityContainer(objectcontext.DefaultContainerName, System.Data.Entity.Core.Metadata.Edm.DataSpace.CSpace);
-            var entitySet = entityContainer.EntitySets.Single(es => ((System.Data.Entity.Core.Metadata.Edm.EdmType)es.ElementType).Name == entitysetname);
+            var entitySet = entityContainer.EntitySets.Single(es => es.ElementType.Name == entitysetname);
 
             // For each meta-data property/annotation, dumps Key name and its value in Console
             var annotations = objectcontext.MetadataWorkspace.GetItems<System.Data.Entity.Core.Mapping.EntityContainerMapping>(System.Data.Entity.Core.Metadata.Edm.DataSpace.CSSpace)
