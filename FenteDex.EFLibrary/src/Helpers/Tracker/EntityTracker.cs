@@ -130,10 +130,10 @@ namespace FenteDex.EFLibrary.Helpers.Tracker
                                                 )
     {
       var toadd = new List<EntityBase>();
-      foreach (var combo in firstlist)
+      foreach (var item in firstlist)
       {
         var added = false;
-        var firstpks = GetPKValues(combo);
+        var firstpks = GetPKValues(item);
         if (secondlist != null)
           foreach (var reg in secondlist)
           {
@@ -143,7 +143,7 @@ namespace FenteDex.EFLibrary.Helpers.Tracker
             break;
           }
         if (!added)
-          toadd.Add(combo);
+          toadd.Add(item);
       }
       return toadd;
     }

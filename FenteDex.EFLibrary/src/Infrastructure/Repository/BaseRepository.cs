@@ -278,12 +278,12 @@ namespace FenteDex.EFLibrary.Infrastructure.Repository
                 // The payload is expected as compressed data in Base64 holding the entity's JSON.
                 PayloadContent = payload.DecompressFromBase64();
 
-                var pp = PayloadContent.Deserializejson<TEntity>();
+                var entity = PayloadContent.Deserializejson<TEntity>();
 
-                if (DtkVerifyPayload(ref pp))
-                    AddOrUpdate(pp);
+                if (DtkVerifyPayload(ref entity))
+                    AddOrUpdate(entity);
 
-                return pp;
+                return entity;
             }
             catch (Exception ex)
             {
