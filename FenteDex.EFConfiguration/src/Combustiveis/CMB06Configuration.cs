@@ -61,7 +61,7 @@ namespace FenteDex.EFConfiguration.Combustiveis
             Property(x => x.CheckUsuario)             .HasColumnName("seg02_conferenciausuario")    .IsOptional();
             Property(x => x.ClienteIdentFid)          .HasColumnName("cmb06_cliente_identfid")      .IsOptional();
             Property(x => x.ClienteId)                .HasColumnName("ent01_clienteid")             .IsOptional();
-            Property(x => x.DashStamp)                .HasColumnName("cmb06_dashstamp")             .HasMaxLength(40)    .IsOptional();
+            Property(x => x.DashStamp)                .HasColumnName("cmb06_dashstamp")             .HasMaxLength(Length.DashStamp).IsOptional();
             Property(x => x.DataHoraMovimento)        .HasColumnName("cmb06_datahoramovimento")     .IsRequired();
             Property(x => x.DocumentoVendaId)         .HasColumnName("dvs01_id")                    .IsOptional();
             Property(x => x.DocumentoVendaItemId)     .HasColumnName("dvs02_id")                    .IsOptional();

@@ -30,7 +30,7 @@ namespace FenteDex.EFConfiguration.DocumentosVendas
             // exist without a register, customer, fiscal document or operator.
             this.Property(x => x.CaixaId).HasColumnName("fin05_id").IsOptional();
             this.Property(x => x.Codigo).HasColumnName("dvs01_codigo").HasMaxLength(45).IsRequired();
-            this.Property(x => x.DashStamp).HasColumnName("dvs01_dashstamp").HasMaxLength(40).IsOptional();
+            this.Property(x => x.DashStamp).HasColumnName("dvs01_dashstamp").HasMaxLength(Length.DashStamp).IsOptional();
             this.Property(x => x.DataHoraCancelamento).HasColumnName("dvs01_datacancelamento").IsOptional();
             this.Property(x => x.DataEntrega).HasColumnName("dvs01_dataentrega").IsOptional();
             this.Property(x => x.DataHoraMovimento).HasColumnName("dvs01_datahoramovimento").IsRequired();

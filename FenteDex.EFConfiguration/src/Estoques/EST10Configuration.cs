@@ -32,7 +32,7 @@ namespace FenteDex.EFConfiguration.Estoques
 
             Property(x => x.DashStamp)
                 .HasColumnName("est10_dashstamp")
-                .HasMaxLength(40)
+                .HasMaxLength(Length.DashStamp)
                 .IsOptional();
 
             // The balances and totals use 2-decimal total precision, while the tank quantities use

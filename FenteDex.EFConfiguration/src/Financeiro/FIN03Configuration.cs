@@ -37,7 +37,7 @@ namespace FenteDex.EFConfiguration.Financeiro
             // saving is not kept.
             this.Property(x => x.Id).HasColumnName("fin03_id").HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity).IsRequired();
             this.Property(x => x.CodigoDeBarras).HasColumnName("fin03_codigodebarras").HasMaxLength(44).IsOptional();
-            this.Property(x => x.DashStamp).HasColumnName("fin03_dashstamp").HasMaxLength(40).IsOptional();
+            this.Property(x => x.DashStamp).HasColumnName("fin03_dashstamp").HasMaxLength(Length.DashStamp).IsOptional();
             this.Property(x => x.DataCobranca).HasColumnName("fin03_datacobranca").IsOptional();
             this.Property(x => x.DataConciliacao).HasColumnName("fin03_dataconciliacao").IsOptional();
             this.Property(x => x.DataCustodia).HasColumnName("fin03_datacustodia").IsOptional();

@@ -51,7 +51,7 @@ namespace FenteDex.EFConfiguration.Financeiro
             base.Property(x => x.DashStamp)
                 .HasColumnName("fin09_dashstamp")
                 .IsOptional()
-                .HasMaxLength(40);
+                .HasMaxLength(Length.DashStamp);
             // The Date column type keeps only the day and drops any time part. DataAlteracao has
             // no column type set, so it keeps the time.
             base.Property(x => x.Data)

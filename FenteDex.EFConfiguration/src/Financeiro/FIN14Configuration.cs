@@ -18,7 +18,7 @@ namespace FenteDex.EFConfiguration.Financeiro
 
             Property(x => x.Id).HasColumnName("fin14_id").HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity).IsRequired();
             Property(x => x.Anterior).HasColumnName("fin14_anterior").IsRequired();
-            Property(x => x.DashStamp).HasColumnName("fin14_dashstamp").HasMaxLength(40).IsOptional();
+            Property(x => x.DashStamp).HasColumnName("fin14_dashstamp").HasMaxLength(Length.DashStamp).IsOptional();
             Property(x => x.DataHoraMovimento).HasColumnName("fin14_datahoramovimento").IsRequired();
             Property(x => x.EmpresaId).HasColumnName("ent01_empresaid").IsRequired();
             // The history text uses varchar(max) and is not limited by HasMaxLength.

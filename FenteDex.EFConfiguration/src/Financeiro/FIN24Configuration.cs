@@ -21,7 +21,7 @@ namespace FenteDex.EFConfiguration.Financeiro
             Property(x => x.ContaCorrenteId).HasColumnName("fin07_id").HasDatabaseGeneratedOption(DatabaseGeneratedOption.None).IsRequired();
             Property(x => x.Data).HasColumnName("fin24_data").IsRequired();
 
-            Property(x => x.DashStamp).HasColumnName("fin24_dashstamp").HasMaxLength(40).IsOptional();
+            Property(x => x.DashStamp).HasColumnName("fin24_dashstamp").HasMaxLength(Length.DashStamp).IsOptional();
 
             Property(x => x.SaldoBloqueado).HasColumnName("fin24_saldobloqueado").HasTotalPrecision().IsRequired();
             Property(x => x.SaldoInicial).HasColumnName("fin24_saldoinicial").HasTotalPrecision().IsRequired();

@@ -28,7 +28,7 @@ namespace FenteDex.EFConfiguration.Financeiro
             // EmpresaId is part of the key but never generated, so the caller must always set it
             // before insert.
             Property(x => x.EmpresaId).HasColumnName("ent01_empresaid").HasDatabaseGeneratedOption(DatabaseGeneratedOption.None).IsRequired();
-            Property(x => x.DashStamp).HasColumnName("fin27_dashstamp").HasMaxLength(40).IsOptional();
+            Property(x => x.DashStamp).HasColumnName("fin27_dashstamp").HasMaxLength(Length.DashStamp).IsOptional();
             Property(x => x.DataConciliacao).HasColumnName("fin27_datahoraconciliacao").IsOptional();
             Property(x => x.Observacao).HasColumnName("fin27_observacao").HasMaxLength(500).IsOptional();
             // All six balance totals share this precision and are required, so use zero rather
