@@ -1,5 +1,5 @@
 // Stand-in for the Chilkat .NET library (commercial and native, not served): not the real thing.
-// Only the members that 024 Miscellaneous/AutomationCertificates.cs calls, handing the work on to
+// Only the members that FenteDex.Helpers.PixHelper's Miscellaneous/AutomationCertificates.cs calls, handing the work on to
 // BouncyCastle.Cryptography. The licence call stays in force: UnlockBundle takes no code as valid.
 using System.Collections.Generic;
 using System.IO;

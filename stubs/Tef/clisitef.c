@@ -1,6 +1,6 @@
 /*
- * Stand-in for the Fiserv SiTef client library (CliSiTef, loaded by 003's Tef_StdCall as TEF_DLL.dll),
- * not the real thing: no pinpad, no SiTef server. It answers the exports 003 binds and plays a short
+ * Stand-in for the Fiserv SiTef client library (CliSiTef, loaded by FenteDex.Helpers.TEF's Tef_StdCall as TEF_DLL.dll),
+ * not the real thing: no pinpad, no SiTef server. It answers the exports FenteDex.Helpers.TEF binds and plays a short
  * interactive dialog: activation (function 111) asks one confirmation; every other function shows
  * one operator message and then returns NSU (134), AUT (135), brand (132), date/time (105) and the
  * receipt (121) before finishing with 0. An interrupted step (Continua = -1) ends with -2.

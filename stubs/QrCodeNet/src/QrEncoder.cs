@@ -1,5 +1,5 @@
 // Stand-in for QrCode.Net (Gma.QrCodeNet.Encoding), not the real library: the encoder, the error
-// correction levels and the module matrix 003 uses, with the encoding handed on to QRCoder.
+// correction levels and the module matrix FenteDex.Helpers.TEF uses, with the encoding handed on to QRCoder.
 using QRCoder;
 
 namespace Gma.QrCodeNet.Encoding
