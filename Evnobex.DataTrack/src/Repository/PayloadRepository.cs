@@ -73,8 +73,7 @@ namespace Evnobex.DataTrack.Repository
             var sqlQuery = $"{Payload.GetSqlQuery(0)}" +
                 $"WHERE lp.log03_datafim IS NULL AND lp.log03_erroenvio = 0 ORDER BY lp.log03_ordem, lp.log03_datacriacao";
 
-            var lstPayloads = Query<Payload>(sqlQuery);
-            return lstPayloads;
+            return Query<Payload>(sqlQuery);
         }
 
         public bool SetStamp(MapeamentoIntegracao map, Payload payload)
@@ -127,7 +126,7 @@ namespace Evnobex.DataTrack.Repository
                 return null;
             }
 
-            var payload = new Payload
+            return new Payload
             {
                 Action = action,
                 AssinanteId = Guid.Parse(subscriberid.ToUpper()),
@@ -139,7 +138,6 @@ namespace Evnobex.DataTrack.Repository
                 Ordem = ordem
 
             };
-            return payload;
         }
 
         public void GravaPayload(string mapid, int ordem, string query, string subscriberid, string action)
@@ -181,7 +179,7 @@ namespace Evnobex.DataTrack.Repository
 
         public async Task<Payload> GetInitialPayLoad(Subscriber subscriber, int ordem)
         {
-            var payload = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 using (var repMap = new MapeamentoRepository())
                 {
@@ -201,7 +199,7 @@ namespace Evnobex.DataTrack.Repository
 
                     var proximaCarga = repMap.GetProximaCarga(map.CargaInicialOrdem, subscriber.TipoIntegracao);
 
-                    var newPayload = new EFModel.Data.Payload
+                    return new EFModel.Data.Payload
                     {
                         Dados = String.Join("", data).CompressToBase64(),
                         DataCriacao = DateTime.Now,
@@ -209,15 +207,13 @@ namespace Evnobex.DataTrack.Repository
                         Direcao = "OUT",
                         ProximaCarga = proximaCarga
                     };
-                    return newPayload;
                 }
             });
-            return payload;
         }
 
         public async Task<bool> HandleDeleteRequest(string entidade, string id, Subscriber subscriber)
         {
-            var ret = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 if (subscriber.TipoIntegracao == "Evnobex")
                 {
@@ -239,12 +235,11 @@ namespace Evnobex.DataTrack.Repository
                 }
                 return true;
             });
-            return ret;
         }
 
         public async Task<bool> HandleInPayload(PayloadMessage carga, Subscriber subscriber)
         {
-            var ret = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 var payload = new Payload()
                 {
@@ -260,12 +255,11 @@ namespace Evnobex.DataTrack.Repository
                 this.AddOrUpdate(payload);
                 return true;
             });
-            return ret;
         }
 
         public async Task<bool> RegistraPayloadInicial(string subscriberid, string mapeamentoid, int quantidaderegistros, string status)
         {
-            var ret = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 var regCarga = new REL02_SIS01XSIS03
                 {
@@ -275,25 +269,22 @@ namespace Evnobex.DataTrack.Repository
                     SubscriberId = subscriberid.ToUpper(),
                     Status = status
                 };
-                var ret = this.AddOrUpdate(regCarga) != null;
-                return ret;
+                return this.AddOrUpdate(regCarga) != null;
             });
-            return ret;
         }
 
         public async Task<bool> RegistraPayloadProcessado(long id)
         {
-            var ret = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 this.ExecuteSqlCommand($"UPDATE dtk.log03_payload SET log03_datafim = GETDATE() WHERE log03_id = {id}");
                 return true;
             });
-            return ret;
         }
 
         public async Task<string> RequestPDVsList(string filter)
         {
-            var ret = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 var empresaid = filter.Split(";").Select(x => x.Split(":")).Where(x => x[0] == "{empresaid}").Select(x => x[1]).FirstOrDefault();
                 if (string.IsNullOrEmpty(empresaid))
@@ -313,7 +304,6 @@ namespace Evnobex.DataTrack.Repository
                     return String.Join("", data);
                 }
             });
-            return ret;
         }
     }
 }

@@ -42,9 +42,7 @@ namespace Evnobex.DataTrack.Repository
         {
             var tableparts = GetTableNameParts(tablename);
 
-            var triggername = $"{tableparts.schema}._dtk_{integracaotipo.ToLower()}_map_{id.ToLower()}_tab_{tableparts.tablenamealias}_payload";
-
-            return triggername;
+            return $"{tableparts.schema}._dtk_{integracaotipo.ToLower()}_map_{id.ToLower()}_tab_{tableparts.tablenamealias}_payload";
         }
 
         private void CleanDTKTriggers(string tipointegracao)

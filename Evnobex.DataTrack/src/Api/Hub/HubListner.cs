@@ -193,8 +193,7 @@ public class HubListner : IDisposable
                 throw new InvalidDataException("Dados do assinante não encontrados!(Id:" + subscriberid);
 
             using var payLoadRepos = new PayloadRepository();
-            var payload = await payLoadRepos.GetInitialPayLoad(subscriber, ordem);
-            return payload;
+            return await payLoadRepos.GetInitialPayLoad(subscriber, ordem);
         });
         #endregion
 
@@ -207,8 +206,7 @@ public class HubListner : IDisposable
             if (subscriber == null)
                 throw new InvalidDataException("Dados do assinante não encontrados!(Id:" + payload.WhoId);
             using var payLoadRepos = new PayloadRepository();
-            var result = await payLoadRepos.HandleInPayload(payload, subscriber);
-            return result;
+            return await payLoadRepos.HandleInPayload(payload, subscriber);
         });
         #endregion
 
@@ -230,8 +228,7 @@ public class HubListner : IDisposable
             if (subscriber == null)
                 throw new InvalidDataException("Dados do assinante não encontrados!(Id:" + subscriberid);
             using var payLoadRepos = new PayloadRepository();
-            var result = await payLoadRepos.RegistraPayloadProcessado(id);
-            return result;
+            return await payLoadRepos.RegistraPayloadProcessado(id);
         });
         #endregion
 
