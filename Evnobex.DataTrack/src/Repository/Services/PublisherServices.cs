@@ -27,7 +27,7 @@ namespace Evnobex.DataTrack.Repository.Services
             _sessionInfo = _serviceProvider.GetService<ISessionInfo>();
         }
 
-        public void HandleMapTrigger(string mapid, string regid, string action, string tipointregracao)
+        public void HandleMapTrigger(string mapid, string regid, string action, string tipointegracao)
         {
             _logger.Info("Trigger de payload ativada: MapId: " + mapid + " - RegId: " + regid);
 
@@ -57,7 +57,7 @@ namespace Evnobex.DataTrack.Repository.Services
                     using (var repoAssinante = new SubscriberRepository())
                     {
                         _logger.Info("Obtendo lista de assinantes: MapId: " + mapid + " - RegId: " + regid);
-                        var subscribers = repoAssinante.GetAllByTipoIntegracao(tipointregracao);
+                        var subscribers = repoAssinante.GetAllByTipoIntegracao(tipointegracao);
 
                         foreach (var subscriber in subscribers)
                         {
