@@ -96,7 +96,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.ClubGas.Consultas
 				bool? retorno = SendIntegration<bool?>("updateprecos", source.ToList());
 				if (retorno.HasValue)
 				{
-					Logger.Info("*** Sincronização Preços ***\n\nREQ :" + JsonConvert.SerializeObject((object)source, Formatting.Indented) + "\nRESP:" + JsonConvert.SerializeObject((object)retorno, Formatting.Indented));
+					Logger.Info("*** Sincronização Preços ***\n\nREQ :" + JsonConvert.SerializeObject(source, Formatting.Indented) + "\nRESP:" + JsonConvert.SerializeObject(retorno, Formatting.Indented));
 				}
 				// Any response value, even false, counts as success. Failure means no value: not
 				// configured, or an empty reply.
@@ -148,7 +148,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.ClubGas.Consultas
 			{
 				method = "/" + method;
 			}
-			return RestHelper.DoRequest<T>(VerbsEnum.POST, Url, method, values, string.Empty, (JsonSerializerSettings)null, Array.Empty<KeyValuePair<string, string>>());
+			return RestHelper.DoRequest<T>(VerbsEnum.POST, Url, method, values, string.Empty, null, Array.Empty<KeyValuePair<string, string>>());
 		}
 	}
 }

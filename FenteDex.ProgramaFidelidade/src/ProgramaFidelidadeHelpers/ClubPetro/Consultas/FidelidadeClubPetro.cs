@@ -77,7 +77,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.ClubPetro.Consultas
 				// Only the authorization key is sent, as tax_code. True is returned whatever the
 				// service answers, so only an exception reports failure.
 				bool retorno = SendIntegration<bool>(VerbsEnum.DELETE, "/erp-sales-receiver", cancelarVenda);
-				Logger.Info("*** Cancelamento ***\n\nREQ :" + JsonConvert.SerializeObject((object)cancelarVenda, Formatting.Indented) + "\nRESP:" + JsonConvert.SerializeObject((object)retorno, Formatting.Indented));
+				Logger.Info("*** Cancelamento ***\n\nREQ :" + JsonConvert.SerializeObject(cancelarVenda, Formatting.Indented) + "\nRESP:" + JsonConvert.SerializeObject(retorno, Formatting.Indented));
 				return true;
 			}
 			catch (Exception ex)
@@ -118,7 +118,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.ClubPetro.Consultas
 					return null;
 				}
 				bool retorno = SendIntegration<bool>(VerbsEnum.POST, "/erp-sales-receiver", source);
-				Logger.Info("*** Valida Codigo ***\n\nREQ :" + JsonConvert.SerializeObject((object)source, Formatting.Indented) + "\nRESP:" + JsonConvert.SerializeObject((object)retorno, Formatting.Indented));
+				Logger.Info("*** Valida Codigo ***\n\nREQ :" + JsonConvert.SerializeObject(source, Formatting.Indented) + "\nRESP:" + JsonConvert.SerializeObject(retorno, Formatting.Indented));
 				// The input list comes back unchanged, with no discounts. Null is returned only
 				// when the client is not configured.
 				return produtos;
@@ -136,7 +136,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.ClubPetro.Consultas
 			{
 				PosVenda value = new PosVenda();
 				bool retorno = SendIntegration<bool>(VerbsEnum.POST, "/erp-sales-receiver", value);
-				Logger.Info("*** Vendas (" + ((!isOffline) ? "AUTORIZAÇÃO" : "CONTINGENCIA") + ") ***\n\nREQ :" + JsonConvert.SerializeObject((object)value, Formatting.Indented) + "\nRESP:" + JsonConvert.SerializeObject((object)retorno, Formatting.Indented));
+				Logger.Info("*** Vendas (" + ((!isOffline) ? "AUTORIZAÇÃO" : "CONTINGENCIA") + ") ***\n\nREQ :" + JsonConvert.SerializeObject(value, Formatting.Indented) + "\nRESP:" + JsonConvert.SerializeObject(retorno, Formatting.Indented));
 				// As in Cancela, the result does not depend on the response.
 				return true;
 			}
@@ -154,7 +154,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.ClubPetro.Consultas
 				// When not configured, a bool call yields false without any request.
 				return default(T);
 			}
-			return RestHelper.DoRequest<T>(verb, Url, method, values, string.Empty, (JsonSerializerSettings)null, Array.Empty<KeyValuePair<string, string>>());
+			return RestHelper.DoRequest<T>(verb, Url, method, values, string.Empty, null, Array.Empty<KeyValuePair<string, string>>());
 		}
 	}
 }

@@ -81,7 +81,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.PostoAki.Consultas
 				{
 					// The token travels inside the request body, so both request and response are
 					// masked before logging.
-					Logger.Info("*** Cancelamento ***\n\nREQ :" + OcultaToken(JsonConvert.SerializeObject((object)cancelarVenda, Formatting.Indented)) + "\nRESP:" + OcultaToken(JsonConvert.SerializeObject((object)retorno, Formatting.Indented)));
+					Logger.Info("*** Cancelamento ***\n\nREQ :" + OcultaToken(JsonConvert.SerializeObject(cancelarVenda, Formatting.Indented)) + "\nRESP:" + OcultaToken(JsonConvert.SerializeObject(retorno, Formatting.Indented)));
 				}
 				// A null response, including when the client is not configured, reports failure.
 				// Any non-null list counts as success.
@@ -118,7 +118,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.PostoAki.Consultas
 				List<Validacao> retorno = SendIntegration<List<Validacao>>("/api/v1/integracao/produto/lista", values);
 				if (retorno != null)
 				{
-					Logger.Info("*** Sincronização Preços ***\n\nREQ :" + OcultaToken(JsonConvert.SerializeObject((object)values, Formatting.Indented)) + "\nRESP:" + OcultaToken(JsonConvert.SerializeObject((object)retorno, Formatting.Indented)));
+					Logger.Info("*** Sincronização Preços ***\n\nREQ :" + OcultaToken(JsonConvert.SerializeObject(values, Formatting.Indented)) + "\nRESP:" + OcultaToken(JsonConvert.SerializeObject(retorno, Formatting.Indented)));
 				}
 				return retorno != null;
 			}
@@ -174,7 +174,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.PostoAki.Consultas
 				List<Validacao> retorno = SendIntegration<List<Validacao>>("/api/v1/integracao/validarcodigo/lista", validacoes);
 				if (retorno != null)
 				{
-					Logger.Info("*** Valida Codigo ***\n\nREQ :" + OcultaToken(JsonConvert.SerializeObject((object)validacoes, Formatting.Indented)) + "\nRESP:" + OcultaToken(JsonConvert.SerializeObject((object)retorno, Formatting.Indented)));
+					Logger.Info("*** Valida Codigo ***\n\nREQ :" + OcultaToken(JsonConvert.SerializeObject(validacoes, Formatting.Indented)) + "\nRESP:" + OcultaToken(JsonConvert.SerializeObject(retorno, Formatting.Indented)));
 				}
 				List<ProdutosAD> resultado = new List<ProdutosAD>();
 				foreach (Validacao validacao in retorno)
@@ -222,7 +222,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.PostoAki.Consultas
 				PosVenda retorno = SendIntegration<PosVenda>("/api/v1/integracao/posvenda", posVenda);
 				if (retorno != null)
 				{
-					Logger.Info("*** Vendas (" + ((!isOffline) ? "AUTORIZAÇÃO" : "CONTINGENCIA") + ") ***\n\nREQ :" + OcultaToken(JsonConvert.SerializeObject((object)posVenda, Formatting.Indented)) + "\nRESP:" + OcultaToken(JsonConvert.SerializeObject((object)retorno, Formatting.Indented)));
+					Logger.Info("*** Vendas (" + ((!isOffline) ? "AUTORIZAÇÃO" : "CONTINGENCIA") + ") ***\n\nREQ :" + OcultaToken(JsonConvert.SerializeObject(posVenda, Formatting.Indented)) + "\nRESP:" + OcultaToken(JsonConvert.SerializeObject(retorno, Formatting.Indented)));
 				}
 				return retorno != null;
 			}
@@ -327,7 +327,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.PostoAki.Consultas
 			{
 				return default(T);
 			}
-			return RestHelper.DoRequest<T>(VerbsEnum.POST, Url, method, values, string.Empty, (JsonSerializerSettings)null, Array.Empty<KeyValuePair<string, string>>());
+			return RestHelper.DoRequest<T>(VerbsEnum.POST, Url, method, values, string.Empty, null, Array.Empty<KeyValuePair<string, string>>());
 		}
 	}
 }
