@@ -169,11 +169,11 @@ namespace FenteDex.ProgramaFidelidadeHelpers.Abastece99.Consultas
                     {
                         // AuthId has the form "Program;orderId" as built below; only entries whose
                         // prefix matches this program's Id are cancelled.
-                        string[] emuns = cancela.Key.Split(';');
-                        if (emuns.Length > 1)
+                        string[] partes = cancela.Key.Split(';');
+                        if (partes.Length > 1)
                         {
-                            if (emuns[0] == Id.ToString())
-                                Console.Write(Cancela(emuns[1], string.Empty));
+                            if (partes[0] == Id.ToString())
+                                Console.Write(Cancela(partes[1], string.Empty));
                         }
                     }
                 }
@@ -270,24 +270,24 @@ namespace FenteDex.ProgramaFidelidadeHelpers.Abastece99.Consultas
 
         private string FormaPgtoApi(string itemFp)
         {
-            string[] temp = itemFp.Split(';');
+            string[] partes = itemFp.Split(';');
 
-            if (temp[0] == "CHQ") return "Cheque";
-            if (temp[0] == "PIX") return "Pix";
+            if (partes[0] == "CHQ") return "Cheque";
+            if (partes[0] == "PIX") return "Pix";
 
             // Only CC and CF map to credit; every other subtype of CT or TEF is treated as debit.
-            if (new string[] { "CT", "TEF" }.Contains(temp[0]))
+            if (new string[] { "CT", "TEF" }.Contains(partes[0]))
             {
-                if (temp[1] == "CC")
+                if (partes[1] == "CC")
                     return "Cartão de crédito";
 
-                if (temp[1] == "CF")
+                if (partes[1] == "CF")
                     return "Cartão de crédito";
 
                 return "Cartão de débito";
             }
 
-            if (temp[0] == "DH") return "Dinheiro";
+            if (partes[0] == "DH") return "Dinheiro";
 
             return "Todos";
         }
@@ -346,7 +346,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.Abastece99.Consultas
 
         private string IdentificaModalidade(string idAnp, string produtoNome)
         {
-            var base_str = new List<KeyValuePair<string, string>>
+            var modalidades = new List<KeyValuePair<string, string>>
             {
                 new KeyValuePair<string, string>("810101001,420301003,420301005", "ETANOL"),
                 new KeyValuePair<string, string>("810101002,810101005", "ETANOL_ADITIVADO"),
@@ -369,7 +369,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.Abastece99.Consultas
 
             // Key.Contains tests a substring of the comma-joined list, so an idAnp that is only
             // part of a code can still match; the first matching entry in list order wins.
-            var acha = base_str.FirstOrDefault(a => a.Key.Contains(idAnp));
+            var acha = modalidades.FirstOrDefault(a => a.Key.Contains(idAnp));
 
             // An empty idAnp is rejected here because every key contains the empty string and
             // would otherwise match the first entry.
@@ -396,7 +396,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.Abastece99.Consultas
 
             var signature = GenerateSignature(Secret, timestamp, nonceStr, "POST", method, values_json);
 
-            var rquestJson = new RequestJson
+            var requestJson = new RequestJson
             {
                 api_key = Key,
                 nonce_string = nonceStr,
@@ -412,7 +412,7 @@ namespace FenteDex.ProgramaFidelidadeHelpers.Abastece99.Consultas
                     values,
                     string.Empty,
                     null,
-                    new KeyValuePair<string, string>("Authorization", "DIDI-AUTH-SHA256|" + rquestJson.SerializeJson(true))
+                    new KeyValuePair<string, string>("Authorization", "DIDI-AUTH-SHA256|" + requestJson.SerializeJson(true))
                 );
         }
     }
