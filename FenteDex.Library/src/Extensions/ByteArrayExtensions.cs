@@ -6,8 +6,8 @@ namespace FenteDex.Library.Extensions
     {
         public static string UTF8ToString(this byte[] characters)
         {
-            UTF8Encoding utF8Encoding = new UTF8Encoding();
-            return utF8Encoding.GetString(characters);
+            UTF8Encoding encoding = new UTF8Encoding();
+            return encoding.GetString(characters);
         }
     }
 }

@@ -80,14 +80,14 @@ namespace FenteDex.Library.Extensions
 
             foreach (var d in dict)
             {
-                double nw = Math.Floor(ts / d.Value);
-                if (nw > 0)
+                double quantidade = Math.Floor(ts / d.Value);
+                if (quantidade > 0)
                 {
-                    if (nw == 1)
-                        return string.Format("{0} {1}", nw, d.Key);
+                    if (quantidade == 1)
+                        return string.Format("{0} {1}", quantidade, d.Key);
                     if (d.Key == "mês")
-                        return string.Format("{0} meses", nw);
-                    return string.Format("{0} {1}s", nw, d.Key);
+                        return string.Format("{0} meses", quantidade);
+                    return string.Format("{0} {1}s", quantidade, d.Key);
                 }
             }
             return value.ToString();

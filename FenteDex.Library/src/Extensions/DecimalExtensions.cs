@@ -83,11 +83,11 @@ namespace FenteDex.Library.Extensions
         public static List<decimal> ParcelarValor(this decimal Valor, int QtdeParcelas, int QtdeCasasDecimais = 2, bool IsFixUltimaParcela = true)
         {
             decimal soma = 0;
-            List<decimal> listvalueplotada = new List<decimal>();
+            List<decimal> parcelas = new List<decimal>();
             for (int i = 0; i < QtdeParcelas; i++)
             {
                 decimal valor = System.Math.Round(Valor / QtdeParcelas, QtdeCasasDecimais);
-                listvalueplotada.Add(valor);
+                parcelas.Add(valor);
                 soma += valor;
             }
 
@@ -95,12 +95,12 @@ namespace FenteDex.Library.Extensions
             {
                 if (IsFixUltimaParcela)
                 {
-                    listvalueplotada[listvalueplotada.Count - 1] = listvalueplotada[listvalueplotada.Count - 1] + (Valor - soma);
+                    parcelas[parcelas.Count - 1] = parcelas[parcelas.Count - 1] + (Valor - soma);
                 }
                 else
-                    listvalueplotada[0] = listvalueplotada[0] + (Valor - soma);
+                    parcelas[0] = parcelas[0] + (Valor - soma);
             }
-            return listvalueplotada;
+            return parcelas;
         }
 
         private static string ConvertDecimalToValueInWords(decimal decimalValue)

@@ -302,16 +302,16 @@ namespace FenteDex.Library.Helpers
 
             int currentMajor = int.Parse(currentversionsplit[0]);
             int currentMinor = int.Parse(currentversionsplit[1]);
-            int currentBuid = int.Parse(currentversionsplit[2] + currentversionsplit[3].Substring(0, currentversionsplit[3].Length - 2).PadLeft(2, '0'));
+            int currentBuild = int.Parse(currentversionsplit[2] + currentversionsplit[3].Substring(0, currentversionsplit[3].Length - 2).PadLeft(2, '0'));
             int currentRevision = int.Parse(currentversionsplit[3].Substring(currentversionsplit[3].Length - 2, 2));
             int updateMajor = int.Parse(updateversionsplit[0]);
             int updateMinor = int.Parse(updateversionsplit[1]);
-            int updateBuid = int.Parse(updateversionsplit[2] + updateversionsplit[3].Substring(0, updateversionsplit[3].Length - 2).PadLeft(2, '0'));
+            int updateBuild = int.Parse(updateversionsplit[2] + updateversionsplit[3].Substring(0, updateversionsplit[3].Length - 2).PadLeft(2, '0'));
             int updateRevision = int.Parse(updateversionsplit[3].Substring(updateversionsplit[3].Length - 2, 2));
             if (currentMajor == updateMajor
                 && currentMinor == updateMinor
                 && currentRevision == updateRevision
-                && currentBuid == updateBuid)
+                && currentBuild == updateBuild)
             {
                 return false;
             }
@@ -323,9 +323,9 @@ namespace FenteDex.Library.Helpers
                 return true;
             else if (updateMinor < currentMinor)
                 return false;
-            if (updateBuid > currentBuid)
+            if (updateBuild > currentBuild)
                 return true;
-            else if (updateBuid < currentBuid)
+            else if (updateBuild < currentBuild)
                 return false;
             if (updateRevision > currentRevision)
                 return true;

@@ -28,17 +28,17 @@ namespace FenteDex.Library.Helpers
         }
         public static string DoSerializer(object objectclass, string Namespace)
         {
-            MemoryStream writer1 = new MemoryStream();
+            MemoryStream memoryStream = new MemoryStream();
             XmlSerializer xmlSerializer = new XmlSerializer(objectclass.GetType(), Namespace);
-            XmlTextWriter writer2 = new XmlTextWriter((Stream)writer1, Encoding.UTF8);
+            XmlTextWriter xmlWriter = new XmlTextWriter((Stream)memoryStream, Encoding.UTF8);
             XmlSerializerNamespaces namespaces = new XmlSerializerNamespaces();
-            writer2.Formatting = Formatting.None;
+            xmlWriter.Formatting = Formatting.None;
             namespaces.Add(string.Empty, Namespace);
-            xmlSerializer.Serialize((XmlWriter)writer2, objectclass, namespaces);
-            string utF8String = writer1.ToArray().UTF8ToString();
-            if (utF8String.Substring(0, 1) == "<")
-                return utF8String;
-            return utF8String.Substring(1);
+            xmlSerializer.Serialize((XmlWriter)xmlWriter, objectclass, namespaces);
+            string xml = memoryStream.ToArray().UTF8ToString();
+            if (xml.Substring(0, 1) == "<")
+                return xml;
+            return xml.Substring(1);
         }
 
         public static XName GetXName(this string value, string Namespace) => XName.Get(value.Trim(), Namespace);

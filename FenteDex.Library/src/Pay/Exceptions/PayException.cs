@@ -143,23 +143,23 @@ namespace FenteDex.Library.Pay.Exceptions
 
                     if (jsonResult.violacoes != null && jsonResult.violacoes.Any() == true)
                     {
-                        foreach (var sponsorMessage in jsonResult.violacoes)
+                        foreach (var violacao in jsonResult.violacoes)
                         {
-                            StringBuilder sbz = new StringBuilder();
+                            StringBuilder sbViolacao = new StringBuilder();
 
-                            if (string.IsNullOrEmpty(sponsorMessage.razao) == false)
-                                sbz.AppendLine("   Razao: " + sponsorMessage.razao);
+                            if (string.IsNullOrEmpty(violacao.razao) == false)
+                                sbViolacao.AppendLine("   Razao: " + violacao.razao);
 
-                            if (string.IsNullOrEmpty(sponsorMessage.propriedade) == false)
-                                sbz.AppendLine("   Propriedade: " + sponsorMessage.propriedade);
+                            if (string.IsNullOrEmpty(violacao.propriedade) == false)
+                                sbViolacao.AppendLine("   Propriedade: " + violacao.propriedade);
 
-                            if (string.IsNullOrEmpty(sponsorMessage.valor) == false)
-                                sbz.AppendLine("   Valor: " + sponsorMessage.valor);
+                            if (string.IsNullOrEmpty(violacao.valor) == false)
+                                sbViolacao.AppendLine("   Valor: " + violacao.valor);
 
                             // Violations with no filled field add no separator, so empty entries
                             // leave no trace.
-                            if (string.IsNullOrEmpty(sbz.ToString()) == false)
-                                sb.AppendLine($"----------------------\n{sbz}");
+                            if (string.IsNullOrEmpty(sbViolacao.ToString()) == false)
+                                sb.AppendLine($"----------------------\n{sbViolacao}");
                         }
                     }
                 }
