@@ -76,8 +76,7 @@ namespace FenteDex.Library.Extensions
         public static int NumberDecimalPlaces(this decimal dec)
         {
             var value = decimal.GetBits(dec)[3];
-            int cnt = (value >> 16) & 0xFF;
-            return cnt;
+            return (value >> 16) & 0xFF;
         }
 
         public static List<decimal> ParcelarValor(this decimal Valor, int QtdeParcelas, int QtdeCasasDecimais = 2, bool IsFixUltimaParcela = true)

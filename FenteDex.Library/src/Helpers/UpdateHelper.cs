@@ -147,7 +147,7 @@ namespace FenteDex.Library.Helpers
             try
             {
                 int bytesLidos;
-                const int tamanhoMaximo = 5 * (1024 * 1024);
+                const int tamanhoMaximo = 5 * CONST_BytesToMegaBytes;
                 byte[] chunk = new byte[tamanhoMaximo];
                 long posicao = 0;
                 using (FileStream arquivo = new FileStream(fileName, FileMode.Open))

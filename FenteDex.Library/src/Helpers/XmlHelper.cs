@@ -30,11 +30,11 @@ namespace FenteDex.Library.Helpers
         {
             MemoryStream memoryStream = new MemoryStream();
             XmlSerializer xmlSerializer = new XmlSerializer(objectclass.GetType(), Namespace);
-            XmlTextWriter xmlWriter = new XmlTextWriter((Stream)memoryStream, Encoding.UTF8);
+            XmlTextWriter xmlWriter = new XmlTextWriter(memoryStream, Encoding.UTF8);
             XmlSerializerNamespaces namespaces = new XmlSerializerNamespaces();
             xmlWriter.Formatting = Formatting.None;
             namespaces.Add(string.Empty, Namespace);
-            xmlSerializer.Serialize((XmlWriter)xmlWriter, objectclass, namespaces);
+            xmlSerializer.Serialize(xmlWriter, objectclass, namespaces);
             string xml = memoryStream.ToArray().UTF8ToString();
             if (xml.Substring(0, 1) == "<")
                 return xml;
@@ -47,14 +47,14 @@ namespace FenteDex.Library.Helpers
         {
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
             using (MemoryStream memoryStream = new MemoryStream(xml.ToUtf8ByteArray()))
-                return xmlSerializer.Deserialize((Stream)memoryStream) as T;
+                return xmlSerializer.Deserialize(memoryStream) as T;
         }
 
         public static object UnSerializer(string xml, System.Type typeobject)
         {
             XmlSerializer xmlSerializer = new XmlSerializer(typeobject);
             using (MemoryStream memoryStream = new MemoryStream(xml.ToUtf8ByteArray()))
-                return xmlSerializer.Deserialize((Stream)memoryStream);
+                return xmlSerializer.Deserialize(memoryStream);
         }
     }
 }
