@@ -64,11 +64,11 @@ namespace FenteDex.Controllers.Helpers
 
                         if (context.NewState.Name == FailedState.StateName)
                         {
-                            if (context.NewState is FailedState failEdState)
+                            if (context.NewState is FailedState failedState)
                             {
-                                if (failEdState.Exception != null)
+                                if (failedState.Exception != null)
                                 {
-                                    failedMessage = failEdState.Exception.FullMessageException();
+                                    failedMessage = failedState.Exception.FullMessageException();
                                 }
                             }
                         }

@@ -38,9 +38,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBloco0(CodigoFinalidade, IndicePerfil, IsInventario, IsInventarioManual, MotivoInventario, TipoPeriodoInventario, DataInventario, IsCartoes, IsExportarValoresNfSubstItens);
+                    var result = repository.ListaBloco0(CodigoFinalidade, IndicePerfil, IsInventario, IsInventarioManual, MotivoInventario, TipoPeriodoInventario, DataInventario, IsCartoes, IsExportarValoresNfSubstItens);
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -70,9 +70,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBloco1(IsCombustiveis, IsCartoes);
+                    var result = repository.ListaBloco1(IsCombustiveis, IsCartoes);
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -100,9 +100,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoB();
+                    var result = repository.ListaBlocoB();
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -135,9 +135,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoC(IsZerarIpiNfEmitida, IsZerarIpiNfRecebida, IsConverterCst, IsExportarValoresNfSubst, IsExportarValoresNfSubstItens);
+                    var result = repository.ListaBlocoC(IsZerarIpiNfEmitida, IsZerarIpiNfRecebida, IsConverterCst, IsExportarValoresNfSubst, IsExportarValoresNfSubstItens);
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -165,9 +165,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoD();
+                    var result = repository.ListaBlocoD();
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -195,9 +195,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoG();
+                    var result = repository.ListaBlocoG();
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -230,9 +230,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoH(IsInventario, IsInventarioManual, MotivoInventario, TipoPeriodoInventario, DataInventario);
+                    var result = repository.ListaBlocoH(IsInventario, IsInventarioManual, MotivoInventario, TipoPeriodoInventario, DataInventario);
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -260,9 +260,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryIcms(EmpresaId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoK();
+                    var result = repository.ListaBlocoK();
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -293,9 +293,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBloco0(CodigoFinalidade, ReciboAnterior);
+                    var result = repository.ListaBloco0(CodigoFinalidade, ReciboAnterior);
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -324,9 +324,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBloco1();
+                    var result = repository.ListaBloco1();
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -355,9 +355,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoA();
+                    var result = repository.ListaBlocoA();
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -387,9 +387,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoC(TipoApuracao);
+                    var result = repository.ListaBlocoC(TipoApuracao);
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -418,9 +418,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoD();
+                    var result = repository.ListaBlocoD();
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -449,9 +449,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoF();
+                    var result = repository.ListaBlocoF();
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -480,9 +480,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoI();
+                    var result = repository.ListaBlocoI();
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }
@@ -511,9 +511,9 @@ namespace FenteDex.Controllers.LivrosFiscais
 
                 #endregion
 
-                using (var base2 = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
+                using (var repository = new SpedRepositoryPisCofins(EmpresaId, EmpresaMatrizId, RegistroId, DataInicial, DataFinal, ParametroId))
                 {
-                    var result = base2.ListaBlocoP();
+                    var result = repository.ListaBlocoP();
                     return Request.CreateResponse(HttpStatusCode.OK, result);
                 }
             }

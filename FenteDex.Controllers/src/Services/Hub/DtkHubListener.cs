@@ -25,7 +25,7 @@ namespace FenteDex.Controllers.Services.Hub
         /// <summary>
         /// Set only after the hub accepts SubscriberReady, so later ImReady calls return early.
         /// </summary>
-        private bool isRegistred = false;
+        private bool isRegistered = false;
         private static readonly Lazy<DtkHubListener> _instance = new Lazy<DtkHubListener>(() => new DtkHubListener());
 
         public static DtkHubListener Instance => _instance.Value;
@@ -231,12 +231,12 @@ namespace FenteDex.Controllers.Services.Hub
 
         /// <summary>
         /// Returns early without a subscriber id or once registered. Errors from registration or
-        /// the initial load are only logged, and isRegistred stays true if the load fails after
+        /// the initial load are only logged, and isRegistered stays true if the load fails after
         /// acceptance.
         /// </summary>
         public async void ImReady()
         {
-            if (string.IsNullOrEmpty(SystemInfo.DTK_SubscriberId) || isRegistred)
+            if (string.IsNullOrEmpty(SystemInfo.DTK_SubscriberId) || isRegistered)
             {
                 return;
             }
@@ -258,7 +258,7 @@ namespace FenteDex.Controllers.Services.Hub
             {
                 if (await _hubCnn.InvokeAsync<bool>("SubscriberReady", subscriber))
                 {
-                    isRegistred = true;
+                    isRegistered = true;
                     await ProcessPayloadInicial(subscriber);
                 }
             }
