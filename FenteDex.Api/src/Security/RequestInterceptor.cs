@@ -52,9 +52,9 @@ namespace FenteDex.Api.Security
                     IssuerSigningKey = securityKey
                 };
                 SecurityToken validatedToken;
-                Thread.CurrentPrincipal = (IPrincipal)tokenHandler.ValidateToken(token, tokenValidationParameters, out validatedToken);
+                Thread.CurrentPrincipal = tokenHandler.ValidateToken(token, tokenValidationParameters, out validatedToken);
                 // The same principal is set for both Thread and HttpContext.
-                HttpContext.Current.User = (IPrincipal)tokenHandler.ValidateToken(token, tokenValidationParameters, out validatedToken);
+                HttpContext.Current.User = tokenHandler.ValidateToken(token, tokenValidationParameters, out validatedToken);
 
                 return base.SendAsync(request, cancellationToken);
             }
