@@ -275,7 +275,7 @@ namespace Hangfire.Throttling
 				.GetFilters(context.BackgroundJob.Job)
 				.Select(x => x.Instance)
 				.OfType<ThrottlerAttribute>()
-				.Where(attribute => ((ThrottlerMode) attribute.Mode).HasFlag(mode) && attribute.GetEnabled(context))
+				.Where(attribute => attribute.Mode.HasFlag(mode) && attribute.GetEnabled(context))
 				.OrderBy(attribute => attribute.GetLockKey(context), StringComparer.OrdinalIgnoreCase)
 				.ToList();
 
