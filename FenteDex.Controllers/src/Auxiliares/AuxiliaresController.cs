@@ -354,18 +354,18 @@ namespace FenteDex.Controllers.Auxiliares
             try {
                 // The operation type comes in as a char header and the tax as a string header.
                 // Both must be present before the cast and the search run.
-                char opmember = Request.Headers.TryGetValue<char>("TipoOperacao");
+                char tipooperacao = Request.Headers.TryGetValue<char>("TipoOperacao");
 
                 string imposto = Request.Headers.TryGetValue<string>("Tributo");
 
-                if (string.IsNullOrEmpty(opmember.ToString()))
+                if (string.IsNullOrEmpty(tipooperacao.ToString()))
                     throw new Exception("Tipo de operação não informado!");
                 if (string.IsNullOrEmpty(imposto.ToString()))
                     throw new Exception("Tributo não informado!");
 
-                FenteDex.Library.Enumerations.TipoOperacaoEnum opmem = (FenteDex.Library.Enumerations.TipoOperacaoEnum)opmember;
+                FenteDex.Library.Enumerations.TipoOperacaoEnum tipoOperacao = (FenteDex.Library.Enumerations.TipoOperacaoEnum)tipooperacao;
 
-                return Request.CreateResponse(HttpStatusCode.OK, Repository.GetCstSearch(options, opmem, imposto));
+                return Request.CreateResponse(HttpStatusCode.OK, Repository.GetCstSearch(options, tipoOperacao, imposto));
             }
             catch (Exception ex) {
                 return Request.CreateErrorResponse(HttpStatusCode.InternalServerError, ex.Message);
