@@ -60,18 +60,18 @@ namespace Evnobex.FuelMonitor.Helper.Comandos
             // A value framed by "?" is taken as 0.
             if (value.StartsWith("?") && value.EndsWith("?")) return decimal.Parse("0");
 
-            var valueStringBuina = string.Empty;
+            var valueStringBinaria = string.Empty;
             // Each hex digit turns into its binary bits; the result is read as IEEE single
             // precision: 1 sign bit, 8 exponent bits biased by 127, then the mantissa.
             foreach (var cHexa in value)
             {
                 var valueString = "" + Convert.ToString(Convert.ToInt32(cHexa.ToString(), 16), 2);
-                valueStringBuina += string.Format("{0:X4}", valueString).PadLeft(4, '0');
+                valueStringBinaria += string.Format("{0:X4}", valueString).PadLeft(4, '0');
             }
 
-            var sinal = valueStringBuina.Substring(0, 1);
-            var expoente = Convert.ToInt32(valueStringBuina.Substring(1, 8), 2);
-            var mantissa = Convert.ToInt32(valueStringBuina.Substring(9, valueStringBuina.Length - 9), 2);
+            var sinal = valueStringBinaria.Substring(0, 1);
+            var expoente = Convert.ToInt32(valueStringBinaria.Substring(1, 8), 2);
+            var mantissa = Convert.ToInt32(valueStringBinaria.Substring(9, valueStringBinaria.Length - 9), 2);
 
             decimal valorFator;
             decimal valorMantissa;

@@ -199,8 +199,8 @@ public class ProtocoloCBC(bool leituraestendida = false, bool possuiidentfid = f
     /// </summary>
     public void TrataVirgulaAbs(ref AbastecimentoData valor)
     {
-        var _ppu = 0;
-        var _ptl = 0;
+        var posicaoVirgulaLitros = 0;
+        var posicaoVirgulaDinheiro = 0;
 
         // Example: PU "1234" with CodigoVirgula "3A" becomes "1,234". int.Parse throws if the
         // first character is not a digit.
@@ -211,32 +211,32 @@ public class ProtocoloCBC(bool leituraestendida = false, bool possuiidentfid = f
         {
             case "A":
                 // Example for 'A': TotalLitros "001234" becomes "0012,34".
-                _ppu = valor.TotalLitros.Length - 2;
-                _ptl = valor.TotalDinheiro.Length - 2;
+                posicaoVirgulaLitros = valor.TotalLitros.Length - 2;
+                posicaoVirgulaDinheiro = valor.TotalDinheiro.Length - 2;
                 break;
 
             case "E":
-                _ppu = valor.TotalLitros.Length - 3;
-                _ptl = valor.TotalDinheiro.Length - 2;
+                posicaoVirgulaLitros = valor.TotalLitros.Length - 3;
+                posicaoVirgulaDinheiro = valor.TotalDinheiro.Length - 2;
                 break;
 
             case "F":
-                _ppu = valor.TotalLitros.Length - 3;
-                _ptl = valor.TotalDinheiro.Length - 3;
+                posicaoVirgulaLitros = valor.TotalLitros.Length - 3;
+                posicaoVirgulaDinheiro = valor.TotalDinheiro.Length - 3;
                 break;
 
             case "5":
-                _ppu = valor.TotalLitros.Length - 1;
-                _ptl = valor.TotalDinheiro.Length - 1;
+                posicaoVirgulaLitros = valor.TotalLitros.Length - 1;
+                posicaoVirgulaDinheiro = valor.TotalDinheiro.Length - 1;
                 break;
 
             case "B":
-                _ppu = valor.TotalLitros.Length - 2;
-                _ptl = valor.TotalDinheiro.Length - 3;
+                posicaoVirgulaLitros = valor.TotalLitros.Length - 2;
+                posicaoVirgulaDinheiro = valor.TotalDinheiro.Length - 3;
                 break;
         }
-        valor.TotalLitros = valor.TotalLitros.Insert(_ppu, ",");
-        valor.TotalDinheiro = valor.TotalDinheiro.Insert(_ptl, ",");
+        valor.TotalLitros = valor.TotalLitros.Insert(posicaoVirgulaLitros, ",");
+        valor.TotalDinheiro = valor.TotalDinheiro.Insert(posicaoVirgulaDinheiro, ",");
         // Encerrante always gets two decimal places, whatever the code says.
         valor.Encerrante = valor.Encerrante.Insert(valor.Encerrante.Length - 2, ",");
     }
