@@ -132,10 +132,10 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
     /// adds the value, and types 2 and 4 replace the price with the value. Any other type returns
     /// the base price unchanged. Example: base 5.00, type 1, value 10, 2 decimals gives 5.50.
     /// </summary>
-    private decimal GetVPP(int pptipoalor, decimal ppvalor, int casasdecimais, decimal precovenda)
+    private decimal GetVPP(int pptipovalor, decimal ppvalor, int casasdecimais, decimal precovenda)
     {
         var valorRetorno = precovenda;
-        switch (pptipoalor)
+        switch (pptipovalor)
         {
             case 1: // Percentual
                 valorRetorno = Math.Round((precovenda + (precovenda * (ppvalor / 100))), casasdecimais);
@@ -1113,10 +1113,10 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
         using var repoMedicoes = new MedicoesRepository();
         try
         {
-            var daqui = CheckInventario(monitorid);
-            if (daqui is not null && daqui.Any())
+            var medicoes = CheckInventario(monitorid);
+            if (medicoes is not null && medicoes.Any())
             {
-                foreach (var item in daqui)
+                foreach (var item in medicoes)
                 {
                     if (!repoMedicoes.Any(a => a.TanqueId == item.TanqueId
                                                && a.DataMovimento.Date == item.DataMovimento.Date
@@ -1418,8 +1418,8 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
 
         _bombas.Clear();
 
-        var monitores2 = _tanques.Where(x => x.Running);
-        foreach (var item in monitores2)
+        var monitoresTanque = _tanques.Where(x => x.Running);
+        foreach (var item in monitoresTanque)
         {
             item.RequestStop();
             item.Dispose();

@@ -604,16 +604,16 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     try
                     {
-                        using var absRespos = new AbastecimentosRepository();
+                        using var absRepos = new AbastecimentosRepository();
                         // A positive id releases that one fueling. Zero or a negative value
                         // releases everything held by the terminal.
                         if (idsAbs > 0)
                         {
-                            return absRespos.ClearAbastecimentosEmUsoById(idsAbs);
+                            return absRepos.ClearAbastecimentosEmUsoById(idsAbs);
                         }
                         // The status argument is passed as "PRE','VND", so the repository receives
                         // two quoted values joined together.
-                        return absRespos.ClearAbastecimentosEmUsoClient(idterminal, "PRE','VND");
+                        return absRepos.ClearAbastecimentosEmUsoClient(idterminal, "PRE','VND");
                     }
                     catch (Exception ex)
                     {
