@@ -168,13 +168,11 @@ namespace Evnobex.FuelMonitor.Repository
 
             var result = this.Query<T>(sql.ODataParseToSql(options), param);
 
-            ODataSource1<T> oDataSource = new ODataSource1<T>
+            return new ODataSource1<T>
             {
                 count = result.Count(),
                 result = tamanho == 0 ? result : result.Skip(iterator).Take(tamanho),
             };
-
-            return oDataSource;
         }
 
         /// <summary>

@@ -27,8 +27,7 @@ namespace Evnobex.FuelMonitor.Repository {
             if(!string.IsNullOrEmpty(filter))
                 sql += "WHERE " + filter;
 
-            var data = Query<Descarga>(sql).ToList();
-            return data;
+            return Query<Descarga>(sql).ToList();
         }
 
         public void UpdateDataSync(string ids) {

@@ -95,9 +95,7 @@ namespace Evnobex.FuelMonitor.Repository
                 };
 
                 var token = tokenHandler.CreateToken(tokenDescriptor);
-                var tokenString = tokenHandler.WriteToken(token);
-
-                return tokenString;
+                return tokenHandler.WriteToken(token);
             }
 
             public IEnumerable<LogSource> GetAll()

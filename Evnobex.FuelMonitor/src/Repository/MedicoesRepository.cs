@@ -24,8 +24,7 @@ namespace Evnobex.FuelMonitor.Repository {
             if(!string.IsNullOrEmpty(filter))
                 sql += "WHERE " + filter;
 
-            var data = Query<Medicao>(sql).ToList();
-            return data;
+            return Query<Medicao>(sql).ToList();
         }
 
         public void UpdateDataSync(string ids) {

@@ -1031,16 +1031,14 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
     public bool IdentificadorDel(Guid monitorid, string? posicao, string id)
     {
         var monitor = GetMonitor_Bomba(monitorid) ?? throw new Exception($"Monitor não encontrado! [{monitorid}]");
-        var result = monitor.IdentificadorDel(posicao, id);
-        return result;
+        return monitor.IdentificadorDel(posicao, id);
     }
 
     public string IdentificadorLeitura(Guid monitorid)
     {
         var monitor = GetMonitor_Bomba(monitorid) ?? throw new Exception($"Monitor não encontrado! [{monitorid}]");
 
-        var info = monitor.IdentificadorLeitura();
-        return info;
+        return monitor.IdentificadorLeitura();
     }
 
     public MonitorInfo GetStatusPista(MonitorInfo? monitor)

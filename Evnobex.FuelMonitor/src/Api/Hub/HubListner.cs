@@ -280,8 +280,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                         _rep.StopMonitors();
                         try
                         {
-                            var delete = _rep.Delete(clienteparams[0].IdSearch);
-                            return delete;
+                            return _rep.Delete(clienteparams[0].IdSearch);
                         }
                         finally
                         {
@@ -425,8 +424,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 using var _absRepos = new AbastecimentosRepository();
                 try
                 {
-                    var resultGestao = await _absRepos.GetGestaoAbastecimentosList(queryparams[0]);
-                    return resultGestao;
+                    return await _absRepos.GetGestaoAbastecimentosList(queryparams[0]);
                 }
                 catch (Exception ex)
                 {
@@ -444,8 +442,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 using var absRepos = new AbastecimentosRepository();
                 try
                 {
-                    var resultGestao = await absRepos.GetGestaoAbastecimentosDetalhesList(queryparams[0]);
-                    return resultGestao;
+                    return await absRepos.GetGestaoAbastecimentosDetalhesList(queryparams[0]);
                 }
                 catch (Exception ex)
                 {
@@ -463,8 +460,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 using var absRepos = new AbastecimentosRepository();
                 try
                 {
-                    var result = await absRepos.GetListaPorPeriodoAsync(queryparams[0]);
-                    return result;
+                    return await absRepos.GetListaPorPeriodoAsync(queryparams[0]);
                 }
                 catch (Exception ex)
                 {
@@ -485,8 +481,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                     {
                         try
                         {
-                            var result = absRepos.GetEncerranteFinalBico(queryparams[0].MonitorId, queryparams[0].BicoId);
-                            return result;
+                            return absRepos.GetEncerranteFinalBico(queryparams[0].MonitorId, queryparams[0].BicoId);
                         }
                         catch (Exception ex)
                         {
@@ -508,8 +503,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     using (var absRepos = new AbastecimentosRepository())
                     {
-                        var result = await absRepos.GetEncerrantesPorPeriodoAsync(queryparams[0]);
-                        return result;
+                        return await absRepos.GetEncerrantesPorPeriodoAsync(queryparams[0]);
                     }
                 }
                 catch (Exception ex)
@@ -580,8 +574,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 {
                     using (var absRepos = new AbastecimentosRepository())
                     {
-                        var result = await absRepos.LiberaAbastecimentoPorVinculo(queryparams[0]);
-                        return result;
+                        return await absRepos.LiberaAbastecimentoPorVinculo(queryparams[0]);
                     }
                 }
                 catch (Exception ex)
@@ -909,14 +902,12 @@ namespace Evnobex.FuelMonitor.Api.Hub
         {
             // Blocks on .Result. It throws NullReferenceException if called while disconnected,
             // since _hubCnn is null then. Hub failures come out wrapped in AggregateException.
-            var result = _hubCnn.InvokeAsync<bool>("SetSyncDescargas", SistemaRepository.Instance.SystemInfo.AtivacaoId, descargas.ToArray()).Result;
-            return result;
+            return _hubCnn.InvokeAsync<bool>("SetSyncDescargas", SistemaRepository.Instance.SystemInfo.AtivacaoId, descargas.ToArray()).Result;
         }
 
         public bool SetSyncMedicoes(IEnumerable<MedicaoProxy> medicoes)
         {
-            var result = _hubCnn.InvokeAsync<bool>("SetSyncMedicoes", SistemaRepository.Instance.SystemInfo.AtivacaoId, medicoes.ToArray()).Result;
-            return result;
+            return _hubCnn.InvokeAsync<bool>("SetSyncMedicoes", SistemaRepository.Instance.SystemInfo.AtivacaoId, medicoes.ToArray()).Result;
         }
 
         /// <summary>

@@ -65,8 +65,7 @@ namespace Evnobex.FuelMonitor.Repository.Hub
 
             if (!string.IsNullOrEmpty(connectionId))
             {                
-                var ret = await Clients.Client(connectionId).RefreshStatusPista(queryparams);
-                return ret;
+                return await Clients.Client(connectionId).RefreshStatusPista(queryparams);
             }
                 throw new System.IO.InvalidDataException($"Cliente não encontrado! (Id:{queryparams[0].Id})");
         }
