@@ -471,14 +471,14 @@ namespace Evnobex.FuelMonitor.Repository
         /// <summary>
         /// Computes meter figures for a nozzle between DataInicial and DataFinal.
         /// </summary>
-        public EncerranteInfo GetEncerrantesPorPeriodo(QueryParams queryparamans)
+        public EncerranteInfo GetEncerrantesPorPeriodo(QueryParams queryparams)
         {
             EncerranteInfo encerranteInfo = new EncerranteInfo()
             {
-                Bico = queryparamans.BicoId,
+                Bico = queryparams.BicoId,
             };
 
-            var parametros = new { monitorid = queryparamans.MonitorId, bicoid = queryparamans.BicoId };
+            var parametros = new { monitorid = queryparams.MonitorId, bicoid = queryparams.BicoId };
 
             // The doubled braces produce the literal {0} to {4} placeholders that String.Format
             // fills in below: the selected column, an extra filter, the comparison operator, the
@@ -494,7 +494,7 @@ namespace Evnobex.FuelMonitor.Repository
                     "TOP(1) fa.fmr03_encerrantefinal",
                     "",
                     "<=",
-                    $"'{queryparamans.DataInicial:yyyy/MM/dd HH:mm:ss}'",
+                    $"'{queryparams.DataInicial:yyyy/MM/dd HH:mm:ss}'",
                     "ORDER BY fa.fmr03_Id DESC"
                     ),
                 parametros
@@ -505,7 +505,7 @@ namespace Evnobex.FuelMonitor.Repository
                     "TOP(1)  fa.fmr03_encerrantefinal",
                     $"AND ISNULL(fa.fmr03_tipouso, '') <> 'BFR' ",
                     "<=",
-                    $"'{queryparamans.DataFinal:yyyy/MM/dd HH:mm:ss}'",
+                    $"'{queryparams.DataFinal:yyyy/MM/dd HH:mm:ss}'",
                     "ORDER BY fa.fmr03_Id DESC"
                     ),
                 parametros
@@ -516,7 +516,7 @@ namespace Evnobex.FuelMonitor.Repository
                     "ISNULL (SUM (fa.fmr03_quantidade), 0)",
                     "AND fa.fmr03_tipouso = 'AFR' ",
                     "BETWEEN",
-                    $"'{queryparamans.DataInicial:yyyy/MM/dd HH:mm:ss}' AND '{queryparamans.DataFinal:yyyy/MM/dd HH:mm:ss}'",
+                    $"'{queryparams.DataInicial:yyyy/MM/dd HH:mm:ss}' AND '{queryparams.DataFinal:yyyy/MM/dd HH:mm:ss}'",
                     ""
                     ),
                 parametros
@@ -531,7 +531,7 @@ namespace Evnobex.FuelMonitor.Repository
                     "ISNULL(SUM(fa.fmr03_valortotal), 0)",
                     $"AND ISNULL(fa.fmr03_tipouso, '') <> 'BFR' ",
                     "BETWEEN",
-                    $"'{queryparamans.DataInicial:yyyy/MM/dd HH:mm:ss}' AND '{queryparamans.DataFinal:yyyy/MM/dd HH:mm:ss}'",
+                    $"'{queryparams.DataInicial:yyyy/MM/dd HH:mm:ss}' AND '{queryparams.DataFinal:yyyy/MM/dd HH:mm:ss}'",
                     ""
                     ),
                 parametros
@@ -544,8 +544,8 @@ namespace Evnobex.FuelMonitor.Repository
             // Litres already tied to a sale or reservation: rows with both a status and a link.
             string query2 = $"SELECT ISNULL(SUM (fa.fmr03_quantidade), 0) FROM fmr.fmr03_abastecimentos fa WITH(NOLOCK) " +
                 "WHERE fa.fmr02_id = @monitorid AND fa.fmr03_bicocodigo = @bicoid " +
-                $"AND fa.fmr03_datamovimento >= '{queryparamans.DataInicial:yyyy/MM/dd HH:mm:ss}' " +
-                $"AND fa.fmr03_datamovimento <= '{queryparamans.DataFinal:yyyy/MM/dd HH:mm:ss}' " +
+                $"AND fa.fmr03_datamovimento >= '{queryparams.DataInicial:yyyy/MM/dd HH:mm:ss}' " +
+                $"AND fa.fmr03_datamovimento <= '{queryparams.DataFinal:yyyy/MM/dd HH:mm:ss}' " +
                 $"AND fa.fmr03_tipouso IS NOT NULL AND fa.fmr03_vinculoinfo IS NOT NULL;";
 
 
