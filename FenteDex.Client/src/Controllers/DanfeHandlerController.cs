@@ -125,7 +125,7 @@ namespace FenteDex.Client.Controllers
         private void PrintNormal(string xml, string mod, string logo)
         {
             // Model "55" prints as NFe in portrait, and every other model prints as NFCe in its
-            // 80mm layout on the page (the only layouts 001 has for an NFCe).
+            // 80mm layout on the page (the only layouts FenteDex.Helpers.DanfeSharp has for an NFCe).
             Documento documento = mod == "55" ? Documento.NFe : Documento.NFCe;
             Orientacao orientacao = mod == "55" ? Orientacao.Retrato : Orientacao.Continuo_80mmEmA4;
             var data = xml.ToPDFByteArray(documento, orientacao, logo, true);
