@@ -81,8 +81,7 @@ namespace FenteDex.Client.Controllers
         {
             var apibaseurl = "/api/produtos/";
             // The company id travels as the EmpresaId header, together with the caller's token.
-            var cargainfo = RestHelper.DoRequest<CargaBalancaInfo>(ClientSettings.CaminhoServidor, apibaseurl, "getcargabalancainfo/", null, token, false, new KeyValuePair<string, string>("EmpresaId", empresaid));
-            return cargainfo;
+            return RestHelper.DoRequest<CargaBalancaInfo>(ClientSettings.CaminhoServidor, apibaseurl, "getcargabalancainfo/", null, token, false, new KeyValuePair<string, string>("EmpresaId", empresaid));
         }
 
         private void WriteFile(string fileName, string content)

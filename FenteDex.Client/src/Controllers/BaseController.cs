@@ -34,24 +34,21 @@ namespace FenteDex.Client.Controllers
             // The body arrives as a JSON string and is then deserialized a second time into
             // EmpresaInfo.
             var result = RestHelper.DoRequest<string>(ClientSettings.CaminhoServidor, apibaseurl, "getinfo/", null, token, false, new KeyValuePair<string, string>("EmpresaId", empresaid.ToString()));
-            var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<EmpresaInfo>(result);
-            return obj;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<EmpresaInfo>(result);
         }
 
         protected string GetLogoImpressao(string codigo)
         {
             var apibaseurl = "/api/empresas/";
             var result = RestHelper.DoRequest<string>(ClientSettings.CaminhoServidor, apibaseurl, "getlogoimpressao?codigo=", codigo, token, false);
-            var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<string>(result);
-            return obj;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<string>(result);
         }
 
         protected int GetNumeroViasCartao(string empresaid, int cartaoid)
         {
             var apibaseurl = "/api/cartoes/";
             var result = RestHelper.DoRequest<string>(ClientSettings.CaminhoServidor, apibaseurl, "getnumerovias/", null, token, false, new KeyValuePair<string, string>("CartaoId", cartaoid.ToString()), new KeyValuePair<string, string>("EmpresaId", empresaid));
-            var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<int>(result);
-            return obj;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<int>(result);
         }
 
         protected bool GetToken()
@@ -71,8 +68,7 @@ namespace FenteDex.Client.Controllers
         {
             var apibaseurl = "/api/documentosvendas/";
             var result = RestHelper.DoRequest<string>(ClientSettings.CaminhoServidor, apibaseurl, "getvendainfo/", id, token, false);
-            var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<DVInformacao>(result);
-            return obj;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<DVInformacao>(result);
         }
     }
 }

@@ -50,8 +50,7 @@ namespace FenteDex.Client.Controllers
         public DFVendaInfo GetDFVendaInfo(string idnfe)
         {
             var apibaseurl = "/api/documentosfiscais/";
-            var result = RestHelper.DoRequest<DFVendaInfo>(ClientSettings.CaminhoServidor, apibaseurl, "getdfvendainfo/", null, token, false, new KeyValuePair<string, string>("IdNFe", idnfe));
-            return result;
+            return RestHelper.DoRequest<DFVendaInfo>(ClientSettings.CaminhoServidor, apibaseurl, "getdfvendainfo/", null, token, false, new KeyValuePair<string, string>("IdNFe", idnfe));
         }
 
         /// <summary>

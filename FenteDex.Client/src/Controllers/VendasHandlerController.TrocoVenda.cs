@@ -16,7 +16,6 @@ namespace FenteDex.Client.Controllers
             if (Request.TryRetrieveToken(out token))
             {
                 EpsonCommands printerCommands = new EpsonCommands();
-                byte[] abv_bytes = System.Text.Encoding.ASCII.GetBytes(string.Empty);
 
                 var vendaId = Request.Headers.TryGetValue<string>("VendaId");
 
