@@ -50,9 +50,9 @@ namespace FenteDex.Client
                 var stb = new StringBuilder();
                 stb.AppendLine("=> Traces:");
 
-                var II = 0;
+                var i = 0;
                 foreach (var frame in st.GetFrames())
-                    stb.AppendLine($"   {II++}-{frame.ClassName()} (M:{frame.MethodOrFunction()} L: {frame.LineNumber()} C:{frame.ColunaNumber()})");
+                    stb.AppendLine($"   {i++}-{frame.ClassName()} (M:{frame.MethodOrFunction()} L: {frame.LineNumber()} C:{frame.ColunaNumber()})");
 
                 EventLog.WriteEntry("Evnobex", $"{title}\n\n{stb}", EventLogEntryType.Error);
             }

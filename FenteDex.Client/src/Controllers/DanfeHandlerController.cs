@@ -78,7 +78,7 @@ namespace FenteDex.Client.Controllers
         {
             // This default applies when the model is neither "55" nor "65": after the log entry,
             // the document still goes to the 80 mm printer.
-            string ptemporario = "80mm";
+            string tipoImpressao = "80mm";
             string content = GetDFeXml(idnfe, tipoopercao);
             // Only the part before the first '|' is the compressed base64 XML, and anything after
             // it is dropped.
@@ -97,17 +97,17 @@ namespace FenteDex.Client.Controllers
             switch (nfeProc.NFe.infNFe.ide.mod)
             {
                 case "55":
-                    ptemporario = this.ClientSettings.NFeKindPrint;
+                    tipoImpressao = this.ClientSettings.NFeKindPrint;
                     break;
                 case "65":
-                    ptemporario = this.ClientSettings.NFCeKindPrint;
+                    tipoImpressao = this.ClientSettings.NFCeKindPrint;
                     break;
                 default:
                     this.LogEventos.WriteEntry("Modelo de documento desconhecido. [" + nfeProc.NFe.infNFe.ide.mod + "]");
                     break;
             }
 
-            switch (ptemporario)
+            switch (tipoImpressao)
             {
                 case "80mm":
                     Print80mm(nfeProc, logo, idnfe, cancelado);
@@ -116,7 +116,7 @@ namespace FenteDex.Client.Controllers
                     PrintNormal(content, nfeProc.NFe.infNFe.ide.mod, logo);
                     break;
                 default:
-                    this.LogEventos.WriteEntry("Tipo de impressão desconhecido. [" + ptemporario + "]");
+                    this.LogEventos.WriteEntry("Tipo de impressão desconhecido. [" + tipoImpressao + "]");
                     break;
             }
         }

@@ -41,11 +41,11 @@ namespace FenteDex.Client.Controllers
             {
                 if (GetToken())
                 {
-                    string inifilename = "/api/auxiliares/";
+                    string apibaseurl = "/api/auxiliares/";
 
                     //Recupera os parametros da rede TEF
                     RedeTEF redetef = RestHelper.DoRequest<RedeTEF>(ClientSettings.CaminhoServidor,
-                                                          inifilename,
+                                                          apibaseurl,
                                                           "getredetef/",
                                                           null, token,
                                                           false,

@@ -91,7 +91,7 @@ namespace FenteDex.Client.Controllers
                 // The balance after this top-up is the previous balance plus the entry value. For
                 // example, 50.00 + 20.00 prints 70.00, and with a limit of 100.00 the available
                 // amount is 170.00.
-                var saldoAnterior = info.ContaSaldoAnterior + info.Valor;
+                var saldoAtual = info.ContaSaldoAnterior + info.Valor;
 
                 bytes = bytes.AddBytes(new string('-', 64));
                 bytes = bytes.AddBytes(cmd.PrintCommands.LineFeed());
@@ -99,9 +99,9 @@ namespace FenteDex.Client.Controllers
 
                 // A 25-column label plus a 10-column value. Amounts wider than 10 characters widen
                 // the line instead of being cut.
-                bytes = bytes.AddBytes($"{"Saldo Atual R$",25}{saldoAnterior,10:#,##0.00}\n");
+                bytes = bytes.AddBytes($"{"Saldo Atual R$",25}{saldoAtual,10:#,##0.00}\n");
                 bytes = bytes.AddBytes($"{"Limite R$",25}{info.ContaLimite,10:#,##0.00}\n");
-                bytes = bytes.AddBytes($"{"Saldo Disp. R$",25}{saldoAnterior + info.ContaLimite,10:#,##0.00}\n");
+                bytes = bytes.AddBytes($"{"Saldo Disp. R$",25}{saldoAtual + info.ContaLimite,10:#,##0.00}\n");
 
                 bytes = bytes.AddBytes(cmd.PrintCommands.PrintFeedLines(1));
             }

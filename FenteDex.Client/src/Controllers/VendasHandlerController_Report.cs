@@ -425,11 +425,11 @@ namespace FenteDex.Client.Controllers
                             bytes = bytes.AddBytes(new string('-', 64));
                             bytes = bytes.AddBytes(cmd.PrintCommands.LineFeed());
 
-                            var combustiveis = totais.ProdutosData.Where(a => !a.Combustivel).OrderBy(a => a.Descricao).GroupBy(a => a.Descricao).Select(a => new { Descricao = a.Key, Qtde = a.Sum(b => b.QuantidadeVenda), ValorUnit = a.Sum(b => b.PrecoVenda) / Math.Max(1, a.Count(b => b.PrecoVenda > 0)) });
+                            var produtos = totais.ProdutosData.Where(a => !a.Combustivel).OrderBy(a => a.Descricao).GroupBy(a => a.Descricao).Select(a => new { Descricao = a.Key, Qtde = a.Sum(b => b.QuantidadeVenda), ValorUnit = a.Sum(b => b.PrecoVenda) / Math.Max(1, a.Count(b => b.PrecoVenda > 0)) });
 
-                            foreach (var combustivel in combustiveis)
+                            foreach (var produto in produtos)
                             {
-                                bytes = bytes.AddBytes($"{(combustivel.Descricao).SubstringLenght(28),-28}" + $"{combustivel.Qtde,12:#,##0.00}" + (showtotais ? $"{combustivel.ValorUnit,12:#,##0.00}" : "    *.***,**") + $"{(combustivel.Qtde * combustivel.ValorUnit),12:#,##0.00}\n");
+                                bytes = bytes.AddBytes($"{(produto.Descricao).SubstringLenght(28),-28}" + $"{produto.Qtde,12:#,##0.00}" + (showtotais ? $"{produto.ValorUnit,12:#,##0.00}" : "    *.***,**") + $"{(produto.Qtde * produto.ValorUnit),12:#,##0.00}\n");
                             }
 
                             bytes = bytes.AddBytes(cmd.PrintCommands.LineFeed());
