@@ -188,7 +188,7 @@ namespace FenteDex.Client.Controllers
                           $"a quantia de R$ {info.Valor:#,##0.00} " +
                           $"({info.Valor.ToValueInWords().RemoveSpecialChars()}) em moeda corrente desse país, referente a EMPRESTIMO denominado VALE CLIENTE, e me comprometo a quitar este documento no vencimento acima estipulado. E para que este sirva como documento, firmo o mesmo.\n";
             // Body text uses print mode 0. Mode 9 is restored after the signature block.
-            res = res.AddBytes(cmd.CharacterCommands.PrintMode(0));
+            res = res.AddBytes(cmd.CharacterCommands.PrintMode(PrintModeType.NORMAL));
             res = res.AddBytes(cmd.CharacterCommands.SetAlignment(Alignment.Left));
             res = res.AddBytes(texto);
             res = res.AddBytes(cmd.PrintCommands.LineFeed());
