@@ -7,12 +7,12 @@ namespace FenteDex.Helpers.EscPos.Utilities
         public byte[] GetBytesFromBitmap(Bitmap image)
         {
             // Rows are padded to whole bytes: a width of 10 gives (10 + 7) / 8 = 2 bytes per row.
-            var num = (image.Width + 7) / 8;
-            var array = new byte[num * image.Height];
+            var bytesPerRow = (image.Width + 7) / 8;
+            var array = new byte[bytesPerRow * image.Height];
 
             for (var i = 0; i < image.Height; i++)
             {
-                var num2 = i * num;
+                var rowOffset = i * bytesPerRow;
                 for (var j = 0; j < image.Width; j++)
                 {
                     var pixel = image.GetPixel(j, i);
@@ -22,7 +22,7 @@ namespace FenteDex.Helpers.EscPos.Utilities
 
                     // The leftmost pixel is the most significant bit: column 9 sets 0x40 in the
                     // row's second byte.
-                    array[num2 + j / 8] |= (byte)(1 << (7 - (j % 8)));
+                    array[rowOffset + j / 8] |= (byte)(1 << (7 - (j % 8)));
                 }
                     
             }
