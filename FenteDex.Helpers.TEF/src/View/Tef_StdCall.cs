@@ -271,21 +271,19 @@ namespace FenteDex.Helpers.Tef.View
         {
             Delegates.ConfiguraIntSiTefInterativo funcaoTef = this.GetMethod<Delegates.ConfiguraIntSiTefInterativo>();
             // The native result is returned to the caller unchanged.
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(IPSiTef), this.ToEncodeDefault(IdLoja), this.ToEncodeDefault(IdTerminal), this.ToEncodeDefault(Reservado));
             });
-            return funcaoAdaptada;
         }
 
         public int ConfiguraIntSiTefInterativoEx(string IPSiTef, string IdLoja, string IdTerminal, short Reservado, string ParametrosAdicionais)
         {
             Delegates.ConfiguraIntSiTefInterativoEx funcaoTef = this.GetMethod<Delegates.ConfiguraIntSiTefInterativoEx>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(IPSiTef), this.ToEncodeDefault(IdLoja), this.ToEncodeDefault(IdTerminal), Reservado, this.ToEncodeDefault(ParametrosAdicionais));
             });
-            return funcaoAdaptada;
         }
 
         public int ContinuaFuncaoSiTefInterativo(Proxy_Tef interatividade)
@@ -333,111 +331,100 @@ namespace FenteDex.Helpers.Tef.View
         public int CorrespondenteBancarioSiTefInterativo(string CupomFiscal, string DataFiscal, string Horario, string Operador, string ParamAdic)
         {
             Delegates.CorrespondenteBancarioSiTefInterativo funcaoTef = this.GetMethod<Delegates.CorrespondenteBancarioSiTefInterativo>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(CupomFiscal), this.ToEncodeDefault(DataFiscal), this.ToEncodeDefault(Horario), this.ToEncodeDefault(Operador), this.ToEncodeDefault(ParamAdic));
             });
-            return funcaoAdaptada;
         }
 
         public int DescarregaMensagens()
         {
             Delegates.DescarregaMensagens funcaoTef = this.GetMethod<Delegates.DescarregaMensagens>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef();
             });
-            return funcaoAdaptada;
         }
 
         public int EscreveMensagemPermanentePinPad(string Mensagem)
         {
             Delegates.EscreveMensagemPermanentePinPad funcaoTef = this.GetMethod<Delegates.EscreveMensagemPermanentePinPad>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(Mensagem));
             });
-            return funcaoAdaptada;
         }
 
         public int FinalizaFuncaoSiTefInterativo(short Confirma, string CupomFiscal, string DataFiscal, string HoraFiscal, string ParamAdic)
         {
             Delegates.FinalizaFuncaoSiTefInterativo funcaoTef = this.GetMethod<Delegates.FinalizaFuncaoSiTefInterativo>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(Confirma, this.ToEncodeDefault(CupomFiscal), this.ToEncodeDefault(DataFiscal), this.ToEncodeDefault(HoraFiscal), this.ToEncodeDefault(ParamAdic));
             });
-            return funcaoAdaptada;
         }
 
         public int IniciaFuncaoSiTefInterativo(int Funcao, string Valor, string CupomFiscal, string DataFiscal, string HoraFiscal, string Operador, string ParamAdic)
         {
             Delegates.IniciaFuncaoSiTefInterativo funcaoTef = this.GetMethod<Delegates.IniciaFuncaoSiTefInterativo>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(Funcao, this.ToEncodeDefault(Valor), this.ToEncodeDefault(CupomFiscal), this.ToEncodeDefault(DataFiscal), this.ToEncodeDefault(HoraFiscal), this.ToEncodeDefault(Operador), this.ToEncodeDefault(ParamAdic));
             });
-            return funcaoAdaptada;
         }
 
         public int LeCartaoSeguro(string Mensagem)
         {
             Delegates.LeCartaoSeguro funcaoTef = this.GetMethod<Delegates.LeCartaoSeguro>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(Mensagem));
             });
-            return funcaoAdaptada;
         }
 
         public int LeSenhaDireto(string ChaveSeguranca, string SenhaCliente)
         {
             Delegates.LeSenhaDireto funcaoTef = this.GetMethod<Delegates.LeSenhaDireto>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(ChaveSeguranca), this.ToEncodeDefault(SenhaCliente));
             });
-            return funcaoAdaptada;
         }
 
         public int LeSenhaInterativo(string mensagem)
         {
             Delegates.LeSenhaInterativo funcaoTef = this.GetMethod<Delegates.LeSenhaInterativo>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(mensagem));
             });
-            return funcaoAdaptada;
         }
 
         public int LeSimNaoPinPad(string Mensagem)
         {
             Delegates.LeSimNaoPinPad funcaoTef = this.GetMethod<Delegates.LeSimNaoPinPad>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(Mensagem));
             });
-            return funcaoAdaptada;
         }
 
         public int LeTrilha3(string Mensagem)
         {
             Delegates.LeTrilha3 funcaoTef = this.GetMethod<Delegates.LeTrilha3>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(Mensagem));
             });
-            return funcaoAdaptada;
         }
 
         public int KeepAlivePinPad()
         {
             Delegates.KeepAlivePinPad funcaoTef = this.GetMethod<Delegates.KeepAlivePinPad>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef();
             });
-            return funcaoAdaptada;
         }
 
         public int ObtemDadoPinPadDiretoEx(string ChaveAcesso, string Identificador, string Entrada, ref string Saida)
@@ -471,21 +458,19 @@ namespace FenteDex.Helpers.Tef.View
         public int ObtemInformacoesPinPad(string InfoPinPad)
         {
             Delegates.ObtemInformacoesPinPad funcaoTef = this.GetMethod<Delegates.ObtemInformacoesPinPad>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(InfoPinPad));
             });
-            return funcaoAdaptada;
         }
 
         public int ObtemQuantidadeTransacoesPendentes(string DataFiscal, string CupomFiscal)
         {
             Delegates.ObtemQuantidadeTransacoesPendentes funcaoTef = this.GetMethod<Delegates.ObtemQuantidadeTransacoesPendentes>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(DataFiscal), this.ToEncodeDefault(CupomFiscal));
             });
-            return funcaoAdaptada;
         }
 
         public int ObtemVersao(ref string VersaoCliSiTef, ref string VersaoCliSiTefI)
@@ -522,11 +507,10 @@ namespace FenteDex.Helpers.Tef.View
         public int VerificaPresencaPinPad()
         {
             Delegates.VerificaPresencaPinPad funcaoTef = this.GetMethod<Delegates.VerificaPresencaPinPad>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            return this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef();
             });
-            return funcaoAdaptada;
         }
 
         /// <summary>

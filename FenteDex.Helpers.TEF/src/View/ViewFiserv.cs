@@ -43,8 +43,7 @@ namespace FenteDex.Helpers.Tef.View
             get
             {
                 // The setter writes the value only if creating the key reports success.
-                var val = (string)RegeditHelper.GetValue(@"SOFTWARE\TPPlus\Fiserv", "NSU");
-                return val;
+                return (string)RegeditHelper.GetValue(@"SOFTWARE\TPPlus\Fiserv", "NSU");
             }
             set
             {
@@ -59,8 +58,7 @@ namespace FenteDex.Helpers.Tef.View
         {
             get
             {
-                var val = (string)RegeditHelper.GetValue(@"SOFTWARE\TPPlus\Fiserv", "NumeroCupom");
-                return val;
+                return (string)RegeditHelper.GetValue(@"SOFTWARE\TPPlus\Fiserv", "NumeroCupom");
             }
             set
             {
