@@ -461,12 +461,12 @@ namespace FenteDex.Helpers.TEF.DataObjects
                     // The copy is taken before parsing, so the logged file survives a parse error.
                     File.Copy(sPath, FileTmp(ePath), true);
                 }
-                var ll = File.ReadLines(sPath);
+                var linhas = File.ReadLines(sPath);
                 object objRetorno = Activator.CreateInstance(typeof(IntPosData));
                 // Properties are sorted by PropertyAttributes, and the first name that matches a
                 // prefix wins. Overlapping prefixes are resolved by this order.
                 var AllProperties = objRetorno.GetType().GetProperties().OrderBy(a => a.Attributes);
-                foreach (string item in ll)
+                foreach (string item in linhas)
                 {
                     // The code is the first 7 characters, e.g. "000-000", and a shorter line
                     // throws in Substring. A line with no "=" gives IndexOf -1, so the whole line

@@ -301,7 +301,7 @@ namespace FenteDex.Helpers.Tef.View
             // Logged before the call because the call overwrites both the buffer and these fields.
             this.WritLog("ContinuaFuncaoSiTefInterativo", true, new { Comando, TipoCampo, TamMinimo, TamMaximo, Mensagem = Buffer });
             Delegates.ContinuaFuncaoSiTefInterativo funcaoTef = this.GetMethod<Delegates.ContinuaFuncaoSiTefInterativo>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            var retorno = this.ExecuteMethod<Int32>(delegate ()
             {
                 // The caller's own array and its full length go to the native side, which writes
                 // the reply into it in place. Reallocating or shrinking ValorBuffer between steps
@@ -325,7 +325,7 @@ namespace FenteDex.Helpers.Tef.View
             // The reply text is passed as parametro, so it appears as a "Buffer" line only when it
             // is not empty.
             this.WritLog(interatividade.Mensagem, false, new { Comando, TipoCampo, TamMinimo, TamMaximo });
-            return funcaoAdaptada;
+            return retorno;
         }
 
         public int CorrespondenteBancarioSiTefInterativo(string CupomFiscal, string DataFiscal, string Horario, string Operador, string ParamAdic)
@@ -433,26 +433,26 @@ namespace FenteDex.Helpers.Tef.View
             // overwrite it, and the result is copied back to the caller's ref after the call.
             string params_saida = this.ToEncodeDefault(Saida);
             Delegates.ObtemDadoPinPadDiretoEx funcaoTef = this.GetMethod<Delegates.ObtemDadoPinPadDiretoEx>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            var retorno = this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(ChaveAcesso), this.ToEncodeDefault(Identificador), this.ToEncodeDefault(Entrada), ref params_saida);
             });
             // Copied back only after the call, so the caller's Saida keeps its old value until the
             // native call returns.
             Saida = params_saida;
-            return funcaoAdaptada;
+            return retorno;
         }
 
         public int ObtemDadoPinPadDiretoExA(string Resultado, string ChaveAcesso, string Identificador, string Entrada, ref string Saida)
         {
             string params_saida = this.ToEncodeDefault(Saida);
             Delegates.ObtemDadoPinPadDiretoExA funcaoTef = this.GetMethod<Delegates.ObtemDadoPinPadDiretoExA>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            var retorno = this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(Resultado), this.ToEncodeDefault(ChaveAcesso), this.ToEncodeDefault(Identificador), this.ToEncodeDefault(Entrada), ref params_saida);
             });
             Saida = params_saida;
-            return funcaoAdaptada;
+            return retorno;
         }
 
         public int ObtemInformacoesPinPad(string InfoPinPad)
@@ -478,13 +478,13 @@ namespace FenteDex.Helpers.Tef.View
             string params_VersaoCliSiTef = this.ToEncodeDefault(VersaoCliSiTef);
             string params_VersaoCliSiTefI = this.ToEncodeDefault(VersaoCliSiTefI);
             Delegates.ObtemVersao funcaoTef = this.GetMethod<Delegates.ObtemVersao>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            var retorno = this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(out params_VersaoCliSiTef, out params_VersaoCliSiTefI);
             });
             VersaoCliSiTef = params_VersaoCliSiTef;
             VersaoCliSiTefI = params_VersaoCliSiTefI;
-            return funcaoAdaptada;
+            return retorno;
         }
 
         /// <summary>
@@ -495,13 +495,13 @@ namespace FenteDex.Helpers.Tef.View
         {
             short params_tipo = Tipo;
             Delegates.ValidaCampoCodigoEmBarras funcaoTef = this.GetMethod<Delegates.ValidaCampoCodigoEmBarras>();
-            var funcaoAdaptada = this.ExecuteMethod<Int32>(delegate ()
+            var retorno = this.ExecuteMethod<Int32>(delegate ()
             {
                 return funcaoTef(this.ToEncodeDefault(Dados), out params_tipo);
             });
             // Tipo receives whatever the native side wrote through its out parameter.
             Tipo = params_tipo;
-            return funcaoAdaptada;
+            return retorno;
         }
 
         public int VerificaPresencaPinPad()

@@ -441,11 +441,11 @@ namespace FenteDex.Helpers.Tef.View
         Image GetImageQrCode(string Code)
         {
             QrEncoder qrEncoder = new QrEncoder(ErrorCorrectionLevel.M);
-            QrCode qArt = qrEncoder.Encode(Code);
+            QrCode qrCode = qrEncoder.Encode(Code);
             using (var stream = new MemoryStream())
             {
                 var render = new GraphicsRenderer(new FixedCodeSize(300, QuietZoneModules.Zero), Brushes.Black, Brushes.White);
-                render.WriteToStream(qArt.Matrix, ImageFormat.Jpeg, stream);
+                render.WriteToStream(qrCode.Matrix, ImageFormat.Jpeg, stream);
                 stream.Position = 0;
                 using (var image = Image.FromStream(stream))
                     return new Bitmap(image);
