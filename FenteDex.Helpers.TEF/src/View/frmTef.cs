@@ -27,7 +27,7 @@ namespace FenteDex.Helpers.Tef.View
         {
             InitializeComponent();
             mView = view;
-            imgTef.Image = (Image)mView.Logo;
+            imgTef.Image = mView.Logo;
             // Keys pressed inside the input and menu controls go to the same shortcut handler.
             ucInput1.OnKeyDown += frmTef_KeyDown;
             ucMenu1.OnKeyDown += frmTef_KeyDown;
@@ -247,7 +247,7 @@ namespace FenteDex.Helpers.Tef.View
                 // Pauses on the UI thread so a message stays readable. The pause is skipped while
                 // waiting for input so the prompt shows at once.
                 if (!mView.Tef.StopInput)
-                    Thread.Sleep((int)mView.Tef.MilisecondsMessage);
+                    Thread.Sleep(mView.Tef.MilisecondsMessage);
                 // Clears the wait only when a button resumed the step. Otherwise the next
                 // OnFormSetup would stop again at once.
                 if (!Progress)
