@@ -189,11 +189,11 @@ namespace FenteDex.Client
 
                 textBoxCaminhoServidor.Text = url;
 
-                bool id = RestHelper.DoRequest<bool>(VerbsEnum.POST, textBoxCaminhoServidor.Text, api, ClientData);
+                bool sucesso = RestHelper.DoRequest<bool>(VerbsEnum.POST, textBoxCaminhoServidor.Text, api, ClientData);
 
                 Cursor = Cursors.Default;
 
-                if (id)
+                if (sucesso)
                 {
                     #region Salva as configurações TEF
 
@@ -402,7 +402,7 @@ namespace FenteDex.Client
 
                 textBoxCaminhoServidor.Text = url;
 
-                bool id = RestHelper.DoRequest<bool>(VerbsEnum.POST, textBoxCaminhoServidor.Text, api, ClientData);
+                bool sucesso = RestHelper.DoRequest<bool>(VerbsEnum.POST, textBoxCaminhoServidor.Text, api, ClientData);
 
                 Cursor = Cursors.Default;
 

@@ -146,18 +146,18 @@ namespace FenteDex.Client.Controllers
         {
             var epson = new EpsonCommands();
             var bytesValue = Encoding.ASCII.GetBytes(string.Empty);
-            var dets = nfeProc.NFe.infNFe;
+            var infNFe = nfeProc.NFe.infNFe;
             var protnfe = nfeProc.Protocolo.FirstOrDefault()?.infProt;
             var info = GetDFVendaInfo(idnfe);
 
             // Initialize resets the printer before the base print mode is set.
             bytesValue = bytesValue.AddBytes(epson.Initialize());
             bytesValue = bytesValue.AddBytes(epson.CharacterCommands.PrintMode(9));
-            bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Header(epson, dets.emit, logo));
+            bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Header(epson, infNFe.emit, logo));
 
             // Any emission type other than "1" gets the contingency banner. A cancelled document
             // can carry both banners, with contingency first.
-            if (dets.ide.tpEmis != "1")
+            if (infNFe.ide.tpEmis != "1")
             {
                 bytesValue = bytesValue.AddBytes(epson.CharacterCommands.SelectFont(48));
                 bytesValue = bytesValue.AddBytes(epson.CharacterCommands.Size(9));
@@ -187,14 +187,14 @@ namespace FenteDex.Client.Controllers
                 bytesValue = bytesValue.AddBytes(epson.PrintCommands.LineFeed());
             }
 
-            bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Items(epson, dets.det));
-            bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Totals(epson, dets.det.Count, dets.total));
+            bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Items(epson, infNFe.det));
+            bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Totals(epson, infNFe.det.Count, infNFe.total));
             bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Payments(epson, info));
             bytesValue = bytesValue.AddBytes(epson.CharacterCommands.SetAlignment(Alignment.Center));
             // Semicolons in the additional info become line breaks.
-            bytesValue = bytesValue.AddBytes(dets.infAdic?.infCpl?.Replace(";", "\n"));
+            bytesValue = bytesValue.AddBytes(infNFe.infAdic?.infCpl?.Replace(";", "\n"));
             bytesValue = bytesValue.AddBytes(epson.PrintCommands.PrintFeedLines(2));
-            bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Footer(epson, dets.Id, nfeProc.NFe.infNFeSupl?.qrCode, dets.ide, protnfe, dets.dest));
+            bytesValue = bytesValue.AddBytes(DanfeNFCeHelper.Footer(epson, infNFe.Id, nfeProc.NFe.infNFeSupl?.qrCode, infNFe.ide, protnfe, infNFe.dest));
             bytesValue = bytesValue.AddBytes(epson.CharacterCommands.SetAlignment(Alignment.Center));
             bytesValue = bytesValue.AddBytes(epson.CharacterCommands.PrintMode(9));
             bytesValue = bytesValue.AddBytes(epson.PrintCommands.LineFeed());

@@ -29,19 +29,19 @@ namespace FenteDex.Client.Controllers
 
             if (items == null) return null;
 
-            var rtnStr = Encoding.ASCII.GetBytes(string.Empty);
+            var bytes = Encoding.ASCII.GetBytes(string.Empty);
 
             // Max throws on an empty collection, so callers pass null (returns null) or at least
             // one item. The code column is never narrower than 6, and code plus description always
             // take 34 characters: with 6-character codes the description gets 27, and 7+27+9+10+11
             // = 64 fills the 64-dash rule printed below.
-            var maxLenX = items.Max(x => x.ProdutoCodigo.LeadZeros().Length);
-            maxLenX = maxLenX > 6 ? maxLenX : 6;
-            var maxLenY = 33 - maxLenX;
+            var codeMaxLength = items.Max(x => x.ProdutoCodigo.LeadZeros().Length);
+            codeMaxLength = codeMaxLength > 6 ? codeMaxLength : 6;
+            var descMaxLength = 33 - codeMaxLength;
 
-            rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.BoldOn());
-            rtnStr = rtnStr.AddBytes(string.Format("{0}{1}{2,-9}{3,10}{4,11}\n", "Codigo".PadRight(maxLenX + 1), "Descrição".PadRight(maxLenY), "Qtde", "Vl Unit", "Vl Total"));
-            rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.BoldOff());
+            bytes = bytes.AddBytes(cmd.CharacterCommands.BoldOn());
+            bytes = bytes.AddBytes(string.Format("{0}{1}{2,-9}{3,10}{4,11}\n", "Codigo".PadRight(codeMaxLength + 1), "Descrição".PadRight(descMaxLength), "Qtde", "Vl Unit", "Vl Total"));
+            bytes = bytes.AddBytes(cmd.CharacterCommands.BoldOff());
 
             //Itens
             foreach (DVProduto item in items)
@@ -75,65 +75,65 @@ namespace FenteDex.Client.Controllers
 
                 // The description is cut one short of its column before padding, so at least one
                 // space always separates it from the quantity.
-                var prodDesc = item.ProdutoDescricao.Left(maxLenY - 1).PadRight(maxLenY).ToUpper();
-                var itmArts = string.Empty;
+                var prodDesc = item.ProdutoDescricao.Left(descMaxLength - 1).PadRight(descMaxLength).ToUpper();
+                var ajustes = string.Empty;
 
-                // Each field width here matches the header: code padded with zeros to maxLenX plus
-                // a space, description maxLenY, quantity with unit 9 left-aligned, then unit price
+                // Each field width here matches the header: code padded with zeros to codeMaxLength plus
+                // a space, description descMaxLength, quantity with unit 9 left-aligned, then unit price
                 // 10 and total 11 right-aligned.
-                rtnStr = rtnStr.AddBytes(item.ProdutoCodigo.LeadZeros().PadLeft(maxLenX, '0') + " " + prodDesc.RemoveSpecialChars().PadRight(maxLenY) + string.Format("{0,-9}", item.Quantidade.ToString().LeadZerosEnd() + item.UnidadeId) + string.Format("{0,10:#,##0.00}", item.ValorUnitario) + string.Format("{0,11:#,##0.00}\n", ItTotal));
+                bytes = bytes.AddBytes(item.ProdutoCodigo.LeadZeros().PadLeft(codeMaxLength, '0') + " " + prodDesc.RemoveSpecialChars().PadRight(descMaxLength) + string.Format("{0,-9}", item.Quantidade.ToString().LeadZerosEnd() + item.UnidadeId) + string.Format("{0,10:#,##0.00}", item.ValorUnitario) + string.Format("{0,11:#,##0.00}\n", ItTotal));
 
                 if (desc > 0)
                 {
                     // The discount is printed as a negative amount so it reads as a deduction.
-                    itmArts = string.Format("Desc.: {0:#,##0.00} ", (-1 * desc));
+                    ajustes = string.Format("Desc.: {0:#,##0.00} ", (-1 * desc));
                 }
 
                 if (acres > 0)
                 {
-                    itmArts += string.Format("Acres.: {0:#,##0.00} ", (acres));
+                    ajustes += string.Format("Acres.: {0:#,##0.00} ", (acres));
                 }
 
                 // The item's net total is shown only when an explicit discount or surcharge was
                 // listed. Otherwise the line total already says it all.
                 if (acres > 0 || desc > 0)
                 {
-                    itmArts += string.Format("Total Item: {0:#,##0.00}", item.TotalLiquido);
+                    ajustes += string.Format("Total Item: {0:#,##0.00}", item.TotalLiquido);
                 }
 
-                if (!string.IsNullOrEmpty(itmArts))
+                if (!string.IsNullOrEmpty(ajustes))
                 {
-                    rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.SetAlignment(Alignment.Right));
-                    rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.BoldOn());
-                    rtnStr = rtnStr.AddBytes(itmArts + "\n");
-                    rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.BoldOff());
+                    bytes = bytes.AddBytes(cmd.CharacterCommands.SetAlignment(Alignment.Right));
+                    bytes = bytes.AddBytes(cmd.CharacterCommands.BoldOn());
+                    bytes = bytes.AddBytes(ajustes + "\n");
+                    bytes = bytes.AddBytes(cmd.CharacterCommands.BoldOff());
                 }
             }
 
-            rtnStr = rtnStr.AddBytes(new string('-', 64));
-            rtnStr = rtnStr.AddBytes(cmd.PrintCommands.LineFeed());
+            bytes = bytes.AddBytes(new string('-', 64));
+            bytes = bytes.AddBytes(cmd.PrintCommands.LineFeed());
 
-            return rtnStr;
+            return bytes;
         }
 
         private byte[] Totals(ICommands cmd, DVInformacao vendinfo)
         {
-            var rtnStr = Encoding.ASCII.GetBytes(string.Empty);
+            var bytes = Encoding.ASCII.GetBytes(string.Empty);
             decimal pagos = 0;
 
-            rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.BoldOff());
-            rtnStr = rtnStr.AddBytes(cmd.PostionCommands.SetStandardMode());
-            rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.SetAlignment(Alignment.Right));
+            bytes = bytes.AddBytes(cmd.CharacterCommands.BoldOff());
+            bytes = bytes.AddBytes(cmd.PostionCommands.SetStandardMode());
+            bytes = bytes.AddBytes(cmd.CharacterCommands.SetAlignment(Alignment.Right));
             // Summary lines are 25 + 10 = 35 characters, right-aligned on the paper.
-            rtnStr = rtnStr.AddBytes(string.Format("{0,25}{1,10}\n", "Qtde. total de itens", vendinfo.Produtos.Count));
-            rtnStr = rtnStr.AddBytes(string.Format("{0,25}{1,10:#,##0.00}\n", "Valor total R$", (vendinfo.Total.TotalProdutos)));
+            bytes = bytes.AddBytes(string.Format("{0,25}{1,10}\n", "Qtde. total de itens", vendinfo.Produtos.Count));
+            bytes = bytes.AddBytes(string.Format("{0,25}{1,10:#,##0.00}\n", "Valor total R$", (vendinfo.Total.TotalProdutos)));
 
             if (vendinfo.Pagamentos != null)
             {
                 pagos = vendinfo.Pagamentos.Sum(x => x.Valor);
                 if (pagos > 0)
                 {
-                    rtnStr = rtnStr.AddBytes(string.Format("{0,25}{1,10:#,##0.00}\n", "(-) Valor pago R$", (pagos)));
+                    bytes = bytes.AddBytes(string.Format("{0,25}{1,10:#,##0.00}\n", "(-) Valor pago R$", (pagos)));
                 }
             }
 
@@ -150,12 +150,12 @@ namespace FenteDex.Client.Controllers
 
             if (acres > 0)
             {
-                rtnStr = rtnStr.AddBytes(string.Format("{0,25}{1,10:#,##0.00}\n", "Acréscimo R$", acres));
+                bytes = bytes.AddBytes(string.Format("{0,25}{1,10:#,##0.00}\n", "Acréscimo R$", acres));
             }
 
             if (desc > 0)
             {
-                rtnStr = rtnStr.AddBytes(string.Format("{0,25}{1,10:#,##0.00}\n", "Desconto R$", desc));
+                bytes = bytes.AddBytes(string.Format("{0,25}{1,10:#,##0.00}\n", "Desconto R$", desc));
             }
 
             // This can be negative when more was paid than the product total. The line prints
@@ -167,34 +167,34 @@ namespace FenteDex.Client.Controllers
                 // Bold switched on here stays on through the payment header and is cleared after
                 // it. Without a balance due, the header prints in normal weight because of the
                 // BoldOff at the top.
-                rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.BoldOn());
-                rtnStr = rtnStr.AddBytes(string.Format("{0,25}{1,10:#,##0.00}\n", "Valor a pagar R$", (areceber)));
+                bytes = bytes.AddBytes(cmd.CharacterCommands.BoldOn());
+                bytes = bytes.AddBytes(string.Format("{0,25}{1,10:#,##0.00}\n", "Valor a pagar R$", (areceber)));
             }
 
             if (vendinfo.Pagamentos != null)
             {
-                rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.SetAlignment(Alignment.Left));
+                bytes = bytes.AddBytes(cmd.CharacterCommands.SetAlignment(Alignment.Left));
                 // Payment lines use two 32-character columns, filling the 64-character width.
-                rtnStr = rtnStr.AddBytes(string.Format("{0,-32}{1,32}\n", "FORMA PAGAMENTO", "VALOR PAGO R$"));
-                rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.BoldOff());
+                bytes = bytes.AddBytes(string.Format("{0,-32}{1,32}\n", "FORMA PAGAMENTO", "VALOR PAGO R$"));
+                bytes = bytes.AddBytes(cmd.CharacterCommands.BoldOff());
 
                 foreach (var pagto in vendinfo.Pagamentos)
                 {
                     pagos += pagto.Valor;
-                    rtnStr = rtnStr.AddBytes(string.Format("{0,-32}{1,32:#,##0.00}\n", pagto.DocumentoFinanceiroNome, pagto.Valor));
+                    bytes = bytes.AddBytes(string.Format("{0,-32}{1,32:#,##0.00}\n", pagto.DocumentoFinanceiroNome, pagto.Valor));
                 }
             }
 
             // Change is printed for any nonzero value, positive or negative.
             if (vendinfo.Total.TotalTroco != 0)
             {
-                rtnStr = rtnStr.AddBytes(string.Format("{0,-32}{1,32:#,##0.00}\n", "Troco", vendinfo.Total.TotalTroco));
+                bytes = bytes.AddBytes(string.Format("{0,-32}{1,32:#,##0.00}\n", "Troco", vendinfo.Total.TotalTroco));
             }
 
-            rtnStr = rtnStr.AddBytes(new string('-', 64));
-            rtnStr = rtnStr.AddBytes(cmd.PrintCommands.LineFeed());
+            bytes = bytes.AddBytes(new string('-', 64));
+            bytes = bytes.AddBytes(cmd.PrintCommands.LineFeed());
 
-            return rtnStr;
+            return bytes;
         }
 
         private List<Abastecimento> GetAbastecimentos(string abastecimentosid)
@@ -336,18 +336,18 @@ namespace FenteDex.Client.Controllers
         {
             var cmd = new EpsonCommands();
 
-            var rtnStr = Encoding.ASCII.GetBytes(string.Empty);
+            var bytes = Encoding.ASCII.GetBytes(string.Empty);
 
             if (pagtoinfo == null)
                 return;
 
-            rtnStr = rtnStr.AddBytes(cmd.Initialize());
-            rtnStr = rtnStr.AddBytes(cmd.CharacterCommands.PrintMode(9)); //configura impressora para fonte normal
+            bytes = bytes.AddBytes(cmd.Initialize());
+            bytes = bytes.AddBytes(cmd.CharacterCommands.PrintMode(9)); //configura impressora para fonte normal
 
             // Both variants of the ticket go into one buffer, the one built with true first, so
             // each copy prints the pair.
-            rtnStr = rtnStr.AddBytes(GetCreditoPrePagoTicket(cmd, pagtoinfo, true, sistemaOffline));
-            rtnStr = rtnStr.AddBytes(GetCreditoPrePagoTicket(cmd, pagtoinfo, false, sistemaOffline));
+            bytes = bytes.AddBytes(GetCreditoPrePagoTicket(cmd, pagtoinfo, true, sistemaOffline));
+            bytes = bytes.AddBytes(GetCreditoPrePagoTicket(cmd, pagtoinfo, false, sistemaOffline));
 
             // A count of zero still prints once. A negative count skips the loop and prints
             // nothing.
@@ -355,7 +355,7 @@ namespace FenteDex.Client.Controllers
                 qtdimpressao = 1;
 
             for (int i = 0; i < qtdimpressao; i++)
-                printer80mm.Write(rtnStr);
+                printer80mm.Write(bytes);
         }
 
     }
