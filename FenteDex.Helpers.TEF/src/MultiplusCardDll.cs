@@ -233,8 +233,8 @@ namespace FenteDex.Helpers.TEF
             string Error = string.Empty;
             // Splits on Environment.NewLine, so lines separated only by '\n' stay together.
             // retorno must not be null. Example: "I;A\r\nS;1;ERR" returns "ERR\nA\r\n".
-            List<string> sts = retorno.Replace(Environment.NewLine, "¬").Split('¬').ToList();
-            foreach (string s in sts)
+            List<string> linhas = retorno.Replace(Environment.NewLine, "¬").Split('¬').ToList();
+            foreach (string s in linhas)
             {
                 var checkType = s.Split(';').ToList();
                 // "S" lines carry a status and a message. "I" lines carry information. Other
