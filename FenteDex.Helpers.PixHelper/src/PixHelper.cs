@@ -183,7 +183,7 @@ namespace FenteDex.Helpers.PixHelper {
             Bank.Cobrancas.CriaCobrancaResp returnBank = _endpoint.WsPixRequest<Bank.Cobrancas.CriaCobrancaResp, Bank.Cobrancas.CriaCobrancaReq>(Banco.WsRequest<Bank.Cobrancas.CriaCobrancaResp, Bank.Cobrancas.CriaCobrancaReq>(req), ContentTypeWsEnum.JSON, req);
 
             //return
-            ProxyTransacoes proxyReturn = new ProxyTransacoes() {
+            return new ProxyTransacoes() {
                 Chave = Banco.chaveDict,
                 CodigoVenda = string.Empty,
                 DataHora = returnBank.calendario.criacao.Value,
@@ -204,7 +204,6 @@ namespace FenteDex.Helpers.PixHelper {
                 ValorBruto = decimal.Parse(returnBank.valor.original, CultureInfo.InvariantCulture),
                 ValorLiquido = decimal.Parse(returnBank.valor.original, CultureInfo.InvariantCulture),
             };
-            return proxyReturn;
         }
 
         public bool IsLiberado() {
@@ -469,7 +468,7 @@ namespace FenteDex.Helpers.PixHelper {
         /// special characters, before they go into the payload.
         /// </summary>
         private string GetQrCode(string strPlayload) {
-            var Payload = FenteDex.Library.Pay.Commons.BrCode.BrCode.Qr_DinamicoPix(
+            return FenteDex.Library.Pay.Commons.BrCode.BrCode.Qr_DinamicoPix(
                 "br.gov.bcb.pix",
                 strPlayload,
                 "0000",
@@ -478,7 +477,6 @@ namespace FenteDex.Helpers.PixHelper {
                 _parametro.Empresa.RazaoSocial.RemoveSpecialChars().ToUpper().SubstringLenght(25),
                 _parametro.Empresa.Cidade.RemoveSpecialChars().ToUpper().SubstringLenght(15),
                 "***");
-            return Payload;
         }
 
         /// <summary>
@@ -525,9 +523,7 @@ namespace FenteDex.Helpers.PixHelper {
             value.Append((string.IsNullOrEmpty(sValue) ? string.Format("{0:ddMMyyHHmmssfff}", DateTime.Now) : sValue));
 
             int valToComplete = 35 - (txtId.ToString().Length + value.ToString().Length);
-            string txId = $"{txtId}{new string('0', valToComplete)}{value}";
-
-            return txId;
+            return $"{txtId}{new string('0', valToComplete)}{value}";
         }
 
         /// <summary>

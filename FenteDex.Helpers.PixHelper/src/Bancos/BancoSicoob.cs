@@ -134,11 +134,10 @@ namespace FenteDex.Helpers.PixHelper.Bancos
             // access_token read then throws NullReferenceException.
             object tokenEncript = new RestHelper(_bank).WsPixRequest<Credenciais, Credenciais>(req, ContentTypeWsEnum.PostForm, null, null, pareemter);
 
-            Dictionary<string, string> headers = new Dictionary<string, string>()
+            return new Dictionary<string, string>()
             {
                 {"Authorization", "Bearer " + (tokenEncript as Credenciais).access_token}
             };
-            return headers;
         }
         public string UrlServices<T>(object value, Dictionary<string, string> headers) => property.FormatParameters<T>(url, value, headers);
     }

@@ -120,11 +120,10 @@ namespace FenteDex.Helpers.PixHelper.Bancos
             // read with NullReferenceException.
             object tokenEncript = new RestHelper(_bank).WsPixRequest<Credenciais, Credenciais>(req, ContentTypeWsEnum.PostForm, null, basicHeaders, null);
             
-            Dictionary<string, string> headers = new Dictionary<string, string>()
+            return new Dictionary<string, string>()
             {
                 {"Authorization", $"Bearer {(tokenEncript as Credenciais).access_token}"}
             };
-            return headers;
         }
         /// <summary>
         /// Example: a type with scope "pix.write" produces
