@@ -467,10 +467,10 @@ namespace FenteDex.Helpers.PixHelper {
         /// Merchant name is cut to 25 characters and city to 15, upper-cased and stripped of
         /// special characters, before they go into the payload.
         /// </summary>
-        private string GetQrCode(string strPlayload) {
+        private string GetQrCode(string payload) {
             return FenteDex.Library.Pay.Commons.BrCode.BrCode.Qr_DinamicoPix(
                 "br.gov.bcb.pix",
-                strPlayload,
+                payload,
                 "0000",
                 FenteDex.Library.Pay.Commons.BrCode.Objects.Iso4217Currency.Brazil.Value.NumericCode,
                 "BR",

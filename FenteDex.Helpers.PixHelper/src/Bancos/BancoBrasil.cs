@@ -204,7 +204,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
 
             var resp = webHelper.WsPixRequest<Credenciais, Credenciais>
             (
-                webRRQ: wrq,
+                webRequest: wrq,
                 uri: null,
                 content: ContentTypeWsEnum.UrlEncoded,
                 headers: new Dictionary<string, string>() { { "Authorization", $"Basic {Credenciais.Base64Encode($"{client_id}:{client_secret}")}" } },

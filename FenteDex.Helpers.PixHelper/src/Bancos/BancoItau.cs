@@ -114,7 +114,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
 
                     _carteira.CertificateCrtReceive = webHelper.WsRequest<string, string>
                     (
-                        webRRQ: wrq,
+                        webRequest: wrq,
                         verb: VerbsEnum.Post,
                         content: ContentTypeWsEnum.Txt,
                         body: _carteira.CertificateSignRequest,
@@ -185,7 +185,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
             var headers = new Dictionary<string, string>() { { "x-itau-flowID", "1" }, { "x-correlationID", "2" } };
             var resp = webHelper.WsPixRequest<Credenciais, Credenciais>
             (
-                webRRQ: wrq,
+                webRequest: wrq,
                 uri: null,
                 content: ContentTypeWsEnum.UrlEncoded,
                 headers: headers,

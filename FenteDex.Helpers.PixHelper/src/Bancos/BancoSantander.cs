@@ -137,7 +137,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
             var webHelper = new RestHelper(_bank);
             var resp = webHelper.WsPixRequest<ObjCommons.Credenciais, ObjCommons.Credenciais>
             (
-                webRRQ: wrq,
+                webRequest: wrq,
                 uri: null,
                 content: ContentTypeWsEnum.UrlEncoded,
                 headers: null,

@@ -123,7 +123,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
             var req = WebRequest.CreateHttp(url_OAuth);
             if (certificado != null)
                 req.ClientCertificates.Add(certificado);
-            Dictionary<string, string> pareemter = new Dictionary<string, string>()
+            Dictionary<string, string> parametros = new Dictionary<string, string>()
                 {
                     { "grant_type" , "client_credentials" },
                     { "client_id" , client_id },
@@ -132,7 +132,7 @@ namespace FenteDex.Helpers.PixHelper.Bancos
                 };
             // The response is cast with "as", so a reply of another type gives null and the
             // access_token read then throws NullReferenceException.
-            object tokenEncript = new RestHelper(_bank).WsPixRequest<Credenciais, Credenciais>(req, ContentTypeWsEnum.PostForm, null, null, pareemter);
+            object tokenEncript = new RestHelper(_bank).WsPixRequest<Credenciais, Credenciais>(req, ContentTypeWsEnum.PostForm, null, null, parametros);
 
             return new Dictionary<string, string>()
             {

@@ -110,30 +110,30 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
                     // made from exactly what is on disk.
                     privatekey.LoadAnyFormatFile(sFile, SenhaPadraoCertificado);
 
-                    var cSSR = new Chilkat.Csr();
-                    cSSR.Country = "BR";
-                    cSSR.State = "Rio Grande do Sul";
-                    cSSR.Locality = "Porto Alegre";
-                    cSSR.Company = "Confederacao Interestadual das Cooperativas Ligadas ao Sicredi";
-                    cSSR.CompanyDivision = "API PIX Sicredi";
-                    cSSR.CommonName = "api-pix-beltadex";
-                    cSSR.EmailAddress = emailEmpresa;
+                    var certificateRequest = new Chilkat.Csr();
+                    certificateRequest.Country = "BR";
+                    certificateRequest.State = "Rio Grande do Sul";
+                    certificateRequest.Locality = "Porto Alegre";
+                    certificateRequest.Company = "Confederacao Interestadual das Cooperativas Ligadas ao Sicredi";
+                    certificateRequest.CompanyDivision = "API PIX Sicredi";
+                    certificateRequest.CommonName = "api-pix-beltadex";
+                    certificateRequest.EmailAddress = emailEmpresa;
 
                     csr.Clear();
-                    csr.Append(cSSR.GenCsrPem(privatekey));
+                    csr.Append(certificateRequest.GenCsrPem(privatekey));
                     WriteFile(certificados, CertificateEnum.csr, idBanco, out sFile, csr.ToString());
                     break;
 
                 case BancosEnum.ITAU:
 
-                    var rsa0 = new Chilkat.Rsa();
-                    rsa0.GenerateKey(2048);
+                    var rsa = new Chilkat.Rsa();
+                    rsa.GenerateKey(2048);
 
                     // The generated key is only written out as a public key PEM; the private part
                     // is not saved in this step.
-                    privatekey.LoadXml(rsa0.ExportPrivateKey());
-                    rsa0.ImportPrivateKey(privatekey.GetPkcs8Pem());
-                    publickey.LoadXml(rsa0.ExportPublicKey());
+                    privatekey.LoadXml(rsa.ExportPrivateKey());
+                    rsa.ImportPrivateKey(privatekey.GetPkcs8Pem());
+                    publickey.LoadXml(rsa.ExportPublicKey());
                     csr.Append(publickey.GetPem(false));
 
                     WriteFile(certificados, CertificateEnum.pem, idBanco, out sFile, csr.ToString());
@@ -165,18 +165,18 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
                     // so repeated calls keep the same key pair.
                     if (!LocalFileExist(sFile) || IsRenew)
                     {
-                        var rsa0 = new Chilkat.Rsa();
-                        rsa0.GenerateKey(2048);
+                        var rsa = new Chilkat.Rsa();
+                        rsa.GenerateKey(2048);
 
-                        var privatekey = rsa0.ExportPrivateKeyObj();
+                        var privatekey = rsa.ExportPrivateKeyObj();
 
-                        var cSSR = new Chilkat.Csr();
-                        cSSR.Country = "BR";
-                        cSSR.State = uf;
-                        cSSR.Locality = cidade;
-                        cSSR.CompanyDivision = "BELTADEX";
-                        cSSR.CommonName = clientId;
-                        csr.Append(cSSR.GenCsrPem(privatekey));
+                        var certificateRequest = new Chilkat.Csr();
+                        certificateRequest.Country = "BR";
+                        certificateRequest.State = uf;
+                        certificateRequest.Locality = cidade;
+                        certificateRequest.CompanyDivision = "BELTADEX";
+                        certificateRequest.CommonName = clientId;
+                        csr.Append(certificateRequest.GenCsrPem(privatekey));
 
                         WriteFile(certificados, CertificateEnum.csr, idBanco, out sFile, csr.ToString());
 
@@ -192,8 +192,8 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
                     // resolve it inside the account folder.
                     if (LocalFileExist(nameFileSendItau))
                     {
-                        Chilkat.FileAccess flAcess = new Chilkat.FileAccess();
-                        sContent = flAcess.ReadEntireTextFile(LocalFile(nameFileSendItau), "utf-8");
+                        Chilkat.FileAccess fileAccess = new Chilkat.FileAccess();
+                        sContent = fileAccess.ReadEntireTextFile(LocalFile(nameFileSendItau), "utf-8");
                     }
                     break;
 

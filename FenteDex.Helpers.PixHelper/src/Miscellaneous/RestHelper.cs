@@ -65,13 +65,13 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
         /// isIgnoreError a failed call returns default(TResp); logMode false keeps the call off
         /// the console.
         /// </summary>
-        public TResp WsPixRequest<TResp, TReq>(HttpWebRequest webRRQ, ContentTypeWsEnum content, object value = null, Dictionary<string, string> headers = null, Dictionary<string, string> body = null, bool IsLimitedTimeOut = false, bool isIgnoreError = false, string uri = null, bool logMode = true)
+        public TResp WsPixRequest<TResp, TReq>(HttpWebRequest webRequest, ContentTypeWsEnum content, object value = null, Dictionary<string, string> headers = null, Dictionary<string, string> body = null, bool IsLimitedTimeOut = false, bool isIgnoreError = false, string uri = null, bool logMode = true)
         {
-            webRRQ = webRRQ ?? WebRequest.CreateHttp(uri);
+            webRequest = webRequest ?? WebRequest.CreateHttp(uri);
             var enumMethod = TypesExtensions.GetAtrVerb(typeof(TReq));
-            byte[] dataToSend = WsMounting<TReq>(enumMethod, content, webRRQ, headers, body, value);
+            byte[] dataToSend = WsMounting<TReq>(enumMethod, content, webRequest, headers, body, value);
 
-            return WsCommunication<TResp>(content, webRRQ, dataToSend, isIgnoreError, logMode);
+            return WsCommunication<TResp>(content, webRequest, dataToSend, isIgnoreError, logMode);
         }
 
         /// <summary>
@@ -87,11 +87,11 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
             return WsCommunication<TResp>(enumContentType, request, dataToSend);
         }
 
-        public TResp WsRequest<TResp, TReq>(HttpWebRequest webRRQ, VerbsEnum verb, ContentTypeWsEnum content, object body, Dictionary<string, string> headers = null, Dictionary<string, string> parameters = null, JsonSerializerSettings settings = null)
+        public TResp WsRequest<TResp, TReq>(HttpWebRequest webRequest, VerbsEnum verb, ContentTypeWsEnum content, object body, Dictionary<string, string> headers = null, Dictionary<string, string> parameters = null, JsonSerializerSettings settings = null)
         {
-            byte[] dataToSend = WsMounting<TReq>(verb, content, webRRQ, headers, parameters, body, settings);
+            byte[] dataToSend = WsMounting<TReq>(verb, content, webRequest, headers, parameters, body, settings);
 
-            return WsCommunication<TResp>(content, webRRQ, dataToSend);
+            return WsCommunication<TResp>(content, webRequest, dataToSend);
         }
 
         public TResp WsRequestObj<TResp, TReq>(VerbsEnum verb, ContentTypeWsEnum content, string uri, object body, Dictionary<string, string> headers = null, Dictionary<string, string> parameters = null, JsonSerializerSettings settings = null)
