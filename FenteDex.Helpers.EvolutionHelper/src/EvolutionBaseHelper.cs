@@ -8,6 +8,7 @@ using FenteDex.Repository.Entidades;
 using FenteDex.Repository.Sistema;
 using FenteDex.Repository.CentralMensagens;
 using FenteDex.Library.Extensions;
+using FenteDex.Helpers.EvolutionHelper.Send;
 
 namespace FenteDex.Helpers.EvolutionHelper
 {
@@ -131,7 +132,7 @@ namespace FenteDex.Helpers.EvolutionHelper
                 // it is missing. The normalized value is written back into the request. For example,
                 // "(11) 98765-4321" should become "5511987654321".
                 var telefone = createInstance.Telefone.RemoveSpecialChars().Replace(" ", string.Empty);
-                createInstance.Telefone = Regex.IsMatch(telefone, @"^55\d{2}9\d{8}$") ? telefone : "55" + telefone;
+                createInstance.Telefone = Regex.IsMatch(telefone, @"^55\d{2}9\d{8}$") ? telefone : EvolutionSendConstants.DDI_BRASIL + telefone;
 
                 // Verificando se o number está de acordo com o formato xxxxxxxxxx
                 if (!Regex.IsMatch(createInstance.Telefone, @"^55\d{2}9\d{8}$"))
