@@ -588,8 +588,7 @@ namespace FenteDex.Helpers.DFe
         /// <returns></returns>
         private string GetUrlQrCodev3(string chave_acesso, string tipo_ambiente)
         {
-            string p = chave_acesso + '|' + "3" + '|' + tipo_ambiente;
-            return p;
+            return chave_acesso + '|' + "3" + '|' + tipo_ambiente;
         }
 
         /// <summary>

@@ -451,8 +451,7 @@ namespace FenteDex.Helpers.DFe.Servicos
       };
 
 
-      var sefazConsultaSit = SefazHelper.ConsultaSituacao(req, serconssit);
-      return sefazConsultaSit;
+      return SefazHelper.ConsultaSituacao(req, serconssit);
     }
 
     #endregion

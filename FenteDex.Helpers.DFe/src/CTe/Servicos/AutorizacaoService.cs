@@ -136,7 +136,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
           xRota = _cte.Carga?.RotaId?.Left(10),
         };
       }
-      var _compl = new compl()
+      return new compl()
       {
         xCaracAd = _cte.CaracteristicasTransporte.Left(15),
         xCaracSer = _cte.CaracteristicasServico.Left(30),
@@ -145,7 +145,6 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         Entrega = CreateEntrega(_cte),
         xObs = _cte.Observacoes?.Left(256)
       };
-      return _compl;
     }
 
     /// <summary>
@@ -163,7 +162,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
       // The principal address is preferred, then the first one. A party with no addresses fails on
       // the field reads below.
       var _enderecoDestinatario = _destinatario.Enderecos.FirstOrDefault(e => e.Principal) ?? _destinatario.Enderecos.FirstOrDefault();
-      var _destino = new dest()
+      return new dest()
       {
         CNPJ = _destinatario.Codigo.Length == 14 ? _destinatario.Codigo : null,
         CPF = _destinatario.Codigo.Length == 11 ? _destinatario.Codigo : null,
@@ -185,8 +184,6 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         },
         email = _destinatario.Emails.FirstOrDefault(e => e.Principal)?.Endereco.Left(60) ?? _destinatario.Emails.FirstOrDefault()?.Endereco.Left(60)
       };
-
-      return _destino;
     }
 
     /// <summary>
@@ -202,7 +199,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         return null;
       }
       var _enderecoEmitente = _emitente.Enderecos.FirstOrDefault(e => e.Principal) ?? _emitente.Enderecos.FirstOrDefault();
-      var _emit = new emit()
+      return new emit()
       {
         CNPJ = _emitente.Codigo,
         IE = _emitente.Documentos.FirstOrDefault(d => d.TipoId == "IE")?.Numero,
@@ -221,8 +218,6 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
           fone = _emitente.Telefones.FirstOrDefault(t => t.Principal)?.Numero.RemoveSpecialChars().Replace(" ", string.Empty) ?? _emitente.Telefones.FirstOrDefault()?.Numero.RemoveSpecialChars().Replace(" ", string.Empty)
         }
       };
-
-      return _emit;
     }
 
     /// <summary>
@@ -312,7 +307,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         return null;
       }
       var _enderecoExpedidor = _expedidor.Enderecos.FirstOrDefault(e => e.Principal) ?? _expedidor.Enderecos.FirstOrDefault();
-      var _exped = new exped()
+      return new exped()
       {
         CNPJ = _expedidor.Codigo.Length == 14 ? _expedidor.Codigo : null,
         CPF = _expedidor.Codigo.Length == 11 ? _expedidor.Codigo : null,
@@ -334,7 +329,6 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         },
         email = _expedidor.Emails.FirstOrDefault(e => e.Principal)?.Endereco.Left(60) ?? _expedidor.Emails.FirstOrDefault()?.Endereco.Left(60),
       };
-      return _exped;
     }
 
     /// <summary>
@@ -829,7 +823,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         return null;
       }
       var _enderecoRecebedor = _recebedor.Enderecos.FirstOrDefault(e => e.Principal) ?? _recebedor.Enderecos.FirstOrDefault();
-      var _receb = new receb()
+      return new receb()
       {
         CNPJ = _recebedor.Codigo.Length == 14 ? _recebedor.Codigo : null,
         CPF = _recebedor.Codigo.Length == 11 ? _recebedor.Codigo : null,
@@ -851,7 +845,6 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         },
         email = _recebedor.Emails.FirstOrDefault(e => e.Principal)?.Endereco.Left(60) ?? _recebedor.Emails.FirstOrDefault()?.Endereco.Left(60)
       };
-      return _receb;
     }
 
     /// <summary>
@@ -867,7 +860,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         return null;
       }
       var _enderecoRemetente = _remetente.Enderecos.FirstOrDefault(e => e.Principal) ?? _remetente.Enderecos.FirstOrDefault();
-      var _rem = new rem()
+      return new rem()
       {
         CNPJ = _remetente.Codigo.Length == 14 ? _remetente.Codigo : null,
         CPF = _remetente.Codigo.Length == 11 ? _remetente.Codigo : null,
@@ -890,7 +883,6 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         },
         email = _remetente.Emails.FirstOrDefault(e => e.Principal)?.Endereco.Left(60) ?? _remetente.Emails.FirstOrDefault()?.Endereco.Left(60)
       };
-      return _rem;
     }
 
     /// <summary>
@@ -907,7 +899,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         return null;
       }
       var _enderecoTomador = _tomador.Enderecos.FirstOrDefault(e => e.Principal) ?? _tomador.Enderecos.FirstOrDefault();
-      var _tom = new tomador(_tipoTomador)
+      return new tomador(_tipoTomador)
       {
         CNPJ = _tomador.Codigo.Length == 14 ? _tomador.Codigo : null,
         CPF = _tomador.Codigo.Length == 11 ? _tomador.Codigo : null,
@@ -930,7 +922,6 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
         },
         email = _tomador.Emails.FirstOrDefault(e => e.Principal)?.Endereco.Left(60) ?? _tomador.Emails.FirstOrDefault()?.Endereco.Left(60)
       };
-      return _tom;
     }
 
     /// <summary>
@@ -1272,8 +1263,7 @@ namespace FenteDex.Helpers.DFe.CTe.Servicos
           }
           else if (cteInfo.Situacao == SituacaoDFe.Pendente)
           {
-            var _delete = cteRepos.Delete(cteInfo.Id.ToString());
-            return _delete;
+            return cteRepos.Delete(cteInfo.Id.ToString());
           }
           else if (cteInfo.Situacao == SituacaoDFe.Cancelado)
           {
