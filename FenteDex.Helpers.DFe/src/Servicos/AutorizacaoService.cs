@@ -164,7 +164,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                 else
                 {
                     // For any other situation, only the raw value -1 forces a contingency build.
-                    emcontingencia = (int)_dfInfo.Situacao == -1;
+                    emcontingencia = _dfInfo.Situacao == SituacaoDFe.Contigencia;
                 }
 
                 // Cria a model para a NFe

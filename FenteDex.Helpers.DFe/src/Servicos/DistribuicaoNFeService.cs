@@ -645,7 +645,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                     var uf = empresa.Endereco.EstadoId.ToString();
 
                     //Carregar dados de controle de operacoes
-                    var sefazinfo = this.SefazHelper.Utils.GetSefazService(Enumeradores.SefazServicesEnum.NFeDistribuicaoDFe, CONST_AN_UF, "1", "55");
+                    var sefazinfo = this.SefazHelper.Utils.GetSefazService(Enumeradores.SefazServicesEnum.NFeDistribuicaoDFe, CONST_AN_UF, CONST_AN_Ambiente, "55");
                     var distribuicao = destrepos.GetDFeDistribuicaoInfo(empresa.Id.ToGuid());
                     if (distribuicao.ConsultaEmAndamento && string.IsNullOrEmpty(chnfe))
                     {

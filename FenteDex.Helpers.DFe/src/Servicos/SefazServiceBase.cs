@@ -211,7 +211,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                 // set to 91 and the service lookup is forced to ambiente "1", regardless of the
                 // company's AmbienteSefaz.
                 estadoemp = CONST_AN_UF;
-                servicoevt = SefazHelper.Utils.GetSefazService(Enumeradores.SefazServicesEnum.RecepcaoEvento, CONST_AN_UF, "1", modelo);
+                servicoevt = SefazHelper.Utils.GetSefazService(Enumeradores.SefazServicesEnum.RecepcaoEvento, CONST_AN_UF, CONST_AN_Ambiente, modelo);
                 break;
 
               default:
