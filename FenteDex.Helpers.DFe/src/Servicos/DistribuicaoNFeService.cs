@@ -84,7 +84,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                 {
                     case "resNFe":
                         {
-                            var obj = XmlHelper.UnSerializer<resNFe>(xmldoc) ?? throw new DFeInvalidDeserealizationException();
+                            var resumo = XmlHelper.UnSerializer<resNFe>(xmldoc) ?? throw new DFeInvalidDeserealizationException();
                             // A summary carries no XML, so DownloadPendente stays true until the
                             // full document arrives. Number and series come from fixed positions
                             // in the 44-digit key: series from characters 22 to 24 and number from
@@ -92,43 +92,43 @@ namespace FenteDex.Helpers.DFe.Servicos
                             // is always stored as 0 here.
                             destinada = new DFDestinada()
                             {
-                                Id = obj.chNFe,
+                                Id = resumo.chNFe,
                                 DownloadPendente = true,
-                                Emissao = DateTimeOffset.Parse(obj.dhEmi).DateTime,
-                                EmitenteCodigo = obj.CNPJ ?? obj.CPF,
-                                EmitenteIE = obj.IE,
-                                EmitenteNome = obj.xNome,
+                                Emissao = DateTimeOffset.Parse(resumo.dhEmi).DateTime,
+                                EmitenteCodigo = resumo.CNPJ ?? resumo.CPF,
+                                EmitenteIE = resumo.IE,
+                                EmitenteNome = resumo.xNome,
                                 EmpresaId = empresaid,
-                                Numero = obj.chNFe.Substring(25, 9),
+                                Numero = resumo.chNFe.Substring(25, 9),
                                 NSU = 0,
-                                Serie = obj.chNFe.Substring(22, 3),
-                                TipoOperacao = obj.tpNF == "0" ? "E" : "S", //0: Entrada / 1: Saida
-                                Valor = obj.vNF.ToDecimal()
+                                Serie = resumo.chNFe.Substring(22, 3),
+                                TipoOperacao = resumo.tpNF == "0" ? "E" : "S", //0: Entrada / 1: Saida
+                                Valor = resumo.vNF.ToDecimal()
                             };
                             break;
                         }
 
                     case "nfeProc":
                         {
-                            var obj = XmlHelper.UnSerializer<nfeProc>(xmldoc) ?? throw new DFeInvalidDeserealizationException();
-                            var emitente = obj.NFe.infNFe.emit;
+                            var proc = XmlHelper.UnSerializer<nfeProc>(xmldoc) ?? throw new DFeInvalidDeserealizationException();
+                            var emitente = proc.NFe.infNFe.emit;
                             // Full documents carry their compressed XML and never need a download.
                             // The key is the infNFe Id with its "NFe" prefix removed. TipoOperacao
                             // is always "E" here, whatever tpNF says.
                             destinada = new DFDestinada()
                             {
-                                Id = obj.NFe.infNFe.Id.Replace("NFe", ""),
+                                Id = proc.NFe.infNFe.Id.Replace("NFe", ""),
                                 DownloadPendente = false,
-                                Emissao = DateTimeOffset.Parse(obj.NFe.infNFe.ide.dhEmi).DateTime,
+                                Emissao = DateTimeOffset.Parse(proc.NFe.infNFe.ide.dhEmi).DateTime,
                                 EmitenteCodigo = emitente.CNPJ ?? emitente.CPF,
                                 EmitenteIE = emitente.IE,
                                 EmitenteNome = emitente.xNome,
                                 EmpresaId = empresaid,
-                                Numero = obj.NFe.infNFe.ide.nNF,
+                                Numero = proc.NFe.infNFe.ide.nNF,
                                 NSU = 0,
-                                Serie = obj.NFe.infNFe.ide.serie,
+                                Serie = proc.NFe.infNFe.ide.serie,
                                 TipoOperacao = "E",
-                                Valor = obj.NFe.infNFe.total.ICMSTot.vNF.ToDecimal(),
+                                Valor = proc.NFe.infNFe.total.ICMSTot.vNF.ToDecimal(),
                                 Xml = xmldoc.CompressToBase64()
                             };
                             break;
@@ -136,21 +136,21 @@ namespace FenteDex.Helpers.DFe.Servicos
 
                     case "NFe":
                         {
-                            var obj = XmlHelper.UnSerializer<NFe>(xmldoc) ?? throw new DFeInvalidDeserealizationException();
+                            var nfe = XmlHelper.UnSerializer<NFe>(xmldoc) ?? throw new DFeInvalidDeserealizationException();
                             destinada = new DFDestinada()
                             {
-                                Id = obj.infNFe.Id.Replace("NFe", ""),
+                                Id = nfe.infNFe.Id.Replace("NFe", ""),
                                 DownloadPendente = false,
-                                Emissao = DateTimeOffset.Parse(obj.infNFe.ide.dhEmi).DateTime,
-                                EmitenteCodigo = obj.infNFe.emit.CNPJ ?? obj.infNFe.emit.CPF,
-                                EmitenteIE = obj.infNFe.emit.IE,
-                                EmitenteNome = obj.infNFe.emit.xNome,
+                                Emissao = DateTimeOffset.Parse(nfe.infNFe.ide.dhEmi).DateTime,
+                                EmitenteCodigo = nfe.infNFe.emit.CNPJ ?? nfe.infNFe.emit.CPF,
+                                EmitenteIE = nfe.infNFe.emit.IE,
+                                EmitenteNome = nfe.infNFe.emit.xNome,
                                 EmpresaId = empresaid,
-                                Numero = obj.infNFe.ide.nNF,
+                                Numero = nfe.infNFe.ide.nNF,
                                 NSU = 0,
-                                Serie = obj.infNFe.ide.serie,
+                                Serie = nfe.infNFe.ide.serie,
                                 TipoOperacao = "E",
-                                Valor = obj.infNFe.total.ICMSTot.vNF.ToDecimal(),
+                                Valor = nfe.infNFe.total.ICMSTot.vNF.ToDecimal(),
                                 Xml = xmldoc.CompressToBase64()
                             };
                             break;
@@ -611,7 +611,7 @@ namespace FenteDex.Helpers.DFe.Servicos
         {
             var repeat = true;
             var newdocs = 0;
-            var ntent = 0;
+            var tentativas = 0;
             var consultaIniciada = false;
             string retorno;
 
@@ -675,15 +675,15 @@ namespace FenteDex.Helpers.DFe.Servicos
 
                     do
                     {
-                        // Checked before ntent is incremented, so a keyed fetch makes five
+                        // Checked before tentativas is incremented, so a keyed fetch makes five
                         // attempts and fails on the sixth. Sweeps have no attempt limit and stop
                         // only through repeat or an exception.
-                        if (ntent > 4 && !string.IsNullOrEmpty(chnfe))
+                        if (tentativas > 4 && !string.IsNullOrEmpty(chnfe))
                         {
                             throw new DFeException("Número de tentativas de download excedidas!");
                         }
 
-                        ntent++;
+                        tentativas++;
 
                         var request = new distDFeInt()
                         {
