@@ -122,9 +122,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         {
             var proc = Utils.UnSerializer<nfeProc>(xml);
             var Read = new NFCe_ReadXml();
-            var dvm = Read.ReadXml(proc);
-              
-            return dvm;
+            return Read.ReadXml(proc);
         }
 
         #endregion

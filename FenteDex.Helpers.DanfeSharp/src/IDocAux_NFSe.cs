@@ -624,9 +624,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             {
                 get
                 {
-                    RectangleF rec = BoundingBox.CutTop(CabecalhoBloco.Height);
-
-                    return rec;
+                    return BoundingBox.CutTop(CabecalhoBloco.Height);
                 }
             }
 
