@@ -1692,7 +1692,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     gfx.DrawString("Eventos DF-e", textRectangle, fontNegrito, AlinhamentoHorizontal.Centro, AlinhamentoVertical.Topo);
                     textRectangle = textRectangle.CutTop(fontHeight + 0.5F);
                     var fonte = Estilo.CriarFonteRegular(8);
-                    float altura = (float)fonte.AlturaLinha;
+                    float altura = fonte.AlturaLinha;
                     new TextStack(textRectangle)
                     { AlinhamentoVertical = AlinhamentoVertical.Topo }.
                     AddLine("Eventos de Documento", fonte)

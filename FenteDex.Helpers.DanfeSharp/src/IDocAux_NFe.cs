@@ -982,7 +982,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     // single line gets an extra half line. Example: 30 characters in portrait give
                     // 1 line, raised to 1.5, so 6 units; 80 characters give 2 lines and 8 units.
                     // An empty text gives a height of 0.
-                    var naturezaOperacao = (float)ViewModel.Vm_NFe.NaturezaOperacao.Length / (int)(ViewModel.Orientacao == Orientacao.Retrato ? 75 : 100);
+                    var naturezaOperacao = (float)ViewModel.Vm_NFe.NaturezaOperacao.Length / (ViewModel.Orientacao == Orientacao.Retrato ? 75 : 100);
                     // Rounds any fractional part up to the next whole line.
                     naturezaOperacao = (int)naturezaOperacao + (naturezaOperacao - (int)naturezaOperacao > 0 ? 1 : 0);
                     naturezaOperacao += naturezaOperacao == 1 ? 0.5f : 0;
@@ -1140,7 +1140,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     location = location.CutTop(lineHeightA + 0.5f);
 
                     var fonteA = Estilo.CriarFonteRegular(8);
-                    float lineHeidthB = (float)fonteA.AlturaLinha;
+                    float lineHeidthB = fonteA.AlturaLinha;
 
                     new TextStack(location)
                     {
@@ -1172,7 +1172,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                         AlinhamentoHorizontal.Centro, AlinhamentoVertical.Centro);
 
                     var fonteB = Estilo.FonteNumeroFolhas;
-                    var lineHeidth = (float)Estilo.FonteNumeroFolhas.AlturaLinha;
+                    var lineHeidth = Estilo.FonteNumeroFolhas.AlturaLinha;
                     // Anchors the number and series to the bottom of the box. The height is two
                     // sheet-number lines at 1.25 spacing plus one regular line.
                     location.Height = 2 * lineHeidth * 1.25f + lineHeidthB;
@@ -1969,14 +1969,14 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
                     var fonteC = Estilo.CriarFonteNegrito(12);
 
-                    float lineHeightA = (float)fonteC.AlturaLinha;
+                    float lineHeightA = fonteC.AlturaLinha;
 
                     gfx.DrawString($"Eventos DF-e", location,
                         fonteC, AlinhamentoHorizontal.Centro, AlinhamentoVertical.Topo);
                     location = location.CutTop(lineHeightA + 0.5f);
 
                     var fonteA = Estilo.CriarFonteRegular(8);
-                    float lineHeidthB = (float)fonteA.AlturaLinha;
+                    float lineHeidthB = fonteA.AlturaLinha;
 
                     new TextStack(location)
                     {
@@ -1987,7 +1987,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     .Draw(gfx, PossuiContorno, danfe);
 
                     var fonteB = Estilo.FonteNumeroFolhas;
-                    var lineHeidth = (float)Estilo.FonteNumeroFolhas.AlturaLinha;
+                    var lineHeidth = Estilo.FonteNumeroFolhas.AlturaLinha;
                     location.Height = 2 * lineHeidth * 1.25f + lineHeidthB;
                     location.Y = boundingBox.Bottom - location.Height;
 
