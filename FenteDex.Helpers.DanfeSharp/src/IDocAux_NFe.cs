@@ -1127,7 +1127,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
                     // The horizontal inset is 2.5 for the orientation whose enum value is 0, and 5
                     // for all others.
-                    float _Heigth = ((int)ViewModel.Orientacao == 0 ? 2.5f : 5);
+                    float _Heigth = (ViewModel.Orientacao == Orientacao.Retrato ? 2.5f : 5);
                     var boundingBox = BoundingBox.InflatedRetangle(1, 0.5f, _Heigth);
                     var location = boundingBox;
 
@@ -1963,7 +1963,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 {
                     base.Draw(gfx, PossuiContorno, danfe);
 
-                    float _Heigth = ((int)ViewModel.Orientacao == 0 ? 2.5f : 5);
+                    float _Heigth = (ViewModel.Orientacao == Orientacao.Retrato ? 2.5f : 5);
                     var boundingBox = BoundingBox.InflatedRetangle(1, 0.5f, _Heigth);
                     var location = boundingBox;
 
@@ -2232,7 +2232,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     });
                     }
                 }
-                else if ((int)ViewModel.Orientacao == 0)
+                else if (ViewModel.Orientacao == Orientacao.Retrato)
                 {
                     Tabela.ComColuna(8.5f, AlinhamentoHorizontal.Centro, 0, false, "CÓDIGO", "PRODUTO");
                     Tabela.ComColuna(0, AlinhamentoHorizontal.Esquerda, 0, false, "DESCRIÇÃO DO PRODUTO / SERVIÇO");
