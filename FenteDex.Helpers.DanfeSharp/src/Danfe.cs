@@ -186,7 +186,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 PaginaAtual.DesenharCanhoto();
             }
 
-            var Blocos_2Ignorar = new List<BlocoBase>();
+            var BlocosAIgnorar = new List<BlocoBase>();
 
             List<BlocoBase> blocos = null;
 
@@ -269,7 +269,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 else if (bloco.VisivelSomentePrimeiraPagina)
                 {
                     // First-page-only blocks are dropped after drawing, so later pages skip them.
-                    Blocos_2Ignorar.Add(bloco);
+                    BlocosAIgnorar.Add(bloco);
                 }
                 else
                 {
@@ -277,14 +277,14 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     {
                         // In 80 mm, every block is dropped once it is visited, so each one prints
                         // only once across both passes.
-                        Blocos_2Ignorar.Add(bloco);
+                        BlocosAIgnorar.Add(bloco);
                     }
                 }
             }
 
             // Removal waits until after the loop because the 80 mm remainder case enumerates
             // _Blocos itself, and changing a List during enumeration throws.
-            foreach (var bloco in Blocos_2Ignorar)
+            foreach (var bloco in BlocosAIgnorar)
             {
                 _Blocos.Remove(bloco);
             }

@@ -1408,7 +1408,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 // Ten slots: component i goes to column i / 2, row i % 2. Components past the
                 // tenth are not shown, and missing ones print blank.
                 int Quant = 10;
-                int EscrevendoEle = 0;
+                int indiceComponente = 0;
                 for (int y = 0; y < (Quant / 2); y++)
                 {
                     // EstiloModificado of this view model's IDocAux_CTe reads its _BaseDoc directly,
@@ -1416,22 +1416,22 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     FlexibleLine LinhaNomeEValor1 = new LinhaCampos(((IDocAux_CTe)ViewModel.DocAuxiliar).EstiloModificado)
                     {
                         Height = 6.75F,
-                    }.ComCampo($"{EscrevendoEle + 1}. Nome => Valor", GetValueComposition(ViewModel.Vm_CTe.ComposicaoServico, EscrevendoEle), AlinhamentoHorizontal.Esquerda).ComLarguras(0);
+                    }.ComCampo($"{indiceComponente + 1}. Nome => Valor", GetValueComposition(ViewModel.Vm_CTe.ComposicaoServico, indiceComponente), AlinhamentoHorizontal.Esquerda).ComLarguras(0);
                     FlexibleLine LinhaNomeEValor2 = new LinhaCampos(((IDocAux_CTe)ViewModel.DocAuxiliar).EstiloModificado)
                     {
                         Height = 6.75F,
-                    }.ComCampo($"{EscrevendoEle + 2}. Nome => Valor", GetValueComposition(ViewModel.Vm_CTe.ComposicaoServico, EscrevendoEle + 1), AlinhamentoHorizontal.Esquerda).ComLarguras(0);
+                    }.ComCampo($"{indiceComponente + 2}. Nome => Valor", GetValueComposition(ViewModel.Vm_CTe.ComposicaoServico, indiceComponente + 1), AlinhamentoHorizontal.Esquerda).ComLarguras(0);
                     VerticalStack StackLinha = new VerticalStack();
 
                     StackLinha.Add(LinhaNomeEValor1, LinhaNomeEValor2);
                     Linhas.Add(StackLinha);
-                    EscrevendoEle += 2;
+                    indiceComponente += 2;
                 }
                 Campo CampoValorTotal = new Campo("Valor Total do Serviço", Formatador.FormatarCasaDecimal(ViewModel.Vm_CTe.ValorDoServico, 2), Estilo, AlinhamentoHorizontal.Direita);
-                Campo CampoValoProdutos = new Campo("Valor a Receber", Formatador.FormatarCasaDecimal(ViewModel.Vm_CTe.ValorReceber, 2), Estilo, AlinhamentoHorizontal.Direita);
+                Campo CampoValorReceber = new Campo("Valor a Receber", Formatador.FormatarCasaDecimal(ViewModel.Vm_CTe.ValorReceber, 2), Estilo, AlinhamentoHorizontal.Direita);
                 VerticalStack StackValoresTotais = new VerticalStack();
 
-                StackValoresTotais.Add(CampoValorTotal, CampoValoProdutos);
+                StackValoresTotais.Add(CampoValorTotal, CampoValorReceber);
                 MainVerticalStack.Add(new FlexibleLine()
                 {
                     Height = StackValoresTotais.Height,

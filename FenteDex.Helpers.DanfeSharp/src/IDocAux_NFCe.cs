@@ -1036,10 +1036,10 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     var alturaBoxNumero = fonteNormal8.AlturaLinha * 1.75f;
                     // The box side is 1.75 lines tall. The Y offset of (2h − 1.75h)/2 = 0.125h
                     // centres it against the two legend lines, right-aligned.
-                    var boundingBuxNumero = new RectangleF(texto.Right - alturaBoxNumero, texto.Y + (2 * fonteNormal8.AlturaLinha - alturaBoxNumero) / 2, alturaBoxNumero, alturaBoxNumero);
+                    var boundingBoxNumero = new RectangleF(texto.Right - alturaBoxNumero, texto.Y + (2 * fonteNormal8.AlturaLinha - alturaBoxNumero) / 2, alturaBoxNumero, alturaBoxNumero);
 
-                    gfx.StrokeRectangle(boundingBuxNumero, 0.25f);
-                    gfx.DrawString(ViewModel.TipoNF.ToString(), boundingBuxNumero, this.Estilo.FonteNumeroFolhas, AlinhamentoHorizontal.Centro, AlinhamentoVertical.Centro);
+                    gfx.StrokeRectangle(boundingBoxNumero, 0.25f);
+                    gfx.DrawString(ViewModel.TipoNF.ToString(), boundingBoxNumero, this.Estilo.FonteNumeroFolhas, AlinhamentoHorizontal.Centro, AlinhamentoVertical.Centro);
                     
                     var fonteNormal = this.Estilo.FonteNumeroFolhas;
                     var alturaLinhaFolhas = this.Estilo.FonteNumeroFolhas.AlturaLinha;

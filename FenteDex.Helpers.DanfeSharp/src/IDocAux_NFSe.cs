@@ -356,20 +356,20 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     RectangleF retanguloDanfe = BoundingBox.InflatedRetangle(1f, 0.5f, margemBbox);
 
                     RectangleF bbox = retanguloDanfe;
-                    Fonte fonetDANFE = Estilo.CriarFonteNegrito(12);
-                    float alturaDanfe = fonetDANFE.AlturaLinha;
-                    gfx.DrawString("DANFSE", bbox, fonetDANFE, AlinhamentoHorizontal.Centro, AlinhamentoVertical.Topo);
+                    Fonte fonteDANFE = Estilo.CriarFonteNegrito(12);
+                    float alturaDanfe = fonteDANFE.AlturaLinha;
+                    gfx.DrawString("DANFSE", bbox, fonteDANFE, AlinhamentoHorizontal.Centro, AlinhamentoVertical.Topo);
                     bbox = bbox.CutTop(alturaDanfe + 0.5f);
 
-                    Fonte fonteTextoPqueno = Estilo.CriarFonteRegular(8);
-                    float alturaLinhaPequeno = fonteTextoPqueno.AlturaLinha;
+                    Fonte fonteTextoPequeno = Estilo.CriarFonteRegular(8);
+                    float alturaLinhaPequeno = fonteTextoPequeno.AlturaLinha;
 
                     TextStack simboloEntradaSaida4 = new(bbox)
                     {
                         AlinhamentoVertical = AlinhamentoVertical.Topo
                     };
-                    simboloEntradaSaida4.AddLine("Documento Auxiliar da Nota", fonteTextoPqueno)
-                                        .AddLine("Fiscal de Serviço Eletrônica", fonteTextoPqueno)
+                    simboloEntradaSaida4.AddLine("Documento Auxiliar da Nota", fonteTextoPequeno)
+                                        .AddLine("Fiscal de Serviço Eletrônica", fonteTextoPequeno)
                                         .Draw(gfx, PossuiContorno, danfe);
 
                     bbox = bbox.CutTop(2 * alturaLinhaPequeno + 1.5f);
@@ -379,18 +379,18 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                         AlinhamentoVertical = AlinhamentoVertical.Topo,
                         AlinhamentoHorizontal = AlinhamentoHorizontal.Esquerda
                     };
-                    simboloEntradaSaida.AddLine("0 - ENTRADA", fonteTextoPqueno)
-                                       .AddLine("1 - SAÍDA", fonteTextoPqueno)
+                    simboloEntradaSaida.AddLine("0 - ENTRADA", fonteTextoPequeno)
+                                       .AddLine("1 - SAÍDA", fonteTextoPequeno)
                                        .Draw(gfx, PossuiContorno, danfe);
 
                     // The type square is 1.75 lines tall and is centered vertically against the
                     // two-line "ENTRADA/SAÍDA" legend.
-                    float tamanhoQuadradoDentoFolha = 1.75f * alturaLinhaPequeno;
+                    float tamanhoQuadradoDentroFolha = 1.75f * alturaLinhaPequeno;
 
-                    RectangleF quadradoDentroFolha = new(bbox.Right - tamanhoQuadradoDentoFolha,
-                                                     bbox.Y + ((2 * alturaLinhaPequeno) - tamanhoQuadradoDentoFolha) / 2,
-                                                     tamanhoQuadradoDentoFolha,
-                                                     tamanhoQuadradoDentoFolha);
+                    RectangleF quadradoDentroFolha = new(bbox.Right - tamanhoQuadradoDentroFolha,
+                                                     bbox.Y + ((2 * alturaLinhaPequeno) - tamanhoQuadradoDentroFolha) / 2,
+                                                     tamanhoQuadradoDentroFolha,
+                                                     tamanhoQuadradoDentroFolha);
 
                     gfx.StrokeRectangle(quadradoDentroFolha, 0.25f);
                     gfx.DrawString(ViewModel.TipoNF.ToString(), quadradoDentroFolha, Estilo.FonteNumeroFolhas,
@@ -449,7 +449,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 tagInformacoesCliente.AlinhamentoHorizontal = AlinhamentoHorizontal.Direita;
                 tagInformacoesCliente.AlinhamentoVertical = AlinhamentoVertical.Centro;
 
-                TextStack conteudoClinte = new TextStack(bbox)
+                TextStack conteudoCliente = new TextStack(bbox)
                 {
                     LineHeightScale = 1,
                 }.AddLine((!string.IsNullOrEmpty(ViewModel.Vm_NFSe.Destinatario.RazaoSocial) ? ViewModel.Vm_NFSe.Destinatario.RazaoSocial : ViewModel.Vm_NFSe.Destinatario.NomeFantasia).ToUpper() ?? "", pequenoNegrito)
@@ -458,15 +458,15 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                                       .AddLine(ViewModel.Vm_NFSe.Destinatario.EnderecoLinha4.ToUpper() ?? "", pequenoNegrito)
                                       .AddLine(ViewModel.Vm_NFSe.Destinatario.Municipio.ToUpper()+"/"+ViewModel.Vm_NFSe.Destinatario.EnderecoUf.ToUpper(), pequenoNegrito)
                                       .AddLine(ViewModel.Vm_NFSe.Destinatario.Email ?? "", pequenoNegrito);
-                conteudoClinte.AlinhamentoHorizontal = AlinhamentoHorizontal.Esquerda;
-                conteudoClinte.AlinhamentoVertical = AlinhamentoVertical.Centro;
+                conteudoCliente.AlinhamentoHorizontal = AlinhamentoHorizontal.Esquerda;
+                conteudoCliente.AlinhamentoVertical = AlinhamentoVertical.Centro;
 
 
 
                 MainVerticalStack.Add(new FlexibleLine()
                 {
                     Height = 17
-                }.ComElemento(tagInformacoesCliente).ComElemento(conteudoClinte).ComLarguras(15, 0));
+                }.ComElemento(tagInformacoesCliente).ComElemento(conteudoCliente).ComLarguras(15, 0));
             }
 
         }

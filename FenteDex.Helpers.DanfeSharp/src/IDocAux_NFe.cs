@@ -579,16 +579,16 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
                 // Only the first volume group reaches the document. Further vol entries are
                 // ignored.
-                var volumnes = transporte.vol.FirstOrDefault();
+                var volume = transporte.vol.FirstOrDefault();
 
-                if (volumnes != null)
+                if (volume != null)
                 {
-                    model.Transportadora.QuantidadeVolumes = volumnes.qVol.ToDouble();
-                    model.Transportadora.Especie = volumnes.esp;
-                    model.Transportadora.Marca = volumnes.marca;
-                    model.Transportadora.Numeracao = volumnes.nVol;
-                    model.Transportadora.PesoBruto = volumnes.pesoB.ToDouble();
-                    model.Transportadora.PesoLiquido = volumnes.pesoL.ToDouble();
+                    model.Transportadora.QuantidadeVolumes = volume.qVol.ToDouble();
+                    model.Transportadora.Especie = volume.esp;
+                    model.Transportadora.Marca = volume.marca;
+                    model.Transportadora.Numeracao = volume.nVol;
+                    model.Transportadora.PesoBruto = volume.pesoB.ToDouble();
+                    model.Transportadora.PesoLiquido = volume.pesoL.ToDouble();
                 }
             }
 
@@ -1127,8 +1127,8 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
                     // The horizontal inset is 2.5 for the orientation whose enum value is 0, and 5
                     // for all others.
-                    float _Heigth = (ViewModel.Orientacao == Orientacao.Retrato ? 2.5f : 5);
-                    var boundingBox = BoundingBox.InflatedRetangle(1, 0.5f, _Heigth);
+                    float margemHorizontal = (ViewModel.Orientacao == Orientacao.Retrato ? 2.5f : 5);
+                    var boundingBox = BoundingBox.InflatedRetangle(1, 0.5f, margemHorizontal);
                     var location = boundingBox;
 
                     var fonteC = Estilo.CriarFonteNegrito(12);
@@ -1140,7 +1140,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     location = location.CutTop(lineHeightA + 0.5f);
 
                     var fonteA = Estilo.CriarFonteRegular(8);
-                    float lineHeidthB = fonteA.AlturaLinha;
+                    float lineHeightB = fonteA.AlturaLinha;
 
                     new TextStack(location)
                     {
@@ -1151,7 +1151,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     .Draw(gfx, PossuiContorno, danfe);
 
                     // Skips the two subtitle lines plus 0.5 of spacing and 1 unit of gap.
-                    location = location.CutTop((2 * lineHeidthB) + 0.5f + 1);
+                    location = location.CutTop((2 * lineHeightB) + 0.5f + 1);
 
                     new TextStack(location)
                     {
@@ -1165,17 +1165,17 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     // The type box is a square 1.75 line heights wide, pinned to the right edge
                     // and centered on the two ENTRADA/SAÍDA lines. Its top sits (2h - 1.75h) / 2 =
                     // 0.125h below the text top; with h = 4 the box is 7 wide and starts 0.5 down.
-                    float F = 1.75f * lineHeidthB;
-                    var retTipoNF = new RectangleF(location.Right - F, location.Y + ((2 * lineHeidthB) - F) / 2, F, F);
+                    float F = 1.75f * lineHeightB;
+                    var retTipoNF = new RectangleF(location.Right - F, location.Y + ((2 * lineHeightB) - F) / 2, F, F);
                     gfx.StrokeRectangle(retTipoNF, 0.25f);
                     gfx.DrawString(ViewModel.TipoNF.ToString(), retTipoNF, Estilo.FonteNumeroFolhas,
                         AlinhamentoHorizontal.Centro, AlinhamentoVertical.Centro);
 
                     var fonteB = Estilo.FonteNumeroFolhas;
-                    var lineHeidth = Estilo.FonteNumeroFolhas.AlturaLinha;
+                    var lineHeight = Estilo.FonteNumeroFolhas.AlturaLinha;
                     // Anchors the number and series to the bottom of the box. The height is two
                     // sheet-number lines at 1.25 spacing plus one regular line.
-                    location.Height = 2 * lineHeidth * 1.25f + lineHeidthB;
+                    location.Height = 2 * lineHeight * 1.25f + lineHeightB;
                     location.Y = boundingBox.Bottom - location.Height;
 
                     new TextStack(location)
@@ -1566,8 +1566,8 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                         {
                             MainVerticalStack.Add(new Campo(string.Empty, item.Bandeira.ToUpper(), EstiloModify, AlinhamentoHorizontal.Esquerda) { Height = 3, IsConteudoNegrito = false });
 
-                            var codifo = new StringBuilder();
-                            if (item.Parcela > 0) { codifo.Append(string.Format("PARC:{0} ", item.Parcela)); }
+                            var detalhesPagamento = new StringBuilder();
+                            if (item.Parcela > 0) { detalhesPagamento.Append(string.Format("PARC:{0} ", item.Parcela)); }
 
                             if (!string.IsNullOrEmpty(item.Nsu))
                             {
@@ -1575,13 +1575,13 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                                 // row, and the amount always closes the text. Example: a
                                 // 20-character NSU gives "PARC:… NSU:…" on one row and "AUT:…
                                 // R$:…" on the next.
-                                codifo.Append("NSU:" + item.Nsu + " " + (item.Nsu.Length > 18 ? "\n" : string.Empty));
+                                detalhesPagamento.Append("NSU:" + item.Nsu + " " + (item.Nsu.Length > 18 ? "\n" : string.Empty));
                             }
 
-                            if (!string.IsNullOrEmpty(item.CodigoAutorizacao)) { codifo.Append("AUT:" + item.CodigoAutorizacao + " " + (item.CodigoAutorizacao.Length > 18 ? "\n" : string.Empty)); }
+                            if (!string.IsNullOrEmpty(item.CodigoAutorizacao)) { detalhesPagamento.Append("AUT:" + item.CodigoAutorizacao + " " + (item.CodigoAutorizacao.Length > 18 ? "\n" : string.Empty)); }
 
-                            codifo.Append("R$:" + Formatador.FormatarCasaDecimal(item.valorPagto, 2));
-                            foreach (string linha in codifo.ToString().Split('\n'))
+                            detalhesPagamento.Append("R$:" + Formatador.FormatarCasaDecimal(item.valorPagto, 2));
+                            foreach (string linha in detalhesPagamento.ToString().Split('\n'))
                             {
                                 MainVerticalStack.Add(new Campo(string.Empty, linha, EstiloModify, AlinhamentoHorizontal.Direita) { Height = 3, IsConteudoNegrito = false });
                             }
@@ -1963,8 +1963,8 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 {
                     base.Draw(gfx, PossuiContorno, danfe);
 
-                    float _Heigth = (ViewModel.Orientacao == Orientacao.Retrato ? 2.5f : 5);
-                    var boundingBox = BoundingBox.InflatedRetangle(1, 0.5f, _Heigth);
+                    float margemHorizontal = (ViewModel.Orientacao == Orientacao.Retrato ? 2.5f : 5);
+                    var boundingBox = BoundingBox.InflatedRetangle(1, 0.5f, margemHorizontal);
                     var location = boundingBox;
 
                     var fonteC = Estilo.CriarFonteNegrito(12);
@@ -1976,7 +1976,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     location = location.CutTop(lineHeightA + 0.5f);
 
                     var fonteA = Estilo.CriarFonteRegular(8);
-                    float lineHeidthB = fonteA.AlturaLinha;
+                    float lineHeightB = fonteA.AlturaLinha;
 
                     new TextStack(location)
                     {
@@ -1987,8 +1987,8 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     .Draw(gfx, PossuiContorno, danfe);
 
                     var fonteB = Estilo.FonteNumeroFolhas;
-                    var lineHeidth = Estilo.FonteNumeroFolhas.AlturaLinha;
-                    location.Height = 2 * lineHeidth * 1.25f + lineHeidthB;
+                    var lineHeight = Estilo.FonteNumeroFolhas.AlturaLinha;
+                    location.Height = 2 * lineHeight * 1.25f + lineHeightB;
                     location.Y = boundingBox.Bottom - location.Height;
 
                     new TextStack(location)
