@@ -506,7 +506,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
             public const float AlturaLinha1 = 30;
 
-            private CFe_NumeroEmitente ifdNfe;
+            private CFe_NumeroEmitente numeroEmitente;
             private CFe_IdentificacaoEmitente idEmitente;
 
             public override PosicaoBloco Posicao
@@ -521,13 +521,13 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
             public override System.Drawing.RectangleF? RetanguloNumeroFolhas
             {
-                get { return this.ifdNfe.RetanguloNumeroFolhas; }
+                get { return this.numeroEmitente.RetanguloNumeroFolhas; }
             }
 
             public CFe_BlocoIdentificacao(DanfeViewModel viewModel, Estilo estilo) : base(viewModel, estilo)
             {
                 this.idEmitente = new CFe_IdentificacaoEmitente(this.Estilo, ViewModel);
-                this.ifdNfe = new CFe_NumeroEmitente(this.Estilo, ViewModel);
+                this.numeroEmitente = new CFe_NumeroEmitente(this.Estilo, ViewModel);
 
                 this.MainVerticalStack.Add(new DrawableBase[]
                 {

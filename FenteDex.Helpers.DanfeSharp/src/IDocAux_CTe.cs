@@ -845,16 +845,16 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 {
                     Height = AlturaLinha1 - TextoSimples.Height - campoChaveAcesso.Height
                 };
-                Campo First = new Campo("Modelo", ViewModel.Vm_CTe.Modelo, Estilo, AlinhamentoHorizontal.Centro);
-                Campo campo2 = new Campo("Serie", ViewModel.Vm_CTe.Serie.ToString(), Estilo, AlinhamentoHorizontal.Centro);
-                Campo campo3 = new Campo("Numero", ViewModel.Vm_CTe.Numero.ToString(), Estilo, AlinhamentoHorizontal.Centro);
-                Campo campo4 = new Campo("Data e Hora Emissao", Formatador.FormatarDataHora(ViewModel.Vm_CTe.DataHoraEmissao), Estilo, AlinhamentoHorizontal.Centro);
+                Campo campoModelo = new Campo("Modelo", ViewModel.Vm_CTe.Modelo, Estilo, AlinhamentoHorizontal.Centro);
+                Campo campoSerie = new Campo("Serie", ViewModel.Vm_CTe.Serie.ToString(), Estilo, AlinhamentoHorizontal.Centro);
+                Campo campoNumero = new Campo("Numero", ViewModel.Vm_CTe.Numero.ToString(), Estilo, AlinhamentoHorizontal.Centro);
+                Campo campoDataHoraEmissao = new Campo("Data e Hora Emissao", Formatador.FormatarDataHora(ViewModel.Vm_CTe.DataHoraEmissao), Estilo, AlinhamentoHorizontal.Centro);
                 // Left empty on purpose. The page number is drawn into RetanguloNumeroFolhas.
                 Campo campofolha = new Campo("Folha", "", Estilo, AlinhamentoHorizontal.Centro);
                 FlexibleLine LinhaIdmodelo = new FlexibleLine()
                 {
                     Height = 6.75F
-                }.ComElemento(First).ComElemento(campo2).ComElemento(campo3).ComElemento(campofolha).ComElemento(campo4).ComLarguras(14.3F, 12.9F, 19, 13, 0);
+                }.ComElemento(campoModelo).ComElemento(campoSerie).ComElemento(campoNumero).ComElemento(campofolha).ComElemento(campoDataHoraEmissao).ComLarguras(14.3F, 12.9F, 19, 13, 0);
                 VerticalStack DadosBarcode = new VerticalStack();
                 DadosBarcode.Add(idCTe, LinhaIdmodelo, Barcode128C, campoChaveAcesso, TextoSimples);
 

@@ -487,7 +487,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     Height = 8f
                 };
 
-                var txt1 = new TextoSimples(Estilo, $"Consulta de autenticidade no portal nacional do MDF-e {IDocAux_MDFe.UrlSiteMDFe} ou no site da Sefaz Autorizadora")
+                var textoConsulta = new TextoSimples(Estilo, $"Consulta de autenticidade no portal nacional do MDF-e {IDocAux_MDFe.UrlSiteMDFe} ou no site da Sefaz Autorizadora")
                 {
                     Height = (6.75f / 1),
                     AlinhamentoHorizontal = AlinhamentoHorizontal.Centro,
@@ -495,71 +495,71 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     TamanhoFonte = 7f,
                 };
 
-                var campo1 = new Campo("Chave de Acesso", Formatador.FormatarChaveAcesso(viewModel.Vm_MDFe.ChaveAcesso), Estilo, AlinhamentoHorizontal.Centro)
+                var campoChaveAcesso = new Campo("Chave de Acesso", Formatador.FormatarChaveAcesso(viewModel.Vm_MDFe.ChaveAcesso), Estilo, AlinhamentoHorizontal.Centro)
                 {
                     Height = 6.75f
                 };
 
                     var barcode128 = new Barcode128C(viewModel.Vm_MDFe.ChaveAcesso, Estilo, 75f)
                     {
-                        Height = AlturaLinha1 - txt1.Height - campo1.Height
+                        Height = AlturaLinha1 - textoConsulta.Height - campoChaveAcesso.Height
                     };
 
-                var campo5 = new Campo("Modelo", viewModel.Vm_MDFe.Modelo, Estilo, AlinhamentoHorizontal.Centro);
-                var campo6 = new Campo("Serie", viewModel.Vm_MDFe.Serie.ToString(), Estilo, AlinhamentoHorizontal.Centro);
-                var campo7 = new Campo("Numero", viewModel.Vm_MDFe.Numero.ToString(), Estilo, AlinhamentoHorizontal.Centro);
+                var campoModelo = new Campo("Modelo", viewModel.Vm_MDFe.Modelo, Estilo, AlinhamentoHorizontal.Centro);
+                var campoSerie = new Campo("Serie", viewModel.Vm_MDFe.Serie.ToString(), Estilo, AlinhamentoHorizontal.Centro);
+                var campoNumero = new Campo("Numero", viewModel.Vm_MDFe.Numero.ToString(), Estilo, AlinhamentoHorizontal.Centro);
                 // Left blank on purpose; the sheet number is drawn later into
                 // RetanguloNumeroFolhas, which is computed when the title element is drawn.
-                var campo8 = new Campo("Folha", "", Estilo, AlinhamentoHorizontal.Centro);
-                var campo9 = new Campo("Data e Hora Emissao",  Formatador.FormatarDataHora(viewModel.Vm_MDFe.DataHoraEmissao), Estilo, AlinhamentoHorizontal.Centro);
+                var campoFolha = new Campo("Folha", "", Estilo, AlinhamentoHorizontal.Centro);
+                var campoDataHoraEmissao = new Campo("Data e Hora Emissao",  Formatador.FormatarDataHora(viewModel.Vm_MDFe.DataHoraEmissao), Estilo, AlinhamentoHorizontal.Centro);
 
-                var flexlinha2 = new FlexibleLine { Height = 6.75f }
-                    .ComElemento(campo5)
-                    .ComElemento(campo6)
-                    .ComElemento(campo7)
-                    .ComElemento(campo8)
-                    .ComElemento(campo9)
+                var linhaIdModelo = new FlexibleLine { Height = 6.75f }
+                    .ComElemento(campoModelo)
+                    .ComElemento(campoSerie)
+                    .ComElemento(campoNumero)
+                    .ComElemento(campoFolha)
+                    .ComElemento(campoDataHoraEmissao)
                     .ComLarguras(14.3f, 12.9f, 19f, 13f, 0);
 
-                var CStack2 = new VerticalStack();
-                CStack2.Add(idMDFe, flexlinha2, barcode128, campo1, txt1);
+                var dadosBarcode = new VerticalStack();
+                dadosBarcode.Add(idMDFe, linhaIdModelo, barcode128, campoChaveAcesso, textoConsulta);
 
                 // Linha Protocolo
-                var flexlinha3 = new LinhaCampos(Estilo) { Height = 6.75f }
+                var linhaProtocolo = new LinhaCampos(Estilo) { Height = 6.75f }
                     .ComCampo("Protocolo de autorização", viewModel.Vm_MDFe.Protocolo, AlinhamentoHorizontal.Centro)
                     .ComLarguras(0);
 
 
                 // Criando o Campo UF Carg
-                var campo10 = new Campo("UF Carg.", viewModel.Vm_MDFe.UFCargamento, Estilo, AlinhamentoHorizontal.Centro);
+                var campoUFCarregamento = new Campo("UF Carg.", viewModel.Vm_MDFe.UFCargamento, Estilo, AlinhamentoHorizontal.Centro);
 
                 // Criando o Campo UF Desc
-                var campo11 = new Campo("UF Desc.",  viewModel.Vm_MDFe.UFDescargamento, Estilo, AlinhamentoHorizontal.Centro);
+                var campoUFDescarregamento = new Campo("UF Desc.",  viewModel.Vm_MDFe.UFDescargamento, Estilo, AlinhamentoHorizontal.Centro);
 
 
 
-                var flexlinha4 = new FlexibleLine { Height = 6.75f }
-                    .ComElemento(campo10)
-                    .ComElemento(campo11)
+                var linhaUF = new FlexibleLine { Height = 6.75f }
+                    .ComElemento(campoUFCarregamento)
+                    .ComElemento(campoUFDescarregamento)
                     .ComLarguras(50, 0);
 
                 // The issuer box is sized to the title, number row and barcode so the left column
                 // lines up with the parts of the middle column beside it.
-                idEmitente.Height = idMDFe.Height + flexlinha2.Height + barcode128.Height;
+                idEmitente.Height = idMDFe.Height + linhaIdModelo.Height + barcode128.Height;
 
-                var CStack3 = new VerticalStack();
-                CStack3.Add(idEmitente, flexlinha4, flexlinha3);
+                var colunaEmitente = new VerticalStack();
+                colunaEmitente.Add(idEmitente, linhaUF, linhaProtocolo);
 
-                var flexlinha5 = new FlexibleLine { Height = CStack3.Height }
+                var linhaQrCode = new FlexibleLine { Height = colunaEmitente.Height }
                     .ComElemento(new MDFe_QrCode (viewModel.Vm_MDFe.UrlConsultaQrCode, Estilo))
                     .ComLarguras(0);
 
                 // Three columns: the issuer column takes the remaining width, the middle column 39
                 // and the QR code 16, all at the left column height.
-                this.MainVerticalStack.Add(new FlexibleLine { Height = CStack3.Height }
-                    .ComElemento(CStack3)
-                    .ComElemento(CStack2)
-                    .ComElemento(flexlinha5)
+                this.MainVerticalStack.Add(new FlexibleLine { Height = colunaEmitente.Height }
+                    .ComElemento(colunaEmitente)
+                    .ComElemento(dadosBarcode)
+                    .ComElemento(linhaQrCode)
                     .ComLarguras(0, 39, 16));
             }
             private class MDFe_IdentificacaoEmitente : ElementoBase
@@ -644,15 +644,15 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     base.Draw(gfx, PossuiContorno, danfe);
 
                     var retangle = this.BoundingBox.InflatedRetangle(1f, 0.5f, 2.5f);
-                    var retangle1 = retangle;
+                    var retangleTexto = retangle;
                     var Font = this.Estilo.CriarFonteNegrito(12f);
                     var h = Font.AlturaLinha;
-                    gfx.DrawString("DAMDFE", retangle1, Font, AlinhamentoHorizontal.Centro, AlinhamentoVertical.Topo);
+                    gfx.DrawString("DAMDFE", retangleTexto, Font, AlinhamentoHorizontal.Centro, AlinhamentoVertical.Topo);
 
-                    retangle1 = retangle1.CutTop(h + 0.5f);
-                    var Font1 = this.Estilo.CriarFonteRegular(7f);
-                    var msg = new TextStack(retangle1) { AlinhamentoVertical = AlinhamentoVertical.Topo };
-                    msg.AddLine("Documento Auxiliar de Manifesto de Documentos Fiscais", Font1);
+                    retangleTexto = retangleTexto.CutTop(h + 0.5f);
+                    var fonteSubtitulo = this.Estilo.CriarFonteRegular(7f);
+                    var msg = new TextStack(retangleTexto) { AlinhamentoVertical = AlinhamentoVertical.Topo };
+                    msg.AddLine("Documento Auxiliar de Manifesto de Documentos Fiscais", fonteSubtitulo);
                     msg.Draw(gfx, PossuiContorno, danfe);
                     // Places the sheet-number area one font line from the bottom of the title
                     // rectangle, shifted by its height; it is only valid after Draw has run.
@@ -717,9 +717,9 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
                 // The text height is estimated from its length with 143 passed as the per-line
                 // width, so long observations grow the field instead of being cut.
-                var flexlinha2 = new FlexibleLine { Height = Utils.CalculeHeight(texto, 143) }.ComElemento(campo).ComLarguras(0);
+                var linhaObservacoes = new FlexibleLine { Height = Utils.CalculeHeight(texto, 143) }.ComElemento(campo).ComLarguras(0);
 
-                this.MainVerticalStack.Add(flexlinha2);
+                this.MainVerticalStack.Add(linhaObservacoes);
 
                 // Criar Rodape apenas para o Manifesto de Cargas
                 this.MainVerticalStack.Add(Utils.CreateRodape(BoundingBox.InflatedRetangle(0.75f), this.Estilo.CriarFonteNegrito(6f)));
@@ -753,9 +753,9 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
                 var campo = new CampoMultilinha(string.Empty, texto, Estilo, AlinhamentoHorizontal.Esquerda);
 
-                var flexlinha2 = new FlexibleLine { Height = Utils.CalculeHeight(texto, 143) }.ComElemento(campo).ComLarguras(0);
+                var linhaSeguros = new FlexibleLine { Height = Utils.CalculeHeight(texto, 143) }.ComElemento(campo).ComLarguras(0);
 
-                this.MainVerticalStack.Add(flexlinha2);
+                this.MainVerticalStack.Add(linhaSeguros);
             }
             public override void Draw(Gfx gfx, Boolean PossuiContorno, Document danfe)
             {

@@ -864,7 +864,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 idEmitente = new NFCe_IdentificacaoEmitente(this.Estilo, this.ViewModel);
                 // Built so RetanguloNumeroFolhas can be forwarded, even though only the issuer
                 // element is added to the stack.
-                ifdNfe = new NFCe_NumeroEmitente(this.Estilo, this.ViewModel);
+                numeroEmitente = new NFCe_NumeroEmitente(this.Estilo, this.ViewModel);
 
                 MainVerticalStack.Add(new FlexibleLine { Height = 23.25f }.ComElemento(idEmitente).ComLarguras(new float[] { 0 }));
                 MainVerticalStack.Add(new LinhaTracejada(1));
@@ -885,9 +885,9 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             /// This rectangle is only assigned inside NFCe_NumeroEmitente.Draw. It stays empty
             /// because that element is never added to the stack and so never drawn.
             /// </summary>
-            public override RectangleF? RetanguloNumeroFolhas => ifdNfe.RetanguloNumeroFolhas;
+            public override RectangleF? RetanguloNumeroFolhas => numeroEmitente.RetanguloNumeroFolhas;
 
-            private NFCe_NumeroEmitente ifdNfe;
+            private NFCe_NumeroEmitente numeroEmitente;
 
             private NFCe_IdentificacaoEmitente idEmitente;
 

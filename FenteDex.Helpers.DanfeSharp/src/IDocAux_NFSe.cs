@@ -199,25 +199,25 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             public const float LarguraCampoChaveNFe = 93;
             public const float AlturaLinha1 = 30;
 
-            NFSe_NumeroEmitente ifdNfe;
+            NFSe_NumeroEmitente numeroEmitente;
             NFSe_IdentificacaoEmitente idEmitente;
 
             public override PosicaoBloco Posicao => PosicaoBloco.Topo;
             public override bool VisivelSomentePrimeiraPagina => false;
             /// <summary>
             /// The page-count rectangle is assigned only inside NFSe_NumeroEmitente.Draw. Before
-            /// that element is drawn, this returns an empty rectangle, and if ifdNfe was never
+            /// that element is drawn, this returns an empty rectangle, and if numeroEmitente was never
             /// built it throws.
             /// </summary>
-            public override RectangleF? RetanguloNumeroFolhas => ifdNfe.RetanguloNumeroFolhas;
+            public override RectangleF? RetanguloNumeroFolhas => numeroEmitente.RetanguloNumeroFolhas;
 
             public NFSe_BlocoIdentificacao(DanfeViewModel viewModel, Estilo estilo) :
                 base(viewModel, estilo)
             {
                 idEmitente = new NFSe_IdentificacaoEmitente(Estilo, ViewModel);
-                // ifdNfe is created but never added to the stack below, so its Draw, and with it
+                // numeroEmitente is created but never added to the stack below, so its Draw, and with it
                 // RetanguloNumeroFolhas, depends on code outside this constructor.
-                ifdNfe = new NFSe_NumeroEmitente(Estilo, ViewModel);
+                numeroEmitente = new NFSe_NumeroEmitente(Estilo, ViewModel);
 
                 Campo Numero = new("Número da Nota", ViewModel.Vm_NFSe.NfNumero.ToString(), Estilo, AlinhamentoHorizontal.Centro) { Height = 6.75f };
                 Campo DataHora = new("Data e Hora de Emissão", Formatador.FormatarDataHora(ViewModel.Vm_NFSe.DataHoraEmissao), Estilo, AlinhamentoHorizontal.Centro) { Height = 6.75f };

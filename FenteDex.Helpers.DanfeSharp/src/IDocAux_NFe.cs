@@ -932,18 +932,18 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             public const float LarguraCampoChaveNFe = 93f;
             public const float AlturaLinha1 = 30f;
 
-            private NFe_NumeroEmitente ifdNfe;
+            private NFe_NumeroEmitente numeroEmitente;
             private NFe_IdentificacaoEmitente idEmitente;
 
             public override PosicaoBloco Posicao => PosicaoBloco.Topo;
 
             public override bool VisivelSomentePrimeiraPagina => false;
-            public override RectangleF? RetanguloNumeroFolhas => ifdNfe.RetanguloNumeroFolhas;
+            public override RectangleF? RetanguloNumeroFolhas => numeroEmitente.RetanguloNumeroFolhas;
 
             public NFe_BlocoIdentificacao(DanfeViewModel viewModel, Estilo estilo) : base(viewModel, estilo)
             {
                 idEmitente = new NFe_IdentificacaoEmitente(Estilo, ViewModel);
-                ifdNfe = new NFe_NumeroEmitente(Estilo, ViewModel);
+                numeroEmitente = new NFe_NumeroEmitente(Estilo, ViewModel);
 
                 if (Utils.OrientacaoA4.Contains(ViewModel.Orientacao))
                 {
@@ -972,7 +972,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                             Height = rightElements.Height
                         }
                             .ComElemento(idEmitente)
-                            .ComElemento(ifdNfe)
+                            .ComElemento(numeroEmitente)
                             .ComElemento(rightElements)
                             .ComLarguras(0, 15, 46.5f)
                     );
@@ -1850,12 +1850,12 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             public const float LarguraCampoChaveNFe = 93f;
             public const float AlturaLinha1 = 30f;
 
-            private NFe_NumeroNfEventos ifdNfe;
+            private NFe_NumeroNfEventos numeroEmitente;
             private NFe_IdentificacaoEventos idEvento;
 
             public override PosicaoBloco Posicao => PosicaoBloco.Topo;
             public override bool VisivelSomentePrimeiraPagina => false;
-            public override RectangleF? RetanguloNumeroFolhas => ifdNfe.RetanguloNumeroFolhas;
+            public override RectangleF? RetanguloNumeroFolhas => numeroEmitente.RetanguloNumeroFolhas;
 
             public NFe_BlocoEventos(DanfeViewModel viewModel, Estilo estilo) : base(viewModel, estilo)
             {
@@ -1884,13 +1884,13 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     var rightElements = new VerticalStack();
                     rightElements.Add(codigoChaveNf, campoChaveNFe, textoChave);
 
-                    ifdNfe = new NFe_NumeroNfEventos(Estilo, ViewModel);
+                    numeroEmitente = new NFe_NumeroNfEventos(Estilo, ViewModel);
                     // Same three-column header as the identification block, with fixed widths of
                     // 45, 15 and 40.
                     var linha1 = new FlexibleLine()
                     {
                         Height = rightElements.Height
-                    }.ComElemento(idEvento).ComElemento(ifdNfe).ComElemento(rightElements).ComLarguras(45f, 15f, 40f);
+                    }.ComElemento(idEvento).ComElemento(numeroEmitente).ComElemento(rightElements).ComLarguras(45f, 15f, 40f);
 
                     MainVerticalStack.Add(linha1);
 
