@@ -226,13 +226,13 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Modelo
             {
                 // Integer division. A 35-character description gives 35/36 = 0, so it counts 2
                 // rows of 2.4725 (4.945).
-                float aux = 2.4724998f * (item.DescricaoCompleta.ToSubstringDelimiter(0, 35).Length / 36 + 2);
+                float alturaItem = 2.4724998f * (item.DescricaoCompleta.ToSubstringDelimiter(0, 35).Length / 36 + 2);
 
                 // One extra line is counted only for items with EncInicial above zero.
-                aux += (item.EncInicial > 0 ? 2.2224998f : 0) + 0.25f;
-                aux += 1.05f;
+                alturaItem += (item.EncInicial > 0 ? 2.2224998f : 0) + 0.25f;
+                alturaItem += 1.05f;
 
-                total += aux;
+                total += alturaItem;
             }
 
             //footer 1

@@ -70,13 +70,13 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Modelo
                 
                 // Wraps at 50 characters and always counts at least one row. A 120-character line
                 // gives 120/50 + 1 = 3 rows, so 6.6675 + 0.25.
-                float aux = 2.2224998f * ((text.Length / 50) + 1) + 0.25f;
+                float alturaItem = 2.2224998f * ((text.Length / 50) + 1) + 0.25f;
                 // A per-item discount or surcharge each adds its own 2.4725 line.
-                aux += (item.ValorDesconto > 0 ? 1 : 0) * (2.4724998f);
-                aux += (item.ValorAcrescimo > 0 ? 1 : 0) * (2.4724998f);
-                aux += 1.3f;
+                alturaItem += (item.ValorDesconto > 0 ? 1 : 0) * (2.4724998f);
+                alturaItem += (item.ValorAcrescimo > 0 ? 1 : 0) * (2.4724998f);
+                alturaItem += 1.3f;
 
-                total += aux;
+                total += alturaItem;
             }
 
             // footer 1
