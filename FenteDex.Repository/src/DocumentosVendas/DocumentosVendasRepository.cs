@@ -236,9 +236,9 @@ namespace FenteDex.Repository.DocumentosVendas
                         ValidaAbastecimentosVenda(entity);
                     }
 
-                    using(var repoCarrtoes = new CartoesRepository(ModelContext))
+                    using(var repoCartoes = new CartoesRepository(ModelContext))
                     {
-                        repoCarrtoes.AdicionarAssociarThroughDVs(entity);
+                        repoCartoes.AdicionarAssociarThroughDVs(entity);
                     }
 
                     if (entity.Destinatario != null)
@@ -698,14 +698,14 @@ namespace FenteDex.Repository.DocumentosVendas
                     var negSql = DVNegociacaoAD.GetSqlQueryGroupByProduto(string.Join(",", ids), item.ProdutoId.Value);
                     negSql += " FOR JSON PATH";
 
-                    var negociacoess = JsonQuery<List<DVNegociacaoAD>>(negSql);
-                    if (negociacoess is not null && negociacoess.Any())
+                    var negociacoes = JsonQuery<List<DVNegociacaoAD>>(negSql);
+                    if (negociacoes is not null && negociacoes.Any())
                     {
-                        item.ValorAcrescimo = negociacoess.Where(x => !x.OcultoDFe && x.Operacao == "A" && !x.Implicito).Sum(x => x.Valor);
-                        item.ValorDesconto = negociacoess.Where(x => !x.OcultoDFe && x.Operacao == "D" && !x.Implicito).Sum(x => x.Valor);
+                        item.ValorAcrescimo = negociacoes.Where(x => !x.OcultoDFe && x.Operacao == "A" && !x.Implicito).Sum(x => x.Valor);
+                        item.ValorDesconto = negociacoes.Where(x => !x.OcultoDFe && x.Operacao == "D" && !x.Implicito).Sum(x => x.Valor);
 
-                        var implicitAd = negociacoess.Where(x => x.OcultoDFe).ToList();
-                        var acrescimo = negociacoess.Where(x => !x.OcultoDFe && x.Implicito).ToList();
+                        var implicitAd = negociacoes.Where(x => x.OcultoDFe).ToList();
+                        var acrescimo = negociacoes.Where(x => !x.OcultoDFe && x.Implicito).ToList();
 
                         if (implicitAd.Any() || acrescimo.Any())
                         {

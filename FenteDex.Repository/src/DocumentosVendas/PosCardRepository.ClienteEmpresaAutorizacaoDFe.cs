@@ -221,21 +221,21 @@ namespace FenteDex.Repository.DocumentosVendas
                               ,
                                 UsaTef = pdvAtual != null && pdvAtual.UtilizarTEF
                               ,
-                                UsaTEF_CappytaTEF = int.TryParse(idAdquirinte, out int idAd) && idAd == 5
+                                UsaTEF_CappytaTEF = int.TryParse(idAdquirinte, out int idAdquirenteCappyta) && idAdquirenteCappyta == 5
                               ,
-                                UsaTEF_CieloTEF = int.TryParse(idAdquirinte, out int idAdi) && idAdi == 2
+                                UsaTEF_CieloTEF = int.TryParse(idAdquirinte, out int idAdquirenteCielo) && idAdquirenteCielo == 2
                               ,
-                                UsaTEF_ConceitoTEF = int.TryParse(idAdquirinte, out int idAdit) && idAdit == 3
+                                UsaTEF_ConceitoTEF = int.TryParse(idAdquirinte, out int idAdquirenteConceito) && idAdquirenteConceito == 3
                               ,
-                                UsaTEF_CredHosTEF = int.TryParse(idAdquirinte, out int idAdttt) && idAdttt == 31
+                                UsaTEF_CredHosTEF = int.TryParse(idAdquirinte, out int idAdquirenteCredHos) && idAdquirenteCredHos == 31
                               ,
-                                UsaTEF_GPTEF = int.TryParse(idAdquirinte, out int idAdtttt) && idAdtttt == 19
+                                UsaTEF_GPTEF = int.TryParse(idAdquirinte, out int idAdquirenteGP) && idAdquirenteGP == 19
                               ,
-                                UsaTEF_PafITEF = int.TryParse(idAdquirinte, out int idAdttttt) && idAdttttt == 13
+                                UsaTEF_PafITEF = int.TryParse(idAdquirinte, out int idAdquirentePafi) && idAdquirentePafi == 13
                               ,
-                                UsaTEF_RedeTEF = int.TryParse(idAdquirinte, out int idAdtttttt) && idAdtttttt == 4
+                                UsaTEF_RedeTEF = int.TryParse(idAdquirinte, out int idAdquirenteRede) && idAdquirenteRede == 4
                               ,
-                                UsaTEF_Stone = int.TryParse(idAdquirinte, out int idAdttttttt) && idAdttttttt == 10
+                                UsaTEF_Stone = int.TryParse(idAdquirinte, out int idAdquirenteStone) && idAdquirenteStone == 10
                               ,
                                 a.EndWebService
                               ,

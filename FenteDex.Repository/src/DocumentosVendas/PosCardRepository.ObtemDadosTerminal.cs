@@ -229,12 +229,12 @@ namespace FenteDex.Repository.DocumentosVendas
                     {
                         var cartaoConvertido = nomeCartao.Substring(index, length - index).Trim();
 
-                        string[] sea = new string[] { "DEBITO", "CREDITO" };
-                        foreach (var sa in sea)
+                        string[] palavrasRemovidas = new string[] { "DEBITO", "CREDITO" };
+                        foreach (var palavra in palavrasRemovidas)
                         {
                             // The \b word boundaries remove only whole words, so a brand name that
                             // merely contains these letters is left intact.
-                            cartaoConvertido = Regex.Replace(cartaoConvertido, @"\b" + sa + @"\b", "", RegexOptions.IgnoreCase);
+                            cartaoConvertido = Regex.Replace(cartaoConvertido, @"\b" + palavra + @"\b", "", RegexOptions.IgnoreCase);
                         }
 
                         nomeCartao = cartaoConvertido;

@@ -283,12 +283,12 @@ namespace FenteDex.Repository.DocumentosVendas
             }
         }
 
-        internal static string chx(string val)
+        internal static string FormataCnpjCpf(string val)
         {
             return val.ToCNPJorCPF();
         }
 
-        internal static string chy(string val)
+        internal static string FormataTelefone(string val)
         {
             return val.ToPhoneFormat();
         }

@@ -109,18 +109,18 @@ namespace FenteDex.Repository.DocumentosVendas
 
 					if (caixa_abs != null && caixa_abs.Any())
 					{
-						var vendos = new StringBuilder();
+						var abastecimentosUtilizados = new StringBuilder();
 						foreach (var m in caixa_abs)
 						{
-							vendos.AppendLine("  " +
+							abastecimentosUtilizados.AppendLine("  " +
 
 								$"-> Id Abs: {m.AbastecimentoId} " +
 								$"IDVenda: {m.DocumentoVendaId} " +
 								"Bico: " + m.Bomba + " " +
 								$"Encerrantes: {m.EncerranteInicial} a {m.EncerranteFinal}");
 						}
-						if(!string.IsNullOrEmpty(vendos.ToString()))
-							erro.AppendLine($"* Abastecimentos \n{vendos}, já foram utilizados!");
+						if(!string.IsNullOrEmpty(abastecimentosUtilizados.ToString()))
+							erro.AppendLine($"* Abastecimentos \n{abastecimentosUtilizados}, já foram utilizados!");
 					};
 				}
 				else

@@ -216,8 +216,8 @@ namespace FenteDex.Repository.DocumentosVendas
 								}
 								else
 								{
-									decimal max2 = (valorCalcular + valorAplica) * quantidade;
-									valorAD = valorTotalCalculo - max2;
+									decimal valorComAcrescimo = (valorCalcular + valorAplica) * quantidade;
+									valorAD = valorTotalCalculo - valorComAcrescimo;
 								}
 							}
 							else

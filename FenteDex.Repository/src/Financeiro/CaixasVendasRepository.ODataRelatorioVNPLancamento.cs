@@ -193,7 +193,7 @@ namespace FenteDex.Repository.Financeiro
                     throw new InvalidOperationException("URL do servidor de relatórios não está configurada.");
                 }
 
-                var sebo = base.ModelContext.CaixasVenda
+                var caixa = base.ModelContext.CaixasVenda
                     .Where(x => x.Id.ToString() == caixaId && x.TipoCaixa == "V" && x.DataFechamento != null)
                     .Select(x => new
                     {
@@ -202,12 +202,12 @@ namespace FenteDex.Repository.Financeiro
                         x.DataFechamento
                     }).FirstOrDefault();
 
-                if (sebo == null)
+                if (caixa == null)
                 {
                     throw new InvalidOperationException($"Caixa com ID '{caixaId}' não encontrado ou ainda não foi fechado.");
                 }
 
-                if (!sebo.DataFechamento.HasValue)
+                if (!caixa.DataFechamento.HasValue)
                 {
                     throw new InvalidOperationException("O caixa selecionado ainda não possui data de fechamento.");
                 }
@@ -257,8 +257,8 @@ namespace FenteDex.Repository.Financeiro
                 var dbName = base.ModelContext.Database.Connection.Database;
 
                 var strParametros = $"EmpresaId={Uri.EscapeDataString(empresaId)}"
-                    + $"&DataInicial={sebo.DataAbertura:yyyy-MM-dd}"
-                    + $"&DataFinal={sebo.DataFechamento:yyyy-MM-dd}"
+                    + $"&DataInicial={caixa.DataAbertura:yyyy-MM-dd}"
+                    + $"&DataFinal={caixa.DataFechamento:yyyy-MM-dd}"
                     + "&TipoAgrupamento=1"
                     + "&TiposIn=%"
                     + "&GruposIn=%"

@@ -652,8 +652,8 @@ namespace FenteDex.Repository.Financeiro
 					var contadorDivisao = 1;
 					foreach (var valorDivisao in valoresDivisao)
 					{
-						var valorParala = valorDivisao.ForceToBrazilFormat();
-						CriarNovoMovimentoPrePago(movimento, valorParala, $"{(movimento.Id == 0 ? movimento.OrigemId : movimento.Id.ToString())}-{contadorDivisao++}");
+						var valorDividido = valorDivisao.ForceToBrazilFormat();
+						CriarNovoMovimentoPrePago(movimento, valorDividido, $"{(movimento.Id == 0 ? movimento.OrigemId : movimento.Id.ToString())}-{contadorDivisao++}");
 					}
 				}
 				else
@@ -1040,29 +1040,29 @@ namespace FenteDex.Repository.Financeiro
 		{
 			if (tipoConta.Equals("CTL") || tipoConta.Equals("BCO"))
 			{
-				var contaCorrrrente = ModelContext.ContasCorrentes.FirstOrDefault(c => c.Tipo == tipoConta && c.EntidadeId == empresaId && c.Favorita);
-				if (contaCorrrrente is null)
+				var contaCorrente = ModelContext.ContasCorrentes.FirstOrDefault(c => c.Tipo == tipoConta && c.EntidadeId == empresaId && c.Favorita);
+				if (contaCorrente is null)
 				{
 					return null;
 				}
 
 				return new ContaCorrente
 				{
-					Id = contaCorrrrente.Id,
-					Codigo = contaCorrrrente.Codigo
+					Id = contaCorrente.Id,
+					Codigo = contaCorrente.Codigo
 				};
 			}
 
-			var contaCorrrrenteFavorita = ModelContext.ContasCorrentes.FirstOrDefault(c => c.Tipo == tipoConta && c.Favorita);
-			if (contaCorrrrenteFavorita is null)
+			var contaCorrenteFavorita = ModelContext.ContasCorrentes.FirstOrDefault(c => c.Tipo == tipoConta && c.Favorita);
+			if (contaCorrenteFavorita is null)
 			{
 				return null;
 			}
 
 			return new ContaCorrente
 			{
-				Id = contaCorrrrenteFavorita.Id,
-				Codigo = contaCorrrrenteFavorita.Codigo
+				Id = contaCorrenteFavorita.Id,
+				Codigo = contaCorrenteFavorita.Codigo
 			};
 		}
 

@@ -36,14 +36,14 @@ namespace FenteDex.Repository.Financeiro
 	{
 		private readonly EmpresaRepository _empresaRepos;
 		private readonly CentralMensagemRepository _centralMsgRepos;
-		private readonly ContasCorrentesRepository _contasCCResp;
+		private readonly ContasCorrentesRepository _contasCCRepos;
 		private const int DiasRenovacaoCertificadoPix = 30;
 
 		public PixRepository() : base()
 		{
 			_empresaRepos = new EmpresaRepository();
 			_centralMsgRepos = new CentralMensagemRepository();
-			_contasCCResp = new ContasCorrentesRepository();
+			_contasCCRepos = new ContasCorrentesRepository();
 		}
 
 		#region Méthods
@@ -52,16 +52,16 @@ namespace FenteDex.Repository.Financeiro
 		{
 			try
 			{
-				var th = new ObservableCollection<ProxyCarteira> { };
+				var carteiras = new ObservableCollection<ProxyCarteira> { };
 
 
-				var ee = _empresaRepos.GetEntidadeSimplificada(System.Guid.Parse(empresaid)) ?? throw new Exception("Empresa não localizada!");
+				var empresa = _empresaRepos.GetEntidadeSimplificada(System.Guid.Parse(empresaid)) ?? throw new Exception("Empresa não localizada!");
 				var hascc = contacorrenteid != 0;
-				var cc = _contasCCResp.GetComboContasCorrentes(ee.Id, "BCO", "EMP", true, false);
+				var cc = _contasCCRepos.GetComboContasCorrentes(empresa.Id, "BCO", "EMP", true, false);
 				var contasCC = hascc ? new int[] { contacorrenteid } : cc.Select(a => a.Id).ToArray();
 				foreach (var IdCC in contasCC)
 				{
-					var parametrocc = _contasCCResp.GetParametrosConta(IdCC);
+					var parametrocc = _contasCCRepos.GetParametrosConta(IdCC);
 					if (hascc && parametrocc is null)
 					{
 						throw new Exception("Conta não localizada!");
@@ -111,30 +111,30 @@ namespace FenteDex.Repository.Financeiro
 					}
 					if (hascc && istratamentcertificate && carteira.IsGenerateCertificate)
 					{
-						TratamentoStep3(parametrocc, carteira.eBanco.Value, ee, true, carteira.IsCertificateRenew);
+						TratamentoStep3(parametrocc, carteira.eBanco.Value, empresa, true, carteira.IsCertificateRenew);
 					}
-					th.Add(carteira);
+					carteiras.Add(carteira);
 				}
 
 				var parametro = new ProxyParametro
 				{
 					Empresa = new ProxyEmpresa
 					{
-						Id = ee.Id,
-						CNPJ = ee.Codigo,
-						Cidade = ee.Cidade,
-						CRT = ee.CRT,
-						DigitalCertificate = !string.IsNullOrEmpty(ee.CertificadoDigital) ? Convert.FromBase64String(ee.CertificadoDigital.Split(',')[1]) : null,
-						DigitalCertificateSenha = !string.IsNullOrEmpty(ee.CertificadoDigitalSenha) ? ee.CertificadoDigitalSenha.Decrypt() : null,
-						Email = ee.Email.RemoveSpecialChars(),
-						NumeroTelefone = ee.Telefone.RemoveSpecialChars(),
-						RazaoSocial = ee.Nome,
-						UF = ee.UF,
+						Id = empresa.Id,
+						CNPJ = empresa.Codigo,
+						Cidade = empresa.Cidade,
+						CRT = empresa.CRT,
+						DigitalCertificate = !string.IsNullOrEmpty(empresa.CertificadoDigital) ? Convert.FromBase64String(empresa.CertificadoDigital.Split(',')[1]) : null,
+						DigitalCertificateSenha = !string.IsNullOrEmpty(empresa.CertificadoDigitalSenha) ? empresa.CertificadoDigitalSenha.Decrypt() : null,
+						Email = empresa.Email.RemoveSpecialChars(),
+						NumeroTelefone = empresa.Telefone.RemoveSpecialChars(),
+						RazaoSocial = empresa.Nome,
+						UF = empresa.UF,
 						IdPdv = idterminal
 					},
 					IsHomologacao = ishomologacao,
 					IsProxy = isproxy,
-					TechPay = th
+					TechPay = carteiras
 				};
 
 
@@ -153,7 +153,7 @@ namespace FenteDex.Repository.Financeiro
 
 		private string GetHtmlBase(EntidadeSimplificada empresadados, BancosEnum ebanco, int contacorrenteid)
 		{
-			var paramcc = _contasCCResp.GetParametrosConta(contacorrenteid);
+			var paramcc = _contasCCRepos.GetParametrosConta(contacorrenteid);
 			switch (ebanco)
 			{
 				case BancosEnum.Ita:
@@ -307,7 +307,7 @@ Segue dados da conta:
 
 		private void TratamentoStep3(ContaCorrenteParametro paramcc, BancosEnum ebanco, EntidadeSimplificada empresadados, bool isdecrypt = false, bool isrenew = false)
 		{
-			var certificados = new AutomationCertificates(empresadados.Codigo, paramcc.Id, _contasCCResp.GetCertificadosAll(paramcc), ebanco);
+			var certificados = new AutomationCertificates(empresadados.Codigo, paramcc.Id, _contasCCRepos.GetCertificadosAll(paramcc), ebanco);
 
 			var chavePublicaIn64 = string.Empty;
 			if (isdecrypt)
@@ -335,21 +335,21 @@ Segue dados da conta:
 				certificados.GetKeyItau(paramcc.CertificadoDigitalPixTempBankStr, out senhaitau);
 				paramcc.ClientSecretPix = senhaitau;
 			}
-			_contasCCResp.AddCertificadoPix(paramcc, fileList, paramcc.ClientIdPix, senhaitau);
+			_contasCCRepos.AddCertificadoPix(paramcc, fileList, paramcc.ClientIdPix, senhaitau);
 
 			var fileListFinal = certificados.GenerateCertificate_Step_3_Assistente(ebanco, paramcc.CertificadoDigitalPixTempBankStr);
 			if (fileListFinal?.Any(a => a.Key.ToUpper().EndsWith("P12")) ?? false)
 			{
 				paramcc.CertificadoDigitalPixSenha = certificados.SenhaPadraoCertificado;
 			}
-			_contasCCResp.AddCertificadoPix(paramcc, fileListFinal);
+			_contasCCRepos.AddCertificadoPix(paramcc, fileListFinal);
 		}
 
 		protected override void Dispose(bool disposing)
 		{
 			_empresaRepos.Dispose();
 			_centralMsgRepos.Dispose();
-			_contasCCResp.Dispose();
+			_contasCCRepos.Dispose();
 			base.Dispose(disposing);
 		}
 		#endregion
@@ -379,14 +379,14 @@ Segue dados da conta:
 			//1 - criar dados
 			if (tipogeracao == 0)
 			{
-				_contasCCResp.AddCertificadoPix(parametrocc, new List<KeyValuePair<string, string>>() { new KeyValuePair<string, string>(string.Empty, parametrocc.CertificadoDigitalPix) });
+				_contasCCRepos.AddCertificadoPix(parametrocc, new List<KeyValuePair<string, string>>() { new KeyValuePair<string, string>(string.Empty, parametrocc.CertificadoDigitalPix) });
 			}
 			else if (tipogeracao == 1)
 			{
 				var certificadodigital = !string.IsNullOrEmpty(empresaDados.CertificadoDigital) ? Convert.FromBase64String(empresaDados.CertificadoDigital.Split(',')[1]) : null;
 				var certificadodigitalsenha = !string.IsNullOrEmpty(empresaDados.CertificadoDigitalSenha) ? empresaDados.CertificadoDigitalSenha.Decrypt() : null;
 
-				var certificados = new AutomationCertificates(empresaDados.Codigo, parametrocc.Id, _contasCCResp.GetCertificadosAll(parametrocc), eBanco);
+				var certificados = new AutomationCertificates(empresaDados.Codigo, parametrocc.Id, _contasCCRepos.GetCertificadosAll(parametrocc), eBanco);
 				var fileList = certificados.GenerateCertificate_Step_1_Assistente(eBanco, empresaDados.Email, certificadodigital, certificadodigitalsenha);
 
 				var assunto = $@"Certificado para solicitação de PIX via API!";
@@ -414,7 +414,7 @@ Segue dados da conta:
 				{
 					parametrocc.CertificadoDigitalPixSenha = certificadodigitalsenha;
 				}
-				_contasCCResp.AddCertificadoPix(parametrocc, fileList);
+				_contasCCRepos.AddCertificadoPix(parametrocc, fileList);
 			}
 			else if (tipogeracao == 2)
 			{

@@ -1133,30 +1133,30 @@ namespace FenteDex.Repository.Financeiro
             if (jsonString != null)
             {
                 // Deserializar a parte JSON
-                var tituloo = Json.Deserializejson<FenteDex.BaseModels.Financeiro.TituloFinanceiro>(string.Join("", jsonString));
+                var titulo = Json.Deserializejson<FenteDex.BaseModels.Financeiro.TituloFinanceiro>(string.Join("", jsonString));
 
-                if (tituloo != null)
+                if (titulo != null)
                 {
-                    if (tituloo.DocumentoFinanceiroInfo.ContaCorrenteId.HasValue)
+                    if (titulo.DocumentoFinanceiroInfo.ContaCorrenteId.HasValue)
                     {
                         using (var contasCorrentes = new ContasCorrentesRepository())
-                            tituloo.BoletoConta = contasCorrentes.BoletoInfo(tituloo.DocumentoFinanceiroInfo.ContaCorrenteId.Value);
+                            titulo.BoletoConta = contasCorrentes.BoletoInfo(titulo.DocumentoFinanceiroInfo.ContaCorrenteId.Value);
                     }
 
                     using (var empresaRepo = new EmpresaRepository())
                     {
-                        tituloo.BoletoBeneficiario = empresaRepo.GetEntidadeSimplificada(tituloo.EmpresaId);
+                        titulo.BoletoBeneficiario = empresaRepo.GetEntidadeSimplificada(titulo.EmpresaId);
                     }
                     //Cliente
-                    if (tituloo.EntidadeId.HasValue)
+                    if (titulo.EntidadeId.HasValue)
                     {
                         using (var cliRepo = new ClientesRepository())
                         {
-                            tituloo.BoletoPagador = cliRepo.GetEntidadeSimplificada(tituloo.EntidadeId.Value);
+                            titulo.BoletoPagador = cliRepo.GetEntidadeSimplificada(titulo.EntidadeId.Value);
                         } 
                     }
 
-                   return new TitulosService().GeraPdf(new List<FenteDex.BaseModels.Financeiro.TituloFinanceiro>() { tituloo });
+                   return new TitulosService().GeraPdf(new List<FenteDex.BaseModels.Financeiro.TituloFinanceiro>() { titulo });
                 }
             }
 

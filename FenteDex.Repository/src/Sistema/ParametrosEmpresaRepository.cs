@@ -42,9 +42,9 @@ namespace FenteDex.Repository.Sistema
                     // UPDATE below.
                     string sql = "SELECT * FROM rel01_ent01xtip01 re01 WHERE ent01_id = @EmpresaId AND tip01_id = 'EMP' ";
 
-                    var rander = QueryFirstOrDefault<REL01_ENT01XTIP01>(sql, new { EmpresaId = entity.EmpresaId });
+                    var relacionamentoEmpresa = QueryFirstOrDefault<REL01_ENT01XTIP01>(sql, new { EmpresaId = entity.EmpresaId });
 
-                    if (rander != null)
+                    if (relacionamentoEmpresa != null)
                     {
                         string sqlUpdate = "UPDATE rel01_ent01xtip01 SET " +
                                            "fin07_controleid = @ContaCorrenteId " +
