@@ -42,8 +42,7 @@ namespace FenteDex.Repository.Cadastros
         /// </summary>
         public bool CheckNameExists(string nome, int id)
         {
-            var query = ModelContext.Cargos.Any(x => x.Id != id && x.Nome == nome);
-            return query;
+            return ModelContext.Cargos.Any(x => x.Id != id && x.Nome == nome);
         }
         //combo 
         public List<CargoCombo> GetComboCargos()

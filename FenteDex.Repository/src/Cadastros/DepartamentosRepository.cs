@@ -37,8 +37,7 @@ namespace FenteDex.Repository.Cadastros
         /// </summary>
         public bool CheckNameExists(string nome, int id)
         {
-            var query = ModelContext.Departamentos.Any(x => x.Id != id && x.Nome == nome);
-            return query;
+            return ModelContext.Departamentos.Any(x => x.Id != id && x.Nome == nome);
         }
         //combo 
         public List<DepartamentoCombo> GetComboDepartamentos()

@@ -25,7 +25,7 @@ namespace FenteDex.Repository.Combustiveis
         public override object Search(Guid? empresaid, params object[] keyValues)
         {
             var monitorId = int.Parse(keyValues[0].ToString());
-            var data = ModelContext.BicosCombustivel.Where(e => e.Id == monitorId).ToList().Select(e => new
+            return ModelContext.BicosCombustivel.Where(e => e.Id == monitorId).ToList().Select(e => new
             {
                 e.Id,
                 e.BombaId,
@@ -46,7 +46,6 @@ namespace FenteDex.Repository.Combustiveis
                 e.ValorLitro_Nivel1,
                 e.ValorLitro_Nivel2
             }).FirstOrDefault();
-            return data;
         }
 
         public bool CheckValueExistsBicos(String empresaId, String bicoNumero)

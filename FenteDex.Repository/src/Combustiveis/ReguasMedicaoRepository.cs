@@ -51,13 +51,11 @@ namespace FenteDex.Repository.Combustiveis
         {
             if (reguaId != null)
             {
-                var query = ModelContext.ReguasMedicao.Any(x => x.Id != reguaId && x.Descricao == descricao && x.EmpresaId == empresaid);
-                return query;
+                return ModelContext.ReguasMedicao.Any(x => x.Id != reguaId && x.Descricao == descricao && x.EmpresaId == empresaid);
             }
             else
             {
-                var query = ModelContext.ReguasMedicao.Any(x => x.Descricao == descricao && x.EmpresaId == empresaid);
-                return query;
+                return ModelContext.ReguasMedicao.Any(x => x.Descricao == descricao && x.EmpresaId == empresaid);
             }
         }
 

@@ -64,8 +64,7 @@ namespace FenteDex.Repository.DocumentosVendas
 				if (documento.Situacao != SituacaoDFe.Autorizado)
 					return false;
 
-				bool containsFish = documento.Protocolos?.Any() ?? false;
-				return containsFish;
+				return documento.Protocolos?.Any() ?? false;
 			}
 		}
 
@@ -203,8 +202,7 @@ namespace FenteDex.Repository.DocumentosVendas
 		{
 			var entidades = Obtem_Cliente(enum_TipoEntidade.All, documento, "");
 			var entidadeColaborador = Obtem_Cliente(enum_TipoEntidade.Colaborador, documento, "");
-			var entidadescolaborador = entidades.Union(entidadeColaborador);
-			return entidadescolaborador;
+			return entidades.Union(entidadeColaborador);
 		}
 
 		public object ListaClientesEspecial(string idterminal)
@@ -212,15 +210,13 @@ namespace FenteDex.Repository.DocumentosVendas
 			// This condition text is appended to the client query, so it must begin with AND and
 			// use the query's e and c aliases.
 			var condicao = "AND e.ent01_clienteespecial = 1 AND c.cad02_principal = 1";
-			var clientes = Obtem_Cliente(enum_TipoEntidade.Cliente, "", condicao);
-			return clientes;
+			return Obtem_Cliente(enum_TipoEntidade.Cliente, "", condicao);
 		}
 
 		public object ListaClientesRequisicao(string idterminal)
 		{
 			var condicao = "AND (e.ent01_possuilimitecredito = 1) AND c.cad02_principal = 1";
-			var clientes = Obtem_Cliente(enum_TipoEntidade.ClienteRequisicao, "", condicao);
-			return clientes;
+			return Obtem_Cliente(enum_TipoEntidade.ClienteRequisicao, "", condicao);
 		}
 
 		public object ListaGrupos()

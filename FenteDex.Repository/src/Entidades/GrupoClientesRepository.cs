@@ -58,8 +58,7 @@ namespace FenteDex.Repository.Entidades
                     "AND ent.ent01_possuilimitecredito = 1 " +
                     $"AND ent.ent01_id = '{entidadeId}' ";
 
-            string codigo = QueryFirstOrDefault<string>(sqlCommand);
-            return codigo;
+            return QueryFirstOrDefault<string>(sqlCommand);
         }
 
         public List<ClienteList> GetClientesGrupo(Guid entidadeId)

@@ -186,8 +186,7 @@ namespace FenteDex.Repository.Financeiro
                         $"AND fc.ent01_empresaid = @empresaId " +
                         $"ORDER BY fc.fin05_datahoraabertura DESC; ";
 
-            var result = QueryFirstOrDefault<bool>(query, new { empresaId });
-            return result;
+            return QueryFirstOrDefault<bool>(query, new { empresaId });
         }
 
         /// <summary>

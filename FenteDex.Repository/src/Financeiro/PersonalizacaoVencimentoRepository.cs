@@ -26,7 +26,7 @@ namespace FenteDex.Repository.Financeiro
 
             // Projects to an anonymous type, so callers receive an object rather than a
             // PersonalizacaoVencimento.
-            var result = (from x in ModelContext.PersonalizacaoVencimentos
+            return (from x in ModelContext.PersonalizacaoVencimentos
                           where x.Id == personalizacaoID
                           select new
                           {
@@ -39,7 +39,6 @@ namespace FenteDex.Repository.Financeiro
                               x.VencimentoDia2,
                           }
                           ).FirstOrDefault();
-            return result;
         }
 
         public List<PersonalizacaoVencimentoList> getPersonalizacoesCombo()

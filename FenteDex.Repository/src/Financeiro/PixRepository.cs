@@ -521,8 +521,7 @@ Resp:{Json.SerializeJson(consulta, true)}");
 		{
 			var parametro = GenerateParameters(empresaid, contacorrenteid, 0, false, false, true, true) ?? throw new Exception("Falha ao obter os parâmetros!");
 			var pix = GetCarteira(parametro);
-			var status = pix.Criar(valor) ?? throw new Exception("Transação não realizada!");
-			return status;
+			return pix.Criar(valor) ?? throw new Exception("Transação não realizada!");
 		}
 
 		/// <summary>

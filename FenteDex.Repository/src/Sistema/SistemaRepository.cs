@@ -113,8 +113,7 @@ namespace FenteDex.Repository.Sistema
 	,sis00_evolutionapiurl EvolutionApiUrl
 FROM sis00_informacoesdosistema ";
 
-			var dadosOriginais = QueryFirstOrDefault<InformacoesDoSistema>(sql, null);
-			return dadosOriginais;
+			return QueryFirstOrDefault<InformacoesDoSistema>(sql, null);
 		}
 
 		public List<AssemblyVersion> GetAssemblyVersionSolution()
@@ -145,8 +144,7 @@ FROM sis00_informacoesdosistema ";
 	,sis00_telefonewhatsapp TelefoneWhatsapp
 FROM sis00_informacoesdosistema ";
 
-			var dadosOriginais = QueryFirstOrDefault<EvolutionApiData>(sql, null);
-			return dadosOriginais;
+			return QueryFirstOrDefault<EvolutionApiData>(sql, null);
 		}
 
 		public List<Mapeamento> GetMapping()
