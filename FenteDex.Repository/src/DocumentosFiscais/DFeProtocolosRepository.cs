@@ -94,7 +94,7 @@ namespace FenteDex.Repository.DocumentosFiscais
         {
             // Reuses the existing row for the same origin and origin id, so saving twice updates
             // the row instead of adding a duplicate.
-            DFProtocolo proto = (SearchTyped(null, origem, origemid) as DFProtocolo) ?? new DFProtocolo();
+            DFProtocolo proto = SearchTyped(null, origem, origemid) ?? new DFProtocolo();
             proto.ChaveAcesso = chnfe;
             proto.ContingenciaOffLine = contingencia;
             // Throws if the date string cannot be converted, because Value is read without a null

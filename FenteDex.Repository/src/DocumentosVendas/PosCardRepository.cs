@@ -403,7 +403,7 @@ namespace FenteDex.Repository.DocumentosVendas
 				StringBuilder sbidabsfiscal = new StringBuilder();
 				foreach (ProxyVendas x in entradas.Armaz_Vendas)
 				{
-					sbcupomitens.AppendLine("  -> " + $"{x.Codigo_Item}) " + "[ " + x.Descricao + " ] " + ((decimal)x.Qtde).FormatValueAmount() + "x" + x.Valor_Unitario.FormatValueMoney() + "  (A/D " + ((decimal)x.Valor_AD_Total).FormatValueMoney() + ") = " + ((decimal)x.Valor_Liquido).FormatValueMoney());
+					sbcupomitens.AppendLine("  -> " + $"{x.Codigo_Item}) " + "[ " + x.Descricao + " ] " + ((decimal)x.Qtde).FormatValueAmount() + "x" + x.Valor_Unitario.FormatValueMoney() + "  (A/D " + x.Valor_AD_Total.FormatValueMoney() + ") = " + x.Valor_Liquido.FormatValueMoney());
 					sbidabsfiscal.AppendLine($"  -> Id: {x.IdAbastecimento} Bico: {x.Codigo_Produto} Encerrante: {x.LeituraDoEncerrante}");
 				}
 				StringBuilder SbPagamento = new StringBuilder();

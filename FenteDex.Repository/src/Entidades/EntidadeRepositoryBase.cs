@@ -746,7 +746,7 @@ namespace FenteDex.Repository.Entidades
 
         public virtual Entidade FindByCodigo(string codigo)
         {
-            return (Entidade)SearchTyped(Guid.Empty, codigo);
+            return SearchTyped(Guid.Empty, codigo);
         }
 
         private bool ThereIsMovementOrManyTypes(Guid entidadeid)
