@@ -16,6 +16,7 @@ using FenteDex.BaseModels.Financeiro;
 using FenteDex.BaseModels.Produtos;
 using FenteDex.Library;
 using FenteDex.Library.Extensions;
+using FenteDex.Library.Enumerations;
 using FenteDex.Library.Pay;
 using FenteDex.Library.Pay.Enumerators;
 using FenteDex.Library.Pay.Proxies;
@@ -190,7 +191,7 @@ namespace FenteDex.Repository.DocumentosVendas
 							// Uses 2 decimal places when the product is not found.
 							int num = produto?.EscalaValorUnitario ?? 2;
 							decimal valorAplica = Math.Round(produtoPersonalizado.Valor, num);
-							if (produtoPersonalizado.TipoValor == 1)
+							if (produtoPersonalizado.TipoValor == (byte)TipoValorPersonalizado.APagar)
 							{
 								// A percentage rule. Continuing the example with Valor_Unitario 5
 								// and valorAplica -10: max = (5 - 0.5) * 10 = 45 and
@@ -198,14 +199,14 @@ namespace FenteDex.Repository.DocumentosVendas
 								decimal max = (valorCalcular + valorCalcular * (valorAplica / 100m)) * quantidade;
 								valorAD = valorTotalCalculo - max;
 							}
-							else if (produtoPersonalizado.TipoValor == 2)
+							else if (produtoPersonalizado.TipoValor == (byte)TipoValorPersonalizado.ValorColuna)
 							{
 								// A fixed unit price rule, where Valor is the new price. With
 								// quantidade 10, valorTotal 5 and valorAplica 4.8, valorAD is 2, a
 								// discount.
 								valorAD = quantidade * valorTotal - quantidade * valorAplica;
 							}
-							else if (produtoPersonalizado.TipoValor == 3)
+							else if (produtoPersonalizado.TipoValor == (byte)TipoValorPersonalizado.ValorAPagar)
 							{
 								if (!string.IsNullOrEmpty(venda.IDIdentFID_Cliente))
 								{
@@ -330,7 +331,7 @@ namespace FenteDex.Repository.DocumentosVendas
 			// Builds at or above the minimum build (534, as in Const_CurrentBuild_PosMin) already
 			// send the current payment codes and pass through unchanged. Older builds are
 			// translated through _mapOldToNew. A code missing from the map is returned as it came.
-			if (StringExtensions.ToInt(info.BuildPos) >= 534)
+			if (StringExtensions.ToInt(info.BuildPos) >= Const_CurrentBuild_PosMin)
 			{
 				return eCheck;
 			}

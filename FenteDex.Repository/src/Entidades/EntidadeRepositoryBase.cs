@@ -23,6 +23,7 @@ using FenteDex.EFModel;
 using FenteDex.Library.BaseObjects;
 using FenteDex.Library.Converters;
 using FenteDex.Library.Extensions;
+using FenteDex.Library.Enumerations;
 using FenteDex.Repository.Sistema;
 
 namespace FenteDex.Repository.Entidades
@@ -636,7 +637,7 @@ namespace FenteDex.Repository.Entidades
                             TipoCartao = p.TipoCartao,
                             TipoNome = p.GrupoProdutoId != null ? "Grupo" : "Produto",
                             TipoValor = p.TipoValor,
-                            TipoValorNome = p.TipoValor == 1 ? "Taxa A/D" : p.TipoValor == 2 ? "Valor Unit." : p.TipoValor == 3 ? "Valor A/D" : "Valor Cadastro",
+                            TipoValorNome = p.TipoValor == (byte)TipoValorPersonalizado.APagar ? "Taxa A/D" : p.TipoValor == (byte)TipoValorPersonalizado.ValorColuna ? "Valor Unit." : p.TipoValor == (byte)TipoValorPersonalizado.ValorAPagar ? "Valor A/D" : "Valor Cadastro",
                             Valor = p.Valor,
                             ValorVenda = p.Produto?.Empresas?.FirstOrDefault(y => y.EmpresaId == empresaid)?.PrecoVenda ?? 0,
                         }).ToList(),
