@@ -9,6 +9,7 @@ using FenteDex.BaseModels.Produtos;
 using FenteDex.BaseModels.Produtos.Combos;
 using FenteDex.BaseModels.Produtos.Lists;
 using FenteDex.Library.BaseObjects;
+using FenteDex.Library.Enumerations;
 
 namespace FenteDex.Repository.Produtos
 {
@@ -239,7 +240,7 @@ namespace FenteDex.Repository.Produtos
             if (exibirCombustivel.HasValue && !exibirCombustivel.Value)
             {
                 // A root group with no TipoProdutoId is kept.
-                grupos = grupos.Where(g => g.TipoProdutoId != 1).ToList();
+                grupos = grupos.Where(g => g.TipoProdutoId != (int)TipoProduto.Combustivel).ToList();
             }
 
             List<ComboProdutoGrupo> gruposCombo = new List<ComboProdutoGrupo>();
