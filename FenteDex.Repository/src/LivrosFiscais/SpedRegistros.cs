@@ -3,9 +3,9 @@ namespace FenteDex.Repository.LivrosFiscais
     /// <summary>
     /// Linha de registro do SPED com 5 campos, na ordem do leiaute (id, vínculo com o pai, registro e dados).
     /// </summary>
-    public class cn<T1,T2,T3,T4,T5>
+    public class RegistroSped5Campos<T1,T2,T3,T4,T5>
     {
-        public cn(T1 item1, T2 item2, T3 item3, T4 item4, T5 item5)
+        public RegistroSped5Campos(T1 item1, T2 item2, T3 item3, T4 item4, T5 item5)
         {
             Item1 = item1;
             Item2 = item2;
@@ -24,9 +24,9 @@ namespace FenteDex.Repository.LivrosFiscais
     /// <summary>
     /// Linha de registro do SPED com 23 campos, na ordem do leiaute (id, vínculo com o pai, registro e dados).
     /// </summary>
-    public class cp<T1,T2,T3,T4,T5,T6,T7,T8,T9,T10,T11,T12,T13,T14,T15,T16,T17,T18,T19,T20,T21,T22,T23>
+    public class RegistroSped23Campos<T1,T2,T3,T4,T5,T6,T7,T8,T9,T10,T11,T12,T13,T14,T15,T16,T17,T18,T19,T20,T21,T22,T23>
     {
-        public cp(T1 item1, T2 item2, T3 item3, T4 item4, T5 item5, T6 item6, T7 item7, T8 item8, T9 item9, T10 item10, T11 item11, T12 item12, T13 item13, T14 item14, T15 item15, T16 item16, T17 item17, T18 item18, T19 item19, T20 item20, T21 item21, T22 item22, T23 item23)
+        public RegistroSped23Campos(T1 item1, T2 item2, T3 item3, T4 item4, T5 item5, T6 item6, T7 item7, T8 item8, T9 item9, T10 item10, T11 item11, T12 item12, T13 item13, T14 item14, T15 item15, T16 item16, T17 item17, T18 item18, T19 item19, T20 item20, T21 item21, T22 item22, T23 item23)
         {
             Item1 = item1;
             Item2 = item2;

@@ -26,7 +26,7 @@ namespace FenteDex.Repository.LivrosFiscais {
 				"FROM " + TSQLSaida + "AND "+ GetCodInf("di", true) +" AND (di.dfe01_modelo = '99') GROUP BY di.dfe01_id,di.dfe01_tipooperacao,di.dfe01_informacoesContribuinte";
 			
 
-			return GetDataDapper<dynamic>(TSQLSaida).Select(s => new cn<object, string,string,string, object>(Get_Pk(s.tipo, s.id),
+			return GetDataDapper<dynamic>(TSQLSaida).Select(s => new RegistroSped5Campos<object, string,string,string, object>(Get_Pk(s.tipo, s.id),
 				Get_Fk(),
 				propRegistro,
                 string.Format("{0}{1}", s.tipo,s.id),
@@ -42,7 +42,7 @@ namespace FenteDex.Repository.LivrosFiscais {
 				"FROM " + TSQLSaida + "AND (di.dfe01_modelo = '99') GROUP BY di.dfe01_id,di.dfe01_modelo";
 
 
-			return GetDataDapper<dynamic>(TSQLSaida).Select(s => new cp<object, object, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, bool, string, string>(Get_Pk(s.id.ToString(), s.id.ToString()),
+			return GetDataDapper<dynamic>(TSQLSaida).Select(s => new RegistroSped23Campos<object, object, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, string, bool, string, string>(Get_Pk(s.id.ToString(), s.id.ToString()),
 				Get_Fk(s.id.ToString()),
 				propRegistro,
 				string.Empty,
