@@ -34,7 +34,7 @@ namespace FenteDex.Repository.Combustiveis
         {
             Guid.TryParse(keyValues[0].ToString(), out var monitorId);
 
-            var data = ModelContext.MonitoresCombustiveis
+            return ModelContext.MonitoresCombustiveis
                 .Where(e => e.Id == monitorId)
                 .Select(e => new
                 {
@@ -47,8 +47,6 @@ namespace FenteDex.Repository.Combustiveis
                     e.Tipo
                 })
                 .FirstOrDefault();
-
-            return data;
         }
 
         public void VinculaAbastecimentoVenda(AbastecimentoList abastecimento)

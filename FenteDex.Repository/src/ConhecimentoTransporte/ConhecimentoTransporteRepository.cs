@@ -509,9 +509,7 @@ namespace FenteDex.Repository.ConhecimentoTransporte
             // Three two-digit parts give 6 characters, and PadLeft adds leading zeros up to 8. For
             // example, "23", "29" and "07" become "00232907". A part wider than two digits makes
             // the string longer, and PadLeft never truncates it.
-            var result = (cCT + cMM + cDV).PadLeft(8, '0');
-
-            return result;
+            return (cCT + cMM + cDV).PadLeft(8, '0');
         }
         #endregion Methods
 

@@ -1312,9 +1312,7 @@ namespace FenteDex.Repository.DocumentosVendas
                     "AND di.dvs01_situacao < 4 " +
                     "AND di.dvs01_situacao >= 0";
 
-            var output = Query<DocumentoVendaList>(sql.ODataParseToSql(options));
-
-            return output;
+            return Query<DocumentoVendaList>(sql.ODataParseToSql(options));
         }
 
         public IEnumerable<DocumentoVendaList> GetOpenVendasByCodigo(string empresaid, string tipo, string codigo, string codigorigem = "", bool entrega = false, bool viagem = false)

@@ -252,7 +252,7 @@ namespace FenteDex.Repository.DocumentosVendas
 		{
 			using (var auxiliaresRepository = new AuxiliaresRepository())
 			{
-				var municipios = auxiliaresRepository.
+				return auxiliaresRepository.
 					GetCidades(uf)
 					.OrderBy(a => a.Nome)
 					.ToList()
@@ -261,8 +261,6 @@ namespace FenteDex.Repository.DocumentosVendas
 						a.Id,
 						a.Nome
 					}).ToList();
-
-				return municipios;
 			}
 		}
 
@@ -325,9 +323,7 @@ namespace FenteDex.Repository.DocumentosVendas
 		public object ListaTurnos(List<ProxyGrupos> dynamicgroups, string idterminal)
 		{
 
-			var listTurnos = new List<dynamic>();
-
-			return listTurnos;
+			return new List<dynamic>();
 		}
 
 		/// <summary>
@@ -337,7 +333,7 @@ namespace FenteDex.Repository.DocumentosVendas
 		{
 			using (var auxiliaresRepository = new AuxiliaresRepository())
 			{
-				var estados = auxiliaresRepository.
+				return auxiliaresRepository.
 					GetEstados(false)
 					.OrderBy(a => a.Nome)
 					.ToList()
@@ -346,8 +342,6 @@ namespace FenteDex.Repository.DocumentosVendas
 						a.Id,
 						a.Sigla
 					}).ToList();
-
-				return estados;
 			}
 		}
 

@@ -700,9 +700,7 @@ namespace FenteDex.Repository.Estoques
                 }
             }
 
-            var result = Query(query, new { DataInventario = dataInventario, EstoqueId = estoqueId }).FirstOrDefault() != null;
-
-            return result;
+            return Query(query, new { DataInventario = dataInventario, EstoqueId = estoqueId }).FirstOrDefault() != null;
         }
         public ODataSource<SaldoEstoqueList> ODataList(string empresaid, ODataQueryOptions<SaldoEstoqueList> options, string ano = "", string mes = "", string tipoProdutoId = "2")
         {

@@ -385,7 +385,7 @@ namespace FenteDex.Repository.Financeiro
                 documentoFiscal = QueryFirstOrDefault<string>(queryDocFiscal);
             }
 
-            VendaCaixaInfo vendaInfo = new()
+            return new()
             {
                 CaixaId = venda.CaixaId.Value,
                 VendedorId = venda.VendedorId,
@@ -400,8 +400,6 @@ namespace FenteDex.Repository.Financeiro
                 VendaId = venda.Id,
                 VendaValor = venda.Total.TotalProdutos
             };
-
-            return vendaInfo;
         }
 
         /// <summary>

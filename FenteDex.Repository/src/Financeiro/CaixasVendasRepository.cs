@@ -272,9 +272,7 @@ namespace FenteDex.Repository.Financeiro
         {
             var sql = "SELECT fc.fin05_id Id , fc.fin05_datahoraabertura DataHoraAbertura , fc.fin05_datahorafechamento DataHoraFechamento , fc.fin05_totalentradas ValorAbertura , fc.fin05_totalsaidas ValorFechamento FROM dbo.fin05_caixas fc WHERE fc.fin05_id = @CaixaId AND fc.fin05_datahorafechamento IS NOT NULL;";
 
-            var relatorios = Query<RelatorioCaixaEmailDetalhes>(sql, new { CaixaId = caixaId }).ToList();
-
-            return relatorios;
+            return Query<RelatorioCaixaEmailDetalhes>(sql, new { CaixaId = caixaId }).ToList();
         }
 
         bool ExisteCaixaData(DateTime data, int pdvid)

@@ -103,7 +103,7 @@ namespace FenteDex.Repository.Financeiro
         private bool GerarPartidaHoje(Guid empresaId)
         {
             var dataHoje = DateTime.Now.Date;
-            var existemPartidasHoje = ModelContext.MovimentacoesPCs
+            return ModelContext.MovimentacoesPCs
                 .Where(c => 
                     c.EmpresaId == empresaId && 
                     SqlFunctions.DatePart("day", c.DataHoraMovimento) == SqlFunctions.DatePart("day", dataHoje) && 
@@ -113,8 +113,6 @@ namespace FenteDex.Repository.Financeiro
                     )
                 .Select(c => c.Anterior)
                 .FirstOrDefault();
-
-            return existemPartidasHoje;
         }
 
         #region Balancete Gerencial

@@ -449,10 +449,7 @@ Segue dados da conta:
 				ValorBruto = valor
 			};
 
-			var cancelar = pix.Cancelar(estorno);
-
-
-			return cancelar;
+			return pix.Cancelar(estorno);
 		}
 
 		/// <summary>
@@ -503,9 +500,7 @@ Resp:{Json.SerializeJson(consulta, true)}");
 			var parametro = GenerateParameters(empresaid, contacorrenteid, 0, false, false, true, true) ?? throw new Exception("Falha ao obter os parâmetros!");
 			var pix = GetCarteira(parametro);
 
-			var consulta = pix.ConsultaPeriodo(Convert.ToDateTime(datainicial), Convert.ToDateTime(datafinal));
-
-			return consulta;
+			return pix.ConsultaPeriodo(Convert.ToDateTime(datainicial), Convert.ToDateTime(datafinal));
 		}
 
 		/// <summary>

@@ -1222,9 +1222,7 @@ namespace FenteDex.Repository.Financeiro
                                 WHERE ft.ent01_empresaid = @EmpresaId AND ft.fin03_tipooperacao = 'REC' AND ft.aux10_id = 'FAT'
                                 AND ft.fin03_id IN @Ids";
 
-            var query = Query(sql, new { EmpresaId = empresaId, Ids = ids.Split(',') }).ToList();
-
-            return query;
+            return Query(sql, new { EmpresaId = empresaId, Ids = ids.Split(',') }).ToList();
         }
 
         public object GetDadosUltimoChequeEmitido(string entidadeId)

@@ -107,7 +107,7 @@ SELECT dp.prd01_id AS ProdutoId FROM " + SQL + @"AND (di.dfe01_modelo != '65') G
 
             Ids.AddRange(GetDataDapper<int>(SQL)?.GroupBy(a => a).Select(a => a.Key)?.ToList());
             //Montar retorno
-            var retorno = (from a in (from a in base.ModelContext.Produtos where (from b in Ids group b by b into grp select grp.Key).ToList().Contains(a.Id) && !(a.CodigoANP == null) select a).ToList()
+            return (from a in (from a in base.ModelContext.Produtos where (from b in Ids group b by b into grp select grp.Key).ToList().Contains(a.Id) && !(a.CodigoANP == null) select a).ToList()
 
                            group a by new { a.CodigoANP, a.Id } into grp
 
@@ -118,8 +118,6 @@ SELECT dp.prd01_id AS ProdutoId FROM " + SQL + @"AND (di.dfe01_modelo != '65') G
                                Reg = propRegistro,
                                COD_PROD = grp.Key.CodigoANP
                            }).ToList();
-
-            return retorno;
         }
         /// <summary>
         /// REGISTRO 0450: TABELA DE INFORMAÇÃO COMPLEMENTAR DO DOCUMENTO FISCAL (CÓDIGO 01, 1B, 04 E 55)

@@ -115,7 +115,7 @@ namespace FenteDex.Repository.Seguranca
             // Ids that are not Guids return null rather than throwing.
             if (Guid.TryParse(keyValues[0].ToString(), out Guid perfilId))
             {
-                var query = ModelContext.Perfis
+                return ModelContext.Perfis
                     .Where(x => x.Id == perfilId)
                     .Select(x => new
                     {
@@ -125,8 +125,6 @@ namespace FenteDex.Repository.Seguranca
                         x.Nome,
                     })
                     .FirstOrDefault();
-
-                return query;
             }
 
             return null;
