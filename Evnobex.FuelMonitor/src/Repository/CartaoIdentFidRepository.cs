@@ -35,7 +35,7 @@ namespace Evnobex.FuelMonitor.Repository {
         public bool VerificarCartaoDesativado(string identFid, IEnumerable<(string, Guid)>? abastecimentos = null) {
             var sql = $@"SELECT ci.fmr07_desativado FROM fmr.fmr07_cartoesidentfid ci WITH(NOLOCK) WHERE ci.fmr07_id = @identFid";
             var status = QueryFirstOrDefault<bool>(sql, new { identFid });
-            using var repo = new MonitoresRepository();
+            var repo = new MonitoresRepository();
             if(!status || abastecimentos == null)
                 return status;
 

@@ -543,9 +543,10 @@ namespace Evnobex.FuelMonitor.Api.Hub
             {
                 var result = await Task.Run(() =>
                 {
-                    // This repository is created with a using declaration, like the other handlers
-                    // that use MonitoresRepository.
-                    using var _repos = new MonitoresRepository();
+                    // This repository is created without using, unlike the other handlers that use
+                    // MonitoresRepository: its Dispose empties the static monitor lists the running
+                    // monitor jobs read.
+                    var _repos = new MonitoresRepository();
                     var monitorId = Guid.Parse(queryparams[0].MonitorId);
                     return _repos.IdentificadorClear(monitorId);
                 });
@@ -556,7 +557,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
             {
                 var result = await Task.Run(() =>
                 {
-                    using var _repos = new MonitoresRepository();
+                    var _repos = new MonitoresRepository();
                     foreach (var item in syncdata[0].Cartoes)
                     {
                         // Each card's PosicaoMemoria is overwritten with the value returned by
