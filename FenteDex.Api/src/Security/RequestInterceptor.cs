@@ -54,7 +54,7 @@ namespace FenteDex.Api.Security
                 SecurityToken validatedToken;
                 Thread.CurrentPrincipal = tokenHandler.ValidateToken(token, tokenValidationParameters, out validatedToken);
                 // The same principal is set for both Thread and HttpContext.
-                HttpContext.Current.User = tokenHandler.ValidateToken(token, tokenValidationParameters, out validatedToken);
+                HttpContext.Current.User = Thread.CurrentPrincipal;
 
                 return base.SendAsync(request, cancellationToken);
             }
