@@ -34,8 +34,6 @@ namespace Evnobex.FuelMonitor.Helper.Comandos
 
         private string GetBicoCodigo(string resposta) => GetIndiceValue(resposta, this.Indice_Bico);
 
-        private string GetCodigoVirgulaTL(string resposta) => GetIndiceValue(resposta, this.Indice_CodigoVirgulaTL);
-
         private string GetCodigoVirgulaVL(string resposta) => GetIndiceValue(resposta, this.Indice_CodigoVirgulaVL);
 
         private string GetCodigoVirgulaPU(string resposta) => GetIndiceValue(resposta, this.Indice_CodigoVirgulaPU);
