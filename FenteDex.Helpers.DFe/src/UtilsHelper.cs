@@ -9,6 +9,11 @@ namespace FenteDex.Helpers.DFe
     public class UtilsHelper
     {        
         /// <summary>
+        /// Statuses of a denied use, which throw UsoDenegadoException.
+        /// </summary>
+        private static readonly List<int> StatusUsoDenegado = new List<int>() { 205, 301, 302, 303 };
+
+        /// <summary>
         /// Offline contingency applies only to NFC-e (model 65) and only to statuses in
         /// RejeicoesOffLine. AllowRejeicoesOffLine is not read here.
         /// </summary>
@@ -53,8 +58,7 @@ namespace FenteDex.Helpers.DFe
                     {
                         throw new ContingenciaOffLineException(xmlRequest);
                     }
-                    List<int> listForUsoDenegado = new List<int>() { 205, 301, 302, 303 };
-                    if (listForUsoDenegado.Contains(cStat))
+                    if (StatusUsoDenegado.Contains(cStat))
                     {
                         throw new UsoDenegadoException(cStat, xMotivo, xmlRetorno);
                     }
@@ -68,8 +72,7 @@ namespace FenteDex.Helpers.DFe
                     throw new ContingenciaOffLineException(xmlRequest);
                 }
 
-                List<int> listUsoDenegado = new List<int>() { 205, 301, 302, 303 };
-                if (listUsoDenegado.Contains(cStat))
+                if (StatusUsoDenegado.Contains(cStat))
                 {
                     throw new UsoDenegadoException(cStat, xMotivo, xmlRetorno);
                 }
@@ -104,8 +107,7 @@ namespace FenteDex.Helpers.DFe
                 return response;
             }
 
-            List<int> listeUsoDenegado = new List<int>() { 205, 301, 302, 303 };
-            if (listeUsoDenegado.Contains(cStat))
+            if (StatusUsoDenegado.Contains(cStat))
             {
                 throw new UsoDenegadoException(cStat, xMotivo, xmlRetorno);
             }
@@ -127,8 +129,7 @@ namespace FenteDex.Helpers.DFe
                 return default(T);
             }
             
-            List<int> statusRetornoUsoDenegado = new List<int>() { 205, 301, 302, 303 };
-            if (statusRetornoUsoDenegado.Contains(cStat))
+            if (StatusUsoDenegado.Contains(cStat))
             {
                 throw new UsoDenegadoException(cStat, xMotivo, xmlRetorno);
             }
