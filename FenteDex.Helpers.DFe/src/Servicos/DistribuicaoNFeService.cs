@@ -189,8 +189,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                 {
                     // The XML is deserialised as given. This XML text is also what gets
                     // compressed into the protocol below.
-                    var xdoc = xmldocument;
-                    var nfeproc = XmlHelper.UnSerializer<nfeProc>(xdoc);
+                    var nfeproc = XmlHelper.UnSerializer<nfeProc>(xmldocument);
 
                     if (nfeproc == null)
                     {
@@ -250,7 +249,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                                     if (protocolo != null)
                                     {
                                         // Only the first protocol receives the compressed XML.
-                                        protocolo.Xml = xdoc.CompressToBase64();
+                                        protocolo.Xml = xmldocument.CompressToBase64();
                                     }
                                 }
 
@@ -853,7 +852,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                 }
                 finally
                 {
-                    if (string.IsNullOrEmpty(chnfe) && consultaIniciada)
+                    if (consultaIniciada)
                     {
                         destrepos.SetConsultaEmAndamento(empresaid, false);
                     }
