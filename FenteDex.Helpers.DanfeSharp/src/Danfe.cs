@@ -349,31 +349,13 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         // Adiciona uma imagem como Logo
         public void AdicionarLogoImagem(System.IO.Stream stream)
         {
+            if (stream == null) throw new ArgumentNullException("stream");
 
-            try
-            {
-                if (stream == null) throw new ArgumentNullException("stream");
-                
+            var imagem = LoadImageFile(Image.FromStream(stream));
 
+            if (imagem == null) throw new InvalidOperationException("O logotipo não pode ser carregado, certifique-se que a imagem esteja no formato JPEG não progressivo.");
 
-                var imagem = LoadImageFile(Image.FromStream(stream));
-
-
-                if (imagem == null) throw new InvalidOperationException("O logotipo não pode ser carregado, certifique-se que a imagem esteja no formato JPEG não progressivo.");
-
-                
-                ViewModel.LogoMarca = imagem.ToXObject(ViewModel.DocAuxiliar.BaseDoc.PdfDocument);
-
-
-            }
-            catch
-            {
-                throw;
-
-            }
-            
-
-
+            ViewModel.LogoMarca = imagem.ToXObject(ViewModel.DocAuxiliar.BaseDoc.PdfDocument);
         }
 
         // Adiciona uma página PDF PDF como Logo.

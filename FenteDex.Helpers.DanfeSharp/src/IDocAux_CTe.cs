@@ -98,21 +98,6 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
 
         #endregion
 
-
-        #region Construtores
-
-        /// <summary>
-        /// Clears both caches so this instance starts from a new BaseDocAux and style.
-        /// </summary>
-        public IDocAux_CTe()
-        {
-            _BaseDoc = null;
-            _EstiloModificado = null;
-        }
-
-        #endregion
-
-
         #region Metodos
 
         /// <summary>

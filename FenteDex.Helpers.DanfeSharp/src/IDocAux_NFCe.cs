@@ -37,8 +37,6 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         public IDocAux_NFCe(bool IsShowEncerrante)
         {
             _IsShowEncerrante = IsShowEncerrante;
-
-            _BaseDoc = null;
         }
 
         #endregion

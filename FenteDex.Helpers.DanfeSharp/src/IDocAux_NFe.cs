@@ -60,8 +60,6 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
         /// </summary>
         public IDocAux_NFe(bool IsShowEncerrante)
         {
-            // Clears the base so that the next BaseDoc read rebuilds it.
-            _BaseDoc = null!;
             this._Is80mm = false;
             _IsShowEncerrante = IsShowEncerrante;
         }
