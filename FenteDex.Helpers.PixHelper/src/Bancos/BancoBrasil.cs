@@ -57,11 +57,10 @@ namespace FenteDex.Helpers.PixHelper.Bancos
             {
                 // Builds a new certificate object on every read, so each access parses the stored
                 // bytes and password again.
-                var carteira = _carteira;
-                if (carteira?.ContaCorrente is not null)
+                if (_carteira?.ContaCorrente is not null)
                     return new X509Certificate2(
-                        carteira.ContaCorrente.DigitalCertificate,
-                        carteira.ContaCorrente.DigitalCertificateSenha,
+                        _carteira.ContaCorrente.DigitalCertificate,
+                        _carteira.ContaCorrente.DigitalCertificateSenha,
                         X509KeyStorageFlags.Exportable
                     );
 

@@ -41,9 +41,8 @@ namespace FenteDex.Helpers.PixHelper.Bancos
         {
             get
             {
-                var carteira = _carteira;
-                if(carteira?.ContaCorrente is not null)
-                    return carteira.ContaCorrente.DigitalCertificate.ToX509Certificate2(carteira.ContaCorrente.DigitalCertificateSenha);
+                if(_carteira?.ContaCorrente is not null)
+                    return _carteira.ContaCorrente.DigitalCertificate.ToX509Certificate2(_carteira.ContaCorrente.DigitalCertificateSenha);
 
                 return null;
             }

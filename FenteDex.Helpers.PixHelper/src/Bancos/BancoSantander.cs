@@ -37,11 +37,10 @@ namespace FenteDex.Helpers.PixHelper.Bancos
         {
             get
             {
-                var carteira = _carteira;
-                if (carteira?.ContaCorrente is not null)
+                if (_carteira?.ContaCorrente is not null)
                     return new X509Certificate2(
-                        carteira.ContaCorrente.DigitalCertificate,
-                        carteira.ContaCorrente.DigitalCertificateSenha,
+                        _carteira.ContaCorrente.DigitalCertificate,
+                        _carteira.ContaCorrente.DigitalCertificateSenha,
                         X509KeyStorageFlags.Exportable
                     );
 

@@ -106,11 +106,8 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
                             // conversion is done.
                             prm.Value = ((IsDateTimeIncludeMs) ? dtTime.ToString("yyyy-MM-ddTHH:mm:ss.ffZ") : dtTime.ToString("yyyy-MM-ddTHH:mm:ssZ"));
                         }
-                        else if (prop.PropertyType == typeof(decimal) || prop.PropertyType == typeof(decimal?))
-                        {
-                            prm.Value = Convert.ToString(valueObj, CultureInfo.InvariantCulture);
-                        }
-                        else if (prop.PropertyType == typeof(double) || prop.PropertyType == typeof(double?))
+                        else if (prop.PropertyType == typeof(decimal) || prop.PropertyType == typeof(decimal?)
+                            || prop.PropertyType == typeof(double) || prop.PropertyType == typeof(double?))
                         {
                             prm.Value = Convert.ToString(valueObj, CultureInfo.InvariantCulture);
                         }

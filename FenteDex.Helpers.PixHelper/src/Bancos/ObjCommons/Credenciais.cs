@@ -16,20 +16,9 @@ namespace FenteDex.Helpers.PixHelper.Bancos.ObjCommons
         public string scope { get; set; }
         public string active { get; set; }
 
-        private DateTime? _data_token = DateTime.Now;
-
-        public DateTime data_token
-        {
-            get
-            {
-                // Stamped in local time when the object is created (on deserialization), so
-                // Expiration counts from that moment.
-                if (_data_token == null)
-                    _data_token = DateTime.Now;
-
-                return _data_token.Value;
-            }
-        }
+        // Stamped in local time when the object is created (on deserialization), so Expiration
+        // counts from that moment.
+        public DateTime data_token { get; } = DateTime.Now;
 
         public static string Base64Encode(string plainText)
         {
