@@ -33,55 +33,48 @@ namespace FenteDex.Repository.Estoques
             decimal valorvenda,
             Guid? volumeid = null)
         {
-            try
-            {
-                // Busca o saldo do produto no período
-                string querySaldo = string.Format("SELECT dbo.FN_SaldoEstoqueIndividual('{0}', '{1}', {2},'{3:yyyy-MM-dd}', {4}) ", empresaId, volumeid ?? estoqueid, produtoid, data, volumeid.HasValue ? 1 : 0);
-                decimal saldo = QueryFirstOrDefault<decimal?>(querySaldo) ?? 0;
+            // Busca o saldo do produto no período
+            string querySaldo = string.Format("SELECT dbo.FN_SaldoEstoqueIndividual('{0}', '{1}', {2},'{3:yyyy-MM-dd}', {4}) ", empresaId, volumeid ?? estoqueid, produtoid, data, volumeid.HasValue ? 1 : 0);
+            decimal saldo = QueryFirstOrDefault<decimal?>(querySaldo) ?? 0;
 
-                // Busca o custo do produto no período
-                string queryCusto = "SELECT TOP (1) prd05_custofinal FROM prd05_custos WHERE ";
-                queryCusto += string.Format("prd01_id = {0} AND ", produtoid);
-                queryCusto += string.Format("ent01_empresaid = '{0}' AND ", empresaId);
-                queryCusto += string.Format("CAST(prd05_datamovimento AS DATE) <= '{0:yyyy-MM-dd}' ", data);
-                decimal custo = QueryFirstOrDefault<decimal?>(queryCusto) ?? 0;
+            // Busca o custo do produto no período
+            string queryCusto = "SELECT TOP (1) prd05_custofinal FROM prd05_custos WHERE ";
+            queryCusto += string.Format("prd01_id = {0} AND ", produtoid);
+            queryCusto += string.Format("ent01_empresaid = '{0}' AND ", empresaId);
+            queryCusto += string.Format("CAST(prd05_datamovimento AS DATE) <= '{0:yyyy-MM-dd}' ", data);
+            decimal custo = QueryFirstOrDefault<decimal?>(queryCusto) ?? 0;
 
-                // Efetua o ajuste no inventario
-                string query;
-                using(EstoqueAjustesRepository repository = new EstoqueAjustesRepository())
-                    repository.AddOrUpdate(new AjusteEstoque
+            // Efetua o ajuste no inventario
+            string query;
+            using(EstoqueAjustesRepository repository = new EstoqueAjustesRepository())
+                repository.AddOrUpdate(new AjusteEstoque
+                {
+                    Data = data,
+                    EmpresaId = empresaId,
+                    Inventario = true,
+                    Justificativa = string.Format("Alteração manual no inventário pelo estoque em {0:dd/MM/yyyy HH:mm}", data),
+                    Produtos = new List<AjusteEstoqueProduto>() { new AjusteEstoqueProduto()
                     {
-                        Data = data,
-                        EmpresaId = empresaId,
-                        Inventario = true,
-                        Justificativa = string.Format("Alteração manual no inventário pelo estoque em {0:dd/MM/yyyy HH:mm}", data),
-                        Produtos = new List<AjusteEstoqueProduto>() { new AjusteEstoqueProduto()
-                        {
-                            CustoAnterior = custo,
-                            Custo = customedio,
-                            EstoqueId = estoqueid,
-                            PrecoVenda = valorvenda,
-                            ProdutoId = produtoid,
-                            Quantidade = quantidade == 0 && saldo < 0 ? Math.Abs(saldo) : quantidade,
-                            QuantidadeAnterior = saldo,
-                            VolumeId = volumeid,
-                        }},
-                        UsuarioId = this.UserId.Value,
-                    });
+                        CustoAnterior = custo,
+                        Custo = customedio,
+                        EstoqueId = estoqueid,
+                        PrecoVenda = valorvenda,
+                        ProdutoId = produtoid,
+                        Quantidade = quantidade == 0 && saldo < 0 ? Math.Abs(saldo) : quantidade,
+                        QuantidadeAnterior = saldo,
+                        VolumeId = volumeid,
+                    }},
+                    UsuarioId = this.UserId.Value,
+                });
 
-                query = "UPDATE rel09_prd01xent01 SET ";
-                query += string.Format("rel09_precovenda = CAST(REPLACE('{0}',',','.') AS DECIMAL(18, 9)) ", valorvenda);
-                query += "WHERE ";
-                query += string.Format("ent01_empresaid ='{0}' ", empresaId);
-                query += string.Format("AND prd01_id = {0}", produtoid);
-                ExecuteSqlCommand(query, CommandType.Text);
-                ModelContext.SaveChanges();
-                return true;
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            query = "UPDATE rel09_prd01xent01 SET ";
+            query += string.Format("rel09_precovenda = CAST(REPLACE('{0}',',','.') AS DECIMAL(18, 9)) ", valorvenda);
+            query += "WHERE ";
+            query += string.Format("ent01_empresaid ='{0}' ", empresaId);
+            query += string.Format("AND prd01_id = {0}", produtoid);
+            ExecuteSqlCommand(query, CommandType.Text);
+            ModelContext.SaveChanges();
+            return true;
         }
         private bool AtualizaValoresInventarioPartida(
             DateTime data,

@@ -328,21 +328,18 @@ namespace FenteDex.Repository.Financeiro
                             var movccContas = lancamento.MovimentacoesCCs.Where(x => x.ContaCorrenteId == 0);
                             if (movccContas.Any())
                             {
-                                using (var crep = new ContasCorrentesRepository())
+                                foreach (var movcc in movccContas)
                                 {
-                                    foreach (var movcc in movccContas)
+                                    var cc = new ContaCreditoEmHaver
                                     {
-                                        var cc = new ContaCreditoEmHaver
-                                        {
-                                            Codigo = movcc.ContaCodigo,
-                                            Descricao = movcc.ContaDescricao,
-                                            Tipo = movcc.ContaTipoId
-                                        };
+                                        Codigo = movcc.ContaCodigo,
+                                        Descricao = movcc.ContaDescricao,
+                                        Tipo = movcc.ContaTipoId
+                                    };
 
-                                        var contaCredito = rep.AddContaPrePago(cc);
+                                    var contaCredito = rep.AddContaPrePago(cc);
 
-                                        movcc.ContaCorrenteId = contaCredito.Id;
-                                    }
+                                    movcc.ContaCorrenteId = contaCredito.Id;
                                 }
                             }
                         }

@@ -120,16 +120,9 @@ namespace FenteDex.Repository.LivrosFiscais
 
             #region contador holding vinculado na empresa
 
-            // GetHoldingByEmpresaId casts to Guid, so it throws if the company has no EMP row
-            // or that row has no parent. The holding step is then skipped and the Guid.Empty fallback is tried.
-            Guid? idHolding = null;
-            try
-            {
-                idHolding = GetHoldingByEmpresaId();
-            }
-            catch (InvalidOperationException)
-            {
-            }
+            // GetHoldingByEmpresaId gives null if the company has no EMP row or that row has no
+            // parent. The holding step is then skipped and the Guid.Empty fallback is tried.
+            var idHolding = GetHoldingByEmpresaId();
             contadorDb = idHolding == null ? null : ModelContext.Entidades.FirstOrDefault(a => a.TiposEntidade.FirstOrDefault(b => (b.TipoId == "CTD") && (b.EntidadeParentId == idHolding)) != null)?.Id;
             if (contadorDb != null)
             {
@@ -337,7 +330,7 @@ namespace FenteDex.Repository.LivrosFiscais
             return $"{propParametroId}{Delimiter}{propEmpresaId}{Delimiter}{string.Join(Delimiter, values)}";
         }
 
-        internal Guid GetHoldingByEmpresaId()
+        internal Guid? GetHoldingByEmpresaId()
         {
             #region adquire id holding
 
@@ -347,7 +340,7 @@ namespace FenteDex.Repository.LivrosFiscais
 
             #endregion adquire id holding
 
-            return (Guid)holdingId;
+            return holdingId;
         }
 
         internal string GetFunction(enum_Fn_IdSped eTipoSped, enum_Fn_Retorno eRetorno, enum_Fn_Tributo eTributacao, bool IsConvertFloat = true, bool IsConvertCson = false, bool IsEmissaoPropria = false)
