@@ -445,10 +445,6 @@ namespace FenteDex.Helpers.TEF.DataObjects
         /// Returns null when the data or status file is missing. Otherwise parses it line by line into a new
         /// IntPosData, ignoring unmatched codes and read-only properties.
         /// </summary>
-        private IntPosData Read(TipoPath ePath, TimeSpan timeWait)
-        {
-            return Read(ePath, timeWait, false);
-        }
         private IntPosData Read(TipoPath ePath, TimeSpan timeWait, bool IsSts)
         {
             #region "Ler Campos"
