@@ -10,6 +10,14 @@ namespace FenteDex.Repository.Produtos
 {
     public class ProdutosCustosRepository : RepositoryBase<BaseModels.Estoques.MovimentacaoEstoque>
     {
+        /// <summary>
+        /// Deletes a product's cost entry of one company and day.
+        /// </summary>
+        private const string SqlExclusaoCustoDoDia = "DELETE FROM prd05_custos WHERE " +
+                "ent01_empresaid = @EmpresaId " +
+                "AND prd01_id = @ProdutoId " +
+                "AND prd05_datamovimento = @DataMovimento";
+
         public ProdutosCustosRepository(ModelDb modelcontext = null) : base(modelcontext)
         {
         }
@@ -117,17 +125,13 @@ namespace FenteDex.Repository.Produtos
                 if (custoAnterior.DataMovimento.Date == produtoCusto.DataMovimento.Date)
                 {
                     //Recuperamos o custo anterior e deletamos
-                    var sql = "DELETE FROM prd05_custos WHERE " +
-                            "ent01_empresaid = @EmpresaId " +
-                            "AND prd01_id = @ProdutoId " +
-                            "AND prd05_datamovimento = @DataMovimento";
                     // Deletes by day rather than by origin. This keeps one entry per product,
                     // company and day.
                     var parametrosExclusao = new DynamicParameters();
                     parametrosExclusao.Add("EmpresaId", produtoCusto.EmpresaId);
                     parametrosExclusao.Add("ProdutoId", produtoCusto.ProdutoId);
                     parametrosExclusao.Add("DataMovimento", custoAnterior.DataMovimento.Date);
-                    ExecuteSqlCommand(sql, CommandType.Text, parametrosExclusao);
+                    ExecuteSqlCommand(SqlExclusaoCustoDoDia, CommandType.Text, parametrosExclusao);
                 }
             }
             else
@@ -202,11 +206,7 @@ namespace FenteDex.Repository.Produtos
             // after the date.
             if (custoPosterior != null)
             {
-                var sqlExclusaoPosterior = "DELETE FROM prd05_custos WHERE " +
-                        "ent01_empresaid = @EmpresaId " +
-                        "AND prd01_id = @ProdutoId " +
-                        "AND prd05_datamovimento = @DataMovimento";
-                ExecuteSqlCommand(sqlExclusaoPosterior, CommandType.Text, new DynamicParameters(new { custoPosterior.EmpresaId, custoPosterior.ProdutoId, DataMovimento = custoPosterior.DataMovimento.Date }));
+                ExecuteSqlCommand(SqlExclusaoCustoDoDia, CommandType.Text, new DynamicParameters(new { custoPosterior.EmpresaId, custoPosterior.ProdutoId, DataMovimento = custoPosterior.DataMovimento.Date }));
 
                 //Recalculamos o custo do movimento posterior
                 MovimentaCusto(new ProdutoCusto
