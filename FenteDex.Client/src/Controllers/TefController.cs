@@ -153,7 +153,7 @@ namespace FenteDex.Client.Controllers
                         }
                     }
 
-                    if (!String.IsNullOrEmpty(existeDllNaRaiz) && File.Exists(existeDllNaRaiz))
+                    if (File.Exists(existeDllNaRaiz))
                     {
                         // Only outside production, and only on a fresh extraction, the file at
                         // this fixed local path replaces the TEF_DLL.dll written from resources.
