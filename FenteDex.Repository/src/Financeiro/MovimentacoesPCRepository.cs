@@ -684,9 +684,11 @@ namespace FenteDex.Repository.Financeiro
 
                     var args = param.ScriptOrigem.Split('|');
                     var query = args[1];
-                    args[1] = origemid;
+                    // The origin id goes as the @origemid parameter; where the script has {1} inside a
+                    // quoted literal ('{1}', '{1}-%'), the literal is closed around the parameter.
+                    args[1] = query.Substring(0, Math.Max(query.IndexOf("{1}"), 0)).Count(c => c == '\'') % 2 == 0 ? "@origemid" : "' + @origemid + '";
 
-                    IEnumerable<BaseModels.Financeiro.MovimentacaoPC> registros = Query<BaseModels.Financeiro.MovimentacaoPC>(string.Format(query, args));
+                    IEnumerable<BaseModels.Financeiro.MovimentacaoPC> registros = Query<BaseModels.Financeiro.MovimentacaoPC>(string.Format(query, args), new { origemid });
                     if (registros.Any())
                     {
                         registros.ForEach(x =>
