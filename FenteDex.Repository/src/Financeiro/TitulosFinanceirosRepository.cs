@@ -1277,12 +1277,14 @@ namespace FenteDex.Repository.Financeiro
                         INNER JOIN fin04_tituloslancamentos fl ON fl.fin04_id = rel17.fin04_id 
                         INNER JOIN tip06_lancamentosfinanceiros tl ON tl.tip06_id = fl.tip06_id 
                         INNER JOIN fin03_titulos tt ON tt.fin03_id = rel17.fin03_id 
-                    WHERE fl.ent01_empresaid = @EmpresaId AND tt.aux10_id IN ({tipo}) ";
+                    WHERE fl.ent01_empresaid = @EmpresaId AND tt.aux10_id IN @Tipos ";
 
             if (!string.IsNullOrEmpty(auxiliar))
                 sql += auxiliar;
 
-            return Query<TituloFinanceiroList>(sql, new { EmpresaId = empresaid }).ToList();
+            // tipo is a comma list such as 'CHQ','TEF'; each code goes as an item of @Tipos.
+            var tipos = tipo.Split(',').Select(t => t.Trim().Trim('\'')).ToList();
+            return Query<TituloFinanceiroList>(sql, new { EmpresaId = empresaid, Tipos = tipos }).ToList();
         }
 
         public object GetDetalheMovimentoTitulo(long lancamentoId)
