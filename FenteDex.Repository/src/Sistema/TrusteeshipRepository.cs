@@ -57,11 +57,11 @@ namespace FenteDex.Repository.Sistema {
                     IdDestino = estados.FirstOrDefault(y => y.Sigla == x[0]).Id,
                     IdOrigem = estados.FirstOrDefault(y => y.Sigla == x[1]).Id,
                 }
-                );
+                ).ToList();
 
             // The table is cleared before the bulk insert, so a failed insert leaves it empty. The
-            // LINQ query is deferred, so parsing and state lookups run only when BulkData
-            // enumerates it.
+            // list is built above, so a line that fails to parse throws before the delete and the
+            // table is kept.
             ExecuteSqlCommand("DELETE FROM rel26_difal");
             ModelContext.BulkData(difal);
         }
