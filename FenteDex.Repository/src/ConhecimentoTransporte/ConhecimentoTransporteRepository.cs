@@ -433,6 +433,7 @@ namespace FenteDex.Repository.ConhecimentoTransporte
                 "ISNULL (dp.dfe10_xml, dd.dfe07_xml) Xml " +
                 "FROM cte01_informacoes ct " +
                 "LEFT JOIN dfe10_protocolos dp ON dp.dfe10_chaveacesso = ct.cte01_chaveacesso AND dp.cte01_id = ct.cte01_id " +
+                "LEFT JOIN dfe07_destinadas dd ON dd.dfe07_id = ct.cte01_chaveacesso " +
                 "WHERE ct.cte01_modelo = @modelo ";
 
             if (long.TryParse(id, out long cteid))
