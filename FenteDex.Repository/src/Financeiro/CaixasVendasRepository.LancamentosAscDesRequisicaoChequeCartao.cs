@@ -337,7 +337,7 @@ namespace FenteDex.Repository.Financeiro
                                 AND ftn.aux10_id = 'CHQ' ";
             }
 
-            sql += "ORDER BY dp.dvs01_id DESC";
+            sql += "ORDER BY Id DESC";
             // Always returns a list, empty when nothing is found.
             return Query<LancamentoCheque>(sql, new { operadorid })?.ToList() ?? new List<LancamentoCheque>();
         }
