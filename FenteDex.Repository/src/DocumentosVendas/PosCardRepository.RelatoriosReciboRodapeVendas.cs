@@ -136,7 +136,7 @@ namespace FenteDex.Repository.DocumentosVendas
                 result.AppendLine();
                 // Nulls in the chain join as empty text, so a missing address still prints as
                 // ",,," and the loop below always runs.
-                string enderecoUnico = (docVnd.Destinatario?.Endereco?.Complemento + "," + docVnd.Destinatario?.Endereco?.Numero + "," + docVnd.Destinatario?.Endereco?.Complemento + "," + docVnd.Destinatario?.Endereco?.Bairro);
+                string enderecoUnico = (docVnd.Destinatario?.Endereco?.Logradouro + "," + docVnd.Destinatario?.Endereco?.Numero + "," + docVnd.Destinatario?.Endereco?.Complemento + "," + docVnd.Destinatario?.Endereco?.Bairro);
 
                 result.AppendLine($"NUMERO DOC: {docFi.Numero}".FormatFix(tamanholinha));
                 // Model "55" is shown as NFe, and every other model falls back to NFCe.
