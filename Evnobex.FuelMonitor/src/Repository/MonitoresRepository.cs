@@ -34,7 +34,7 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
 
     /// <summary>
     /// Static so that every repository instance and every Hangfire job sees the same set of running
-    /// monitors. StartMonitors fills these lists, and StopMonitors or Dispose empty them.
+    /// monitors. StartMonitors fills these lists, and StopMonitors empties them.
     /// </summary>
     private static readonly List<IMonitorBomba> _bombas = [];
     private static readonly List<IMonitorTanque> _tanques = [];
@@ -98,8 +98,8 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
     }
 
     /// <summary>
-    /// Also empties the static monitor lists, which affects every other instance of this
-    /// repository.
+    /// Leaves the static monitor lists to StopMonitors, since the running jobs of every other
+    /// instance of this repository still read them.
     /// </summary>
     protected override void Dispose(bool disposing)
     {
@@ -107,8 +107,6 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
         _absRepos.Dispose();
         _agendaRepos.Dispose();
         _bicosRepos.Dispose();
-        _bombas.Clear();
-        _tanques.Clear();
         _precoPersonalizadoRepository.Dispose();
         base.Dispose(disposing);
     }

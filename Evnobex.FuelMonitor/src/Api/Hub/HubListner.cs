@@ -544,8 +544,7 @@ namespace Evnobex.FuelMonitor.Api.Hub
                 var result = await Task.Run(() =>
                 {
                     // This repository is created without using, unlike the other handlers that use
-                    // MonitoresRepository: its Dispose empties the static monitor lists the running
-                    // monitor jobs read.
+                    // MonitoresRepository.
                     var _repos = new MonitoresRepository();
                     var monitorId = Guid.Parse(queryparams[0].MonitorId);
                     return _repos.IdentificadorClear(monitorId);
