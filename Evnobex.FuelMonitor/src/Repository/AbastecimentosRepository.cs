@@ -56,7 +56,7 @@ namespace Evnobex.FuelMonitor.Repository
         /// pending rows (tipouso IS NULL), an empty string applies no status filter, and any other
         /// value must match exactly.
         /// </summary>
-        private string GetAbastecimentosListQuery(string monitorid = null, string operadorid = null, string bicocodigo = null, string tipouso = null, long? id = null, string biconumero = null)
+        private string GetAbastecimentosListQuery(string monitorid = null, string operadorid = null, string bicocodigo = null, string tipouso = null, long? id = null, string biconumero = null, string identificador = null)
         {
             string squery = "SELECT fa.fmr03_id AS Id ," +
                         "fa.fmr03_bicocodigo AS BicoCodigo ," +
@@ -122,6 +122,10 @@ namespace Evnobex.FuelMonitor.Repository
                 {
                     // This uses LIKE, so a caller may pass SQL wildcards in operadorid.
                     squery += " AND fc.fmr07_funcionarioid LIKE @operadorid ";
+                }
+                if (!String.IsNullOrEmpty(identificador))
+                {
+                    squery += "AND fa.fmr03_identfid2 = @identificador ";
                 }
             }
             // ORDER BY must stay the last clause. GetListaPorPeriodo finds "ORDER" in this string
@@ -236,11 +240,11 @@ namespace Evnobex.FuelMonitor.Repository
             return this.QueryFirstOrDefault<AbastecimentoList>(squery);
         }
 
-        public ODataSource1<AbastecimentoList> GetAbastecimentosPendentes(ODataQueryOptions<AbastecimentoList> options, string monitorid, string operadorid, string bicocodigo = null)
+        public ODataSource1<AbastecimentoList> GetAbastecimentosPendentes(ODataQueryOptions<AbastecimentoList> options, string monitorid, string operadorid, string bicocodigo = null, string identificador = null)
         {
-            string squery = GetAbastecimentosListQuery(monitorid, operadorid, bicocodigo);
+            string squery = GetAbastecimentosListQuery(monitorid, operadorid, bicocodigo, identificador: identificador);
 
-            return this.ToODataSource1(squery, options, new { monitorid, operadorid, bicocodigos = SplitList(bicocodigo) });
+            return this.ToODataSource1(squery, options, new { monitorid, operadorid, bicocodigos = SplitList(bicocodigo), identificador });
         }
 
         public IEnumerable<AbastecimentoList> GetAbastecimentosPendentes(string monitorid, string operadorid, string bicocodigo = null, string biconumero = null)

@@ -104,8 +104,9 @@ public class AbastecimentosController(IHttpContextAccessor httpContextAccessor) 
         {
             var monitorId = Request.Headers.TryGetValue<string>("MonitorId");
             var operadorId = Request.Headers.TryGetValue<string>("OperadorId");
+            var identificador = Request.Headers.TryGetValue<string>("Identificador");
 
-            var oDataSource = Repository.GetAbastecimentosPendentes(options, monitorId, operadorId, null);
+            var oDataSource = Repository.GetAbastecimentosPendentes(options, monitorId, operadorId, null, identificador);
 
             return Ok(oDataSource);
         }
