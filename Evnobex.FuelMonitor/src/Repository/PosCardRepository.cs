@@ -89,6 +89,7 @@ public class PosCardRepository : RepositoryCommom
             var lstabspen = (from a in _rep.Get(a => a.TipoUso == null)
                              join b in ModelContext.Bicos on a.BicoCodigo equals b.CodigoMonitor
                              join c in ModelContext.CartoesIdentFid on a.IdentFid1 equals c.Id
+                             where c.FuncionarioId == _id
                              group new { a, b, c } by new { b.Numero, b.Descricao, c.FuncionarioNome } into g
                              select new
                              {
