@@ -12,14 +12,19 @@ namespace Evnobex.FuelMonitor.EFModel.Migrations
     public partial class CreateBicosTable : Migration
     {
         /// <summary>
-        /// Only Up is defined, so reverting this migration leaves the table in place.
+        /// Only Up is defined here; the Down in CreateBicosTable.Down.cs drops the table from schema
+        /// fmr, where this Up creates it.
         /// </summary>
         protected override void Up(MigrationBuilder migrationBuilder)
         {
+            migrationBuilder.EnsureSchema(
+                name: "fmr");
+
             // Price uses decimal(18, 3), keeping three fractional digits, so 5.4999 is stored as
             // 5.500.
             migrationBuilder.CreateTable(
                 name: "fmr05_precopersonalizado",
+                schema: "fmr",
                 columns: table => new
                 {
                     fmr05produtoid = table.Column<int>(type: "int", nullable: false),
