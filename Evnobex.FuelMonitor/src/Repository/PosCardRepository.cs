@@ -87,7 +87,7 @@ public class PosCardRepository : RepositoryCommom
         {
             //Abastecimentos em aberto agrupado POR bico, produto e funcionario
             var lstabspen = (from a in _rep.Get(a => a.TipoUso == null)
-                             join b in ModelContext.Bicos on a.BicoCodigo equals b.CodigoMonitor
+                             join b in ModelContext.Bicos on new { a.BicoCodigo, a.MonitorId } equals new { BicoCodigo = b.CodigoMonitor, b.MonitorId }
                              join c in ModelContext.CartoesIdentFid on a.IdentFid1 equals c.Id
                              where c.FuncionarioId == _id
                              group new { a, b, c } by new { b.Numero, b.Descricao, c.FuncionarioNome } into g
