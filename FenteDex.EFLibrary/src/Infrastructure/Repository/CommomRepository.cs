@@ -189,15 +189,11 @@ namespace FenteDex.EFLibrary.Infrastructure.Repository
         #endregion
 
         /// <summary>
-        /// Libera o rastreador e o contexto. Não chama Dispose(bool): o Hangfire descarta a instância
-        /// do job ao fim de cada execução, e repositórios derivados limpam ali estado estático que
-        /// precisa continuar vivo (os monitores do FuelMonitor).
+        /// Libera o rastreador e o contexto, e os repositórios que os derivados liberam em Dispose(bool).
         /// </summary>
         public void Dispose()
         {
-            _tracker?.Dispose();
-            _tracker = null;
-            ModelContext.Dispose();
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
