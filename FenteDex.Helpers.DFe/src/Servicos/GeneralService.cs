@@ -96,7 +96,8 @@ namespace FenteDex.Helpers.DFe.Servicos
                     // A missing response or missing cStat becomes 0, which never matches 241, so
                     // the item goes to UpdateInutilizacao; a non-numeric cStat makes int.Parse
                     // throw and stops the whole run.
-                    var status = int.Parse(ExecutarEnvioSefaz(item)?.Dados?.cStat ?? "0");
+                    var resp = ExecutarEnvioSefaz(item);
+                    var status = int.Parse(resp?.Dados?.cStat ?? "0");
 
                     // A 241 on a multi-number range makes the range get retried one number at a
                     // time; a single-number request with 241 falls to the else branch and is
@@ -124,6 +125,15 @@ namespace FenteDex.Helpers.DFe.Servicos
                     }
                     else
                     {
+                        // The authority's protocol, status/reason and return XML are stored with
+                        // the range, the XML compressed as in RegistrarSucessoIndividual.
+                        if (resp != null)
+                        {
+                            item.Protocolo = resp.Dados?.nProt;
+                            item.MensagemRetorno = $"{resp.Dados?.cStat} - {resp.Dados?.xMotivo}";
+                            item.Xml = resp.XmlRetorno.CompressToBase64();
+                            item.DataProcessamento = DateTime.Now;
+                        }
                         var dto = repo.UpdateInutilizacao(item);
                         retorno.Add(dto);
                     }
