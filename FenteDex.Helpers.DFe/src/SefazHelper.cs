@@ -219,9 +219,7 @@ namespace FenteDex.Helpers.DFe
             }
             catch (DFeRejeicaoException ex)
             {
-                // Rethrows a new rejection whose code is the whole ToString() of the caught
-                // exception, not its original code.
-                throw new DFeRejeicaoException(ex.ToString(), ex.Motivo);
+                throw new DFeRejeicaoException(ex.cStat, ex.Motivo);
             }
             catch (WebException ex)
             {

@@ -171,7 +171,7 @@ namespace FenteDex.Helpers.DFe.CTe
             }
             catch (DFeRejeicaoException rejeicaoex)
             {
-                throw new DFeRejeicaoException(rejeicaoex.ToString(), rejeicaoex.Motivo);
+                throw new DFeRejeicaoException(rejeicaoex.cStat, rejeicaoex.Motivo);
             }
             catch (WebException webex)
             {

@@ -148,6 +148,39 @@ namespace FenteDex.Tests
             Assert.NotNull(nfe.Element((XNamespace)SignedXml.XmlDsigNamespaceUrl + "Signature"));
         }
 
+        /// <summary>Uma rejeição da consulta situação chega a quem chamou com o cStat devolvido pela SEFAZ.</summary>
+        [Fact]
+        public void ConsultaSituacaoRejeitadaMantemOCodigoDaSefaz()
+        {
+            var livre = new TcpListener(IPAddress.Loopback, 0);
+            livre.Start();
+            var porta = ((IPEndPoint)livre.LocalEndpoint).Port;
+            livre.Stop();
+            const string ns = "http://www.portalfiscal.inf.br/nfe/wsdl/NFeConsultaProtocolo4";
+            var servico = new ServicoSefaz { Url = $"http://127.0.0.1:{porta}/ws/", TargetNS = ns, Estado = "35", Modelo = "55", VersaoLayout = "4.00", SoapAction = ns + "/nfeConsultaNF" };
+            var resposta = Encoding.UTF8.GetBytes($"<soap:Envelope xmlns:soap=\"{Soap}\"><soap:Body><nfeResultMsg xmlns=\"{ns}\">" +
+                $"<retConsSitNFe versao=\"4.00\" xmlns=\"{Nfe}\"><cStat>226</cStat><xMotivo>Rejeicao: Codigo da UF diverge</xMotivo></retConsSitNFe></nfeResultMsg></soap:Body></soap:Envelope>");
+            using (var ouvinte = new HttpListener())
+            {
+                ouvinte.Prefixes.Add(servico.Url);
+                ouvinte.Start();
+                var sefaz = Task.Run(() =>
+                {
+                    var ctx = ouvinte.GetContext();
+                    ctx.Request.InputStream.CopyTo(Stream.Null);
+                    ctx.Response.ContentType = "application/soap+xml; charset=utf-8";
+                    ctx.Response.OutputStream.Write(resposta, 0, resposta.Length);
+                    ctx.Response.Close();
+                });
+                using (var helper = new SefazHelper { Certificate = Certificado() })
+                {
+                    var erro = Assert.Throws<DFeRejeicaoException>(() => helper.ConsultaSituacao(new consSitNFe { Versao = "4.00", tpAmb = "2", xServ = "CONSULTAR", chNFe = Chave }, servico));
+                    sefaz.Wait();
+                    Assert.Equal("226", erro.cStat);
+                }
+            }
+        }
+
         /// <summary>Regras do retorno síncrono: o status do protocolo decide entre aceitar, contingência, denegação e rejeição.</summary>
         [Theory]
         [InlineData(100, "55", null)]
