@@ -175,7 +175,7 @@ namespace FenteDex.Helpers.DFe.Servicos
                             };
 
                             if (detalhe.Sucesso)
-                                repo.RegistrarSucessoIndividual(itemNumUnico, detalhe.Protocolo, respUnico.XmlRetorno);
+                                repo.RegistrarSucessoIndividual(itemNumUnico, detalhe.Protocolo, respUnico.XmlRetorno.CompressToBase64());
 
                             retorno.Add(detalhe);
                         }
