@@ -4,6 +4,7 @@ using Hangfire.Server;
 using Microsoft.Extensions.DependencyInjection;
 using NLog;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using FenteDex.Library.Interfaces;
 using Evnobex.DataTrack.Api.Hub;
@@ -51,7 +52,7 @@ namespace Evnobex.DataTrack.Repository.Services
                     var ids = regid.Split(",");
                     for (int r = 0; r < ids.Length; r++)
                     {
-                        selectcommand = selectcommand.Replace($"@p{r + 1}", ids[r]);
+                        selectcommand = selectcommand.Replace($"@p{r + 1}", long.TryParse(ids[r], NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out _) ? ids[r] : "N'" + ids[r].Replace("'", "''") + "'");
                     }
 
                     using (var repoAssinante = new SubscriberRepository())
