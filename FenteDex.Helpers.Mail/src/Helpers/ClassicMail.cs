@@ -44,11 +44,11 @@ namespace FenteDex.Helpers.Mail.Helpers
                 var credenciais = new NetworkCredential(modelo.Remetente.ToLower().Trim(), modelo.Senha.Decrypt().Trim());
                 var SmtpServer = new SmtpClient(modelo.Smtp.ToLower().Trim())
                 {
+                    UseDefaultCredentials = modelo.UtilizaCredenciais,
                     Credentials = credenciais,
                     DeliveryMethod = SmtpDeliveryMethod.Network,
                     EnableSsl = modelo.SSL,
-                    Port = modelo.SmtpPorta,
-                    UseDefaultCredentials = modelo.UtilizaCredenciais
+                    Port = modelo.SmtpPorta
                 };
                 SmtpServer.Send(eMail);
                 return true;
