@@ -263,6 +263,8 @@ namespace FenteDex.Library.Helpers
                     };
 
                     p.Start();
+                    p.BeginOutputReadLine();
+                    p.BeginErrorReadLine();
                     p.WaitForExit();
                 }
             }

@@ -1,5 +1,9 @@
 using System;
 using System.Net.Http;
+using System.Reflection;
+using System.Threading.Tasks;
+using FenteDex.BaseModels.MessageQueue.Proxys;
+using FenteDex.Library.DataObjects.MQProxys;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Helpers;
 using FenteDex.Library.Otp;
@@ -102,6 +106,17 @@ namespace FenteDex.Tests
         public void ToNextBusinessDay_FridayHolidayMovesToMonday()
         {
             Assert.Equal(new DateTime(2024, 11, 18), new DateTime(2024, 11, 15).ToNextBusinessDay(new[] { "15/11" }));
+        }
+
+        [Fact]
+        public void UpdateHelper_InstaladorComMuitaSaida_Termina()
+        {
+            var helper = new UpdateHelper(null, Guid.NewGuid(), new AssemblyName("FenteDex.Server") { Version = new Version(1, 0, 0, 100) }, enum_LocalFile.Temp);
+            Func<string, object[], object> chamar = (nome, args) => typeof(UpdateHelper).GetMethod(nome, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(helper, args);
+            chamar("File_DataInfoJson_Instalador", new object[] { FenteDex.Library.DataObjects.MQProxys.eUpdateInfo.Server, new UpdateInfoVersion { CaminhoExe = "/bin/sh" }, "" });
+            var data = new UpdateData { ProdutoId = Guid.NewGuid(), Version = "1.0.0.200", NameFile = "instalador", CommandLine = "-c \"head -c 300000 /dev/zero; head -c 300000 /dev/zero >&2\"" };
+
+            Assert.True(Task.Run(() => chamar("File_Execute", new object[] { data })).Wait(TimeSpan.FromSeconds(30)));
         }
     }
 }
