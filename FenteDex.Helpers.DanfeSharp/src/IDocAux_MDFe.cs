@@ -312,7 +312,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                     model.Emitente = new EmpresaViewModel
                     {
                         RazaoSocial = entidade.RazaoSocial,
-                        CnpjCpf = !string.IsNullOrWhiteSpace(entidade.Cnpj) ? entidade.Cnpj : entidade.Cnpj,
+                        CnpjCpf = !string.IsNullOrWhiteSpace(entidade.Cnpj) ? entidade.Cnpj : entidade.Cpf,
                         Ie = entidade.InscricaoEstadual,
                         Email = string.Empty
                     };

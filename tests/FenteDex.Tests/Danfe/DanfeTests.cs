@@ -175,6 +175,23 @@ namespace FenteDex.Tests
         }
 
         [Fact]
+        public void DamdfeDeEmitenteComCpf_MostraOCpf()
+        {
+            var xml = @"<mdfeProc versao=""3.00"" xmlns=""http://www.portalfiscal.inf.br/mdfe""><MDFe><infMDFe versao=""3.00"" Id=""MDFe35240112345678909580010000000011000000019"">
+  <ide><tpAmb>2</tpAmb><tpEmit>2</tpEmit><mod>58</mod><serie>1</serie><nMDF>1</nMDF><modal>1</modal><dhEmi>2024-01-31T10:00:00-03:00</dhEmi><verProc>1.0</verProc><UFIni>SP</UFIni><UFFim>SP</UFFim></ide>
+  <emit><CPF>12345678909</CPF><IE>ISENTO</IE><xNome>JOSE TRANSPORTADOR</xNome><enderEmit><xLgr>RUA A</xLgr><nro>1</nro><xBairro>CENTRO</xBairro><xMun>SAO PAULO</xMun><CEP>01001000</CEP><UF>SP</UF></enderEmit></emit>
+  <infModal versaoModal=""3.00""><rodo><veicTracao><placa>ABC1234</placa><tara>5000</tara><condutor><xNome>JOSE</xNome><CPF>12345678909</CPF></condutor><tpRod>01</tpRod><tpCar>02</tpCar><UF>SP</UF></veicTracao></rodo></infModal>
+  <infDoc><infMunDescarga><cMunDescarga>3550308</cMunDescarga><xMunDescarga>SAO PAULO</xMunDescarga><infNFe><chNFe>" + Chave + @"</chNFe></infNFe></infMunDescarga></infDoc>
+  <tot><qNFe>1</qNFe><vCarga>1500.00</vCarga><cUnid>01</cUnid><qCarga>1000.0000</qCarga></tot>
+</infMDFe></MDFe><protMDFe versao=""3.00""><infProt><tpAmb>2</tpAmb><chMDFe>35240112345678909580010000000011000000019</chMDFe><dhRecbto>2024-01-31T10:01:00-03:00</dhRecbto><nProt>135240000000001</nProt><cStat>100</cStat></infProt></protMDFe></mdfeProc>";
+
+            var texto = TextoDoPdf(xml.ToPDFByteArray(Documento.MDFe, Orientacao.Retrato, null, false));
+
+            Assert.Contains("JOSE TRANSPORTADOR", texto);
+            Assert.Contains("123.456.789-09", texto);
+        }
+
+        [Fact]
         public void DuasNFCeIntercaladas_CadaUmaComSeusItens()
         {
             // Two receipts paid by card, both laid out before either is generated, as two requests

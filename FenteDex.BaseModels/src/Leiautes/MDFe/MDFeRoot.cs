@@ -104,6 +104,9 @@ namespace FenteDex.BaseModels.Leiautes.MDFe
         [XmlElement("CNPJ")]
         public string Cnpj { get; set; }
 
+        [XmlElement("CPF")]
+        public string Cpf { get; set; }
+
         [XmlElement("IE")]
         public string InscricaoEstadual { get; set; }
 
