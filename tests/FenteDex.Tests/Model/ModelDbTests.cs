@@ -68,5 +68,17 @@ namespace FenteDex.Tests
                 Assert.Empty(columns.Except(tables[table], StringComparer.OrdinalIgnoreCase));
             }
         }
+
+        [Fact]
+        public void Model_TwoCompaniesCloseTheSameDate()
+        {
+            using (var context = BuildModel().Compile().CreateObjectContext<System.Data.Entity.Core.Objects.ObjectContext>(new SqlConnection()))
+            {
+                var bloqueadas = context.CreateObjectSet<MovimentacaoPCBloqueada>();
+                bloqueadas.Attach(new MovimentacaoPCBloqueada { DataMovimento = new DateTime(2024, 5, 10), EmpresaId = Guid.NewGuid() });
+                bloqueadas.Attach(new MovimentacaoPCBloqueada { DataMovimento = new DateTime(2024, 5, 10), EmpresaId = Guid.NewGuid() });
+                Assert.Equal(2, context.ObjectStateManager.GetObjectStateEntries(System.Data.Entity.EntityState.Unchanged).Count());
+            }
+        }
     }
 }
