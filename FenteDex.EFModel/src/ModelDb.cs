@@ -549,7 +549,7 @@ namespace FenteDex.EFModel
                 SeedData<ConciliadoraCartao>("Evnobex.BaseModels.InitialData.sis14conciliadorascartao.json");
                 SeedData<DashboardComponente>("Evnobex.BaseModels.InitialData.sis12dashboardcomponentes.json");
                 SeedData<TPExcessaoFiscal>("Evnobex.BaseModels.InitialData.tip13excessoesfiscais.json");
-                SeedData<ExcessaoFiscal>("Evnobex.BaseModels.InitialData.prd14excessoesfiscais");
+                SeedData<ExcessaoFiscal>("Evnobex.BaseModels.InitialData.prd14excessoesfiscais.json");
                 SeedData<BandeiraDFE>("Evnobex.BaseModels.InitialData.aux14bandeirasdfe.json");
                 SeedData<TPCartao>("Evnobex.BaseModels.InitialData.tip16cartao.json");
                 SeedData<Servico>("Evnobex.BaseModels.InitialData.sis22servicos.json");
