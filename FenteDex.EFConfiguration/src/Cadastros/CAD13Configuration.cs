@@ -20,7 +20,7 @@ namespace FenteDex.EFConfiguration.Cadastros
 
             // Campos
             Property(x => x.Id).IsRequired().HasColumnName("cad13_id").HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
-            Property(x => x.FabricanteVeiculoId).IsRequired().HasColumnName("cad11_id");
+            Property(x => x.FabricanteVeiculoId).IsRequired().HasColumnName("cad12_id");
             // FipeId is required, so every model row must carry a value for it.
             Property(x => x.FipeId).IsRequired().HasColumnName("cad13_fipeid");
             Property(x => x.Nome).IsRequired().HasColumnName("cad13_nome").HasMaxLength(60);

@@ -80,5 +80,12 @@ namespace FenteDex.Tests
                 Assert.Equal(2, context.ObjectStateManager.GetObjectStateEntries(System.Data.Entity.EntityState.Unchanged).Count());
             }
         }
+
+        [Fact]
+        public void Model_VehicleModelKeepsItsMakerInTheMakerKeyColumn()
+        {
+            var fk = BuildModel().StoreModel.AssociationTypes.Single(a => a.Constraint.FromRole.GetEntityType().Name == "FabricanteVeiculo" && a.Constraint.ToRole.GetEntityType().Name == "ModeloVeiculo").Constraint;
+            Assert.Equal(fk.FromProperties.Single().Name, fk.ToProperties.Single().Name);
+        }
     }
 }
