@@ -268,11 +268,11 @@ namespace FenteDex.EFConfiguration.Entidades
                 .HasForeignKey(x => x.EntidadeId)
                 .WillCascadeOnDelete(false);
 
-            // No cascade setting is given, so EF6 convention applies: a required relation cascades
-            // on delete.
+            // Documents do not cascade either, as ENT02Configuration maps the same relation.
             HasMany(x => x.Documentos)
                 .WithRequired(x => x.Entidade)
-                .HasForeignKey(x => x.EntidadeId);
+                .HasForeignKey(x => x.EntidadeId)
+                .WillCascadeOnDelete(false);
 
             HasOptional(e => e.Inadimplentes)
                .WithRequired(e => e.Entidade)

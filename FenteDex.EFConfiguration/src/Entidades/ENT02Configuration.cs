@@ -38,10 +38,10 @@ namespace FenteDex.EFConfiguration.Entidades
 
             
             HasOptional(x => x.Cidade).WithMany().HasForeignKey(x => x.CidadeId).WillCascadeOnDelete(false);
-            HasRequired(x => x.Entidade).WithMany().HasForeignKey(x => x.EntidadeId).WillCascadeOnDelete(false);
+            HasRequired(x => x.Entidade).WithMany(z => z.Documentos).HasForeignKey(x => x.EntidadeId).WillCascadeOnDelete(false);
             HasOptional(x => x.Estado).WithMany().HasForeignKey(x => x.EstadoId).WillCascadeOnDelete(false); 
-            // Only the document type exposes its documents collection; the other relations are
-            // one-way, so navigating from a city or state back to documents needs a query.
+            // Only the entity and the document type expose their documents collections; the other
+            // relations are one-way, so navigating from a city or state back to documents needs a query.
             HasRequired(x => x.Tipo).WithMany(z => z.Documentos).HasForeignKey(x => x.TipoId).WillCascadeOnDelete(false);
         }
     }
