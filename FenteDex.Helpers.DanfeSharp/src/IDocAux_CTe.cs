@@ -281,6 +281,15 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 Destinatario_From(model.Vm_CTe, infCte.dest);
                 Recebedor_From(model.Vm_CTe, infCte.receb);
                 Remetente_From(model.Vm_CTe, infCte.rem);
+                // The taker is toma4, with its own data, or the party named by the toma3 code.
+                Tomador_From(model.Vm_CTe, infCte.ide.toma4);
+                switch (infCte.ide.toma3?.toma)
+                {
+                    case "0": model.Vm_CTe.Tomador = model.Vm_CTe.Remetente; break;
+                    case "1": model.Vm_CTe.Tomador = model.Vm_CTe.Expedidor; break;
+                    case "2": model.Vm_CTe.Tomador = model.Vm_CTe.Recebedor; break;
+                    case "3": model.Vm_CTe.Tomador = model.Vm_CTe.Destinatario; break;
+                }
                 // Datas
                 ExtrairDatas_DFe_From(model.Vm_CTe, infCte.ide);
                 // infCTeNorm and infCarga are dereferenced without null checks here, unlike the ?.
@@ -640,7 +649,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 }
             }
             /// <summary>
-            /// Used only for CT-e OS. For model 57, Tomador is never filled by this reader.
+            /// Reads toma of the CT-e OS and toma4 of the CT-e.
             /// </summary>
             private void Tomador_From(vm_CTe model, tomador entidade)
             {

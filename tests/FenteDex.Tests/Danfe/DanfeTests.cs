@@ -227,5 +227,27 @@ namespace FenteDex.Tests
                 Assert.Contains("AUT:ABC123", textoB);
             }
         }
+
+        /// <summary>A road CT-e (model 57) with sender and addressee; toma is the taker group of ide.</summary>
+        private static string XmlCTe(string toma) => $@"<cteProc versao=""4.00"" xmlns=""http://www.portalfiscal.inf.br/cte""><CTe><infCte versao=""4.00"" Id=""CTe35240112345678000195570010000000011000000019"">
+  <ide><mod>57</mod><serie>1</serie><nCT>1</nCT><tpImp>1</tpImp><tpAmb>2</tpAmb><modal>01</modal><tpServ>0</tpServ>{toma}</ide>
+  <emit><CNPJ>12345678000195</CNPJ><xNome>TRANSPORTES EMITENTE</xNome></emit>
+  <rem><CNPJ>11222333000181</CNPJ><xNome>REMETENTE LTDA</xNome></rem>
+  <dest><CNPJ>98765432000198</CNPJ><xNome>DESTINATARIO SA</xNome></dest>
+  <vPrest><vTPrest>100.00</vTPrest><vRec>100.00</vRec><Comp><xNome>FRETE</xNome><vComp>100.00</vComp></Comp></vPrest>
+  <imp><ICMS><ICMS45><CST>40</CST></ICMS45></ICMS></imp>
+  <infCTeNorm><infCarga><vCarga>1500.00</vCarga><proPred>DIESEL</proPred><infQ><cUnid>01</cUnid><tpMed>KG</tpMed><qCarga>1000.0000</qCarga></infQ></infCarga>
+    <infModal versaoModal=""4.00""><rodo><RNTRC>12345678</RNTRC></rodo></infModal></infCTeNorm>
+</infCte></CTe><protCTe versao=""4.00""><infProt><dhRecbto>2024-01-31T10:01:00-03:00</dhRecbto><nProt>135240000000001</nProt></infProt></protCTe></cteProc>";
+
+        [Fact]
+        public void CTe_TomadorVemDoIndicador()
+        {
+            var porToma3 = new IDocAux_CTe().ReadXml(XmlCTe("<toma3><toma>3</toma></toma3>")).Vm_CTe;
+            var porToma4 = new IDocAux_CTe().ReadXml(XmlCTe("<toma4><toma>4</toma><CNPJ>44555666000199</CNPJ><xNome>OUTRO TOMADOR</xNome></toma4>")).Vm_CTe;
+
+            Assert.Equal("DESTINATARIO SA", porToma3.Tomador.RazaoSocial);
+            Assert.Equal("OUTRO TOMADOR", porToma4.Tomador.RazaoSocial);
+        }
     }
 }
