@@ -288,7 +288,7 @@ namespace FenteDex.Helpers.DFe
             
             xmldoc.Add(nfeProc);
 
-            return xmldoc.ToString();
+            return xmldoc.ToString(SaveOptions.DisableFormatting);
         }
 
         /// <summary>

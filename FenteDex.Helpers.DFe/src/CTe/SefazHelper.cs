@@ -261,7 +261,7 @@ namespace FenteDex.Helpers.DFe.CTe
             procCTe.Add(cte_proc);
 
             // XDocument.ToString omits the XML declaration set above.
-            return procCTe.ToString();
+            return procCTe.ToString(SaveOptions.DisableFormatting);
         }
 
         #endregion Método CriaProcesso

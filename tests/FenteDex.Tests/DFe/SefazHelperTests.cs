@@ -208,5 +208,21 @@ namespace FenteDex.Tests
             var erro = Record.Exception(() => new UtilsHelper().ValidateXml_RetornoAutorizacao(new object(), 301, "Uso Denegado", "<ret/>"));
             Assert.IsType<UsoDenegadoException>(erro);
         }
+
+        /// <summary>O nfeProc montado guarda a NF-e assinada e o protocolo como vieram, sem espaços de indentação.</summary>
+        [Fact]
+        public void CriaProcessoNaoIndentaOXmlAssinado()
+        {
+            var nfe = $"<NFe xmlns=\"{Nfe}\"><infNFe Id=\"NFe{Chave}\"><ide><cUF>35</cUF></ide></infNFe></NFe>";
+            var retorno = $"<retEnviNFe xmlns=\"{Nfe}\"><protNFe versao=\"4.00\"><infProt><cStat>100</cStat></infProt></protNFe></retEnviNFe>";
+
+            var proc = new SefazHelper().CriaProcesso(nfe, retorno, "4.00");
+
+            Assert.Contains($"<infNFe Id=\"NFe{Chave}\"><ide><cUF>35</cUF></ide></infNFe>", proc);
+            Assert.Contains("<infProt><cStat>100</cStat></infProt>", proc);
+
+            var cte = "<CTe xmlns=\"http://www.portalfiscal.inf.br/cte\"><infCte Id=\"CTe1\"><ide><cUF>35</cUF></ide></infCte></CTe>";
+            Assert.Contains("<infCte Id=\"CTe1\"><ide><cUF>35</cUF></ide></infCte>", new FenteDex.Helpers.DFe.CTe.SefazHelper().CriaProcesso(cte, null, "4.00"));
+        }
     }
 }
