@@ -198,11 +198,7 @@ namespace FenteDex.BaseModels.ConhecimentoTransporte
 
         public DateTime? PeriodoPrevisaoInicio { get; set; }
 
-        /// <summary>
-        /// A TimeSpan, while PeriodoPrevisaoInicio is a DateTime, so the two ends of the period
-        /// have different types.
-        /// </summary>
-        public TimeSpan? PeriodoPrevisaoFinal { get; set; }
+        public DateTime? PeriodoPrevisaoFinal { get; set; }
 
         public Guid? RecebedorId { get; set; }
 

@@ -1,12 +1,17 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Xml.Linq;
 using System.Xml.Serialization;
+using FenteDex.BaseModels.ConhecimentoTransporte;
 using FenteDex.BaseModels.Leiautes.CTe.Eventos;
 using FenteDex.BaseModels.Leiautes.DFe;
 using FenteDex.BaseModels.Leiautes.DFe.Extensions;
+using FenteDex.Helpers.DFe.CTe.Servicos;
 using Xunit;
 
 namespace FenteDex.Tests
@@ -94,6 +99,18 @@ namespace FenteDex.Tests
 
             Assert.Equal(24M, produto.Quantidade);
             Assert.Equal("UN", produto.UnidadeId);
+        }
+
+        [Fact]
+        public void CTeInformacao_KeepsTheEndDateOfTheDeliveryPeriod()
+        {
+            var cte = new CTeInformacao { TipoPrevisaoData = 4, PeriodoPrevisaoInicio = new DateTime(2024, 1, 10) };
+            typeof(CTeInformacao).GetProperty("PeriodoPrevisaoFinal").SetValue(cte, new DateTime(2024, 1, 20));
+            var servico = FormatterServices.GetUninitializedObject(typeof(AutorizacaoService));
+
+            var entrega = (FenteDex.BaseModels.Leiautes.CTe.Entrega)typeof(AutorizacaoService).GetMethod("CreateEntrega", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(servico, new object[] { cte });
+
+            Assert.Equal("2024-01-20", ((FenteDex.BaseModels.Leiautes.CTe.noPeriodo)entrega.data).dFim);
         }
     }
 }
