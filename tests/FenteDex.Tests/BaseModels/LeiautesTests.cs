@@ -104,8 +104,7 @@ namespace FenteDex.Tests
         [Fact]
         public void CTeInformacao_KeepsTheEndDateOfTheDeliveryPeriod()
         {
-            var cte = new CTeInformacao { TipoPrevisaoData = 4, PeriodoPrevisaoInicio = new DateTime(2024, 1, 10) };
-            typeof(CTeInformacao).GetProperty("PeriodoPrevisaoFinal").SetValue(cte, new DateTime(2024, 1, 20));
+            var cte = new CTeInformacao { TipoPrevisaoData = 4, PeriodoPrevisaoInicio = new DateTime(2024, 1, 10), PeriodoPrevisaoFinal = new DateTime(2024, 1, 20) };
             var servico = FormatterServices.GetUninitializedObject(typeof(AutorizacaoService));
 
             var entrega = (FenteDex.BaseModels.Leiautes.CTe.Entrega)typeof(AutorizacaoService).GetMethod("CreateEntrega", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(servico, new object[] { cte });
