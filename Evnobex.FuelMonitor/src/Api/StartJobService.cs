@@ -77,8 +77,8 @@ namespace Evnobex.FuelMonitor.Api
         /// <param name="schemaname">架构名</param>
         public static void HangfireCleanUp(string dbcnn, string schemaname)
         {
-            // Any failure, including a missing table or constraint, is swallowed, so the
-            // statements after the failing one are skipped with no error reported.
+            // Any other failure is swallowed, so a first start, whose database the migrations create
+            // only later, still goes on.
             try
             {
                 // Doubling "]" keeps the name inside the bracket quoting used by every statement
@@ -86,24 +86,31 @@ namespace Evnobex.FuelMonitor.Api
                 schemaname = (schemaname ?? string.Empty).Replace("]", "]]");
                 using SqlConnection conn = new SqlConnection(dbcnn);
                 conn.Open();
+                // A table, constraint or schema already gone (a first start, or a cleanup cut short
+                // before) is skipped alone, so the statements after it still run.
+                void Drop(string sql)
+                {
+                    try { conn.ExecuteNonQuery(sql); }
+                    catch (SqlException ex) when (ex.Number is 3701 or 3728 or 4902 or 15151) { }
+                }
                 // The foreign keys on State and JobParameter are dropped before any table, so
                 // dropping Job is not refused while they still reference it.
-                conn.ExecuteNonQuery("ALTER TABLE [" + schemaname + "].[State] DROP CONSTRAINT [FK_HangFire_State_Job];");
-                conn.ExecuteNonQuery("ALTER TABLE [" + schemaname + "].[JobParameter] DROP CONSTRAINT [FK_HangFire_JobParameter_Job];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Schema];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Job];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[State];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[JobParameter];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[JobQueue];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Server];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[List];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Set];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Counter];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Hash];");
-                conn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[AggregatedCounter];");
+                Drop("ALTER TABLE [" + schemaname + "].[State] DROP CONSTRAINT [FK_HangFire_State_Job];");
+                Drop("ALTER TABLE [" + schemaname + "].[JobParameter] DROP CONSTRAINT [FK_HangFire_JobParameter_Job];");
+                Drop("DROP TABLE [" + schemaname + "].[Schema];");
+                Drop("DROP TABLE [" + schemaname + "].[Job];");
+                Drop("DROP TABLE [" + schemaname + "].[State];");
+                Drop("DROP TABLE [" + schemaname + "].[JobParameter];");
+                Drop("DROP TABLE [" + schemaname + "].[JobQueue];");
+                Drop("DROP TABLE [" + schemaname + "].[Server];");
+                Drop("DROP TABLE [" + schemaname + "].[List];");
+                Drop("DROP TABLE [" + schemaname + "].[Set];");
+                Drop("DROP TABLE [" + schemaname + "].[Counter];");
+                Drop("DROP TABLE [" + schemaname + "].[Hash];");
+                Drop("DROP TABLE [" + schemaname + "].[AggregatedCounter];");
                 // The schema is dropped last because SQL Server only drops a schema that no longer
                 // contains objects.
-                conn.ExecuteNonQuery("DROP SCHEMA [" + schemaname + "];");
+                Drop("DROP SCHEMA [" + schemaname + "];");
                 conn.Close();
             }
             catch
