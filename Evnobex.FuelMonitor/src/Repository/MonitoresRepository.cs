@@ -3,6 +3,7 @@ using Hangfire;
 using Hangfire.Server;
 using Newtonsoft.Json;
 using NLog;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -40,10 +41,10 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
     private static readonly List<IMonitorTanque> _tanques = [];
 
     /// <summary>
-    /// Static, and shared by every tank monitor. It throttles the delivery scan in
-    /// CheckDescarregamento to one run every 300 seconds.
+    /// Static, so every Hangfire job sees it, and kept per tank monitor. It throttles the delivery
+    /// scan in CheckDescarregamento to one run every 300 seconds for each monitor.
     /// </summary>
-    private static DateTime _dtSearchDelivery;
+    private static readonly ConcurrentDictionary<Guid, DateTime> _dtSearchDelivery = new();
     private readonly AbastecimentosRepository _absRepos = new();
     private readonly AbastecimentosIgnoradosRepository _absIgnoradosRepos = new();
     private readonly AgendamentoRepository _agendaRepos = new();
@@ -679,8 +680,11 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
         using var repoDescargas = new DescargasRepository();
         try
         {
-            if (DateTime.Now.Subtract(_dtSearchDelivery).TotalSeconds > 300)
+            if (DateTime.Now.Subtract(_dtSearchDelivery.GetValueOrDefault(monitor.MonitorId)).TotalSeconds > 300)
             {
+                // Set when a scan starts, so a failed scan also waits 300 seconds before the next
+                // one.
+                _dtSearchDelivery[monitor.MonitorId] = DateTime.Now;
                 var tanques = _tanquesRepos.GetTanques(monitor.MonitorId, "fmr08_desativado = 0");
                 foreach (var tanque in tanques)
                 {
@@ -750,8 +754,6 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
         finally
         {
             repoDescargas.Dispose();
-            // Set in finally, so a failed scan also waits 300 seconds before the next one.
-            _dtSearchDelivery = DateTime.Now;
         }
     }
 
@@ -1355,7 +1357,7 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
                             _tanques.Add(monitorTanque);
                             // Moves the last scan time back so the first tank pass scans
                             // deliveries right away.
-                            _dtSearchDelivery = DateTime.Now.AddSeconds(-300);
+                            _dtSearchDelivery[item.Id] = DateTime.Now.AddSeconds(-300);
                             var jobidTnq = BackgroundJob.Enqueue(() => MonitorJobsTnq(item.Id, null));
                             ConsoleLogger.LogMonitor($"Monitor de TANQUE iniciado com sucesso", item.Id);
                             ConsoleLogger.LogJob("Job criado", jobidTnq);
