@@ -96,27 +96,35 @@ namespace FenteDex.Api
 
                         schemaname = EscapeIdentifier(schemaname);
 
+                        // A table, constraint or schema already gone (a cleanup cut short before)
+                        // is skipped alone, so the statements after it still run.
+                        void Drop(string sql)
+                        {
+                            try { connection.ExecuteNonQuery(sql); }
+                            catch (SqlException ex) when (ex.Number == 3701 || ex.Number == 3728 || ex.Number == 4902 || ex.Number == 15151) { }
+                        }
+
                         // Foreign keys that point at Job go first, or dropping Job below would be
                         // refused.
-                        connection.ExecuteNonQuery("ALTER TABLE [" + schemaname + "].[State] DROP CONSTRAINT [FK_HangFire_State_Job];");
-                        connection.ExecuteNonQuery("ALTER TABLE [" + schemaname + "].[JobParameter] DROP CONSTRAINT [FK_HangFire_JobParameter_Job];");
+                        Drop("ALTER TABLE [" + schemaname + "].[State] DROP CONSTRAINT [FK_HangFire_State_Job];");
+                        Drop("ALTER TABLE [" + schemaname + "].[JobParameter] DROP CONSTRAINT [FK_HangFire_JobParameter_Job];");
 
                         // The Schema table goes too, so the storage setup sees no installed
                         // version and recreates all tables.
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Schema];");
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Job];");
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[State];");
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[JobParameter];");
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[JobQueue];");
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Server];");
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[List];");
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Set];");
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Counter];");
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Hash];");
-                        connection.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[AggregatedCounter];");
+                        Drop("DROP TABLE [" + schemaname + "].[Schema];");
+                        Drop("DROP TABLE [" + schemaname + "].[Job];");
+                        Drop("DROP TABLE [" + schemaname + "].[State];");
+                        Drop("DROP TABLE [" + schemaname + "].[JobParameter];");
+                        Drop("DROP TABLE [" + schemaname + "].[JobQueue];");
+                        Drop("DROP TABLE [" + schemaname + "].[Server];");
+                        Drop("DROP TABLE [" + schemaname + "].[List];");
+                        Drop("DROP TABLE [" + schemaname + "].[Set];");
+                        Drop("DROP TABLE [" + schemaname + "].[Counter];");
+                        Drop("DROP TABLE [" + schemaname + "].[Hash];");
+                        Drop("DROP TABLE [" + schemaname + "].[AggregatedCounter];");
                         // The schema can be dropped only once every table in it is gone, so this
                         // stays last.
-                        connection.ExecuteNonQuery("DROP SCHEMA [" + schemaname + "];");
+                        Drop("DROP SCHEMA [" + schemaname + "];");
 
                         connection.Close();
                     }

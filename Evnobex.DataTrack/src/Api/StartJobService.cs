@@ -95,23 +95,29 @@ public class StartJobService : IHostedService
         {
             using var cnn = new SqlConnection(dbcnn);
             cnn.Open();
+            // A table, constraint or schema already gone (a first start, or a cleanup cut short
+            // before) is skipped alone, so the statements after it still run.
+            void Drop(string sql)
+            {
+                try { cnn.ExecuteNonQuery(sql); }
+                catch (SqlException ex) when (ex.Number is 3701 or 3728 or 4902 or 15151) { }
+            }
             // The foreign keys to Job go first, so Job can be dropped while State and JobParameter
-            // still exist. The schema goes last, after all its tables. The first failing statement
-            // ends the sequence silently.
-            cnn.ExecuteNonQuery("ALTER TABLE [" + schemaname + "].[State] DROP CONSTRAINT [FK_HangFire_State_Job];");
-            cnn.ExecuteNonQuery("ALTER TABLE [" + schemaname + "].[JobParameter] DROP CONSTRAINT [FK_HangFire_JobParameter_Job];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Schema];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Job];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[State];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[JobParameter];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[JobQueue];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Server];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[List];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Set];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Counter];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[Hash];");
-            cnn.ExecuteNonQuery("DROP TABLE [" + schemaname + "].[AggregatedCounter];");
-            cnn.ExecuteNonQuery("DROP SCHEMA [" + schemaname + "];");
+            // still exist. The schema goes last, after all its tables.
+            Drop("ALTER TABLE [" + schemaname + "].[State] DROP CONSTRAINT [FK_HangFire_State_Job];");
+            Drop("ALTER TABLE [" + schemaname + "].[JobParameter] DROP CONSTRAINT [FK_HangFire_JobParameter_Job];");
+            Drop("DROP TABLE [" + schemaname + "].[Schema];");
+            Drop("DROP TABLE [" + schemaname + "].[Job];");
+            Drop("DROP TABLE [" + schemaname + "].[State];");
+            Drop("DROP TABLE [" + schemaname + "].[JobParameter];");
+            Drop("DROP TABLE [" + schemaname + "].[JobQueue];");
+            Drop("DROP TABLE [" + schemaname + "].[Server];");
+            Drop("DROP TABLE [" + schemaname + "].[List];");
+            Drop("DROP TABLE [" + schemaname + "].[Set];");
+            Drop("DROP TABLE [" + schemaname + "].[Counter];");
+            Drop("DROP TABLE [" + schemaname + "].[Hash];");
+            Drop("DROP TABLE [" + schemaname + "].[AggregatedCounter];");
+            Drop("DROP SCHEMA [" + schemaname + "];");
             cnn.Close();
         }
         catch { }
