@@ -349,6 +349,7 @@ namespace FenteDex.Repository.Entidades
                             "ent01_entidades a " +
                         "INNER JOIN fin07_contascorrentes c ON a.ent01_id = c.ent01_id " +
                         "INNER JOIN [fin12_contascorrentes-parametros] d ON c.fin07_id = d.fin07_id " +
+                        "INNER JOIN rel01_ent01xtip01 r ON r.ent01_id = a.ent01_id AND r.tip01_id = 'CLI' AND r.ent01_parentid = @IdEmpresa " +
                         "WHERE " +
                             "c.fin07_tipo = 'CLI' ";
 
@@ -357,7 +358,7 @@ namespace FenteDex.Repository.Entidades
 
             sql += "ORDER BY a.ent01_nome ASC";
 
-            return Query<ClienteList>(sql, new { IdCliente = idCliente });
+            return Query<ClienteList>(sql, new { IdEmpresa = idEmpresa, IdCliente = idCliente });
         }
 
         /// <param name="identificador">Identificador do endereço filter</param>
