@@ -462,13 +462,14 @@ namespace FenteDex.Repository.Entidades
                       $"FROM dbo.ent01_entidades ee " +
                       "INNER JOIN dbo.rel01_ent01xtip01 re ON re.ent01_id = ee.ent01_id " +
                                                        "AND re.tip01_id = 'CLI' " +
+                                                       "AND re.ent01_parentid = @EmpresaId " +
                       "LEFT JOIN dbo.fin07_contascorrentes fc ON fc.fin07_id = re.fin07_controleid " +
                       "WHERE " +
                         "(ee.ent01_codigo LIKE REPLACE(REPLACE(REPLACE(@Criterio + '%', '.',''),'-',''), '/', '') " +
                         "OR ee.ent01_nome LIKE '%' + @Criterio + '%') " +
                         "AND re.rel01_desativado = 0 ";
 
-            return Query<EntidadePesquisa>(sql, new { Criterio = criterio ?? "" });
+            return Query<EntidadePesquisa>(sql, new { EmpresaId = empresaid, Criterio = criterio ?? "" });
         }
 
         /// <summary>
