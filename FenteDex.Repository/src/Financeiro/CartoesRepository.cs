@@ -154,7 +154,7 @@ namespace FenteDex.Repository.Financeiro
             }
             catch (DbEntityValidationException ex)
             {
-                base.Delete(documento.Id.ToString());
+                base.ExecuteSqlCommand("DELETE FROM fin03_titulos WHERE fin03_id = @Id", CommandType.Text, new { documento.Id });
                 var errorMessages = (from x in ex.EntityValidationErrors
                                      from y in x.ValidationErrors
                                      select y.ErrorMessage);
@@ -165,13 +165,13 @@ namespace FenteDex.Repository.Financeiro
             }
             catch (DbUpdateException ex)
             {
-                base.Delete(documento.Id.ToString());
+                base.ExecuteSqlCommand("DELETE FROM fin03_titulos WHERE fin03_id = @Id", CommandType.Text, new { documento.Id });
                 base.Logger.Error(ex);
                 throw new Exception(ex.FullMessageException());
             }
             catch (Exception ex)
             {
-                base.Delete(documento.Id.ToString());
+                base.ExecuteSqlCommand("DELETE FROM fin03_titulos WHERE fin03_id = @Id", CommandType.Text, new { documento.Id });
                 base.Logger.Error(ex);
                 throw new Exception("Não foi possível realizar a associação do cartão.\nErro: " + ex.FullMessageException());
             }
