@@ -58,5 +58,37 @@ namespace FenteDex.Tests
         {
             Assert.Throws<ArgumentException>(() => "SELECT Nome FROM t".ODataParseToSql(Opcoes(query)));
         }
+
+        [Fact]
+        public void EnvioDoChangeTrackingFechaAConexaoAoTerminar()
+        {
+            var servidor = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            servidor.Start();
+            try
+            {
+                var url = $"http://127.0.0.1:{((System.Net.IPEndPoint)servidor.LocalEndpoint).Port}/";
+                var envio = System.Threading.Tasks.Task.Run(() => new FenteDex.Repository.Auditoria.ChangeTrackingRepository().SendAsync<long>(HttpMethod.Post, url, new { Id = 1 }));
+
+                using (var conexao = servidor.AcceptTcpClient())
+                {
+                    var stream = conexao.GetStream();
+                    stream.ReadTimeout = 5000;
+                    var pedido = "";
+                    var buffer = new byte[4096];
+                    for (int lidos; !pedido.EndsWith("}") && (lidos = stream.Read(buffer, 0, buffer.Length)) > 0;)
+                        pedido += System.Text.Encoding.UTF8.GetString(buffer, 0, lidos);
+                    var resposta = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: 3\r\n\r\n[7]");
+                    stream.Write(resposta, 0, resposta.Length);
+
+                    Assert.Equal(7, envio.Result);
+                    // A conexão é fechada pelo cliente ao fim do envio, e não fica aberta à espera do coletor.
+                    Assert.Equal(0, stream.Read(buffer, 0, buffer.Length));
+                }
+            }
+            finally
+            {
+                servidor.Stop();
+            }
+        }
     }
 }
