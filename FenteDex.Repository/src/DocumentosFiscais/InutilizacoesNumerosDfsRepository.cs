@@ -45,13 +45,13 @@ namespace FenteDex.Repository.DocumentosFiscais
                 // Each ';'-separated item is a single number or a "start-end" pair. Int.Parse
                 // throws FormatException on an empty or non-numeric piece, such as one left by a
                 // trailing ';', and nothing is saved then.
-                var step1 = item.Split('-').Select(i => int.Parse(i));
+                var step1 = item.Split('-').Select(i => int.Parse(i)).ToList();
                 var list = new List<int>();
-                foreach (var numbers in step1)
+                for (var numbers = step1.Min(); numbers <= step1.Max(); numbers++)
                 {
-                    // A number that already falls inside a stored range for the same company and
-                    // model is dropped. For example, with 10 already voided, "10-20" becomes the
-                    // range 20-20.
+                    // Every number from the lower to the higher end of the item is checked, and one
+                    // that already falls inside a stored range for the same company and model is
+                    // dropped. For example, with 10 already voided, "10-20" becomes 11-20.
                     if (!ModelContext.DFInutilizacoes
                             .Where(i => i.NumeroInicial <= numbers
                                      && i.NumeroFinal >= numbers
@@ -62,19 +62,18 @@ namespace FenteDex.Repository.DocumentosFiscais
                         list.Add(numbers);
                     }
                 }
-                // When every end of the item is already covered, no row is added for it. The
-                // method still returns true.
-                if (list.Count > 0)
+                // Each run of consecutive numbers that survived the check becomes its own range, so
+                // a stored range inside the item splits it in two. When every number of the item is
+                // already covered, no row is added for it. The method still returns true.
+                foreach (var faixa in list.Select((n, i) => new { n, i }).GroupBy(x => x.n - x.i))
                 {
-                    // The new range runs from the first to the last number that survived the
-                    // check, in the order they were written in the item.
                     ModelContext.DFInutilizacoes.Add(new DFInutilizacaoDeNumero()
                     {
                         EmpresaId = dFInutilizacao.EmpresaId,
                         Justificativa = dFInutilizacao.Justificativa,
                         Modelo = dFInutilizacao.Modelo,
-                        NumeroFinal = list.Last(),
-                        NumeroInicial = list.First(),
+                        NumeroFinal = faixa.Last().n,
+                        NumeroInicial = faixa.First().n,
                         Serie = dFInutilizacao.Serie
                     });
                 }
