@@ -67,15 +67,15 @@ namespace FenteDex.Repository.DocumentosVendas
             // and the code is null when neither is present.
             var CadastroFornecedor = entradas.Armaz_Clientes.FirstOrDefault(a => a.eOrigem == enum_TipoEntidade.Fornecedor);
             string codigoCadastro = CadastroCliente != null ? CadastroCliente.Codigo : CadastroFornecedor?.Codigo;
-            // A loyalty program takes precedence over a linked client. When neither applies, the
-            // payment keeps the zero AD set above.
+            // A loyalty program takes precedence over a linked client or supplier. When neither
+            // applies, the payment keeps the zero AD set above.
             foreach (var item in entradas.Armaz_Pagamentos.Where(a => a.IsAutorizado == false && a.IsCancelado == false))
             {
                 /// Programa fidelidade
                 if (entradas.Armaz_ProgramaFidelidade != null) SetDiscountOrAddition_ProgramaFidelidade(it, entradas, item);
 
                 /// Cliente vinculado
-                else if (CadastroCliente != null) SetDiscountOrAddition_Cliente(entradas, item, codigoCadastro);
+                else if (codigoCadastro != null) SetDiscountOrAddition_Cliente(entradas, item, codigoCadastro);
             }
 
             ////Soma AD no ultimo pagamento
