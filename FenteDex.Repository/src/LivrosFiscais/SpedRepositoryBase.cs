@@ -69,10 +69,10 @@ namespace FenteDex.Repository.LivrosFiscais
                 return whereInf;
             }
 
-            // The code is the operation letter followed by the last 5 digits of the id, padded
-            // with zeros. For example, type 'E' with id 42 gives "E00042", and id 123456 gives
-            // "E23456".
-            return $"(CASE WHEN {whereInf} THEN CONCAT({alias}.dfe01_tipooperacao, RIGHT(FORMAT({alias}.dfe01_id, '00000'),5)) ELSE NULL END)";
+            // The code is the id in hexadecimal, padded with zeros to the 6 characters the layout
+            // allows. For example, id 42 gives "00002A" and id 123456 gives "01E240", so ids below
+            // 16777216 never share a code.
+            return $"(CASE WHEN {whereInf} THEN RIGHT(FORMAT({alias}.dfe01_id, 'X6'),6) ELSE NULL END)";
         }
 
         internal string GetCodObs(string alias, bool OnlyWhere = false)
@@ -85,7 +85,7 @@ namespace FenteDex.Repository.LivrosFiscais
                 return whereObs;
             }
 
-            return $"(CASE WHEN {whereObs} THEN CONCAT ({alias}.dfe01_tipooperacao, RIGHT(FORMAT ({alias}.dfe01_id, '00000'), 5)) ELSE NULL END)";
+            return $"(CASE WHEN {whereObs} THEN RIGHT(FORMAT ({alias}.dfe01_id, 'X6'), 6) ELSE NULL END)";
         }
 
         internal string GetCodPart(string aliasdf01, string aliasent10, string aliasent12, string whereAdt = "")

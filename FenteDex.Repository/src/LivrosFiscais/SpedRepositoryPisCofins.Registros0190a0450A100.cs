@@ -124,24 +124,23 @@ SELECT dp.prd01_id AS ProdutoId FROM " + SQL + @"AND (di.dfe01_modelo != '65') G
         /// </summary>
         private object GetRegistro0450()
         {
-            // The document id is formatted with five digits and only the last five are kept: id
-            // 123 becomes "00123" and id 1234567 becomes "34567". Different documents can
-            // therefore share a code.
+            // The document id is written in hexadecimal with six digits, as in GetCodInf: id 123
+            // becomes "00007B" and id 1234567 becomes "12D687".
             string SQL = $@"
 
-SELECT RIGHT(FORMAT(di.dfe01_id, '00000'),5) AS id,di.dfe01_tipooperacao AS tipo ,di.dfe01_informacoesContribuinte AS inf
+SELECT RIGHT(FORMAT(di.dfe01_id, 'X6'),6) AS id,di.dfe01_tipooperacao AS tipo ,di.dfe01_informacoesContribuinte AS inf
 FROM " + GetDocumentosFiscais_TSQL(propTributosPisCofins, propEmpresaId, SpedRepositoryBase.enum_TipoDFe.todas, false).Replace("{INNER JOIN}", string.Empty) + @"
 AND " + GetCodInf("di") + @"
 GROUP BY di.dfe01_id,di.dfe01_tipooperacao,di.dfe01_informacoesContribuinte";
 
-            // The key combines operation type and padded id, matching CNT_NUM_DOC. For example,
-            // type "1" with id "00123" gives "100123".
+            // The key combines operation type and padded id; CNT_NUM_DOC is the padded id alone,
+            // the code C110 gives the document.
             var retorno = GetDataDapper<dynamic>(SQL).Select(a => new
             {
                 Reg_Pk = Get_Pk(a.tipo, a.id),
                 Reg_Fk = Get_Fk(),
                 Reg = propRegistro,
-                CNT_NUM_DOC = $"{a.tipo}{a.id}",
+                CNT_NUM_DOC = a.id,
                 TEXTO = a.inf
             });
             // The result is returned as a lazy sequence, so the query runs and Get_Pk is called

@@ -20,16 +20,16 @@ namespace FenteDex.Repository.LivrosFiscais {
 			// The base query carries an "{INNER JOIN}" placeholder; it must be removed before the
 			// text is wrapped, or the SQL will not parse.
 			TSQLSaida = TSQLSaida.Replace("{INNER JOIN}", string.Empty);
-			// The id is zero-padded and cut to its last five digits, so 7 becomes "00007" and
-			// 123456 becomes "23456".
-			TSQLSaida = @"SELECT RIGHT(FORMAT(di.dfe01_id, '00000'),5) AS id,di.dfe01_tipooperacao AS tipo ,di.dfe01_informacoesContribuinte AS inf " +
+			// The id is written in hexadecimal with six digits, as in GetCodInf, so 7 becomes
+			// "000007" and 123456 becomes "01E240".
+			TSQLSaida = @"SELECT RIGHT(FORMAT(di.dfe01_id, 'X6'),6) AS id,di.dfe01_tipooperacao AS tipo ,di.dfe01_informacoesContribuinte AS inf " +
 				"FROM " + TSQLSaida + "AND "+ GetCodInf("di", true) +" AND (di.dfe01_modelo = '99') GROUP BY di.dfe01_id,di.dfe01_tipooperacao,di.dfe01_informacoesContribuinte";
 			
 
 			return GetDataDapper<dynamic>(TSQLSaida).Select(s => new RegistroSped5Campos<object, string,string,string, object>(Get_Pk(s.tipo, s.id),
 				Get_Fk(),
 				propRegistro,
-                string.Format("{0}{1}", s.tipo,s.id),
+                s.id,
 				s.inf));
 		}
 
