@@ -130,7 +130,7 @@ SELECT dp.prd01_id AS ProdutoId FROM " + SQL + @"AND (di.dfe01_modelo != '65') G
 
 SELECT RIGHT(FORMAT(di.dfe01_id, 'X6'),6) AS id,di.dfe01_tipooperacao AS tipo ,di.dfe01_informacoesContribuinte AS inf
 FROM " + GetDocumentosFiscais_TSQL(propTributosPisCofins, propEmpresaId, SpedRepositoryBase.enum_TipoDFe.todas, false).Replace("{INNER JOIN}", string.Empty) + @"
-AND " + GetCodInf("di") + @"
+AND " + GetCodInf("di", true) + @"
 GROUP BY di.dfe01_id,di.dfe01_tipooperacao,di.dfe01_informacoesContribuinte";
 
             // The key combines operation type and padded id; CNT_NUM_DOC is the padded id alone,
