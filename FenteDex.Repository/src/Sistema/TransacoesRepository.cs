@@ -787,7 +787,8 @@ namespace FenteDex.Repository.Sistema
                 // isList is false for the first document of each transaction and true afterwards.
                 // It goes in as enqueue, so only the first PC job of each transaction is created
                 // with Enqueue false.
-                foreach (var origem in GetOrigemIds(empresaid, transacao, periodo))
+                // An origin with no period query gives null, and the transaction is skipped.
+                foreach (var origem in GetOrigemIds(empresaid, transacao, periodo) ?? Enumerable.Empty<(string OrigemId, bool Estornar)>())
                 {
                     //Processamento individual, vai processar cada documento por vez e reprocessar caso já tenha lançamentos 
                     HandleTransacao(transacao.Id, origem.OrigemId, usuarioid, origem.Estornar, isList, reprocessarCusto, reprocessarEstoque, reprocessarFinanceiro);
