@@ -481,7 +481,8 @@ namespace FenteDex.Repository.LivrosFiscais
         internal string GetSituacaoDF(string fieldIdNf = "")
         {
             // Extemporaneous documents map to 03, 07 or 01. Others map to 02, 04 or 05 by
-            // situacao, then 06 for finalidade 2 or 3, then 08, else 00.
+            // situacao, then 06 for finalidade 2 or 3, then 08 for model 1B or a CFOP 5929/6929
+            // item (of the row, or of the document given by fieldIdNf), else 00.
             return "(CASE WHEN (din.dfe01_documentoextemporaneo = 1) THEN " +
                    "(CASE WHEN (din.dfe01_situacao = 3) THEN '03' " +
                    "WHEN (din.dfe01_tipofinalidade IN ('2','3')) THEN '07' " +
@@ -493,7 +494,7 @@ namespace FenteDex.Repository.LivrosFiscais
                    " WHEN (din.dfe01_situacao = 5) THEN '05'" +
                    " WHEN (din.dfe01_tipofinalidade IN ('2','3')) THEN '06'" +
                    " WHEN (din.dfe01_modelo = '1B') " +
-                   (!string.IsNullOrEmpty(fieldIdNf) ? $"AND (EXISTS(SELECT * FROM dbo.dfe03_produtos AS dp WHERE dp.dfe03_codigocfop IN ('5929', '6929') AND (dp.dfe01_id = {fieldIdNf}))) " : " OR (dpr.dfe03_codigocfop IN ('5929', '6929')) ") +
+                   (!string.IsNullOrEmpty(fieldIdNf) ? $"OR (EXISTS(SELECT * FROM dbo.dfe03_produtos AS dp WHERE dp.dfe03_codigocfop IN ('5929', '6929') AND (dp.dfe01_id = {fieldIdNf}))) " : " OR (dpr.dfe03_codigocfop IN ('5929', '6929')) ") +
                    "THEN '08' ELSE '00' END)END)";
         }
 
