@@ -50,12 +50,13 @@ namespace FenteDex.Repository.DocumentosFiscais
                 for (var numbers = step1.Min(); numbers <= step1.Max(); numbers++)
                 {
                     // Every number from the lower to the higher end of the item is checked, and one
-                    // that already falls inside a stored range for the same company and model is
-                    // dropped. For example, with 10 already voided, "10-20" becomes 11-20.
+                    // that already falls inside a stored range for the same company, model and
+                    // series is dropped. For example, with 10 already voided, "10-20" becomes 11-20.
                     if (!ModelContext.DFInutilizacoes
                             .Where(i => i.NumeroInicial <= numbers
                                      && i.NumeroFinal >= numbers
                                      && i.Modelo == dFInutilizacao.Modelo
+                                     && i.Serie == dFInutilizacao.Serie
                                      && i.EmpresaId == dFInutilizacao.EmpresaId)
                             .Any())
                     {
