@@ -47,18 +47,22 @@ namespace FenteDex.Repository.DocumentosFiscais
                 // trailing ';', and nothing is saved then.
                 var step1 = item.Split('-').Select(i => int.Parse(i)).ToList();
                 var list = new List<int>();
-                for (var numbers = step1.Min(); numbers <= step1.Max(); numbers++)
-                {
-                    // Every number from the lower to the higher end of the item is checked, and one
-                    // that already falls inside a stored range for the same company, model and
-                    // series is dropped. For example, with 10 already voided, "10-20" becomes 11-20.
-                    if (!ModelContext.DFInutilizacoes
-                            .Where(i => i.NumeroInicial <= numbers
-                                     && i.NumeroFinal >= numbers
+                int inicio = step1.Min(), fim = step1.Max();
+                // The stored ranges of the same company, model and series that meet the item are
+                // read once.
+                var gravadas = ModelContext.DFInutilizacoes
+                            .Where(i => i.NumeroInicial <= fim
+                                     && i.NumeroFinal >= inicio
                                      && i.Modelo == dFInutilizacao.Modelo
                                      && i.Serie == dFInutilizacao.Serie
                                      && i.EmpresaId == dFInutilizacao.EmpresaId)
-                            .Any())
+                            .ToList();
+                for (var numbers = inicio; numbers <= fim; numbers++)
+                {
+                    // Every number from the lower to the higher end of the item is checked, and one
+                    // that already falls inside a stored range is dropped. For example, with 10
+                    // already voided, "10-20" becomes 11-20.
+                    if (!gravadas.Any(i => i.NumeroInicial <= numbers && i.NumeroFinal >= numbers))
                     {
                         list.Add(numbers);
                     }
