@@ -228,7 +228,7 @@ namespace FenteDex.Helpers.Tef.View
 
             [UnmanagedFunctionPointer(CallingConvention.StdCall)]
             public delegate Int32 ObtemInformacoesPinPad(
-                [MarshalAs(UnmanagedType.LPStr)] string InfoPinPad);
+                [MarshalAs(UnmanagedType.VBByRefStr)] ref string InfoPinPad);
 
             #endregion
 
@@ -455,13 +455,16 @@ namespace FenteDex.Helpers.Tef.View
             return retorno;
         }
 
-        public int ObtemInformacoesPinPad(string InfoPinPad)
+        public int ObtemInformacoesPinPad(ref string InfoPinPad)
         {
+            string params_info = this.ToEncodeDefault(InfoPinPad);
             Delegates.ObtemInformacoesPinPad funcaoTef = this.GetMethod<Delegates.ObtemInformacoesPinPad>();
-            return this.ExecuteMethod<Int32>(delegate ()
+            var retorno = this.ExecuteMethod<Int32>(delegate ()
             {
-                return funcaoTef(this.ToEncodeDefault(InfoPinPad));
+                return funcaoTef(ref params_info);
             });
+            InfoPinPad = params_info;
+            return retorno;
         }
 
         public int ObtemQuantidadeTransacoesPendentes(string DataFiscal, string CupomFiscal)
