@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using FenteDex.ProgramaFidelidade;
 using FenteDex.ProgramaFidelidadeHelpers.Abastece99.Consultas;
+using FenteDex.ProgramaFidelidadeHelpers.ClubPetro.Consultas;
 using FenteDex.ProgramaFidelidadeHelpers.PostoAki.Consultas;
 using Xunit;
 
@@ -95,6 +96,30 @@ namespace FenteDex.Tests
                 Assert.Equal(new[] { "TEF", "DH" }, descontos.Select(d => d.DocumentoFinanceiroId));
                 Assert.Equal(new[] { "Cartão de débito", "Dinheiro" }, descontos.Select(d => d.DocumentoFinanceiroNome));
                 Assert.All(descontos, d => Assert.Equal("PostoAki;ABC123", d.AuthId));
+            }
+        }
+
+        [Fact]
+        public void ClubPetro_Venda_EnviaAChaveDaAutorizacao()
+        {
+            var url = $"http://127.0.0.1:{ClientTests.PortaLivre()}";
+            using (var http = new HttpListener())
+            {
+                http.Prefixes.Add(url + "/");
+                http.Start();
+                var corpo = Task.Run(() =>
+                {
+                    var ctx = http.GetContext();
+                    var recebido = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                    var resposta = Encoding.UTF8.GetBytes("true");
+                    ctx.Response.OutputStream.Write(resposta, 0, resposta.Length);
+                    ctx.Response.Close();
+                    return recebido;
+                });
+
+                Assert.True(new FidelidadeClubPetro("token", url, "12.345.678/0001-90").Venda("ABC123", false, "https://nfce/qr", new List<Pagamentos>()));
+                // The same key Cancela sends as tax_code, so a later cancellation finds the sale.
+                Assert.Equal("ABC123", (string)JObject.Parse(corpo.Result)["tax_code"]);
             }
         }
     }

@@ -134,7 +134,10 @@ namespace FenteDex.ProgramaFidelidadeHelpers.ClubPetro.Consultas
 		{
 			try
 			{
-				PosVenda value = new PosVenda();
+				PosVenda value = new PosVenda
+				{
+					tax_code = idAuth
+				};
 				bool retorno = SendIntegration<bool>(VerbsEnum.POST, "/erp-sales-receiver", value);
 				Logger.Info("*** Vendas (" + ((!isOffline) ? "AUTORIZAÇÃO" : "CONTINGENCIA") + ") ***\n\nREQ :" + JsonConvert.SerializeObject(value, Formatting.Indented) + "\nRESP:" + JsonConvert.SerializeObject(retorno, Formatting.Indented));
 				// As in Cancela, the result does not depend on the response.
