@@ -40,7 +40,7 @@ int LeSenhaDireto(const char *chave, const char *senha) { return 0; }
 int LeSenhaInterativo(const char *mensagem) { return 0; }
 int LeSimNaoPinPad(const char *mensagem) { return 0; }
 int LeTrilha3(const char *mensagem) { return 0; }
-int ObtemInformacoesPinPad(const char *info) { return 0; }
+int ObtemInformacoesPinPad(char *info) { memcpy(info, "STAND-IN PINPAD", 15); return 0; }
 int ObtemDadoPinPadDiretoEx(const char *chave, const char *id, const char *entrada, char *saida) { return 0; }
 int ObtemDadoPinPadDiretoExA(const char *resultado, const char *chave, const char *id, const char *entrada, char *saida) { return 0; }
 int ObtemQuantidadeTransacoesPendentes(const char *data, const char *cupom) { return 0; }

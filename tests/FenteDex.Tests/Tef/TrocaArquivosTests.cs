@@ -157,17 +157,14 @@ namespace FenteDex.Tests
         [Fact]
         public void Fiserv_ObtemInformacoesPinPad_DevolveOQueABibliotecaEscreve()
         {
-            // The stand-in library of stubs/Tef, with an ObtemInformacoesPinPad that fills its buffer.
-            var fonte = Path.Combine(pasta, "pinpad.c");
-            File.WriteAllText(fonte, "#define ObtemInformacoesPinPad ObtemInformacoesPinPad_stand_in\n#include \"" + Path.Combine(TestPaths.Root, "stubs", "Tef", "clisitef.c") + "\"\n#undef ObtemInformacoesPinPad\n"
-                + "int ObtemInformacoesPinPad(char *info) { memcpy(info, \"GERTEC PPC930\", 13); return 0; }\n");
             var dll = Path.Combine(pasta, "TEF_DLL.dll");
+            var fonte = Path.Combine(TestPaths.Root, "stubs", "Tef", "clisitef.c");
             using (var gcc = Process.Start(new ProcessStartInfo("gcc", $"-shared -fPIC -o \"{dll}\" \"{fonte}\"") { UseShellExecute = false }))
                 gcc.WaitForExit();
             var tef = Activator.CreateInstance(typeof(ViewFiserv).Assembly.GetType("FenteDex.Helpers.Tef.View.Tef_StdCall"), dll, false);
             var argumentos = new object[] { new string(' ', 161) };
             tef.GetType().GetMethod("ObtemInformacoesPinPad").Invoke(tef, argumentos);
-            Assert.StartsWith("GERTEC PPC930", (string)argumentos[0]);
+            Assert.StartsWith("STAND-IN PINPAD", (string)argumentos[0]);
         }
     }
 }
