@@ -839,6 +839,7 @@ namespace FenteDex.Library.Helpers
                             $"hasnewupdate?clienteid={IdHolding}&sEstacao={Environment.MachineName}");
                         if (listNewUpdates == null)
                         {
+                            Thread.Sleep(TimeSpan.FromSeconds(10));
                             continue;
                         }
                         if (_eInitialize == eUpdateInfo.Client)
@@ -910,7 +911,10 @@ namespace FenteDex.Library.Helpers
                                 Iteracao = 1;
                             }
                             if (restart)
+                            {
+                                Thread.Sleep(TimeSpan.FromSeconds(10));
                                 continue;
+                            }
                         }
                         else
                         {

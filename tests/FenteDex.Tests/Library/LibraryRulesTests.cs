@@ -118,5 +118,40 @@ namespace FenteDex.Tests
 
             Assert.True(Task.Run(() => chamar("File_Execute", new object[] { data })).Wait(TimeSpan.FromSeconds(30)));
         }
+
+        [Fact]
+        public void UpdateHelper_ServidorSemLista_EsperaAntesDeTentarDeNovo()
+        {
+            var pedidos = 0;
+            var servidor = new System.Net.HttpListener();
+            var url = $"http://localhost:{ClientTests.PortaLivre()}/";
+            servidor.Prefixes.Add(url);
+            servidor.Start();
+            Task.Run(() =>
+            {
+                while (servidor.IsListening)
+                {
+                    var ctx = servidor.GetContext();
+                    System.Threading.Interlocked.Increment(ref pedidos);
+                    var corpo = System.Text.Encoding.UTF8.GetBytes("null");
+                    ctx.Response.OutputStream.Write(corpo, 0, corpo.Length);
+                    ctx.Response.Close();
+                }
+            });
+            UpdateCommonsHelper.UrlTsus = url;
+            try
+            {
+                var helper = new UpdateHelper(null, Guid.NewGuid(), new AssemblyName("FenteDex.Server"), enum_LocalFile.Temp);
+                Task.Run(() => typeof(UpdateHelper).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(helper, null));
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(3));
+
+                Assert.Equal(1, pedidos);
+            }
+            finally
+            {
+                servidor.Close();
+                UpdateCommonsHelper.UrlTsus = Environment.GetEnvironmentVariable("FENTEDEX_URLTSUS");
+            }
+        }
     }
 }
