@@ -301,6 +301,8 @@ namespace FenteDex.Library.Helpers
             string[] updateversionsplit = version.Split('.');
             if (currentversionsplit.Length != updateversionsplit.Length)
                 return true;
+            currentversionsplit[3] = currentversionsplit[3].PadLeft(2, '0');
+            updateversionsplit[3] = updateversionsplit[3].PadLeft(2, '0');
 
             int currentMajor = int.Parse(currentversionsplit[0]);
             int currentMinor = int.Parse(currentversionsplit[1]);

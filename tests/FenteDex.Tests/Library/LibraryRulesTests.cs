@@ -153,5 +153,16 @@ namespace FenteDex.Tests
                 UpdateCommonsHelper.UrlTsus = Environment.GetEnvironmentVariable("FENTEDEX_URLTSUS");
             }
         }
+
+        [Fact]
+        public void UpdateHelper_VersaoComRevisaoDeUmDigito_Compara()
+        {
+            var helper = new UpdateHelper(null, Guid.NewGuid(), new AssemblyName("FenteDex.Server"), enum_LocalFile.Temp);
+            Func<string, string, object> aplicavel = (atual, nova) => typeof(UpdateHelper).GetMethod("File_IsVersionApplicable", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(helper, new object[] { atual, nova });
+
+            Assert.Equal(true, aplicavel("1.0.0.0", "1.0.1.0"));
+            Assert.Equal(false, aplicavel("1.0.1.0", "1.0.1.0"));
+            Assert.Equal(false, aplicavel("1.0.1.5", "1.0.0.190"));
+        }
     }
 }
