@@ -110,8 +110,8 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
         #region wscomunicacao
 
         /// <summary>
-        /// Throws when the response is null or default, including the empty string WsGetResponse
-        /// returns on timeout, and when deserialisation yields null. Every failure is written to
+        /// Throws when the response is null or default, including the null WsGetResponse returns
+        /// on timeout, and when deserialisation yields null. Every failure is written to
         /// the console (unless logMode is false) and then rethrown unchanged, or answered with
         /// default(TResp) when isIgnoreError is set.
         /// </summary>
@@ -306,15 +306,15 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
         }
 
         /// <summary>
-        /// Waits at most Const_TimeOutSecounds for the response. On timeout it returns an empty
-        /// string, which WsCommunication turns into an exception.
+        /// Waits at most Const_TimeOutSecounds for the response. On timeout it returns null, which
+        /// WsCommunication turns into an exception.
         /// </summary>
         private string WsGetResponse(HttpWebRequest request)
         {
             IAsyncResult result = request.BeginGetResponse(null, null);
 
             if (!result.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(CommonsConstants.Const_TimeOutSecounds)))
-                return string.Empty;
+                return null;
 
             using (HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(result))
             {

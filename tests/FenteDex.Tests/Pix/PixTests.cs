@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
@@ -24,6 +25,7 @@ using FenteDex.Helpers.PixHelper.Bancos;
 using FenteDex.Helpers.PixHelper.Bancos.Cobrancas;
 using FenteDex.Helpers.PixHelper.Bancos.ObjCommons;
 using FenteDex.Helpers.PixHelper.Miscellaneous;
+using FenteDex.Library.Enumerations;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Pay.Enumerators;
 using FenteDex.Library.Pay.Proxies;
@@ -273,6 +275,24 @@ namespace FenteDex.Tests
             finally
             {
                 Directory.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Certificates", $"ContaId [8] EmpresaId [{cnpj}]"), true);
+            }
+        }
+
+        [Fact]
+        public void RestHelper_BancoSemResposta_Falha()
+        {
+            // The bank takes the connection and never answers.
+            var banco = new TcpListener(IPAddress.Loopback, 0);
+            banco.Start();
+            var aceita = banco.AcceptSocketAsync();
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => new RestHelper(new ProxyParametro()).WsRequest<string, object>(
+                    VerbsEnum.Get, ContentTypeWsEnum.ApplicationJson, $"http://127.0.0.1:{((IPEndPoint)banco.LocalEndpoint).Port}/cob"));
+            }
+            finally
+            {
+                banco.Stop();
             }
         }
     }
