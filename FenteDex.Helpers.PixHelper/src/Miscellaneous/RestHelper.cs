@@ -306,15 +306,18 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
         }
 
         /// <summary>
-        /// Waits at most Const_TimeOutSecounds for the response. On timeout it returns null, which
-        /// WsCommunication turns into an exception.
+        /// Waits at most Const_TimeOutSecounds for the response. On timeout it aborts the request,
+        /// freeing its connection, and returns null, which WsCommunication turns into an exception.
         /// </summary>
         private string WsGetResponse(HttpWebRequest request)
         {
             IAsyncResult result = request.BeginGetResponse(null, null);
 
             if (!result.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(CommonsConstants.Const_TimeOutSecounds)))
+            {
+                request.Abort();
                 return null;
+            }
 
             using (HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(result))
             {
@@ -346,7 +349,10 @@ namespace FenteDex.Helpers.PixHelper.Miscellaneous
                 IAsyncResult result = request.BeginGetRequestStream(null, null);
 
                 if (!result.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(CommonsConstants.Const_TimeOutSecounds)))
+                {
+                    request.Abort();
                     throw new CommunicateSrvException(CommonsConstants.Const_MessagemTimeOut + "\nURL: " + request.Address.AbsolutePath);
+                }
 
                 using (Stream stream = request.EndGetRequestStream(result))
                 {

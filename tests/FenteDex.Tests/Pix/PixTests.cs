@@ -279,7 +279,7 @@ namespace FenteDex.Tests
         }
 
         [Fact]
-        public void RestHelper_BancoSemResposta_Falha()
+        public void RestHelper_BancoSemResposta_FalhaESoltaAConexao()
         {
             // The bank takes the connection and never answers.
             var banco = new TcpListener(IPAddress.Loopback, 0);
@@ -289,6 +289,10 @@ namespace FenteDex.Tests
             {
                 Assert.ThrowsAny<Exception>(() => new RestHelper(new ProxyParametro()).WsRequest<string, object>(
                     VerbsEnum.Get, ContentTypeWsEnum.ApplicationJson, $"http://127.0.0.1:{((IPEndPoint)banco.LocalEndpoint).Port}/cob"));
+
+                var conexao = aceita.Result;
+                conexao.Receive(new byte[65536]);
+                Assert.True(conexao.Poll(3000000, SelectMode.SelectRead), "a conexão segue aberta depois do timeout");
             }
             finally
             {
