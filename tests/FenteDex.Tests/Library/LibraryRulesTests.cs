@@ -142,8 +142,11 @@ namespace FenteDex.Tests
             try
             {
                 var helper = new UpdateHelper(null, Guid.NewGuid(), new AssemblyName("FenteDex.Server"), enum_LocalFile.Temp);
-                Task.Run(() => typeof(UpdateHelper).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(helper, null));
+                // Update loops until the process ends, so the test stops its thread once it has looked.
+                var laco = new System.Threading.Thread(() => typeof(UpdateHelper).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(helper, null)) { IsBackground = true };
+                laco.Start();
                 System.Threading.Thread.Sleep(TimeSpan.FromSeconds(3));
+                laco.Abort();
 
                 Assert.Equal(1, pedidos);
             }
