@@ -9,7 +9,9 @@ using System.Web;
 using System.Web.Configuration;
 using System.Web.Http;
 using System.Web.Http.Cors;
+using System.Web.Http.Controllers;
 using System.Web.Http.Dependencies;
+using System.Web.Http.Routing;
 using Dapper;
 using Hangfire;
 using Hangfire.AspNet;
@@ -184,6 +186,18 @@ namespace FenteDex.Api
             _appConfig.Version = assembly.GetName().Version.ToString();
         }
 
+        /// <summary>
+        /// Takes the [Route] of an action a controller inherits (Sistema.CommomController's), which the
+        /// default provider skips.
+        /// </summary>
+        private class InheritedDirectRouteProvider : DefaultDirectRouteProvider
+        {
+            protected override IReadOnlyList<IDirectRouteFactory> GetActionRouteFactories(HttpActionDescriptor actionDescriptor)
+            {
+                return actionDescriptor.GetCustomAttributes<IDirectRouteFactory>(inherit: true);
+            }
+        }
+
         internal void RegisterHttpConfiguration(HttpConfiguration config)
         {
             // Any origin, header and method is allowed for every controller.
@@ -192,7 +206,7 @@ namespace FenteDex.Api
             // Every request passes through token checking before it reaches routing and
             // controllers.
             config.MessageHandlers.Add(new RequestInterceptor());
-            config.MapHttpAttributeRoutes();
+            config.MapHttpAttributeRoutes(new InheritedDirectRouteProvider());
             config.Formatters.JsonFormatter.SerializerSettings.ReferenceLoopHandling = ReferenceLoopHandling.Ignore;
             config.Formatters.JsonFormatter.SerializerSettings.DateTimeZoneHandling = DateTimeZoneHandling.Unspecified;
             config.Formatters.JsonFormatter.SerializerSettings.DateFormatHandling = DateFormatHandling.IsoDateFormat;

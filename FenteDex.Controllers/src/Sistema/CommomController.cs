@@ -81,6 +81,7 @@ namespace FenteDex.Controllers.Sistema
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
+        [Route("getsync/{id:guid}")]
         public async Task<JsonResult<dynamic>> GetSync(Guid id)
         {
             using (var repo = this.Repository)
@@ -92,6 +93,7 @@ namespace FenteDex.Controllers.Sistema
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
+        [Route("getsync/{id}")]
         public async Task<JsonResult<dynamic>> GetSync(string id)
         {
             using (var repo = this.Repository)
@@ -104,6 +106,7 @@ namespace FenteDex.Controllers.Sistema
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
+        [Route("getsync/{id:int}")]
         public async Task<JsonResult<dynamic>> GetSync(int id)
         {
             using (var repo = this.Repository)

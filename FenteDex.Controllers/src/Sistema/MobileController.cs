@@ -11,6 +11,7 @@ using System.Web.Http;
 
 namespace FenteDex.Controllers.Sistema
 {
+    [RoutePrefix("api/mobile")]
     public class MobileController : CommomController<MobileRepository>
     {
         private List<AbastecimentoList> GetAbastecimentosMonitor(DateTime dtinicial, DateTime dtfinal, string empresaid)

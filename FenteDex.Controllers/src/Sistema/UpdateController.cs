@@ -6,6 +6,7 @@ using System.Web.Http;
 
 namespace FenteDex.Controllers.Sistema
 {
+    [RoutePrefix("api/update")]
     public class UpdateController : CommomController<UpdateRepository>
     {
         [HttpGet]

@@ -10,8 +10,10 @@ using System.Threading;
 using System.Web;
 using System.Web.Http;
 using System.Web.Http.Controllers;
+using System.Web.Http.Routing;
 using FenteDex.Api;
 using FenteDex.Controllers.Seguranca;
+using FenteDex.Controllers.Sistema;
 using Xunit;
 
 namespace FenteDex.Tests
@@ -106,6 +108,31 @@ namespace FenteDex.Tests
             Assert.Equal("produtos", dados.Values["controller"]);
             Assert.Equal("getfichabyid", dados.Values["action"]);
             Assert.Equal("42", dados.Values["id"]);
+        }
+
+        /// <summary>The action the API's routes and action selector pick for a request, as "Name(ParameterTypes)".</summary>
+        static string Acao(HttpMethod metodo, string url)
+        {
+            GC.KeepAlive(typeof(UpdateController)); // the API finds its controllers among the loaded assemblies
+            var config = new HttpConfiguration();
+            new WebApiApplication().RegisterHttpConfiguration(config);
+            config.EnsureInitialized();
+            var request = new HttpRequestMessage(metodo, "http://localhost/" + url);
+            var dados = config.Routes.GetRouteData(request);
+            request.SetRouteData(dados);
+            request.SetConfiguration(config);
+            dados.RemoveOptionalRoutingParameters(); // as HttpRoutingDispatcher does
+            var contexto = new HttpControllerContext(config, dados, request) { ControllerDescriptor = config.Services.GetHttpControllerSelector().SelectController(request) };
+            var acao = config.Services.GetActionSelector().SelectAction(contexto);
+            return acao.ActionName + "(" + string.Join(",", acao.GetParameters().Select(p => p.ParameterType.Name)) + ")";
+        }
+
+        [Fact]
+        public void GetSync_escolhe_a_sobrecarga_pelo_tipo_do_id()
+        {
+            Assert.Equal("GetSync(Guid)", Acao(HttpMethod.Get, "api/update/getsync/0f8fad5b-d9cb-469f-a165-70867728950e"));
+            Assert.Equal("GetSync(Int32)", Acao(HttpMethod.Get, "api/mobile/getsync/5"));
+            Assert.Equal("GetSync(String)", Acao(HttpMethod.Get, "api/update/getsync/abc"));
         }
     }
 }
