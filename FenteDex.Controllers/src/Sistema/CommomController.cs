@@ -210,7 +210,7 @@ namespace FenteDex.Controllers.Sistema
         /// </summary>
         /// <param name="id"></param>
         [HttpPost]
-        public async Task<HttpResponseMessage> DeleteSync([FromBody]int id)
+        public async Task<HttpResponseMessage> DeleteSync(int id)
         {
             try
             {

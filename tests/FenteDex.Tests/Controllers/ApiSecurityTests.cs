@@ -134,5 +134,12 @@ namespace FenteDex.Tests
             Assert.Equal("GetSync(Int32)", Acao(HttpMethod.Get, "api/mobile/getsync/5"));
             Assert.Equal("GetSync(String)", Acao(HttpMethod.Get, "api/update/getsync/abc"));
         }
+
+        [Fact]
+        public void DeleteSync_por_POST_chega_a_uma_acao()
+        {
+            Assert.Equal("DeleteSync(Guid)", Acao(HttpMethod.Post, "api/update/deletesync"));
+            Assert.Equal("DeleteSync(Int32)", Acao(HttpMethod.Post, "api/update/deletesync/5"));
+        }
     }
 }
