@@ -33,7 +33,7 @@ namespace FenteDex.Controllers.Sistema
         /// </summary>
         /// <param name="ignoraGrupo"></param>
         /// <returns></returns>
-        public async Task<JsonResult<List<dynamic>>> GetAllSync(bool ignoraGrupo = false)
+        public async Task<JsonResult<List<dynamic>>> GetAllSync(bool ignoraGrupo)
         {
             using (var repo = this.Repository)
                 return Json(await repo.GetAll(GetEmpresaId, ignoraGrupo));

@@ -141,5 +141,12 @@ namespace FenteDex.Tests
             Assert.Equal("DeleteSync(Guid)", Acao(HttpMethod.Post, "api/update/deletesync"));
             Assert.Equal("DeleteSync(Int32)", Acao(HttpMethod.Post, "api/update/deletesync/5"));
         }
+
+        [Fact]
+        public void GetAllSync_sem_id_chega_a_uma_acao()
+        {
+            Assert.Equal("GetAllSync()", Acao(HttpMethod.Get, "api/update/getallsync"));
+            Assert.Equal("GetAllSync(Boolean)", Acao(HttpMethod.Get, "api/update/getallsync?ignoraGrupo=true"));
+        }
     }
 }
