@@ -20,13 +20,13 @@ namespace FenteDex.Repository.Common
     {
         public T SendAsync<T>(HttpMethod method, string url, dynamic contentvalue)
         {
-            var handler = new HttpClientHandler();
-            var request = new HttpRequestMessage(method, url);
-            var client = new HttpClient(handler);
+            using var handler = new HttpClientHandler();
+            using var request = new HttpRequestMessage(method, url);
+            using var client = new HttpClient(handler);
 
             request.Content = new StringContent(JsonConvert.SerializeObject(contentvalue), System.Text.Encoding.UTF8, "application/json");
 
-            var httpresp = client.SendAsync(request).Result;
+            using var httpresp = client.SendAsync(request).Result;
             httpresp.EnsureSuccessStatusCode();
 
             var retlist = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.List<T>>(httpresp.Content.ReadAsStringAsync().Result);
