@@ -174,11 +174,13 @@ namespace FenteDex.Helpers.DFe
 
             IAsyncResult asyncresult = soapRequest.BeginGetRequestStream(null, null);
 
-            // Waits at most timeOut seconds for the request stream. On timeout nothing is sent,
-            // PostSoapRequest yields an empty string and PostRequest returns null, so callers
-            // cannot tell a timeout from an empty reply.
+            // Waits at most timeOut seconds for the request stream. On timeout the request is
+            // aborted, freeing its connection, and nothing is sent; PostSoapRequest yields an empty
+            // string and PostRequest returns null, so callers cannot tell a timeout from an empty
+            // reply.
             if (!asyncresult.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(timeOut)))
             {
+                soapRequest.Abort();
                 return false;
             }
 
