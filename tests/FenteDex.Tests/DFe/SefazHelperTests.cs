@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.Text;
@@ -85,15 +84,6 @@ namespace FenteDex.Tests
             }
         }
 
-        private static int PortaLivre()
-        {
-            var livre = new TcpListener(IPAddress.Loopback, 0);
-            livre.Start();
-            var porta = ((IPEndPoint)livre.LocalEndpoint).Port;
-            livre.Stop();
-            return porta;
-        }
-
         /// <summary>
         /// A autorização monta o envelope SOAP 1.2 (cabeçalho nfeCabecMsg, enviNFe com a NF-e assinada)
         /// e o envia à URL do serviço, aqui um ouvinte nesta máquina que devolve um lote processado.
@@ -101,7 +91,7 @@ namespace FenteDex.Tests
         [Fact]
         public void AutorizacaoEnviaEnvelopeSoapComNFeAssinada()
         {
-            var porta = PortaLivre();
+            var porta = ClientTests.PortaLivre();
             var servico = new ServicoSefaz
             {
                 Url = $"http://127.0.0.1:{porta}/ws/NFeAutorizacao4.asmx", TargetNS = WsNs, HasHeader = true,
@@ -158,7 +148,7 @@ namespace FenteDex.Tests
         [Fact]
         public void ConsultaSituacaoRejeitadaMantemOCodigoDaSefaz()
         {
-            var porta = PortaLivre();
+            var porta = ClientTests.PortaLivre();
             const string ns = "http://www.portalfiscal.inf.br/nfe/wsdl/NFeConsultaProtocolo4";
             var servico = new ServicoSefaz { Url = $"http://127.0.0.1:{porta}/ws/", TargetNS = ns, Estado = "35", Modelo = "55", VersaoLayout = "4.00", SoapAction = ns + "/nfeConsultaNF" };
             var resposta = Encoding.UTF8.GetBytes($"<soap:Envelope xmlns:soap=\"{Soap}\"><soap:Body><nfeResultMsg xmlns=\"{ns}\">" +

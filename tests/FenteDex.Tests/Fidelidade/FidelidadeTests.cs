@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
@@ -21,10 +20,7 @@ namespace FenteDex.Tests
         [Fact]
         public void Abastece99_ValidaCodigo_CancelaAutorizacaoAnteriorAssinaCorpoEDevolveDescontos()
         {
-            var escuta = new TcpListener(IPAddress.Loopback, 0);
-            escuta.Start();
-            var url = $"http://127.0.0.1:{((IPEndPoint)escuta.LocalEndpoint).Port}";
-            escuta.Stop();
+            var url = $"http://127.0.0.1:{ClientTests.PortaLivre()}";
             var pedidos = new List<(string Caminho, string Corpo, string Auth)>();
             using (var http = new HttpListener())
             {
@@ -73,6 +69,17 @@ namespace FenteDex.Tests
             }
         }
 
+        /// <summary>Answers the first request with resposta and gives back the body it received.</summary>
+        static Task<string> RespondeUmaVez(HttpListener http, string resposta) => Task.Run(() =>
+        {
+            var ctx = http.GetContext();
+            var recebido = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+            var bytes = Encoding.UTF8.GetBytes(resposta);
+            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            ctx.Response.Close();
+            return recebido;
+        });
+
         [Fact]
         public void PostoAki_ValidaCodigo_UmDescontoPorFormaDePagamentoComOSeuDocumento()
         {
@@ -81,14 +88,7 @@ namespace FenteDex.Tests
             {
                 http.Prefixes.Add(url + "/");
                 http.Start();
-                Task.Run(() =>
-                {
-                    var ctx = http.GetContext();
-                    new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                    var resposta = Encoding.UTF8.GetBytes("[{\"identificadorExternoProduto\":\"GC\",\"valorPorUnidadeDesconto\":0.15,\"chaveAutenticacao\":\"ABC123\",\"formaPagamento\":\"DEBITO;DINHEIRO\"}]");
-                    ctx.Response.OutputStream.Write(resposta, 0, resposta.Length);
-                    ctx.Response.Close();
-                });
+                RespondeUmaVez(http, "[{\"identificadorExternoProduto\":\"GC\",\"valorPorUnidadeDesconto\":0.15,\"chaveAutenticacao\":\"ABC123\",\"formaPagamento\":\"DEBITO;DINHEIRO\"}]");
 
                 var produtos = new List<ProdutosAD> { new ProdutosAD { ProdutoCodigo = "GC", ProdutoNome = "GASOLINA COMUM", Qtde = 10, ValorUnitario = 6, ValorTotal = 60 } };
                 var descontos = new FidelidadePostoAki("token", url, "12.345.678/0001-90").ValidaCodigo("cupom10", produtos);
@@ -107,15 +107,7 @@ namespace FenteDex.Tests
             {
                 http.Prefixes.Add(url + "/");
                 http.Start();
-                var corpo = Task.Run(() =>
-                {
-                    var ctx = http.GetContext();
-                    var recebido = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                    var resposta = Encoding.UTF8.GetBytes("true");
-                    ctx.Response.OutputStream.Write(resposta, 0, resposta.Length);
-                    ctx.Response.Close();
-                    return recebido;
-                });
+                var corpo = RespondeUmaVez(http, "true");
 
                 Assert.True(new FidelidadeClubPetro("token", url, "12.345.678/0001-90").Venda("ABC123", false, "https://nfce/qr", new List<Pagamentos>()));
                 // The same key Cancela sends as tax_code, so a later cancellation finds the sale.

@@ -127,14 +127,20 @@ namespace FenteDex.Tests
             Assert.Equal(new[] { " LINHA 1", " LINHA 2" }, resposta._029_ComprovanteCompleto);
         }
 
-        [Fact]
-        public void Fiserv_VendaDeMilReais_EnviaOValorSemSeparadorDeMilhar()
+        /// <summary>The stand-in SiTef library of stubs/Tef, built beside the test's files.</summary>
+        string SiTefStandIn()
         {
-            // The stand-in SiTef library of stubs/Tef, built beside the test's files.
             var dll = Path.Combine(pasta, "TEF_DLL.dll");
             var fonte = Path.Combine(TestPaths.Root, "stubs", "Tef", "clisitef.c");
             using (var gcc = Process.Start(new ProcessStartInfo("gcc", $"-shared -fPIC -o \"{dll}\" \"{fonte}\"") { UseShellExecute = false }))
                 gcc.WaitForExit();
+            return dll;
+        }
+
+        [Fact]
+        public void Fiserv_VendaDeMilReais_EnviaOValorSemSeparadorDeMilhar()
+        {
+            var dll = SiTefStandIn();
             using (var view = new ViewFiserv(new FiservData.Proxy_Setting(), TipoOperacao.Transacao.Data))
             {
                 var tef = Activator.CreateInstance(typeof(ViewFiserv).Assembly.GetType("FenteDex.Helpers.Tef.View.Tef_StdCall"), dll, false);
@@ -157,10 +163,7 @@ namespace FenteDex.Tests
         [Fact]
         public void Fiserv_ObtemInformacoesPinPad_DevolveOQueABibliotecaEscreve()
         {
-            var dll = Path.Combine(pasta, "TEF_DLL.dll");
-            var fonte = Path.Combine(TestPaths.Root, "stubs", "Tef", "clisitef.c");
-            using (var gcc = Process.Start(new ProcessStartInfo("gcc", $"-shared -fPIC -o \"{dll}\" \"{fonte}\"") { UseShellExecute = false }))
-                gcc.WaitForExit();
+            var dll = SiTefStandIn();
             var tef = Activator.CreateInstance(typeof(ViewFiserv).Assembly.GetType("FenteDex.Helpers.Tef.View.Tef_StdCall"), dll, false);
             var argumentos = new object[] { new string(' ', 161) };
             tef.GetType().GetMethod("ObtemInformacoesPinPad").Invoke(tef, argumentos);
