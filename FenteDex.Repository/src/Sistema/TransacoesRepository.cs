@@ -333,7 +333,7 @@ namespace FenteDex.Repository.Sistema
                     break;
 
                 case TransacaoOrigem.FIN04:
-                    script = "SELECT CAST(ft.fin04_id AS VARCHAR(26)) FROM fin04_tituloslancamentos ft WHERE ft.sis06_id = @transacaoid AND CAST(ft.fin04_datamovimento AS DATE) BETWEEN @dataInicio AND @dataFim;";
+                    script = "SELECT CAST(ft.fin04_id AS VARCHAR(26)) FROM fin04_tituloslancamentos ft WHERE ft.sis06_id = @transacaoid AND ft.ent01_empresaid = @empresaid AND CAST(ft.fin04_datamovimento AS DATE) BETWEEN @dataInicio AND @dataFim;";
                     break;
 
                 case TransacaoOrigem.FIN05:
