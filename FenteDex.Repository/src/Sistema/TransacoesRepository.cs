@@ -349,7 +349,7 @@ namespace FenteDex.Repository.Sistema
                     break;
 
                 case TransacaoOrigem.FIN25:
-                    script = "SELECT CAST(fcl.fin25_id AS VARCHAR(26)) FROM [fin25_caixas-lancamentos] fcl WHERE fcl.sis06_id = @transacaoid AND CAST(fcl.fin25_data AS DATE) BETWEEN @dataInicio AND @dataFim;";
+                    script = "SELECT CAST(fcl.fin25_id AS VARCHAR(26)) FROM [fin25_caixas-lancamentos] fcl INNER JOIN fin05_caixas fc ON fc.fin05_id = fcl.fin05_id WHERE fcl.sis06_id = @transacaoid AND fc.ent01_empresaid = @empresaid AND CAST(fcl.fin25_data AS DATE) BETWEEN @dataInicio AND @dataFim;";
                     break;
 
                 case TransacaoOrigem.LFS01:
