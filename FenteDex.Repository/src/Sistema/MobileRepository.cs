@@ -119,9 +119,8 @@ namespace FenteDex.Repository.Sistema
 
                 var valorCusto = repProduto.GetCustoAtual(empresaId, (int)produto.Id);
                 // Margin is the percent over current cost: cost 5.00 and new price 6.00 give 20. A
-                // zero cost makes the division fail, or return infinity/NaN if the type is
-                // floating point.
-                var margemLucro = ((updatePrice.NewValue - valorCusto) / valorCusto) * 100;
+                // zero cost gives a margin of 0.
+                var margemLucro = valorCusto == 0 ? 0 : ((updatePrice.NewValue - valorCusto) / valorCusto) * 100;
                 // The company id is passed twice on purpose, so only this company's special prices
                 // are sent along with the change.
                 var precoPersonalizado = repProduto.GetValoresPersonalizados(empresaId, empresaId, (int)produto.Id);
@@ -217,9 +216,9 @@ namespace FenteDex.Repository.Sistema
                 }
 
                 var valorCusto = repProduto.GetCustoAtual(empresaId, (int)produto.Id);
-                // Same margin rule as for fuel: the percent over current cost, with zero cost not
-                // guarded.
-                var margemLucro = ((updatePrice.NewValue - valorCusto) / valorCusto) * 100;
+                // Same margin rule as for fuel: the percent over current cost, 0 when the cost is
+                // zero.
+                var margemLucro = valorCusto == 0 ? 0 : ((updatePrice.NewValue - valorCusto) / valorCusto) * 100;
                 var precoPersonalizado = repProduto.GetValoresPersonalizados(empresaId, empresaId, (int)produto.Id);
 
                 // Product changes carry no nozzles, and Combustivel is false.
