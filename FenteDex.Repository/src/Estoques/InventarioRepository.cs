@@ -238,7 +238,8 @@ namespace FenteDex.Repository.Estoques
                 }
 
                 foreach (var item in entity.Itens.Where(i => i.Excluido))
-                    ExcluiValoresInventario(DateTime.Parse(entity.Data), Guid.Parse(item.EstoqueId), item.ProdutoId);
+                    foreach (var estoqueId in entity.EstoqueId == "%" ? item.Estoques.Select(e => e.EstoqueId) : new[] { item.EstoqueId })
+                        ExcluiValoresInventario(DateTime.Parse(entity.Data), Guid.Parse(estoqueId), item.ProdutoId);
                 return true;
             }
             catch (Exception ex)
