@@ -190,14 +190,14 @@ namespace FenteDex.Helpers.DFe.CTe
         private string GetUrlQrCode(string chave_acesso, string tipo_ambiente, bool IsOffline = false)
         {
             // The normal emission URL carries only the key and environment. Contingency adds a
-            // SHA-1 based sign built from the access key.
+            // sign: the access key signed with the certificate's RSA key (SHA-1), in Base64.
             if (!IsOffline)    //Normal
             {
                 return $"chCTe={chave_acesso}&tpAmb={tipo_ambiente}";
             }
             else    //Emitido em contingência
             {
-                return $"chCTe={chave_acesso}&tpAmb={tipo_ambiente}&sign={QrCodeHelper.Sha1Hash(chave_acesso)}";
+                return $"chCTe={chave_acesso}&tpAmb={tipo_ambiente}&sign={QrCodeHelper.SignStr(chave_acesso, Certificate)}";
             }
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Reflection;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.Text;
@@ -81,6 +83,18 @@ namespace FenteDex.Tests
                 helper.Certificate = Certificado();
                 Assert.Throws<DFeInvalidSignTagException>(() => helper.SignDocument(xml, "infInut", "NFe"));
                 Assert.Throws<DFeInvalidSignTagException>(() => helper.SignDocument("<lote><infNFe/><infNFe/></lote>", "infNFe", "lote"));
+            }
+        }
+
+        /// <summary>Em contingência o sign do QR Code do CT-e é a chave assinada com o certificado do emitente (RSA-SHA1, Base64).</summary>
+        [Fact]
+        public void QrCodeCTeEmContingenciaAssinaAChaveComOCertificado()
+        {
+            using (var helper = new FenteDex.Helpers.DFe.CTe.SefazHelper { Certificate = Certificado() })
+            {
+                var url = (string)typeof(FenteDex.Helpers.DFe.CTe.SefazHelper).GetMethod("GetUrlQrCode", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(helper, new object[] { Chave, "2", true });
+                var sign = Convert.FromBase64String(url.Substring(url.IndexOf("&sign=") + 6));
+                Assert.True(((RSA)helper.Certificate.PublicKey.Key).VerifyData(Encoding.UTF8.GetBytes(Chave), sign, HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
             }
         }
 
