@@ -110,14 +110,17 @@ namespace FenteDex.Helpers.DFe.Servicos
                             var respUnico = ExecutarEnvioSefaz(itemNumUnico);
                             int sUnico = int.Parse(respUnico?.Dados?.cStat ?? "0");
 
-                            // Only 102, 563 and 206 count as voided; any other per-number status
-                            // is neither saved nor added to the summary, so used numbers drop out
-                            // silently.
+                            // Only 102, 563 and 206 count as voided; a number without a response
+                            // is saved as its own pending row, sent again on the next run; any
+                            // other per-number status is neither saved nor added to the summary,
+                            // so used numbers drop out silently.
                             if ((new[] { 102, 563, 206 }).Contains(sUnico))
                             {
                                 repo.RegistrarSucessoIndividual(itemNumUnico, respUnico.Dados.nProt, respUnico.XmlRetorno.CompressToBase64());
                                 retorno.Add(CriarRetorno(respUnico.Dados.nProt, $"Nro {num}: Inutilizado"));
                             }
+                            else if (sUnico == 0)
+                                repo.RegistrarSucessoIndividual(itemNumUnico, null, null);
                         }
                         // The original range is closed after the loop whatever the per-number
                         // results were, so it is not picked up again on the next run.

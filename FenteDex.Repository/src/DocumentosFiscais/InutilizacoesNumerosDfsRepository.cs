@@ -214,6 +214,7 @@ namespace FenteDex.Repository.DocumentosFiscais
 
             // This inserts a new row rather than updating an existing range. The company comes
             // from EmpresaInfo, so that must be loaded.
+            // Without a protocol the row stays pending, so GetInutilizacoes sends it again.
             ExecuteSqlCommand(query,
                 new SqlParameter("@data", DateTime.Now),
                 new SqlParameter("@empresaId", item.EmpresaInfo.Id),
@@ -222,7 +223,7 @@ namespace FenteDex.Repository.DocumentosFiscais
                 new SqlParameter("@nIni", item.NumeroInicial),
                 new SqlParameter("@nFin", item.NumeroFinal),
                 new SqlParameter("@prot", protocolo ?? (object)DBNull.Value),
-                new SqlParameter("@msg", "102 - Inutilizado (Processamento Individual)"),
+                new SqlParameter("@msg", protocolo == null ? (object)DBNull.Value : "102 - Inutilizado (Processamento Individual)"),
                 new SqlParameter("@serie", item.Serie),
                 new SqlParameter("@xml", xmlBase64 ?? (object)DBNull.Value)
             );
