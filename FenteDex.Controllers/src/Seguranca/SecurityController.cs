@@ -281,7 +281,7 @@ namespace FenteDex.Controllers.Seguranca
                                 IpOrigem = ClientIp,
                                 SessionId = Guid.NewGuid().ToString(),
                                 UserName = user.Login,
-                                UserPwd = Debugger.IsAttached ? "1234" : Security.GetSupportPassport("")
+                                UserPwd = !user.Login.ToUpper().Equals("ROOT") ? user.Senha.Decrypt() : Debugger.IsAttached ? "1234" : Security.GetSupportPassport("")
                             };
                             Sessao sessaoUser = Validate(authRequest);
 
