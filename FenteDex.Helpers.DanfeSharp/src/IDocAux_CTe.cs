@@ -397,8 +397,8 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 return model;
             }
             /// <summary>
-            /// Reader for CT-e OS (model 67). It fills only environment, version, emitter and
-            /// tomador. The cargo, tax, modal and other fields keep their defaults, and the blocks
+            /// Reader for CT-e OS (model 67). It fills only environment, version, modal, emitter
+            /// and tomador. The cargo, tax and other fields keep their defaults, and the blocks
             /// built afterwards read what is there.
             /// </summary>
             private DanfeViewModel Read_CTe(CTeOSRoot cte, DanfeViewModel model)
@@ -410,6 +410,8 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
                 model.VersionXml = infCteOS.versao;
                 model.Sistema = infCteOS.ide.verProc;
                 model.Vm_CTe.UrlConsultaChaveAcesso = UrlSiteCTe;
+                model.Vm_CTe.Modal = infCteOS.ide.modalNome;
+                model.Vm_CTe.IdModal = infCteOS.ide.modal;
                 // Dados Entidade
                 Emitente_From(model.Vm_CTe, infCteOS.emit);
                 Tomador_From(model.Vm_CTe, infCteOS.toma);

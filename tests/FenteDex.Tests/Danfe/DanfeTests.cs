@@ -249,5 +249,23 @@ namespace FenteDex.Tests
             Assert.Equal("DESTINATARIO SA", porToma3.Tomador.RazaoSocial);
             Assert.Equal("OUTRO TOMADOR", porToma4.Tomador.RazaoSocial);
         }
+
+        [Fact]
+        public void CTeOS_GeraODacte()
+        {
+            // A CT-e OS (model 67) has no sender, addressee, shipper or receiver; its taker is toma.
+            var xml = @"<cteProc versao=""4.00"" xmlns=""http://www.portalfiscal.inf.br/cte""><CTeOS><infCte versao=""4.00"" Id=""CTe35240112345678000195670010000000011000000019"">
+  <ide><mod>67</mod><serie>1</serie><nCT>1</nCT><tpImp>1</tpImp><tpAmb>2</tpAmb><modal>01</modal><tpServ>6</tpServ></ide>
+  <emit><CNPJ>12345678000195</CNPJ><xNome>TRANSPORTES EMITENTE</xNome></emit>
+  <toma><CNPJ>44555666000199</CNPJ><xNome>TOMADOR DO SERVICO</xNome></toma>
+  <vPrest><vTPrest>100.00</vTPrest><vRec>100.00</vRec><Comp><xNome>FRETE</xNome><vComp>100.00</vComp></Comp></vPrest>
+  <imp><ICMS><ICMS45><CST>40</CST></ICMS45></ICMS></imp>
+</infCte></CTeOS><protCTe versao=""4.00""><infProt><dhRecbto>2024-01-31T10:01:00-03:00</dhRecbto><nProt>135240000000001</nProt></infProt></protCTe></cteProc>";
+
+            var texto = TextoDoPdf(xml.ToPDFByteArray(Documento.CTe, Orientacao.Retrato, null, false));
+
+            Assert.Contains("MODAL RODOVIÁRIO", texto);
+            Assert.Contains("TOMADOR DO SERVICO", texto);
+        }
     }
 }
