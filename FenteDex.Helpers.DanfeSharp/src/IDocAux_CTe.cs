@@ -155,8 +155,7 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             return new CTe_BlocoTabelaDocumentos(viewModel, BaseDoc.EstiloPadrao);
         }
         /// <summary>
-        /// Events table. Its Tabela and CabecalhoBloco are never assigned in this class, so Draw
-        /// and CompletamenteDesenhada depend on them being set elsewhere.
+        /// Events table, one row per entry of Vm_CTe.Eventos.
         /// </summary>
         public ElementoBase Bloco_Eventos(DanfeViewModel viewModel)
         {
@@ -1772,6 +1771,25 @@ namespace FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar
             public CTe_BlocoTabelaEventos(DanfeViewModel viewModel, Estilo estilo) : base(estilo)
             {
                 ViewModel = viewModel ?? throw new ArgumentNullException(nameof(viewModel));
+                Tabela = new Tabela(Utils.OrientacaoA4.Contains(ViewModel.Orientacao), Estilo);
+                this.CabecalhoBloco = new CabecalhoBloco(Estilo, "DADOS DOS EVENTOS", AlinhamentoHorizontal.Esquerda);
+                Tabela.ComColuna(3.9f, AlinhamentoHorizontal.Centro, 0, false, "SEQ").
+                    ComColuna(8.1f, AlinhamentoHorizontal.Esquerda, 0, false, "TIPO").
+                    ComColuna(5.6f, AlinhamentoHorizontal.Centro, 0, false, "DT REGISTRO").
+                    ComColuna(10f, AlinhamentoHorizontal.Esquerda, 0, false, "PROTOCOLO").
+                    ComColuna(0, AlinhamentoHorizontal.Esquerda, 0, false, "DESCRIÇÃO");
+                Tabela.AjustarLarguraColunas();
+                foreach (EventosViewModel child in ViewModel.Vm_CTe.Eventos)
+                {
+                    Tabela.AdicionarLinha(new List<string>
+                    {
+                        child.SequenciaEvento.ToString(),
+                        child.Descricao,
+                        child.DataHoraEnvio.Value.ToString("dd/MM/yyyy"),
+                        string.IsNullOrEmpty(child.Protocolo) ? "Não Homologado" : child.Protocolo,
+                        child.Correcao
+                    });
+                }
             }
 
             public override void Draw(Gfx gfx, bool PossuiContorno, Document danfe)

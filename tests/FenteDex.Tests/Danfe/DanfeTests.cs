@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar;
+using FenteDex.Helpers.DanfeSharp.DocumentoAuxiliar.Modelo;
 using FenteDex.Library.Extensions;
 using Xunit;
 
@@ -266,6 +267,26 @@ namespace FenteDex.Tests
 
             Assert.Contains("MODAL RODOVIÁRIO", texto);
             Assert.Contains("TOMADOR DO SERVICO", texto);
+        }
+
+        [Fact]
+        public void CTeComCartaDeCorrecao_GeraAPaginaDeEventos()
+        {
+            var docAux = new IDocAux_CTe();
+            var viewModel = docAux.ReadXml(XmlCTe("<toma3><toma>3</toma></toma3>"));
+            viewModel.DocAuxiliar = docAux;
+            viewModel.Documento = Documento.CTe;
+            viewModel.Orientacao = Orientacao.Retrato;
+            viewModel.Vm_CTe.Eventos.Add(new EventosViewModel { SequenciaEvento = 1, TipoEvento = 110110, Descricao = "Carta de Correcao",
+                DataHoraEnvio = new DateTime(2024, 2, 1), Protocolo = "135240000000002", Correcao = "PESO CORRIGIDO" });
+
+            using (var danfe = new Danfe(viewModel))
+            using (var pdf = new MemoryStream())
+            {
+                danfe.Gerar();
+                danfe.Salvar(pdf);
+                Assert.Contains("PESO CORRIGIDO", TextoDoPdf(pdf.ToArray()));
+            }
         }
     }
 }
