@@ -190,7 +190,7 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
                 var bico = repoBicos.GetBico(monitor.MonitorId, abastecimento.BicoCodigo);
                 // A dispense with no matching nozzle, or with a total of zero or less, is stored
                 // as ignored. The loop then moves the device to the next dispense, so the bad one
-                // is not read again.
+                // is not read again. A given string is already stored, and is not on the device.
                 if (bico is null || abastecimento.ValorTotal <= 0)
                 {
                     var ignorar = new AbastecimentoIgnorado { StrFull = abastecimento.StrFull };
@@ -200,6 +200,7 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
                     if (string.IsNullOrEmpty(ignorar.Motivo))
                         ignorar.Motivo = "Motivo desconhecido!";
 
+                    if (!string.IsNullOrEmpty(strfull)) continue;
                     repoIgnorados.AddOrUpdate(ignorar);
                     monitor.MoveProximoAbastecimento();
                     continue;
@@ -220,9 +221,9 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
                 var result = repoAbastecimentos.AddOrUpdate(abastecimento);
                 Logger.Info(
                     $"Abastecimento encontrado: {monitor.MonitorId}\nDados:{JsonConvert.SerializeObject(abastecimento)}!\n(Job: {monitor.JobId})");
-                // Only moves the device past this dispense when the save returned a result.
-                // Otherwise the same dispense is read again on the next pass.
-                if (result is not null)
+                // Only moves the device past this dispense when it was read from the device and the
+                // save returned a result. Otherwise the same dispense is read again on the next pass.
+                if (result is not null && string.IsNullOrEmpty(strfull))
                     monitor.MoveProximoAbastecimento();
 
                 // After a dispense on a nozzle with an active custom price, the timeout timer is
