@@ -1406,9 +1406,9 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
 
     public void StopMonitors()
     {
-        // Only running monitors get a stop request and are disposed, but the list is cleared of
-        // every monitor. The old jobs see the stop request or the missing monitor, and end.
-        var monitores = _bombas.Where(x => x.Running);
+        // Every monitor gets a stop request, which waits for a running one, and is disposed, so its
+        // device link is closed. The old jobs see the stop request or the missing monitor, and end.
+        var monitores = _bombas;
         foreach (var item in monitores)
         {
             item.RequestStop();
@@ -1417,7 +1417,7 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
 
         _bombas.Clear();
 
-        var monitoresTanque = _tanques.Where(x => x.Running);
+        var monitoresTanque = _tanques;
         foreach (var item in monitoresTanque)
         {
             item.RequestStop();

@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using Evnobex.FuelMonitor.Helper.Core;
 using Evnobex.FuelMonitor.Helper.Core.Exceptions;
 using Evnobex.FuelMonitor.Helper.Enumeradores;
+using Evnobex.FuelMonitor.Repository;
 using Xunit;
 
 namespace Evnobex.Tests
@@ -24,6 +29,10 @@ namespace Evnobex.Tests
         }
 
         private IComunicacao Link() => TipoComunicacao.FromCode("NETTCP").Factory("127.0.0.1", _concentrador.Porta);
+
+        /// <summary>The running pump monitors, as StartMonitors fills them (it needs SQL Server).</summary>
+        private static List<IMonitorBomba> Bombas =>
+            (List<IMonitorBomba>)typeof(MonitoresRepository).GetField("_bombas", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null);
 
         public void Dispose()
         {
@@ -134,6 +143,27 @@ namespace Evnobex.Tests
             Assert.Equal(0m, medicao.AlturaAgua);
             Assert.Equal(25.5m, medicao.Temperatura);
             Assert.Empty(tanque.CheckDescargas("01"));
+        }
+
+        [Fact]
+        public void StopMonitors_FechaOLinkDoMonitorParadoEntrePassadas()
+        {
+            // A plain listener, so the test sees the monitor's link being closed.
+            var servidor = new TcpListener(IPAddress.Loopback, 0);
+            servidor.Start();
+            var parado = MonitorsBomba.FromProtocol(3).Factory(Guid.NewGuid(), Guid.Empty,
+                TipoComunicacao.FromCode("NETTCP").Factory("127.0.0.1", ((IPEndPoint)servidor.LocalEndpoint).Port));
+            parado.StatusBicos();
+            using var conexao = servidor.AcceptTcpClient();
+            servidor.Stop();
+            Bombas.Add(parado);
+
+            using (var repositorio = new MonitoresRepository())
+                repositorio.StopMonitors();
+
+            var stream = conexao.GetStream();
+            stream.ReadTimeout = 2000;
+            while (stream.Read(new byte[64], 0, 64) > 0) { }
         }
     }
 }
