@@ -799,8 +799,8 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
     #region Publics
 
     /// <summary>
-    /// Records one dispense given as a raw string. Returns true whenever at least one pump monitor
-    /// is running, even if parsing or saving failed.
+    /// Records one dispense given as a raw string. Returns true only when it was recorded, and false
+    /// when the monitor is not running or the string does not parse or save.
     /// </summary>
     public bool AddAbastecimentosFromStr(Guid monitorid, string abastecimento)
     {
@@ -822,7 +822,7 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
                 _absRepos.AddOrUpdate(data);
                 Logger.Info($"Abastecimento inserido da string: {abastecimento}\nDados:{JsonConvert.SerializeObject(data)}!");
             }
-            catch (Exception ex) { Logger.Error(ex); }
+            catch (Exception ex) { Logger.Error(ex); return false; }
             return true;
         }
         catch (Exception ex)

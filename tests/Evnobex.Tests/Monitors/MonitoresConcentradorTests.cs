@@ -165,5 +165,18 @@ namespace Evnobex.Tests
             stream.ReadTimeout = 2000;
             while (stream.Read(new byte[64], 0, 64) > 0) { }
         }
+
+        [Fact]
+        public void AddAbastecimentosFromStr_NaoGravado_RetornaFalse()
+        {
+            Bombas.Add(_monitor);
+            try
+            {
+                using var repositorio = new MonitoresRepository();
+                Assert.False(repositorio.AddAbastecimentosFromStr(Guid.NewGuid(), "(0)"));
+                Assert.False(repositorio.AddAbastecimentosFromStr(_monitor.MonitorId, "(0)"));
+            }
+            finally { Bombas.Clear(); }
+        }
     }
 }
