@@ -1106,6 +1106,7 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
     /// <summary>
     /// Stores at most one measurement per tank per hour, unless isCmd is set, which always stores
     /// and marks it as a first reading. Then sends up to 10 unsynced measurements to the hub.
+    /// Returns false when the tank monitor is not running or gave no measurement.
     /// </summary>
     public bool CheckInventario(Guid monitorid, bool isCmd)
     {
@@ -1165,7 +1166,7 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
                 }
             }
 
-            return true;
+            return medicoes is not null && medicoes.Any();
         }
         catch (Exception ex)
         {
