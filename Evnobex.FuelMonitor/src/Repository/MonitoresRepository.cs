@@ -1283,11 +1283,11 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
         }
         catch (Exception ex) { Logger.Error(ex, "Erro executar JOB "); }
 
+        // Cleared before the requeue, as in the pump job, so the next run never finds the monitor
+        // still running and ends without requeueing.
+        monitor.Running = false;
         try { BackgroundJob.Requeue(context.BackgroundJob.Id); }
         catch (Exception ex) { Logger.Error(ex, "Erro ao reagendar JOB"); }
-        // Clearing Running after the requeue can leave a very short window where the next run
-        // still sees the monitor as running. If monitor is null, this line throws.
-        monitor.Running = false;
     }
 
     /// <summary>
