@@ -1224,9 +1224,8 @@ public class MonitoresRepository : RepositoryBase<MonitorCombustivel>
             CheckPrecoPersonalizado(monitor);
         }
         catch (Exception ex) { Logger.Error(ex, "Erro executar JOB "); }
-        // This is reached after the early returns inside the try as well. A null monitor then
-        // throws here, which is caught, and the job is not requeued. After a stop request, the job
-        // is requeued.
+        // The early returns inside the try skip this, so a job that finds the monitor missing,
+        // stopping or already running ends without touching Running or requeueing.
         try
         {
             monitor.Running = false;
