@@ -621,9 +621,19 @@ namespace FenteDex.Library.Helpers
             }
             if (_hubUpdate is null || _hubUpdate.State != HubConnectionState.Connected)
             {
-                _hubUpdate.StartAsync();
+                try
+                {
+                    _hubUpdate.StartAsync().Wait();
+                }
+                catch (AggregateException)
+                {
+                    //Sem conexão com o hub, o próximo disparo da TASK tenta de novo
+                }
+                _hubUpdate.Remove("ObtemChunkClient");
                 _hubUpdate.On<UpdateData>("ObtemChunkClient", data => MQ_ObtemChunk_Client(data));
+                _hubUpdate.Remove("ObtemChunkServer");
                 _hubUpdate.On<UpdateData>("ObtemChunkServer", data => MQ_ObtemChunk_Server(data));
+                _hubUpdate.Remove("CheckVersion");
                 _hubUpdate.On<UpdateData>("CheckVersion", data => MQ_CheckVersion(data));
             }
             return true;

@@ -1,12 +1,19 @@
 using System;
+using System.IO;
+using System.IO.Pipelines;
+using System.Net;
 using System.Net.Http;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using FenteDex.BaseModels.MessageQueue.Proxys;
 using FenteDex.Library.DataObjects.MQProxys;
 using FenteDex.Library.Extensions;
 using FenteDex.Library.Helpers;
 using FenteDex.Library.Otp;
+using Microsoft.AspNetCore.Connections;
+using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.DependencyInjection;
 using OtpNet;
 using Xunit;
 
@@ -166,6 +173,60 @@ namespace FenteDex.Tests
             Assert.Equal(true, aplicavel("1.0.0.0", "1.0.1.0"));
             Assert.Equal(false, aplicavel("1.0.1.0", "1.0.1.0"));
             Assert.Equal(false, aplicavel("1.0.1.5", "1.0.0.190"));
+        }
+
+        [Fact]
+        public void UpdateHelper_HubFoiAoArNoSegundoTique_TrataCadaMensagemUmaVez()
+        {
+            var hub = new HubNaMemoria();
+            var builder = new HubConnectionBuilder();
+            builder.Services.AddSingleton<IConnectionFactory>(hub);
+            builder.Services.AddSingleton<EndPoint>(new IPEndPoint(IPAddress.Loopback, 0));
+            var conexao = builder.Build();
+            var helper = new UpdateHelper(conexao, Guid.NewGuid(), new AssemblyName("FenteDex.Server"), enum_LocalFile.Temp);
+            Func<string, object[], object> chamar = (nome, args) => typeof(UpdateHelper).GetMethod(nome, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(helper, args);
+            var data = new UpdateData { ProdutoId = Guid.NewGuid(), Version = Guid.NewGuid().ToString(), ChunkData = "AA==" };
+            chamar("File_CreateChunck", new object[] { data });
+            var doCliente = hub.DoCliente.Reader.AsStream();
+            Func<string> ler = () => { var msg = new System.Collections.Generic.List<byte>(); int b; while ((b = doCliente.ReadByte()) > 0 && b != 0x1e) msg.Add((byte)b); return System.Text.Encoding.UTF8.GetString(msg.ToArray()); };
+            Action<string> escrever = texto => hub.ParaCliente.Writer.WriteAsync(System.Text.Encoding.UTF8.GetBytes(texto + "\u001e")).AsTask().Wait();
+            var pedidos = 0;
+            var servidor = Task.Run(() =>
+            {
+                ler();
+                escrever("{}");
+                for (string mensagem; (mensagem = ler()).Length > 0;)
+                {
+                    var pedido = System.Text.RegularExpressions.Regex.Match(mensagem, "\"invocationId\":\"([^\"]*)\""); // pings carry none
+                    if (pedido.Success)
+                    {
+                        Interlocked.Increment(ref pedidos);
+                        escrever("{\"type\":3,\"invocationId\":\"" + pedido.Groups[1].Value + "\"}");
+                    }
+                }
+            });
+
+            chamar("MQ_Start", new object[] { "sessao", false }); // the hub is still down at this tick
+            chamar("MQ_Start", new object[] { "sessao", false });
+            Assert.Equal(HubConnectionState.Connected, conexao.State);
+            escrever("{\"type\":1,\"target\":\"ObtemChunkServer\",\"arguments\":[" + Newtonsoft.Json.JsonConvert.SerializeObject(data) + "]}");
+            Thread.Sleep(TimeSpan.FromSeconds(3));
+            conexao.StopAsync().Wait();
+            hub.DoCliente.Writer.Complete();
+            servidor.Wait(TimeSpan.FromSeconds(5));
+
+            Assert.Equal(1, pedidos);
+        }
+
+        private class HubNaMemoria : IConnectionFactory, IDuplexPipe
+        {
+            public readonly Pipe ParaCliente = new Pipe(), DoCliente = new Pipe();
+            private int tentativas;
+            public PipeReader Input => ParaCliente.Reader;
+            public PipeWriter Output => DoCliente.Writer;
+
+            public ValueTask<ConnectionContext> ConnectAsync(EndPoint endpoint, CancellationToken cancellationToken = default) =>
+                ++tentativas == 1 ? throw new IOException("hub fora do ar") : new ValueTask<ConnectionContext>(new DefaultConnectionContext("hub", this, null));
         }
     }
 }
